@@ -1,0 +1,7 @@
+using UnityEngine;
+/// <summary>
+/// Has no members of its own.
+/// </summary>
+public class DeckCardSlot : INSMonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Camera control for PvP battles; all behaviour comes from CameraControlBase.
+/// </summary>
+public class PvPCameraControl : CameraControlBase {
+}

@@ -1,0 +1,34 @@
+public enum SKILL_EXTEND_EXEC_ORDER
+{
+	NONE,
+
+	/// <summary>
+	/// Implicit values from zero, with NONE at zero; reordering renumbers every later member.
+	/// </summary>
+	DECK_COMBO_COUNT,
+	TARGET_ATTR,
+	TARGET_DEBUFF,
+	RANDOM,
+	SELF_OTHER_PLAY_ATTR,
+	SELF_OTHER_PLAY_SKILL_KIND,
+	SELF_OTHER_PLAY_RARITY,
+	SELF_HP_PER,
+	SELF_HP_FIXED,
+	TURN,
+	SELF_PLAYED_SKILL_KIND,
+	FRIEND_PLAYED_SKILL_KIND,
+	SELF_OTHER_PLAY_NUM,
+	FRIEND_PLAY_NUM,
+	TARGET_JOB_TYPE,
+	SELF_PLAY_MOST_LOW_COST,
+	FRIEND_PLAY_MOST_LOW_COST,
+	SELF_PLAY_MOST_HIGH_COST,
+	FRIEND_PLAY_MOST_HIGH_COST,
+	SELF_PLAY_COST_TOTAL,
+	FRIEND_PLAY_COST_TOTAL,
+
+	/// <summary>
+	/// Count sentinel, 22 including NONE; add new members above it.
+	/// </summary>
+	sizeof_SKILL_EXTEND_EXEC_ORDER,
+}

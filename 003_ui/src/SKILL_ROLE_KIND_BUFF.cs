@@ -1,0 +1,32 @@
+/// <summary>
+/// Members number from 0 in listed order, so inserting one renumbers all that follow;
+/// sizeof_SKILL_ROLE_KIND_BUFF is 24.
+/// </summary>
+public enum SKILL_ROLE_KIND_BUFF
+{
+	NULL,
+	ATK_UP_BY_ATK,
+	ATK_UP_BY_INT,
+	ATK_UP_BY_MND,
+	DEF_UP_BY_DEF,
+	DEF_UP_BY_MDEF,
+	DAMAGE_UP,
+	DAMAGE_CUT,
+	HEAL,
+	STEAL,
+	ATTR,
+	CARD_SEAL_REGIST,
+	DEAL_BONUS,
+	ATTR_RATE_DOWN_INVALID,
+	ATTR_HIDE,
+	ATTACK_BARRIER,
+	COVERING,
+	FIELD_ATTR_UP,
+	FIELD_SKILL_UP,
+	FIELD_HEAL_UP,
+	FIELD_JAMMING_UP,
+	FIELD_SUPPORT_DEFENCE_UP,
+	PARAM_UP_BUFF_CONVERT,
+	CRITICAL_UP,
+	sizeof_SKILL_ROLE_KIND_BUFF
+}

@@ -1,0 +1,10 @@
+using Holoville.HOTween;
+using proto;
+using UnityEngine;
+
+/// <summary>
+/// 情報表示
+/// </summary>
+public class ShopInfo01 : UI_InOutObject
+{
+}

@@ -1,0 +1,17 @@
+using proto;
+using ui;
+using ui.cmn;
+using UI.Message;
+using UI.Room;
+using UnityEngine;
+
+/// <summary>
+/// Refresh button that searches again with no room ID.
+/// </summary>
+public class TeamLoUpdateBtn : UI_InOutObject
+{
+	private void OnClick()
+	{
+		TeamLo.Instance.RoomSearch();
+	}
+}
