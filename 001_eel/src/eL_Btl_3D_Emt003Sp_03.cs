@@ -8,7 +8,7 @@ namespace eel
 	/// entry and the effect name out of step.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Emt003Sp_02")]
-	public class EeL_Btl_3D_Emt003Sp_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Emt003Sp_02 : weltador.zenderiaFXBinary
 	{
 		/// <summary>
 		/// This constructor is left empty. Unity can create components while deserializing scenes
@@ -33,7 +33,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Emt003Sp_03")]
-	public class EeL_Btl_3D_Emt003Sp_03 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Emt003Sp_03 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Emt003Sp_03()
 		{
@@ -47,7 +47,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Emt003Sp_04")]
-	public class EeL_Btl_3D_Emt003Sp_04 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Emt003Sp_04 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Emt003Sp_04()
 		{
@@ -65,7 +65,7 @@ namespace eel
 	/// variants picked at runtime.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Emt003Steam01")]
-	public class EeL_Btl_3D_Emt003Steam01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Emt003Steam01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Emt003Steam01()
 		{
@@ -79,7 +79,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Emt003Steam02")]
-	public class EeL_Btl_3D_Emt003Steam02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Emt003Steam02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Emt003Steam02()
 		{
@@ -93,7 +93,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Emt003Steam03")]
-	public class EeL_Btl_3D_Emt003Steam03 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Emt003Steam03 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Emt003Steam03()
 		{
@@ -111,7 +111,7 @@ namespace eel
 	/// adding a new class with its own matching menu path and returned name.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_EnemySkillSet_00")]
-	public class EeL_Btl_3D_EnemySkillSet_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_EnemySkillSet_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_EnemySkillSet_00()
 		{
@@ -125,7 +125,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_EnemySkillSet_01")]
-	public class EeL_Btl_3D_EnemySkillSet_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_EnemySkillSet_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_EnemySkillSet_01()
 		{
@@ -139,7 +139,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_EnemySkillSet_02")]
-	public class EeL_Btl_3D_EnemySkillSet_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_EnemySkillSet_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_EnemySkillSet_02()
 		{
@@ -157,7 +157,7 @@ namespace eel
 	/// bring in the other.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_HolylaHit")]
-	public class EeL_Btl_3D_HolylaHit : weltador.rymFXBinary
+	public class EeL_Btl_3D_HolylaHit : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_HolylaHit()
 		{
@@ -171,7 +171,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_HolylaShot")]
-	public class EeL_Btl_3D_HolylaShot : weltador.rymFXBinary
+	public class EeL_Btl_3D_HolylaShot : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_HolylaShot()
 		{
@@ -185,7 +185,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_MRSkillAtk03")]
-	public class EeL_Btl_3D_MRSkillAtk03 : weltador.rymFXBinary
+	public class EeL_Btl_3D_MRSkillAtk03 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_MRSkillAtk03()
 		{
@@ -203,7 +203,7 @@ namespace eel
 	/// both part of the returned string. Changing either changes which name the component reports.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_MRSlashAttack01_00")]
-	public class EeL_Btl_3D_MRSlashAttack01_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_MRSlashAttack01_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_MRSlashAttack01_00()
 		{
@@ -217,7 +217,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_MRSlashAttack02_00")]
-	public class EeL_Btl_3D_MRSlashAttack02_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_MRSlashAttack02_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_MRSlashAttack02_00()
 		{
@@ -231,7 +231,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_MRSlashAttack03_00")]
-	public class EeL_Btl_3D_MRSlashAttack03_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_MRSlashAttack03_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_MRSlashAttack03_00()
 		{
@@ -245,7 +245,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_MRSlashAttack04_00")]
-	public class EeL_Btl_3D_MRSlashAttack04_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_MRSlashAttack04_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_MRSlashAttack04_00()
 		{
@@ -259,7 +259,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_MRSlashAttack05_00")]
-	public class EeL_Btl_3D_MRSlashAttack05_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_MRSlashAttack05_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_MRSlashAttack05_00()
 		{
@@ -277,7 +277,7 @@ namespace eel
 	/// spelling. No grouping logic exists in these classes.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcCharaAura00")]
-	public class EeL_Btl_3D_Pl1ExcCharaAura00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcCharaAura00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcCharaAura00()
 		{
@@ -291,7 +291,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcEnvironLight00")]
-	public class EeL_Btl_3D_Pl1ExcEnvironLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcEnvironLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcEnvironLight00()
 		{
@@ -309,7 +309,7 @@ namespace eel
 	/// returned string. Correcting it in one place alone would break that match.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcStoneBreake00")]
-	public class EeL_Btl_3D_Pl1ExcStoneBreake00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcStoneBreake00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcStoneBreake00()
 		{
@@ -323,7 +323,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcSwordAtk00")]
-	public class EeL_Btl_3D_Pl1ExcSwordAtk00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcSwordAtk00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcSwordAtk00()
 		{
@@ -337,7 +337,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcSwordAtk01")]
-	public class EeL_Btl_3D_Pl1ExcSwordAtk01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcSwordAtk01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcSwordAtk01()
 		{
@@ -351,7 +351,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcSwordLight00")]
-	public class EeL_Btl_3D_Pl1ExcSwordLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcSwordLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcSwordLight00()
 		{
@@ -365,7 +365,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcSwordLight01")]
-	public class EeL_Btl_3D_Pl1ExcSwordLight01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcSwordLight01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcSwordLight01()
 		{
@@ -379,7 +379,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1ExcSwordLight02")]
-	public class EeL_Btl_3D_Pl1ExcSwordLight02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1ExcSwordLight02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1ExcSwordLight02()
 		{
@@ -397,7 +397,7 @@ namespace eel
 	/// component.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1MRSlashAttackStart01_00")]
-	public class EeL_Btl_3D_Pl1MRSlashAttackStart01_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1MRSlashAttackStart01_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1MRSlashAttackStart01_00()
 		{
@@ -411,7 +411,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1MRSlashAttackStart01_01")]
-	public class EeL_Btl_3D_Pl1MRSlashAttackStart01_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1MRSlashAttackStart01_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1MRSlashAttackStart01_01()
 		{
@@ -425,7 +425,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1MRSlashAttackStart02_00")]
-	public class EeL_Btl_3D_Pl1MRSlashAttackStart02_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1MRSlashAttackStart02_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1MRSlashAttackStart02_00()
 		{
@@ -439,7 +439,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1MRSlashAttackStart02_01")]
-	public class EeL_Btl_3D_Pl1MRSlashAttackStart02_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1MRSlashAttackStart02_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1MRSlashAttackStart02_01()
 		{
@@ -453,7 +453,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1MRSlashAttackStart03_00")]
-	public class EeL_Btl_3D_Pl1MRSlashAttackStart03_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1MRSlashAttackStart03_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1MRSlashAttackStart03_00()
 		{
@@ -467,7 +467,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl1MRSlashAttackStart03_01")]
-	public class EeL_Btl_3D_Pl1MRSlashAttackStart03_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl1MRSlashAttackStart03_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl1MRSlashAttackStart03_01()
 		{
@@ -481,7 +481,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcBackLight")]
-	public class EeL_Btl_3D_Pl2ExcBackLight : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcBackLight : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcBackLight()
 		{
@@ -495,7 +495,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcCharaAura00")]
-	public class EeL_Btl_3D_Pl2ExcCharaAura00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcCharaAura00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcCharaAura00()
 		{
@@ -509,7 +509,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcLightning00")]
-	public class EeL_Btl_3D_Pl2ExcLightning00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcLightning00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcLightning00()
 		{
@@ -523,7 +523,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcMonocle00")]
-	public class EeL_Btl_3D_Pl2ExcMonocle00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcMonocle00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcMonocle00()
 		{
@@ -537,7 +537,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcMonocle01")]
-	public class EeL_Btl_3D_Pl2ExcMonocle01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcMonocle01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcMonocle01()
 		{
@@ -551,7 +551,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcMonocle02")]
-	public class EeL_Btl_3D_Pl2ExcMonocle02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcMonocle02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcMonocle02()
 		{
@@ -565,7 +565,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcSlash00")]
-	public class EeL_Btl_3D_Pl2ExcSlash00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcSlash00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcSlash00()
 		{
@@ -579,7 +579,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcSwordLightning00")]
-	public class EeL_Btl_3D_Pl2ExcSwordLightning00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcSwordLightning00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcSwordLightning00()
 		{
@@ -593,7 +593,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcSwordLightning01")]
-	public class EeL_Btl_3D_Pl2ExcSwordLightning01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcSwordLightning01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcSwordLightning01()
 		{
@@ -607,7 +607,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2ExcSwordLine00")]
-	public class EeL_Btl_3D_Pl2ExcSwordLine00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2ExcSwordLine00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2ExcSwordLine00()
 		{
@@ -621,7 +621,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2MRSlashAttackStart04_00")]
-	public class EeL_Btl_3D_Pl2MRSlashAttackStart04_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2MRSlashAttackStart04_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2MRSlashAttackStart04_00()
 		{
@@ -635,7 +635,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2MRSlashAttackStart04_01")]
-	public class EeL_Btl_3D_Pl2MRSlashAttackStart04_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2MRSlashAttackStart04_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2MRSlashAttackStart04_01()
 		{
@@ -649,7 +649,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2MRSlashAttackStart05_00")]
-	public class EeL_Btl_3D_Pl2MRSlashAttackStart05_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2MRSlashAttackStart05_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2MRSlashAttackStart05_00()
 		{
@@ -663,7 +663,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl2MRSlashAttackStart05_01")]
-	public class EeL_Btl_3D_Pl2MRSlashAttackStart05_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl2MRSlashAttackStart05_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl2MRSlashAttackStart05_01()
 		{
@@ -677,7 +677,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl3ExcEnvironLight00")]
-	public class EeL_Btl_3D_Pl3ExcEnvironLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl3ExcEnvironLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl3ExcEnvironLight00()
 		{
@@ -691,7 +691,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl3ExcLeaveKnife00")]
-	public class EeL_Btl_3D_Pl3ExcLeaveKnife00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl3ExcLeaveKnife00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl3ExcLeaveKnife00()
 		{
@@ -705,7 +705,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl3ExcLoopInjection00")]
-	public class EeL_Btl_3D_Pl3ExcLoopInjection00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl3ExcLoopInjection00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl3ExcLoopInjection00()
 		{
@@ -719,7 +719,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl3ExcLoopKnifeLight00")]
-	public class EeL_Btl_3D_Pl3ExcLoopKnifeLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl3ExcLoopKnifeLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl3ExcLoopKnifeLight00()
 		{
@@ -733,7 +733,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl3ExcSlash00")]
-	public class EeL_Btl_3D_Pl3ExcSlash00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl3ExcSlash00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl3ExcSlash00()
 		{
@@ -747,7 +747,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl3ExcSlash01")]
-	public class EeL_Btl_3D_Pl3ExcSlash01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl3ExcSlash01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl3ExcSlash01()
 		{
@@ -765,7 +765,7 @@ namespace eel
 	/// base as every 3D entry here and adds nothing of its own.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4Exc2DHeartAtk00")]
-	public class EeL_Btl_3D_Pl4Exc2DHeartAtk00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4Exc2DHeartAtk00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4Exc2DHeartAtk00()
 		{
@@ -779,7 +779,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4Exc2DHeartAtk01")]
-	public class EeL_Btl_3D_Pl4Exc2DHeartAtk01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4Exc2DHeartAtk01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4Exc2DHeartAtk01()
 		{
@@ -793,7 +793,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4Exc2DNote00")]
-	public class EeL_Btl_3D_Pl4Exc2DNote00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4Exc2DNote00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4Exc2DNote00()
 		{
@@ -807,7 +807,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcEnvironLight01")]
-	public class EeL_Btl_3D_Pl4ExcEnvironLight01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcEnvironLight01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcEnvironLight01()
 		{
@@ -821,7 +821,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcGuitarLight00")]
-	public class EeL_Btl_3D_Pl4ExcGuitarLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcGuitarLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcGuitarLight00()
 		{
@@ -835,7 +835,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcNote00")]
-	public class EeL_Btl_3D_Pl4ExcNote00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcNote00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcNote00()
 		{
@@ -849,7 +849,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcNote01")]
-	public class EeL_Btl_3D_Pl4ExcNote01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcNote01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcNote01()
 		{
@@ -863,7 +863,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcPicLight00")]
-	public class EeL_Btl_3D_Pl4ExcPicLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcPicLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcPicLight00()
 		{
@@ -877,7 +877,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcPicLight01")]
-	public class EeL_Btl_3D_Pl4ExcPicLight01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcPicLight01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcPicLight01()
 		{
@@ -891,7 +891,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcPicLight02")]
-	public class EeL_Btl_3D_Pl4ExcPicLight02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcPicLight02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcPicLight02()
 		{
@@ -905,7 +905,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcPicLight03")]
-	public class EeL_Btl_3D_Pl4ExcPicLight03 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcPicLight03 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcPicLight03()
 		{
@@ -919,7 +919,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_Pl4ExcSwordLight00")]
-	public class EeL_Btl_3D_Pl4ExcSwordLight00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_Pl4ExcSwordLight00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Pl4ExcSwordLight00()
 		{
@@ -937,7 +937,7 @@ namespace eel
 	/// directly after the word.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_Regeneration")]
-	public class EeL_Btl_3D_Regeneration : weltador.rymFXBinary
+	public class EeL_Btl_3D_Regeneration : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_Regeneration()
 		{
@@ -955,7 +955,7 @@ namespace eel
 	/// suffixes are not contiguous across numbers: S03 has both, while the others have only _02.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackS01_02")]
-	public class EeL_Btl_3D_SkillAttackS01_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackS01_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackS01_02()
 		{
@@ -969,7 +969,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackS02_02")]
-	public class EeL_Btl_3D_SkillAttackS02_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackS02_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackS02_02()
 		{
@@ -983,7 +983,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackS03_01")]
-	public class EeL_Btl_3D_SkillAttackS03_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackS03_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackS03_01()
 		{
@@ -997,7 +997,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackS03_02")]
-	public class EeL_Btl_3D_SkillAttackS03_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackS03_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackS03_02()
 		{
@@ -1011,7 +1011,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackS04_02")]
-	public class EeL_Btl_3D_SkillAttackS04_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackS04_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackS04_02()
 		{
@@ -1025,7 +1025,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackS05_02")]
-	public class EeL_Btl_3D_SkillAttackS05_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackS05_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackS05_02()
 		{
@@ -1043,7 +1043,7 @@ namespace eel
 	/// both _01 and _02. Adding a suffix on one side does not add it on the other.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackSStart01_02")]
-	public class EeL_Btl_3D_SkillAttackSStart01_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackSStart01_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackSStart01_02()
 		{
@@ -1057,7 +1057,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackSStart02_02")]
-	public class EeL_Btl_3D_SkillAttackSStart02_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackSStart02_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackSStart02_02()
 		{
@@ -1071,7 +1071,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackSStart03_01")]
-	public class EeL_Btl_3D_SkillAttackSStart03_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackSStart03_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackSStart03_01()
 		{
@@ -1085,7 +1085,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackSStart03_02")]
-	public class EeL_Btl_3D_SkillAttackSStart03_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackSStart03_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackSStart03_02()
 		{
@@ -1099,7 +1099,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackSStart04_02")]
-	public class EeL_Btl_3D_SkillAttackSStart04_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackSStart04_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackSStart04_02()
 		{
@@ -1113,7 +1113,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillAttackSStart05_02")]
-	public class EeL_Btl_3D_SkillAttackSStart05_02 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillAttackSStart05_02 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillAttackSStart05_02()
 		{
@@ -1131,7 +1131,7 @@ namespace eel
 	/// is no 01_00 entry in this namespace.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillBuff00_00")]
-	public class EeL_Btl_3D_SkillBuff00_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillBuff00_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillBuff00_00()
 		{
@@ -1145,7 +1145,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillBuff00_01")]
-	public class EeL_Btl_3D_SkillBuff00_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillBuff00_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillBuff00_01()
 		{
@@ -1159,7 +1159,7 @@ namespace eel
 	}
 	
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillBuff01_01")]
-	public class EeL_Btl_3D_SkillBuff01_01 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillBuff01_01 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillBuff01_01()
 		{
@@ -1177,7 +1177,7 @@ namespace eel
 	/// overrides GetName and carries no state.
 	/// </summary>
 	[AddComponentMenu("EeL/EeL_Btl_3D_SkillBuffStart00_00")]
-	public class EeL_Btl_3D_SkillBuffStart00_00 : weltador.rymFXBinary
+	public class EeL_Btl_3D_SkillBuffStart00_00 : weltador.zenderiaFXBinary
 	{
 		public EeL_Btl_3D_SkillBuffStart00_00()
 		{

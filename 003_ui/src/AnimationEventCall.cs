@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
-using rym_fx;
 
 /// <summary>
 /// Receives animation events for one character and turns them into effects, fades, face changes,
@@ -27,13 +26,13 @@ public class AnimationEventCall : INSMonoBehaviour
 		// been set. That first set happens while m_arthur_type still holds its default.
 		set
 		{
-			if(value == ARTHUR_TYPE.RUNA)
+			if(value == ARTHUR_TYPE.NULL)
 			{
 				arthur_voice_list.Clear();
 			}
 			else
 			{
-				if(m_arthur_type == ARTHUR_TYPE.RUNA)
+				if(m_arthur_type == ARTHUR_TYPE.NULL)
 				{
 					arthur_voice_list.Add(20010, "NORMAL_ATTACK");
 					arthur_voice_list.Add(20020, "SKILL_ATTACK");
@@ -155,7 +154,7 @@ public class AnimationEventCall : INSMonoBehaviour
 		// The effect is spawned at the node's pose at this moment and does not follow the node
 		// afterwards.
 		Transform node_trans = StaticFunctionAnimationEvent.GetNodeTransform(gameObject, node_name);
-		EffectMgr.Instance.create3DAsync(effect_name, node_trans.position, node_trans.rotation);
+		EffectMgr.Instance.create3DAsync(effect_name, node_trans.position, node_trans.rotation, null);
 		return true;
 	}
 
@@ -335,7 +334,7 @@ public class AnimationEventCall : INSMonoBehaviour
 		}
 
 		//ルーナはボイス出さない
-		if(m_arthur_type == ARTHUR_TYPE.RUNA)
+		if(m_arthur_type == ARTHUR_TYPE.NULL)
 		{
 			return false;
 		}

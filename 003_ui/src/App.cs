@@ -188,7 +188,7 @@ public class App : TMonoBehaviourSingleton< App >
 		else
 		{
 			// テキスト用データ初期化（言語を変更する時に使うかも...）
-			Global.LANGUAGE lang = Global.LANGUAGE.JAPAN;
+			Global.LANGUAGE lang = Global.LANGUAGE.JP;
 			// Asynchronous: a failure is only logged and does not stop the chain.
 			StrTable.initialize(lang, (bool res) =>
 			{
@@ -317,7 +317,7 @@ public class App : TMonoBehaviourSingleton< App >
 	public bool initializeAssets()
 	{
 		// テキスト用データ初期化（言語を変更する時に使うかも...）
-		Global.LANGUAGE lang = Global.LANGUAGE.JAPAN;
+		Global.LANGUAGE lang = Global.LANGUAGE.JP;
 		StrTable.initialize(lang, (bool res) =>
 		{
 			if (!res)

@@ -402,7 +402,7 @@ public class BattleDirection2D : BattleDirectionBase
 			{
 				case BATTLE5_RESULT_CMD.TURN:
 					// The turn counter scene is shown only during the TURN_START phase.
-					if ( TSingleton<battle.BattleParamMgr>.getInstance.phase != BATTLE5_PHASE.TURN_START )
+					if ( TSingleton<battle.BattleParamMgr>.getInstance.phase != BATTLE_SIDE.TURN_START )
 					{
 						break;
 					}

@@ -36,7 +36,7 @@ public partial class BattleDirection3D : BattleDirectionBase {
 
 		// Initialization finishes once the base is ready and, if there is an extension, once the
 		// extension reports it is ready.
-		return m_extend_direction == null || m_extend_direction.initialize( this );
+		return m_extend_direction == null || m_extend_direction.initialize( this, false );
 	}
 
 	public override GameObject getCameraObj()
@@ -508,7 +508,7 @@ public partial class BattleDirection3D : BattleDirectionBase {
 
 				// ターン数演出
 				case BATTLE5_RESULT_CMD.TURN:
-					if ( BattleParamMgr.getInstance.phase == BATTLE5_PHASE.USER && loadScriptor( out scriptor, DIRECT_TURNCOUNT_FILE_PATH ) )
+					if ( BattleParamMgr.getInstance.phase == BATTLE_SIDE.USER && loadScriptor( out scriptor, DIRECT_TURNCOUNT_FILE_PATH ) )
 					{
 						scriptor.setValue( DIRECT_TURN_NUM_VALUE_NAME, new ScriptorVariableInt( BattleParamMgr.getInstance.turn ) );
 						m_direct_list.Add( scriptor );

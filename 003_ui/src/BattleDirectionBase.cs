@@ -1143,7 +1143,7 @@ public class BattleDirectionBase
 		if( TSingleton<battle.BattleParamMgr>.getInstance.end_type == battle.BATTLE_END_TYPE.USER_WIN )
 		{
 			//戦闘報酬取得
-			List<proto.RewardInfo> rewards = TSingleton<battle.BattleParamMgr>.getInstance.getDropRewardInfos( false );
+			List<proto.RewardInfo> rewards = new List<proto.RewardInfo>( TSingleton<battle.BattleParamMgr>.getInstance.getDropRewardInfos( false ) );
 			
 			for( int idx = 0; idx < rewards.Count; idx++ )
 			{
@@ -2842,8 +2842,8 @@ public class BattleDirectionBase
 	//ハンド表示切り替え
 	protected void showHandSet( bool is_show )
 	{
-		// true shows the normal hand layout and false the big view.
-		TMonoBehaviourSingleton<ui.battle.HandSet>.Instance.setMode( ( is_show ) ? ui.battle.HandSet.MODE.VIEW_NORMAL : ui.battle.HandSet.MODE.VIEW_BIG );
+		// true shows the hand and false hides it.
+		TMonoBehaviourSingleton<ui.battle.HandSet>.Instance.setMode( ( is_show ) ? ui.battle.HandSet.MODE.SHOW : ui.battle.HandSet.MODE.HIDE );
 	}
 	
 	//コンティニュー処理有効

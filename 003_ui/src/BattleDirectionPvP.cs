@@ -490,7 +490,7 @@ Error:
 		// 今ある手元カード演出を削除する
 		HandSet.Instance.initialize();
 
-		EnemySet.Instance.initialize();
+		EnemySet.Instance.initialize(false);
 		
 		// Pending effects and queued groups from the previous battle are cleared so that no old
 		// callbacks fire into this one.
@@ -533,7 +533,7 @@ Error:
 			case BATTLE5_RESULT_CMD.TURN:
 				// ターン数表示演出
 				// フェイズ表示演出
-				if (BattleParamMgr.getInstance.phase != BATTLE5_PHASE.USER)
+				if (BattleParamMgr.getInstance.phase != BATTLE_SIDE.USER)
 				{ break; }
 				
 				if (!loadScriptor(out scriptor, DIRECT_TURNCOUNT_FILE_PATH))

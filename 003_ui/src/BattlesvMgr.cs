@@ -803,6 +803,26 @@ public class RoomCountdownFailed : SimpleCsvParser
 	}
 }
 
+// メンバーチャット通知: member_type,msg_id (msg_id = tab * 10 + msg).
+public class MemberChat : SimpleCsvParser
+{
+	public BATTLE5_MEMBER_TYPE member_type = BATTLE5_MEMBER_TYPE.NONE;
+	public int msg_id;
+	public override void CsvParse(string csvdata)
+	{
+		base.CsvParse(csvdata);
+		for (int i = 0; i < m_str_list.Count; i++)
+		{
+			switch (i)
+			{
+				case 0: member_type = (BATTLE5_MEMBER_TYPE)int.Parse(m_str_list[i]); break;
+				case 1: msg_id = int.Parse(m_str_list[i]); break;
+			}
+		}
+		m_str_list.Clear();
+	}
+}
+
 // バトルサーバー復帰完了通知(step5_1).
 public class RoomComeback : SimpleCsvParser
 {

@@ -10,6 +10,12 @@ public class DamageFxCsvData {
   public string fx_name = string.Empty;
 }
 
+public class HealFxCsvData {
+  public int val = -1;
+  public BUFF_EFFECT_POS effect_pos;
+  public string fx_name = string.Empty;
+}
+
 public class BuffFxCsvData {
   public BATTLE_BUFF buff;
   public int param;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using proto;
-using SFA;
 using ui;
 using ui.cmn;
 using ui.common;

@@ -99,7 +99,7 @@ public class CardInfo_Status : INSMonoBehaviour
 		ARTHUR_TYPE csv_arthur_type = csvdata.GetArthurType();
 		// The bonus skill's cost is shown only when a type is given and matches the card's own
 		// type; otherwise the normal skill's cost is used.
-		if (arthur_type != ARTHUR_TYPE.NONE)
+		if (arthur_type != ARTHUR_TYPE.NULL)
 		{
 			if (csv_arthur_type == arthur_type)
 			{

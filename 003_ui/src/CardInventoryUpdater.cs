@@ -13,7 +13,7 @@ public class CardInventoryUpdater : INSMonoBehaviour
 {
 	public delegate void OnClickItemFunc(int index);
 	public event OnClickItemFunc onClickItem = null;
-	private CardListCreator.SORT lastSortType = CardListCreator.SORT.NEW_ACQUISITION;
+	private CardListCreator.SORT lastSortType = CardListCreator.SORT.CREATETIME_DOWN;
 	private CardIcon20_00.ViewMode lastSelectMode = CardIcon20_00.ViewMode.Rarity;
 	private List<CardListCreator.FILTER_CONFIG> lastFilterConfig = new List<CardListCreator.FILTER_CONFIG>();
 	

@@ -95,7 +95,7 @@ public class CardMgr : INSMonoBehaviour
     public proto.AvatarInfo GetAvatarDataInfo(sbyte arthur_type) 
     {
         if (m_avatars == null) { return null; }
-        if (arthur_type == (sbyte)E_ARTHUR_TYPE.NONE) { return null; }
+        if (arthur_type == (sbyte)ARTHUR_TYPE.NULL) { return null; }
         // Types start after NONE, so arthur_type 1 maps to slot 0; a negative type gives a
         // negative idx, which passes the length check.
         var idx = arthur_type - 1;
@@ -653,7 +653,7 @@ public class CardMgr : INSMonoBehaviour
     //! RARITY データを CARD_RARITYRANK へ変換
     static public CARD_RARITYRANK convRarity2RarityRank(RARITY rarity)
     {
-        if (rarity >= RARITY.GOLD)
+        if (rarity >= RARITY.SUPERRARE)
         {
             return CARD_RARITYRANK.GOLD;
         }
@@ -661,7 +661,7 @@ public class CardMgr : INSMonoBehaviour
         {
             return CARD_RARITYRANK.SILVER;
         }
-        else if (rarity >= RARITY.NORMAL_2)
+        else if (rarity >= RARITY.NORMAL)
         {
             return CARD_RARITYRANK.BRONZE;
         }
@@ -777,7 +777,7 @@ public class CardMgr : INSMonoBehaviour
             return;
         }
 
-        if (m_avatars != null && data.arthur_type != (sbyte)E_ARTHUR_TYPE.NONE)
+        if (m_avatars != null && data.arthur_type != (sbyte)ARTHUR_TYPE.NULL)
         {
             var idx = data.arthur_type - 1;
             if (idx < m_avatars.Length)

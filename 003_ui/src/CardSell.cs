@@ -118,7 +118,7 @@ public class CardSell : SceneBaseBehaviour
 			
 			// Any state other than On or Unselected falls back to Inventory mode.
 			CardInventorySettings.InventoryMode mode = CardInventorySettings.InventoryMode.Inventory;
-			if (toggle.toggleState == ui.common.ToggleState.On)
+			if (toggle.toggleState == ui.common.ToggleState.Selected)
 			{
 				mode = CardInventorySettings.InventoryMode.Inventory;
 			}
@@ -486,7 +486,7 @@ public class CardSell : SceneBaseBehaviour
 		{
 			// On any failing result code, only the error dialog is shown. Gold, card data and
 			// selections stay unchanged.
-			if (receive_cmndata.res_code != RetCode.SUCCESS)
+			if (receive_cmndata.res_code != (int)SV_ERR.NONE)
 			{
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref receive_cmndata);
 				return;

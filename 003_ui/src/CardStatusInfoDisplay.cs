@@ -36,7 +36,7 @@ public class CardStatusInfoDisplay : INSMonoBehaviour
 		{
 			//アーサー種別、ジョブ種別によってスキル描画処理が異なる
 			// 種別：アーサー専用、キャラ専用、アーサー、0
-			if (open_arthur_type == ARTHUR_TYPE.NONE)
+			if (open_arthur_type == ARTHUR_TYPE.NULL)
 			{
 				skillInfoDisplay.SetSkill(cardData, lv, SkillInfoDisplay.DispSkillType.Bonus);
 			}

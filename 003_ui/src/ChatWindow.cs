@@ -56,7 +56,7 @@ public class ChatWindow : TMonoBehaviourSingleton<ChatWindow>
     {
         if (inout != null)
         {
-            inout.ChangeInOut(b == true ? UI_InOut.ANIMATION.IN : UI_InOut.ANIMATION.OUT, callback);
+            inout.ChangeInOut(b == true ? UI_InOut.ANIMATION.In : UI_InOut.ANIMATION.Out, callback);
         }
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using proto;
-using DataTable;
 
 // コマンド実行クラス
 public static class CommandExecutor {
@@ -122,11 +121,11 @@ public static class CommandExecutor {
 			int scene_id;
 			// The scene changes only when the matching feature is unlocked; otherwise the command
 			// does nothing.
-			if(comm == CommandExecutor.TYPE.TEAM_BATTLE && (notification_info.unlock_feature_flag & (long)Const.UNLOCK_FEATURE_FLAG.TEAM_BATTLE) != 0){
-				scene_id = (int)Global.SCENE_ID.TEAM_BATTLE;
+			if(comm == CommandExecutor.TYPE.TEAM_BATTLE && (notification_info.unlock_feature_flag & (1L << (int)FEATURE_TYPE.TEAMBATTLE_MULTI)) != 0){
+				scene_id = (int)scene.SCENE_ID.SCENE_TEAMSELECTSTAGE;
 			}
-			else if(comm == CommandExecutor.TYPE.TEAM_BATTLE_ONE && (notification_info.unlock_feature_flag & (long)Const.UNLOCK_FEATURE_FLAG.TEAM_BATTLE_ONE) != 0){
-				scene_id = (int)Global.SCENE_ID.TEAM_BATTLE_ONE;
+			else if(comm == CommandExecutor.TYPE.TEAM_BATTLE_ONE && (notification_info.unlock_feature_flag & (1L << (int)FEATURE_TYPE.TEAMBATTLE_SOLO)) != 0){
+				scene_id = (int)scene.SCENE_ID.SCENE_TEAM_START_ONE;
 			}
 			else{
 				break;
@@ -134,16 +133,16 @@ public static class CommandExecutor {
 			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(scene_id, stage_id, stage_mode);
 			}break;
 		case CommandExecutor.TYPE.GACHA:
-			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)Global.SCENE_ID.GACHA);
+			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)scene.SCENE_ID.SCENE_GACHA);
 			break;
 		case CommandExecutor.TYPE.ARENA:
-			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)Global.SCENE_ID.ARENA);
+			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)scene.SCENE_ID.SCENE_PVP_START_NPC);
 			break;
 		case CommandExecutor.TYPE.MAIN_STORY:
-			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)Global.SCENE_ID.MAIN_STORY);
+			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)scene.SCENE_ID.SCENE_STORY_SELECT);
 			break;
 		case CommandExecutor.TYPE.SUB_STORY:
-			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)Global.SCENE_ID.SUB_STORY);
+			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID((int)scene.SCENE_ID.SCENE_SUBSTORY_SELECT);
 			break;
 		default:	// 無効なので、なにもしない
 			break;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fenvirio.FenvirioSDK;
 
 // デバック用クラス
 // ログを出したい時は

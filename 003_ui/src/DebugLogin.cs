@@ -1,8 +1,5 @@
 using UnityEngine;
-using AppsFlyerSDK;
 using proto;
-using SRDebugger.Services;
-using sound_android;
 using proto_cl;
 
 /// <summary>

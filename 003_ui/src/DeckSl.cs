@@ -87,7 +87,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
 
     #region Members
     private OpenType openType;
-    private Tuple<ARTHUR_TYPE, bool>[] isOpenArthurs;
+    private CSharpExtension.Tuple<ARTHUR_TYPE, bool>[] isOpenArthurs;
     private menu.Menu mainMenu;
     private bool isInitialize = false;
     private bool isOpenRequest = false;
@@ -126,12 +126,12 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         var card_mgr = ServiceLocator<CardMgr>.Instance;
         var user_info = TSingleton<GameMgr>.getInstance.user_info;
 
-        Tuple<FEATURE_TYPE, ARTHUR_TYPE>[] feature_arthurs = new Tuple<FEATURE_TYPE, ARTHUR_TYPE>[]
+        CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>[] feature_arthurs = new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>[]
         {
-            new Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_SHINOBI, ARTHUR_TYPE.SHINOBI ),
-            new Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_KNIGHT, ARTHUR_TYPE.KNIGHT ),
-            new Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_MAGIC_KNIGHT, ARTHUR_TYPE.MAGIC_KNIGHT ),
-            new Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_HIPPIE, ARTHUR_TYPE.HIPPIE ),
+            new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_MERCENARY, ARTHUR_TYPE.MERCENARY ),
+            new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_MILLIONAIRE, ARTHUR_TYPE.MILLIONAIRE ),
+            new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_THIEF, ARTHUR_TYPE.THIEF ),
+            new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_SINGER, ARTHUR_TYPE.SINGER ),
         };
         // Keeps only unlocked classes, in table order. The flag is true only for the first table
         // entry, so IsUnlockArthur reports true only for that class, even when others are in the
@@ -139,7 +139,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         isOpenArthurs = feature_arthurs
             .Select((pair, idx) => new { pair, idx })
             .Where((it) => user_info.checkFeatureUnlock(it.pair.first))
-            .Select((it) => new Tuple<ARTHUR_TYPE, bool>(it.pair.second, it.idx == 0))
+            .Select((it) => new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(it.pair.second, it.idx == 0))
             .ToArray();
      
         {
@@ -148,7 +148,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         }
 
         // 警告ダイアログを消す
-        yield return StartCoroutine(SoundMgr.Instance.clearDialogueWarningAsync());
+        yield return StartCoroutine(ServiceLocator<SoundMgr>.Instance.clearDialogueWarningAsync());
 
         // Set before the replay so the Open call below goes past its isInitialize guard instead of
         // queuing itself again.
@@ -376,7 +376,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         collider.enabled = true;
         arthurListPageMarkObject.gameObject.SetActive(true);
         arthurLimitIcon.SetArthur(arthur_type);
-        if (arthur_type != ARTHUR_TYPE.NONE)
+        if (arthur_type != ARTHUR_TYPE.NULL)
         {
             selectedArthurType = arthur_type;
             ChangeArthur(selectedArthurType, true);

@@ -14,7 +14,7 @@ public class DeckSlArthurLimitIcon : UI_InOutObject
 			return;
 		}
 		this.m_arthur_type = type;
-		if (type == ARTHUR_TYPE.NONE)
+		if (type == ARTHUR_TYPE.NULL)
 		{
 			return;
 		}
@@ -25,14 +25,14 @@ public class DeckSlArthurLimitIcon : UI_InOutObject
 
 	public override void Open(Action callback = null)
 	{
-		if (this.m_arthur_type == ARTHUR_TYPE.NONE)
+		if (this.m_arthur_type == ARTHUR_TYPE.NULL)
 		{
 			return;
 		}
 		base.Open(callback);
 	}
 
-	private ARTHUR_TYPE m_arthur_type = ARTHUR_TYPE.NONE;
+	private ARTHUR_TYPE m_arthur_type = ARTHUR_TYPE.NULL;
 
 	[SerializeField]
 	private UISprite m_icon_sprite;

@@ -22,7 +22,7 @@ public class DeckSlRmSetupBtn : INSMonoBehaviour
 	protected void Awake()
 	{
 		// ルーム作成時は非表示.
-		if (TSingleton<scene.SimpleSceneMgr>.getInstance.now_scene_id != SceneDefine.SCENE_ID.TEAMST)
+		if (TSingleton<scene.SimpleSceneMgr>.getInstance.now_scene_id != (int)scene.SCENE_ID.SCENE_TEAM_START_MAKE)
 		{
 			gameObject.SetActive(false);
 		}

@@ -378,7 +378,7 @@ public static class DeckUtility
 		SkillDataContainer skill_table )
 	{
 		// 0:proto.CardInfo.card, 1:CalcCardParameterEvaluation, 2:CalcCardSkillEvaluation
-		List< Tuple< proto.CardInfo, int, int> > sort_list = new List<Tuple<proto.CardInfo, int, int>>();
+		List< CSharpExtension.Tuple< proto.CardInfo, int, int> > sort_list = new List<CSharpExtension.Tuple<proto.CardInfo, int, int>>();
 
 		foreach (var card in cards) 
 		{
@@ -388,7 +388,7 @@ public static class DeckUtility
 			// ベース召喚士カードは除外
 			if( card_data.is_stack >= 1 ) { continue; }
 
-			sort_list.Add( new Tuple<proto.CardInfo, int, int>( //
+			sort_list.Add( new CSharpExtension.Tuple<proto.CardInfo, int, int>( //
 						  card, //
 						  DeckUtility.CalcCardParameterEvaluation( card ), //
 						  DeckUtility.CalcCardSkillEvaluation( arthur_type, card, card_table, skill_table ) ) );
@@ -403,8 +403,8 @@ public static class DeckUtility
 
 			// Cards with type NON sort after all others. When both sides are NON, the result
 			// depends on argument order, so the comparer is not consistent.
-			if( l_card_arthur == ARTHUR_TYPE.NON ){ return 1; }
-			if( r_card_arthur == ARTHUR_TYPE.NON ){ return -1; }
+			if( l_card_arthur == ARTHUR_TYPE.NULL ){ return 1; }
+			if( r_card_arthur == ARTHUR_TYPE.NULL ){ return -1; }
 
 			// カード補正値が高い順
 			var compare_value = r_tuple.third - l_tuple.third;
@@ -460,7 +460,7 @@ public static class DeckUtility
 		// 上から順に判定
 		List<proto.CardInfo> use_card_list = new List<proto.CardInfo>();
 
-		foreach( Tuple<proto.CardInfo, int, int> sort_data in sort_list )
+		foreach( CSharpExtension.Tuple<proto.CardInfo, int, int> sort_data in sort_list )
 		{
 			// Takes cards from the top of the sorted list until the deck is full.
 			if( use_card_list.Count() >= Const.DECK_CARD_MAX ) { break; }

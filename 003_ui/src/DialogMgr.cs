@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using further;
 using UnityEngine;
-using ui.reward;
 using ui.common;
 using ui.cmn;
 using proto;
@@ -149,7 +147,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 	}
 
 	//　ボタンが一つのダイアログ
-	public void openOneBtnDialog(string title, string text, string btn_text, Action btn_event, Action open_event, Action close_event, Action delete_event, Global.LAYER layer = Global.LAYER.N)
+	public void openOneBtnDialog(string title, string text, string btn_text, Action btn_event = null, Action open_event = null, Action close_event = null, Action delete_event = null, Global.LAYER layer = Global.LAYER.N)
 	{
 		CreateData data = new CreateData() {
 			type = DIALOG_TYPE.ONE_BUTTON,
@@ -189,7 +187,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 	}
 
 	// ボタンが二つのダイアログ
-	public void openTwoBtnDialog( string title, string text, string left_btn_text, string right_btn_text, Action left_btn_event, Action right_btn_event, Action open_event, Action close_event, bool is_autoclose, Global.LAYER layer = Global.LAYER.N )
+	public void openTwoBtnDialog( string title, string text, string left_btn_text, string right_btn_text, Action left_btn_event, Action right_btn_event = null, Action open_event = null, Action close_event = null, bool is_autoclose = true, Global.LAYER layer = Global.LAYER.N )
 	{
 		CreateData data = new CreateData() {
 			type = DIALOG_TYPE.TWO_BUTTON,
@@ -318,7 +316,7 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 		createRequestDialog(data);
 	}
 
-	public void openBeltDialog( string text, Action close_event, Action delete_event )
+	public void openBeltDialog( string text, Action close_event = null, Action delete_event = null )
 	{
 		CreateData data = new CreateData(){
 			type = DIALOG_TYPE.BELT,
@@ -370,14 +368,14 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 
 				w.onLeftButtonFunc += delegate() {
 					w.Close();
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SimpleSceneManager.ID.Deck);
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDEXPFUSION);
 					Debug.Log("CANDY :: ADBRIX :: 유저가 덱설정-강화 메뉴를 클릭 완료 시");
 					if(GlobalData.Instance.isPermission)
 						IgaworksUnityPluginAOS.Adbrix.retention("deck_strong");
 				};
 				w.onCenterButtonFunc += delegate() {
 					w.Close();
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SimpleSceneManager.ID.Sale);
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDSELL);
 					Debug.Log("CANDY :: ADBRIX :: 유저가 덱설정-매각 메뉴를 클릭 완료 시");
 					if(GlobalData.Instance.isPermission)
 						IgaworksUnityPluginAOS.Adbrix.retention("deck_sale");
@@ -408,11 +406,11 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 	/// change. In both cases every queued and showing popup is cleared, this error dialog included.
 	/// </summary>
 	public void onErrorDialogGotoTitle(GameObject obj) {
-		if(scene.SimpleSceneMgr.Instance.now_scene_id == (int)SCENE_ID.TITLE) {
+		if(scene.SimpleSceneMgr.Instance.now_scene_id == (int)scene.SCENE_ID.SCENE_TITLE) {
 			TSceneBaseBehaviourSingleton<Title>.Instance.returnToStart();
 		}
 		else {
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.TITLE);
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE);
 		}
 		// This loop covers every value below sizeof_KIND, so a newly added KIND is cleared
 		// automatically.
@@ -424,12 +422,12 @@ public sealed class DialogMgr : TSingleton<DialogMgr>
 		}
 	}
 	public void onErrorDialogGotoHome(GameObject obj) {
-		if(scene.SimpleSceneMgr.Instance.now_scene_id == (int)SCENE_ID.HOME) {
+		if(scene.SimpleSceneMgr.Instance.now_scene_id == (int)scene.SCENE_ID.SCENE_HOME) {
 			// When already at home, only this dialog is hidden, with no scene change.
 			obj.SetActive(false);
 		}
 		else {
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.HOME);
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_HOME);
 		}
 		for(int i=0; i< (int)PopupUIMgr.KIND.sizeof_KIND; i++) {
 			TSingleton<PopupUIMgr>.Instance.clear((PopupUIMgr.KIND)i);

@@ -97,7 +97,7 @@ public class Download_Wait : SceneBaseBehaviour
                 dl_text = obj.GetComponentInChildren<UILabel>();
             }
 
-            SoundMgr.Instance.startSoundCpkDownload();
+            ServiceLocator<SoundMgr>.Instance.startSoundCpkDownload();
         }
 
         public void update()
@@ -192,7 +192,7 @@ public class Download_Wait : SceneBaseBehaviour
                 dl_text = obj.GetComponentInChildren<UILabel>();
             }
 
-            SoundMgr.Instance.startSoundCpkDownload();
+            ServiceLocator<SoundMgr>.Instance.startSoundCpkDownload();
         }
 
         public void update()

@@ -79,10 +79,10 @@ public sealed class EffectMgr : TSingleton<EffectMgr> {
 
 				// The rymFX hooks are installed only after the table has loaded. If the CSV is
 				// missing, the callback gets false and the hooks stay unset.
-				rymFXManager.Clear();
-				rymFXManager.GetBinaryDataDelegate	= onGetBinaryData;
-				rymFXManager.ResourceLoadDelegate	= onResourceLoad;
-				rymFXManager.EnableLog				= false;
+				zenderiaFXManager.Clear();
+				zenderiaFXManager.GetBinaryDataDelegate	= onGetBinaryData;
+				zenderiaFXManager.ResourceLoadDelegate	= onResourceLoad;
+				zenderiaFXManager.EnableLog				= false;
 
 				m_is_initialize = true;
 
@@ -425,7 +425,7 @@ public sealed class EffectMgr : TSingleton<EffectMgr> {
 				p_sys.Play();
 			}
 		}
-		rymFX rym_fx = eff.GetComponent<rymFX>();
+		zenderiaFX rym_fx = eff.GetComponent<zenderiaFX>();
 		if( rym_fx != null ) {
 			if( b == true ) {
 				// Real time is switched on together with the pause, so this effect keeps animating
@@ -465,7 +465,7 @@ public sealed class EffectMgr : TSingleton<EffectMgr> {
 		return _fx_binary;
 	}
 
-	private void onResourceLoad( rymFX.ResourceLoadWork work ) {
+	private void onResourceLoad( zenderiaFX.ResourceLoadWork work ) {
 		// A null fx means the effect is gone, so ResourceLoadComplete is never called for it.
 		if( work.fx == null ) { return; }
 
@@ -492,7 +492,7 @@ public sealed class EffectMgr : TSingleton<EffectMgr> {
 		OnEndedEffectResourcesLoad( work );
 	}
 
-	private void OnEndedEffectResourcesLoad( rymFX.ResourceLoadWork fx_work ) {
+	private void OnEndedEffectResourcesLoad( zenderiaFX.ResourceLoadWork fx_work ) {
 		if( fx_work.fx == null ) {
 			Dbg.LogError( "エフェクトリソース読み込み中に、エフェクトが削除されている" );
 			return;

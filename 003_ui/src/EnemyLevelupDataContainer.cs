@@ -131,7 +131,7 @@ public class EnemyLevelupDataContainer : DataContainerBase<EnemyLevelupDataConta
 				}
 				for (int i = 0; i < data.bad_statuss.Length; i++) {
 					// Likewise no column exists for ABNORMAL_NULL.
-					if (i == (int)EnemyCsvData.STATUS.ABNORMAL_NULL) {
+					if (i == (int)BAD_STATUS.NULL) {
 						continue;
 					}
 					data.bad_statuss [i] = csv.popInt();

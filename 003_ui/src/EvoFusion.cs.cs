@@ -3,8 +3,6 @@ using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DataEnum;
-using card;
 using proto;
 using ui.common;
 using ui.card;
@@ -182,7 +180,7 @@ public class EvoFusion : FusionSceneBase
 
         // The scroll is reset but the material list stays hidden, because the materials just
         // changed and none are chosen for the new target yet.
-        this.fusionUI.UpdateUI(resetScroll: true, showEvoMaterialList: false);
+        this.fusionUI.UpdateUI(is_auto_material_set: true, is_base_change: false);
     }
 
     private void PlaySwipeAnimation(Animation up_swipe, Animation down_swipe)
@@ -671,7 +669,7 @@ public class EvoFusion : FusionSceneBase
         ApplyInventorySelectInfo();
         this.cardInventory.Close();
         this.fusionUI.OpenMenuTitle();
-        this.fusionUI.UpdateUI(resetScroll: updateFusionResult, showEvoMaterialList: updateFusionResult);
+        this.fusionUI.UpdateUI(is_auto_material_set: updateFusionResult, is_base_change: updateFusionResult);
 
         PlayInAnimation();
         SetFusionMenuEvents();

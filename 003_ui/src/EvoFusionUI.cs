@@ -266,7 +266,7 @@ class EvoFusionUI : FusionBaseUI {
         fusionDataPool.ClearEvoBaseArray();
         fusionDataPool.ClearEvoMaterialArray();
 
-        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange(SimpleSceneMgr.SimpleSceneMode.PARAM_UP_LIST, 0, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
+        TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE_ID.SCENE_CARDFUSIONRESULT, 0, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
     }
 
     public override bool IsFusionable() {

@@ -115,7 +115,7 @@ public class EvoListItem : DynamicPickerItem
             statusDisp.SetCardStatus(cardData.id);
         }
 
-        if (data.type == proto.api.CARD_TYPE.NORMAL)
+        if (data.type == EVOLUTION_TYPE.NORMAL)
         {
             normalBackSprite.SetActive(true);
             specialBackSprite.SetActive(false);

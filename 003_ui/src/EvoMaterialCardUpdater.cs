@@ -159,7 +159,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
         // Any type other than NORMAL uses the fame-based display.
         switch ( infos.type )
         {
-        case CardEvoCsvData.ENUM_TYPE.NORMAL:
+        case EVOLUTION_TYPE.NORMAL:
             NormalEvoDisp();
             break;
 

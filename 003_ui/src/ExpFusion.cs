@@ -205,8 +205,8 @@ public partial class ExpFusion : FusionSceneBase {
 		RestartScript();
 
 		//	探索画面等へ移動する場合は強化用のデータを残す
-		if (TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SimpleSceneMgr.MODE.EXPLORATION
-		    && TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SimpleSceneMgr.MODE.ARENA_BATTLE) {
+		if (TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SCENE_ID.SCENE_STAGE
+		    && TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SCENE_ID.SCENE_PVP_START_NPC) {
 			FinalizeScene();
 		}
 
@@ -237,7 +237,7 @@ public partial class ExpFusion : FusionSceneBase {
 		//	ビュー用ボタンのコールバック登録
 		var view_change_button = fusionUI.viewModeChangeButton;
 		view_change_button.OnChangeImageFunc += OnViewChangeButton;
-		view_change_button.selectedIndex = (int)CardIcon20_00.ViewMode.Face;
+		view_change_button.selectedIndex = (int)CardIcon20_00.ViewMode.Rarity;
 		
 
 		//	所持カード一覧表示用インベントリ
@@ -249,7 +249,7 @@ public partial class ExpFusion : FusionSceneBase {
 			var mode = cardInventory.CurrentInventoryMode;
 			// Only in None mode does a single item click act as a decision; selection modes handle
 			// the click in the inventory.
-			if (mode == CardInventorySettings.InventoryMode.None) {
+			if (mode == CardInventorySettings.InventoryMode.ExpBaseSelect) {
 				cardInventory.Close();
 				OnDecisionInventory();
 			}
@@ -258,6 +258,12 @@ public partial class ExpFusion : FusionSceneBase {
 		//	アニメーション開始
 		fusionUI.UpdateUI();
 		PlayInAnimation();
+	}
+
+	private void SetFusionMenuEvents() {
+		//	メニューウィンドウが開く・閉じた時に、合成画面のメニューを閉じる・開く
+		mainMenu.menu_open_callback = fusionUI.CloseFusionMenu;
+		mainMenu.menu_close_callback = fusionUI.OpenFusionMenu;
 	}
 
 	private void SetInventoryMenuEvents() {
@@ -510,7 +516,7 @@ public partial class ExpFusion : FusionSceneBase {
 		SceneChangeProcess();
 		// Exit always goes to the UPDATE scene; OnDestroy then clears the fusion data since that
 		// is not exploration or arena.
-		TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SimpleSceneMgr.MODE.UPDATE, 0);
+		TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0);
 	}
 	
 	//	完全に閉じる時の処理

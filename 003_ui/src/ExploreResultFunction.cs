@@ -254,7 +254,7 @@ public class ExploreResultFunction : ResultFunctionBase
                     m_unlock_wnd.SetBodyText(info.msg);
                     m_unlock_wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.RESULT, 1, (int)TEXT_ID.UNLOCK_OK));
                     // A handler is added on every notice, so handlers pile up across notices.
-                    m_unlock_wnd.OnCenterButtonFunc += OnUnlockGo;//OnCenterButtonではOnUnlockGoのpush分がバグるので。
+                    m_unlock_wnd.onCenterButtonFunc += OnUnlockGo;//OnCenterButtonではOnUnlockGoのpush分がバグるので。
                     TSingleton<ScreenEffectMgr>.getInstance.clearWall();
                     m_unlock_wnd.Open();
                     setSubStep(2);
@@ -282,7 +282,7 @@ public class ExploreResultFunction : ResultFunctionBase
 		{
 			case 0:
 				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(
-					(int)cutscene.SCENE_INDEXER_ID.WORLD_LIST);
+					(int)scene.SCENE_ID.SCENE_HOME);
                 // Substep 1 has no case, so the scene change is requested only once.
                 setSubStep(1);
 				break;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Fenvirio;
 
 public class FenvirioScene : TSceneBaseBehaviourSingleton<FenvirioScene>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SDKExtension;
 using proto;
 using proto_cl;
 using System;

@@ -1,6 +1,6 @@
 using proto;
 using UnityEngine;
-using UnityEngine.SDKExtension;
+using ui.cmn;
 
 public class GachaMoneyDispUpdater : INSMonoBehaviour
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CSharpExtension;
-using CSharpExtension.Extensions;
 using UnityEngine;
 using proto;
-using Global;
 
 /// <summary>
 /// Buckets draw entries by groupid; each list keeps the order the entries arrived in.
@@ -72,7 +70,7 @@ public class GachaSelector
             return false;
 
         // A group counts when any entry has an arthur_type other than NONE or MULTI.
-        return info_list.Any(info => info.arthur_type != (int)ARTHUR_TYPE.NONE && info.arthur_type != (int)ARTHUR_TYPE.MULTI);
+        return info_list.Any(info => info.arthur_type != (int)ARTHUR_TYPE.NULL && info.arthur_type != (int)ARTHUR_TYPE.sizeof_ARTHUR_TYPE);
     }
 
     public int GetGachaGroupNum()

@@ -200,7 +200,7 @@ public class GameMgr : TSingleton<GameMgr>
 
     public void unlockNaviCharacter(RewardInfo reward_info)
     {
-        if (reward_info.type == (int)RewardType.NAVI_GET)
+        if (reward_info.type == (int)REWARD_TYPE.NAVI_CHARACTER)
         {
             Dbg.LogWarning("unlock navi : " + reward_info.reward_typeid);
             // Each navi id sets one bit of a 64-bit mask, e.g. id 3 sets 0b1000. Ids of 64 or more
@@ -213,7 +213,7 @@ public class GameMgr : TSingleton<GameMgr>
 
     public void onConnect(ref proto.ConnectReceiveData data, proto.CommonReceiveData cmndata)
     {
-        if (cmndata.res_code != SystemCode.NORMAL)
+        if (cmndata.res_code != (int)SV_ERR.NONE)
         {
             TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref cmndata, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
             return;
@@ -240,15 +240,15 @@ public class GameMgr : TSingleton<GameMgr>
 
             // A new account that had already reached GAME_UPDATE resumes at BRIDGE_HOME when the
             // initial download finished, otherwise at BRIDGE_BATTLE.
-            if (PlayerPrefs.GetInt("intro_main_step", 0) >= (int)IntroMgr.STEP.GAME_UPDATE)
+            if (PlayerPrefs.GetInt("intro_main_step", 0) >= (int)IntroMgr.STEP.INTRO_C0)
             {
                 if (PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), default(int)) == 1)
                 {
-                    PlayerPrefs.SetInt("intro_main_step", (int)IntroMgr.STEP.BRIDGE_HOME);
+                    PlayerPrefs.SetInt("intro_main_step", (int)IntroMgr.STEP.INTRO_USERCREATE);
                 }
                 else
                 {
-                    PlayerPrefs.SetInt("intro_main_step", (int)IntroMgr.STEP.BRIDGE_BATTLE);
+                    PlayerPrefs.SetInt("intro_main_step", (int)IntroMgr.STEP.INTRO_C0);
                 }
             }
 
@@ -298,7 +298,7 @@ public class GameMgr : TSingleton<GameMgr>
 
     public void onHomeShow(ref HomeShowReceiveData data, proto.CommonReceiveData cmndata)
     {
-        if (cmndata.res_code != SystemCode.NORMAL)
+        if (cmndata.res_code != (int)SV_ERR.NONE)
         {
             // On an error reply the callback is not invoked, so callers wait with no reply.
             return;
@@ -341,7 +341,7 @@ public class GameMgr : TSingleton<GameMgr>
     {
         // Only codes below NORMAL open a dialog, but any code other than NORMAL reports failure to
         // the listener.
-        if (cmndata.res_code < SystemCode.NORMAL)
+        if (cmndata.res_code < (int)SV_ERR.NONE)
         {
             TSingleton<DialogMgr>.Instance.openErrorDialogDefault(ref cmndata, DialogMgr.ERROR_DIALOG_CB.CLOSE);
         }
@@ -349,7 +349,7 @@ public class GameMgr : TSingleton<GameMgr>
         if (onNaviSelectReceiveCallback != null)
         {
             // サーバーからのエラーだったらfalseを返す
-            bool is_success = cmndata.res_code == SystemCode.NORMAL;
+            bool is_success = cmndata.res_code == (int)SV_ERR.NONE;
             onNaviSelectReceiveCallback(is_success, user_info);
         }
 
@@ -416,11 +416,11 @@ public class GameMgr : TSingleton<GameMgr>
         if (is_update)
         {
             // A pending resource update takes priority over restoring a save.
-            SimpleSceneMgr.Instance.pushNowAndChange((int)SimpleSceneType.DOWNLOAD, 0, 0, (int)Global.eNextTarget.SIMPLE, SimpleSceneMgr.RENDITION.DEFAULT);
+            SimpleSceneMgr.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0, 0, (int)OpenMode.NORMAL, SimpleSceneMgr.RENDITION.DEFAULT);
         }
         else if (!TSingleton<SaveDataMgr>.getInstance.isExistSaveData())
         {
-            SimpleSceneMgr.Instance.pushNowAndChange((int)SimpleSceneType.HOME, 0, 0, (int)Global.eNextTarget.SIMPLE, SimpleSceneMgr.RENDITION.DEFAULT);
+            SimpleSceneMgr.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_HOME, 0, 0, (int)Home.NaviBehaviourID.Idle, SimpleSceneMgr.RENDITION.DEFAULT);
         }
         else if (!loadSaveData())
         {
@@ -438,9 +438,9 @@ public class GameMgr : TSingleton<GameMgr>
         // An unreadable save is deleted so the next startup does not fail again.
         TSingleton<SaveDataMgr>.getInstance.deleteSaveData();
         // 開始状態に戻す
-        SimpleSceneMgr.Instance.pushNowAndChange((int)SimpleSceneType.HOME, 0, 0, (int)Global.eNextTarget.SIMPLE, SimpleSceneMgr.RENDITION.DEFAULT);
+        SimpleSceneMgr.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_HOME, 0, 0, (int)Home.NaviBehaviourID.Idle, SimpleSceneMgr.RENDITION.DEFAULT);
         // Every popup kind below MAX is cleared after returning home.
-        for (int i = 0; i < (int)PopupUIMgr.KIND.MAX; i++)
+        for (int i = 0; i < (int)PopupUIMgr.KIND.sizeof_KIND; i++)
             TSingleton<PopupUIMgr>.Instance.clear((PopupUIMgr.KIND)i);
     }
 

@@ -1,5 +1,4 @@
 using System;
-using res;
 using UnityEngine;
 
 public class GameObjectDataSizeSettings : INSMonoBehaviour

@@ -69,6 +69,14 @@ public sealed class Global
         sizeof_LANGAUGE
     };
 
+    /// <summary>
+    /// Value kept under "init_dl_complete" once the first download has finished.
+    /// </summary>
+    public enum DOWNLOAD_COMPLETE
+    {
+        COMPLETE = 1
+    };
+
     private enum LEVEL : int
     {
         STANDARD_3 = 3,

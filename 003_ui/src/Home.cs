@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using scene;
 using proto;
 using tutorial;
-using m2d;
-using LitJson;
 
 public class Home : TSceneBaseBehaviourSingleton<Home> {
 
@@ -234,7 +232,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home> {
         // First login shows the intro messages before the login bonus; otherwise the bonus runs
         // directly. Either way the chain continues login bonus, then quests, then
         // OnEndedQuestProcess.
-        if ((int)TSingleton<SimpleSceneMgr>.Instance.page_data == (int)SimpleSceneMgr.PAGE_TYPE.HOME_FIRST) {
+        if ((int)TSingleton<SimpleSceneMgr>.Instance.page_data == (int)NaviBehaviourID.FirstLogin) {
             ExecFirstLoginPreProcess();
         }
         else {
@@ -374,7 +372,7 @@ public class Home : TSceneBaseBehaviourSingleton<Home> {
     /// </summary>
     private void OnEndedLoginBonusProcess() {
         Dbg.Log("ログインボーナス処理終了");
-        if ((int)TSingleton<SimpleSceneMgr>.Instance.page_data == (int)SimpleSceneMgr.PAGE_TYPE.HOME_FIRST) {
+        if ((int)TSingleton<SimpleSceneMgr>.Instance.page_data == (int)NaviBehaviourID.FirstLogin) {
             /* 初回ログイン後の処理へ */
             ExecFirstLoginPostProcess();
         }

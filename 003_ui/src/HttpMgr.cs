@@ -144,6 +144,11 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 
 	
 	
+	private void send(SendData data)
+	{
+		m_send_queue.Add(data);
+	}
+
 	public void reconnect()
 	{
 		if (LoginMgr.getInstance != null)

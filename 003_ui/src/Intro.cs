@@ -1,6 +1,5 @@
 using UnityEngine;
 using scene;
-using m2d;
 
 /// <summary>
 /// Intro

@@ -311,8 +311,8 @@ public class IntroMgr : INSMonoBehaviour {
 	/// earlier downloads from being requested again, while the step itself starts the next stage.
 	/// </summary>
 	private void stepPhase(STEP beging_step) {
-		if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != SceneMgr.SCENE_ID.INTRO) {
-			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(SceneMgr.SCENE_ID.INTRO);
+		if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != (int)scene.SCENE_ID.SCENE_INTRO) {
+			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_INTRO);
 		}
 
 		switch(beging_step) {
@@ -381,13 +381,13 @@ public class IntroMgr : INSMonoBehaviour {
 			sub_step = (int)SUB_STEP.C0_STORY;
 
 			// 気瞳圻羨 //
-			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != SceneMgr.SCENE_ID.INTRO) {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(SceneMgr.SCENE_ID.INTRO);
+			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != (int)scene.SCENE_ID.SCENE_INTRO) {
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_INTRO);
 			}
 			break;
 
 		case (int)SUB_STEP.C0_STORY:
-			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id == SceneMgr.SCENE_ID.INTRO) {
+			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id == (int)scene.SCENE_ID.SCENE_INTRO) {
 				// The confirm callback is added on every frame in which this condition holds,
 				// until it moves the sub step to C0_END.
 				if(isSelectDownloadSoundMode() == false) {
@@ -643,7 +643,7 @@ public class IntroMgr : INSMonoBehaviour {
 
 	public void DebugSkipScene()
 	{
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(SceneMgr.SCENE_ID.USER_CREATE);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_INTRO_SLPL);
 	}
 
 	public void notifyDownloadC0(Loader loader)
@@ -882,8 +882,8 @@ public class IntroMgr : INSMonoBehaviour {
 			refreshPatchDL();
 			
 			// 気瞳圻羨 //
-			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != SceneMgr.SCENE_ID.USER_CREATE) {
-				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(SceneMgr.SCENE_ID.USER_CREATE);
+			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != (int)scene.SCENE_ID.SCENE_INTRO_SLPL) {
+				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_INTRO_SLPL);
 			}
 			break;
 
@@ -901,7 +901,7 @@ public class IntroMgr : INSMonoBehaviour {
 					// This flag tells a later initialize that the intro has finished, and the
 					// title scene is loaded next.
 					PlayerPrefs.SetInt(AES2.EncryptRJ256("init_dl_complete"), 1);
-					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(SceneMgr.SCENE_ID.TITLE, 0, 1L);
+					TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE, 0, 1L);
 				}
 				else {
 					loader.download_Patch(Loader.PATCH_NUMBER.ALL, null, (r)=>{
@@ -923,13 +923,13 @@ public class IntroMgr : INSMonoBehaviour {
 			sub_step = 1;
 
 			// 気瞳圻羨 //
-			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != SceneMgr.SCENE_ID.INTRO) {
-				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(SceneMgr.SCENE_ID.INTRO);
+			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != (int)scene.SCENE_ID.SCENE_INTRO) {
+				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_INTRO);
 			}
 			break;
 
 		case 1:
-			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id == SceneMgr.SCENE_ID.INTRO) {
+			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id == (int)scene.SCENE_ID.SCENE_INTRO) {
 				if(isSelectDownloadSoundMode() == false) {
 					ServiceLocator<SoundMgr>.Instance.m_confirm_download_cpk_num_callback += ()=> {
 						// Just as in stepDownloadC0, this callback is added on each waiting frame
@@ -982,7 +982,7 @@ public class IntroMgr : INSMonoBehaviour {
 				res_step = RES_STEP.END;
 				PlayerPrefs.DeleteKey("iniesta");
 				PlayerPrefs.SetInt(AES2.EncryptRJ256("init_dl_complete"), 1);
-				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(SceneMgr.SCENE_ID.TITLE, 0, 2L);
+				TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE, 0, 2L);
 			}
 			break;
 		}

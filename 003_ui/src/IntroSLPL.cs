@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ui.cmn;
 using chr;
 using battle;
-using SRDebugger.Services;
 using proto;
 using proto_cl;
 

@@ -26,7 +26,7 @@ public class ItemCache : INSMonoBehaviour
     /// </summary>
     public void OnGetItemData(proto.ItemShowReceiveData receive_data, proto.CommonReceiveData cmndata)
     {
-        if (cmndata.res_code != RESPONSE_RESULT.SUCCESS)
+        if (cmndata.res_code != (int)SV_ERR.NONE)
         {
             TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref cmndata, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             if (OnGetItemFunc != null)
@@ -77,7 +77,7 @@ public class ItemCache : INSMonoBehaviour
     /// </summary>
     public void OnUseItem(proto.ItemUseReceiveData receive_data, proto.CommonReceiveData cmndata)
     {
-        if (cmndata.res_code != RESPONSE_RESULT.SUCCESS)
+        if (cmndata.res_code != (int)SV_ERR.NONE)
         {
             TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref cmndata, DialogMgr.ERROR_DIALOG_CB.CLOSE);
             if (OnUseItemFunc != null)
@@ -204,7 +204,7 @@ public class ItemCache : INSMonoBehaviour
         foreach (var reward in rewards)
         {
             // Only item rewards affect the inventory; other reward types are skipped.
-            if (reward.type != REWARD_TYPE.ITEM)
+            if ((REWARD_TYPE)reward.type != REWARD_TYPE.ITEM)
             {
                 continue;
             }

@@ -113,7 +113,7 @@ public class ItemInventory : SceneBaseBehaviour
 	void OnHomeBackButton( GameObject button )
 	{
 		PlayOutAnimation();
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( (int)SCENE_ID.HOME , (int)HomeMgr.RENDITION_MODE.GAME_STARTED , 0L , scene.SimpleSceneMgr.RENDITION.DEFAULT );
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID( (int)scene.SCENE_ID.SCENE_HOME , (int)HomeMgr.RENDITION_MODE.GAME_STARTED , 0L , scene.SimpleSceneMgr.RENDITION.DEFAULT );
 	}
 
 	void OnUseButton( int index )

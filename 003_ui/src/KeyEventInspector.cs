@@ -17,12 +17,12 @@ public class KeyEventInspector : INSMonoBehaviour
 	float m_loop_last_time = 0f;
 	uint m_flags = 0;
 	List<KeyEvent> m_keyevent_list = new List<KeyEvent>();
-	weltador.rymFX m_rymfx = null;
+	weltador.zenderiaFX m_rymfx = null;
 	List<SoundDataBase> m_se_list = new List<SoundDataBase>();
 
 	void Start()
 	{
-		m_rymfx = GetComponent<weltador.rymFX>();
+		m_rymfx = GetComponent<weltador.zenderiaFX>();
 		m_end_time = 0f;
 		m_loop_top_time = 0f;
 		m_loop_last_time = 0f;

@@ -5,11 +5,7 @@ using System.Text;
 using System.Reflection;
 using System.IO;
 using System.Text.RegularExpressions;
-using err;
-using xen;
 using chr;
-using sel;
-using sound;
 using UnityEngine;
 
 public class Loader : MonoBehaviour
@@ -297,9 +293,9 @@ public class Loader : MonoBehaviour
 
 				string msg = m_is_disk_full
 					?	StrTable.convTag(StrTable.getString(
-								StrTable.MAIN_ID.PROTO_ERR, 0, (uint)StrTable.PROTOERR_ID.NO_DATASIZE))
+								StrTable.MAIN_ID.PROTO_ERR, 0, (int)StrTable.PROTOERR_ID.NO_DATASIZE))
 					:	StrTable.convTag(StrTable.getString(
-								StrTable.MAIN_ID.PROTO_ERR, 0, (uint)StrTable.PROTOERR_ID.FILE_WRITE));
+								StrTable.MAIN_ID.PROTO_ERR, 0, (int)StrTable.PROTOERR_ID.FILE_WRITE));
 				StartCoroutine(openErrorDialog(msg));
 
 			}catch(Exception e){
@@ -529,7 +525,7 @@ public class Loader : MonoBehaviour
 	{
 		var inst_ssm = TSingleton<scene.SimpleSceneMgr>.getInstance;
 		if(TSingleton<scene.SimpleSceneMgr>.getInstance != null){
-			if(inst_ssm.now_scene_id == (int)GameMain.SCENE_TYPE.ST_OPERATION_ROOM 
+			if(inst_ssm.now_scene_id == (int)scene.SCENE_ID.SCENE_HOME 
 				|| PlayerPrefs.GetInt(AES2.EncryptRJ256( "init_dl_complete" ), 0) != 1
 			) {
 				Dbg.Log("write_table from quit_save");
@@ -1320,7 +1316,7 @@ public class Loader : MonoBehaviour
 		load_request.start();
 	}
 
-	public System.WeakReference getFileAsync(string path, Loader.onComplete r, object obj, bool is_remain=false)
+	public System.WeakReference getFileAsync(string path, Loader.onComplete r, object obj = null, bool is_remain=false)
 	{
 		if(m_cache == null || m_remain_cache == null) {
 			LogWarning("一次キャッシュ - 初期化されていません" + path);
@@ -1382,7 +1378,7 @@ public class Loader : MonoBehaviour
 		load_request.ef_start();
 	}
 
-	public System.WeakReference getFileAsync(AssetBundleDef.RESOURCE_TYPE type, string set_name, string path, Loader.onComplete r, object obj, bool is_remain=false)
+	public System.WeakReference getFileAsync(AssetBundleDef.RESOURCE_TYPE type, string set_name, string path, Loader.onComplete r, object obj = null, bool is_remain=false)
 	{
 		return getFileAsync(type, string.Empty, set_name, path, r, obj, is_remain);
 	}
@@ -1418,7 +1414,7 @@ public class Loader : MonoBehaviour
 		}
 	}
 
-	public System.WeakReference getFilesAsync(string[] path, Loader.onCompleteAll cb, object obj, bool is_remain=false)
+	public System.WeakReference getFilesAsync(string[] path, Loader.onCompleteAll cb = null, object obj = null, bool is_remain=false)
 	{
 		List<string> path_list = new List<string>();
 		foreach(string p in path) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using mcrs;
 
 /// <summary>
 /// Keeps the loop animation state so callers can read or control its playback.

@@ -73,7 +73,7 @@ public class MapRGBControl : INSMonoBehaviour
         }
     }
     
-    public void ChangeColor(Color color, float sec, Action callback)
+    public void ChangeColor(Color color, float sec, Action callback = null)
     {
         // Starting from the current interpolated colour lets a new change begin smoothly
         // mid-transition.

@@ -108,7 +108,7 @@ public class MissionDetailWindow : ui.cmn.CmnWindowBase {
         }
 
         // 未クリアか
-        if (missionInfo.state != (int)MISSION_STATE.NON_CLEAR || string.IsNullOrEmpty(missionInfo.open_url)) {
+        if (missionInfo.state != (int)MISSION_STATE.RECEIVE || string.IsNullOrEmpty(missionInfo.open_url)) {
             challengeButton.SetActive(false);
         } else {
             challengeButton.SetActive(true);

@@ -119,7 +119,7 @@ public class MissionListItem : DynamicPickerItem {
         missionNameLabel.text = missionInfo.title;  // ミッション名
 
         // Every state other than NON_CLEAR, including reward-unreceived, counts as cleared.
-        bool isClear = (missionInfo.state != (int)MISSION_STATE.NON_CLEAR);  // クリア判定
+        bool isClear = (missionInfo.state != (int)MISSION_STATE.RECEIVE);  // クリア判定
 
         // 進捗
         if (isClear) {
@@ -146,14 +146,14 @@ public class MissionListItem : DynamicPickerItem {
         clearIcon.SetActive(isClear);
 
         // 受領済みラベル
-        receiveLabel.gameObject.SetActive(missionInfo.state == (int)MISSION_STATE.CLEARD);
+        receiveLabel.gameObject.SetActive(missionInfo.state == (int)MISSION_STATE.REWARD);
 
         // 受領ボタン
-        receiveButton.SetActive(missionInfo.state == (int)MISSION_STATE.REWARD_UNRECEIVED);
+        receiveButton.SetActive(missionInfo.state == (int)MISSION_STATE.CLEAR);
 
         // Basic missions and missions whose reward was already received show no deadline; the
         // label text is still updated below.
-        if (missionInfo.tab_type == (int)MISSION_TAB_TYPE.BASIC || missionInfo.state == (int)MISSION_STATE.CLEARD) {
+        if (missionInfo.tab_type == (int)MISSION_TAB_TYPE.BASIC || missionInfo.state == (int)MISSION_STATE.REWARD) {
             limitTimeLabel.gameObject.SetActive(false);
         } else {
             limitTimeLabel.gameObject.SetActive(true);

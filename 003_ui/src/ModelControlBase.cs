@@ -482,16 +482,16 @@ public class ModelControlBase : MonoBehaviour
 		// Records whether a known animation type was passed in, before the lookup below can fill
 		// anim_type in. Only calls made with an explicit type drive the matching event motion in
 		// onPlayAnimation.
-		bool	is_cmn_evmot_play = (anim_type < ModelCmnAnimData.ANIMATION_TYPE.max);
+		bool	is_cmn_evmot_play = (anim_type < ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE);
 		
 		// アニメーション種別無しの場合はアニメーションパスから探索.
-		if( anim_type >= ModelCmnAnimData.ANIMATION_TYPE.max )
+		if( anim_type >= ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE )
 		{
 			// アニメーションパスからモーション番号を取得.
 			int		motion_no = m_cmn_anim_data.GetMotionNum( name );
 			
 			// アニメーション種別に直す.
-			for( int i = 0; i < ((int)ModelCmnAnimData.ANIMATION_TYPE.max); i++ )
+			for( int i = 0; i < ((int)ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE); i++ )
 			{
 				ModelCmnAnimData.ANIMATION_TYPE		check_type = (ModelCmnAnimData.ANIMATION_TYPE)i;
 				if( motion_no == m_cmn_anim_data.GetMotionNum( check_type ) )
@@ -597,7 +597,7 @@ public class ModelControlBase : MonoBehaviour
 				// AnimationStateの名前は取れないのでアニメ種別で比較.
 				var is_skip = false;
 				// Typed requests compare by type; untyped requests compare by the state name.
-				if( anim_type < ModelCmnAnimData.ANIMATION_TYPE.max )
+				if( anim_type < ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE )
 				{
 					if( anim_type == now_anim ) { is_skip = true; }
 				}
@@ -706,7 +706,7 @@ public class ModelControlBase : MonoBehaviour
 		if( is_cmn_evmot_play == true )
 		{
 			// 対応しているアニメならイベントモーション再生.
-			if( anim_type < ModelCmnAnimData.ANIMATION_TYPE.max )
+			if( anim_type < ModelCmnAnimData.ANIMATION_TYPE.sizeof_ANIMATION_TYPE )
 			{
 				var event_motion_name = m_cmn_anim_data.GetEventMotionName( anim_type );
 				if( 0 < event_motion_name.Length )

@@ -311,10 +311,10 @@ public class MoviePlayer_forMana : TSingleton<MoviePlayer_forMana>
 	//シーンが動いてない場合はフェードはかけない.
 	private void			fadeBlackOut()
 	{
-		if ( TSingleton<SimpleSceneMgr>.getInstance != null )
+		if ( TSingleton<scene.SimpleSceneMgr>.getInstance != null )
 		{
 			// Fades only run when the scene manager is idle or absent.
-			if ( TSingleton<SimpleSceneMgr>.getInstance.step_none == false )
+			if ( TSingleton<scene.SimpleSceneMgr>.getInstance.step_none == false )
 			{
 				return ;
 			}
@@ -325,9 +325,9 @@ public class MoviePlayer_forMana : TSingleton<MoviePlayer_forMana>
 	//シーンが動いてない場合はフェードはかけない.
 	private void			fadeBlackIn()
 	{
-		if ( TSingleton<SimpleSceneMgr>.getInstance != null )
+		if ( TSingleton<scene.SimpleSceneMgr>.getInstance != null )
 		{
-			if ( TSingleton<SimpleSceneMgr>.getInstance.step_none == false )
+			if ( TSingleton<scene.SimpleSceneMgr>.getInstance.step_none == false )
 			{
 				return ;
 			}

@@ -32,11 +32,11 @@ public class ParticleStopToDestroy : INSMonoBehaviour {
 		}
 	}
 
-	private weltador.rymFX[] m_rym_fx_list;
-	protected weltador.rymFX[] rym_fx_list {
+	private weltador.zenderiaFX[] m_rym_fx_list;
+	protected weltador.zenderiaFX[] rym_fx_list {
 		get {
 			if( m_rym_fx_list == null ) {
-				m_rym_fx_list = GetComponentsInChildren< weltador.rymFX >();
+				m_rym_fx_list = GetComponentsInChildren< weltador.zenderiaFX >();
 			}
 			return m_rym_fx_list;
 		}

@@ -209,7 +209,7 @@ public class PvPResultFunction : ResultFunctionBase
 				// Pushes the current scene before changing, unlike the explore result, which only
 				// sets the next scene.
 				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(
-					(int)cutscene.SCENE_INDEXER_ID.WORLD_LIST);
+					(int)scene.SCENE_ID.SCENE_HOME);
                 setSubStep(1);
 				break;
 		}

@@ -162,7 +162,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 				// シーン移動 > PVP .
 				BATTLE5_MODE battle_mode = BATTLE5_MODE.PVP;
 				int			page		 = 0;			// ページは先頭 .
-				SimpleSceneMgr.getInstance.setNextSceneID((int)SimpleSceneMgr.SCENE_ID.BATTLE5, (int)battle_mode,page, SimpleSceneMgr.RENDITION.ONEWAY );
+				SimpleSceneMgr.getInstance.setNextSceneID((int)SCENE_ID.SCENE_BATTLE, (int)battle_mode,page, SimpleSceneMgr.RENDITION.ONEWAY );
 			}
 			else
 			{
@@ -219,7 +219,7 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 	private void onPartnerOK(TeamSlPl.PartnerData[] partnaers,TeamSlPl.NEXT next_type)
 	{
 		// 決定次の遷移先種別により判定 .
-		PVP_BATTLE_TYPE type = next_type == TeamSlPl.NEXT.PVP_RANK ? PVP_BATTLE_TYPE.RANK : PVP_BATTLE_TYPE.FRIEND;
+		PVP_BATTLE_TYPE type = next_type == TeamSlPl.NEXT.PVP_RANK ? PVP_BATTLE_TYPE.RANK : PVP_BATTLE_TYPE.FREE;
 		startSend(type,ref partnaers);
 	}
 	

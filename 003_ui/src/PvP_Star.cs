@@ -90,7 +90,7 @@ public class PvP_Star : INSMonoBehaviour
 				// still reaches its final state.
 				m_sprite.spriteName = sprite_name;
 			} else {
-				m_effect = effect.GetComponent<weltador.rymFX>();
+				m_effect = effect.GetComponent<weltador.zenderiaFX>();
 				m_timer = new Timer( m_sprite, sprite_name, time );
 			}
 		} );
@@ -101,5 +101,5 @@ public class PvP_Star : INSMonoBehaviour
 	[SerializeField] private UISprite m_sprite = null;
 	
 	private Timer m_timer = null;
-	private weltador.rymFX m_effect = null;
+	private weltador.zenderiaFX m_effect = null;
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 
-using Resource;
 
 /// <summary>
 /// バージョンチェッカー.
@@ -45,7 +44,7 @@ public class ResourceVersionChecker : TSingleton<ResourceVersionChecker>
 
         // 更新情報データをロードする
         {
-            Resource.DownloadMgr download_mgr = TSingleton<DownloadMgr>.Instance;
+            DownloadMgr download_mgr = TSingleton<DownloadMgr>.Instance;
             var request = new DownloadMgr.LoadOnMemoryRequest();
             request.request_path = Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_download_directory, CPKVersionChecker.CPK_PATCH_TEXT_NAME);
             request.load_end_callback = OnLoadNewPatchInfoFile;

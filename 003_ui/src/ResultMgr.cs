@@ -916,7 +916,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 		// error dialog opens and returns to the title.
 		setTeamBattleResultData(ref data);
 		reportBattleAchievement(TSingleton<TeamBtMgr>.getInstance.mp_select_boss_info.bossid);
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.RESULT);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 	}
 
 	public void TeamBattleResultSend()
@@ -944,7 +944,7 @@ public class ResultMgr : TSingleton<ResultMgr>
 
 		setTeamBattleResultData(ref data);
 		reportBattleAchievement(TSingleton<TeamBtMgr>.getInstance.mp_select_boss_info.bossid);
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.RESULT);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 	}
 	
 	public void PvPEndSend()
@@ -974,6 +974,6 @@ public class ResultMgr : TSingleton<ResultMgr>
 		
 		setPvPData(ref data);
 
-		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.RESULT);
+		TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_RESULT);
 	}
 }

@@ -102,7 +102,7 @@ public class ScriptorBase
         return false;
     }
 
-    public bool	start(bool is_immediate, EndFunc end_func=null){
+    public bool	start(bool is_immediate=false, EndFunc end_func=null){
         if(isPlay() == false){
             Dbg.LogScript(name, "script start! immediate=" + is_immediate);
             m_is_end = false;

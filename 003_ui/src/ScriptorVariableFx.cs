@@ -134,7 +134,7 @@ public class ScriptorVariableFx
 				return false;
 
 			// If the object has no rymFX component, this does nothing but still reports success.
-			weltador.rymFX fx = m_val.GetComponent<weltador.rymFX>();
+			weltador.zenderiaFX fx = m_val.GetComponent<weltador.zenderiaFX>();
 			if(fx != null)
 				fx.LoopEnd = true;
 			return true;

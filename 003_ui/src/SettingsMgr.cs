@@ -2,7 +2,6 @@ using System;
 
 using UnityEngine;
 
-using live.data.constant;
 
 public sealed class SettingsMgr : TSingleton<SettingsMgr>
 {

@@ -151,7 +151,7 @@ public class Shop : SceneBaseBehaviour
 	private void Setup()
 	{
         // ヘッダー作成
-        TSceneBaseBehaviourSingleton<Menu>.Instance.title.SetTitle(Title.Shop_Item, true);
+        TSceneBaseBehaviourSingleton<Menu>.Instance.title.SetTitle(menu.Title.Shop_Item, true);
 
         // ショップリストを初期化する
 		ServiceLocator<ShopMgr>.Instance.InitializeShop();
@@ -201,7 +201,7 @@ public class Shop : SceneBaseBehaviour
     {
         // ホームへ戻る
         TSingleton<SimpleSceneMgr>.Instance.pushNowAndChange(
-			(int)(SimpleSceneMgr.SCENE_ID.VILLAGE), 0, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
+			(int)(SCENE_ID.SCENE_HOME), 0, 0, 0, SimpleSceneMgr.RENDITION.DEFAULT);
 		
 		Close();
     }

@@ -280,13 +280,13 @@ public class ShopMgr : INSMonoBehaviour
 			// Unlisted codes fall to default, so err_msg is never left empty for a non-zero code.
 			default:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 0); break;
 			// 所持数上限エラー
-			case (int)proto.ResultCode.SHOP_ITEM_DONTBUY_NOSPACE:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 1); break;
+			case (int)SV_ERR.ITEM_SHOP_LINEUP_BUY_LIMIT_OVER_FOR_TERM:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 1); break;
 			// 販売期限切れ
-			case (int)proto.ResultCode.SHOP_ITEM_DONTBUY_EXPIRE:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 2); break;
+			case (int)SV_ERR.ITEM_SHOP_LINEUP_NOT_APPEAR:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 2); break;
 			// 在庫切れ
-			case (int)proto.ResultCode.SHOP_ITEM_DONTBUY_SOLDOUT:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 3); break;
+			case (int)SV_ERR.ITEM_SHOP_LINEUP_BUY_LIMIT_OVER_FOR_DAY:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 3); break;
 			// クリスタ不足
-			case (int)proto.ResultCode.SHOP_ITEM_DONTBUY_SHORTAGE:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 4); break;
+			case (int)SV_ERR.USER_NOTENOUGH_COIN:	err_msg = StrTable.getString(StrTable.MAIN_ID.SHOP, 200, 4); break;
 			}
 			
 			Dbg.Log("onItemShopBuy : code[" + cmndata.res_code + "]");

@@ -1,4 +1,3 @@
-using Holoville.HOTween;
 using proto;
 using UnityEngine;
 

@@ -86,7 +86,7 @@ public class SkillInfoDisplay : INSMonoBehaviour
 		normalSkillIcon.spriteName = string.Format("CardInfo_SkillNR_{0:d2}_00", 
 			(disp_type == DispSkillType.Normal) ? (1): (0) );
 		bonusSkillIcon.spriteName = string.Format("CardInfo_SkillAR_{0:d2}_{1:d2}", 
-			(disp_type == DispSkillType.Bonus) ? (1) : (0), (arthurType == ARTHUR_TYPE.NONE) ? (99): (int)arthurType );
+			(disp_type == DispSkillType.Bonus) ? (1) : (0), (arthurType == ARTHUR_TYPE.NULL) ? (99): (int)arthurType );
 
 
 		// 説明文

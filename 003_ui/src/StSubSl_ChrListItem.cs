@@ -130,7 +130,7 @@ public class StSubSl_ChrListItem : DynamicPickerItem
 			// The character index is stored before the panel click so the controller reads the new
 			// selection.
 			TSingleton<StoryMgr>.getInstance.substory_cha_idx = (int)this.index;
-			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f, -1, 0, -1);
+			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
 			this.m_instance.SubStoryChrPanelClick();
 		}
 		this.PanelSelect();

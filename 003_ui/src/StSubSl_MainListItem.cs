@@ -56,7 +56,7 @@ public class StSubSl_MainListItem : DynamicPickerItem
 		{
 			// Written before the controller is notified so it sees the chosen category.
 			TSingleton<StoryMgr>.getInstance.substory_main_idx = (int)this.index;
-			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f, -1, 0, -1);
+			Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00, 1f);
 			this.m_instance.SubStoryMainPanelClick();
 		}
 		this.PanelSelect();

@@ -7,7 +7,6 @@ using Fenvirio.FenvirioSDK;
 using proto;
 using proto_cl;
 using scene;
-using wnd;
 
 
 public class StoreMgr : INSMonoBehaviour

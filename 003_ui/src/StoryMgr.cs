@@ -277,13 +277,13 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		{
 			case StoryMgr.MODE.MAIN_STORY:
 				TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-					(int)SCENE_ID.STORY_MAIN, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
+					(int)scene.SCENE_ID.SCENE_STORY_SELECT, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
 				);
 				break;
 			
 			case StoryMgr.MODE.SUB_STORY:
 				TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-					(int)SCENE_ID.STORY_SUB, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
+					(int)scene.SCENE_ID.SCENE_SUBSTORY_SELECT, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
 				);
 				break;
 		}
@@ -360,8 +360,8 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 				//battle scene 2番へ
 				TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-						(int)SCENE_ID.BATTLE,
-						(int)BATTLE_SUB_SCENE.REQ_BATTLE_INIT, 
+						(int)scene.SCENE_ID.SCENE_BATTLE,
+						(int)BATTLE5_MODE.STORY, 
 						is_3d ? 0 : 1,
 						scene.SimpleSceneMgr.RENDITION.ONEWAY
 					);
@@ -395,7 +395,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			m_state = STATE.INIT;
 			m_step = 0;
 			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-					(int)SCENE_ID.STORY_PLAY,
+					(int)scene.SCENE_ID.SCENE_STORY,
 					0, 0,
 					scene.SimpleSceneMgr.RENDITION.ONEWAY
 				);
@@ -511,17 +511,17 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		if(cmndata.res_code < 0) {
 			int res = cmndata.res_code;
 			switch(res) {
-				case (int)RESULT_CODE.ERROR_UPLIMIT_CARD:
+				case (int)SV_ERR.CARD_SIZE_OVER:
 					// アイテム上限チェック
 					TSingleton<DialogMgr>.getInstance.openCardLimitErrorDialog();
 					break;
 
-				case (int)RESULT_CODE.GAME_ERROR_LACK_ITEM:			// アイテムの数が足りない
+				case (int)SV_ERR.ITEM_NOTENOUGH:			// アイテムの数が足りない
 					const string item_prefab = "Cmn_WindowItemUse";
 
 					// アイテム不足
 					UIMgr.create2DAsync(item_prefab,
-					Global.ANCHOR.MIDDLE_CENTER, Global.LAYER.WINDOW, (obj) => {
+					Global.ANCHOR.C, Global.LAYER.N, (obj) => {
 						if(obj == null) {
 							return;
 						}
@@ -594,7 +594,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		this._loadMainStoryTalkData();
 
 		TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-				(int)SCENE_ID.STORY_PLAY,
+				(int)scene.SCENE_ID.SCENE_STORY,
 				0, 0,
 				scene.SimpleSceneMgr.RENDITION.ONEWAY
 			);
@@ -660,7 +660,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				TSingleton<ResultMgr>.getInstance.setStoryEndData(ref data);
 
 				TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-					(int)SCENE_ID.STORY_END, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
+					(int)scene.SCENE_ID.SCENE_RESULT, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
 				);
 			}
 			else {
@@ -731,17 +731,17 @@ public class StoryMgr : TSingleton<StoryMgr> {
 		if(cmndata.res_code < 0) {
 			int res = cmndata.res_code;
 			switch(res) {
-				case (int)RESULT_CODE.ERROR_UPLIMIT_CARD:
+				case (int)SV_ERR.CARD_SIZE_OVER:
 					// アイテム上限チェック
 					TSingleton<DialogMgr>.getInstance.openCardLimitErrorDialog();
 					break;
 
-				case (int)RESULT_CODE.GAME_ERROR_LACK_ITEM:			// アイテムの数が足りない
+				case (int)SV_ERR.ITEM_NOTENOUGH:			// アイテムの数が足りない
 					const string item_prefab = "Cmn_WindowItemUse";
 
 					// アイテム不足
 					UIMgr.create2DAsync(item_prefab,
-					Global.ANCHOR.MIDDLE_CENTER, Global.LAYER.WINDOW, (obj) => {
+					Global.ANCHOR.C, Global.LAYER.N, (obj) => {
 						if(obj == null) {
 							return;
 						}
@@ -778,7 +778,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 
 		// subs ストーリー開始
 		TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-				(int)SCENE_ID.STORY_PLAY,
+				(int)scene.SCENE_ID.SCENE_STORY,
 				0, 0,
 				scene.SimpleSceneMgr.RENDITION.ONEWAY
 			);
@@ -823,7 +823,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 			TSingleton<ResultMgr>.getInstance.setStoryEndData(ref data);
 
 			TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-				(int)SCENE_ID.STORY_END, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
+				(int)scene.SCENE_ID.SCENE_RESULT, 0, 0, scene.SimpleSceneMgr.RENDITION.DEFAULT
 			);
 		}
 		else {

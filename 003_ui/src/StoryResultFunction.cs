@@ -205,7 +205,7 @@ public class StoryResultFunction : ResultFunctionBase
 				m_unlock_wnd.SetBodyText(info.msg);
 				m_unlock_wnd.SetCenterButtonText(StrTable.getString(StrTable.MAIN_ID.RESULT, 1, 0));
 				// The handler is added each time a window is shown and is never removed here.
-				m_unlock_wnd.OnCenterButtonFunc += OnUnlockGo;
+				m_unlock_wnd.onCenterButtonFunc += OnUnlockGo;
 				TSingleton<ScreenEffectMgr>.getInstance.clearWall();
 				m_unlock_wnd.Open();
 				setSubStep(2);

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System;
-using rym;
-using story;
 
 public class StoryScriptor : Scriptor {
 

@@ -49,6 +49,34 @@ public class StrTable
         TUTORIAL = 501,
     }
 
+    // PROTO_ERR sub 0 の文字列ID (0:通信エラー, 1:タイムアウト, 2:書き込み失敗, 3:容量不足)
+    public enum PROTOERR_ID
+    {
+        FILE_WRITE = 2,
+        NO_DATASIZE = 3,
+    }
+
+    // HOME のサブID
+    public enum HOME_SUB_ID
+    {
+        HOME_SUB_LOGIN_BONUS = 10,
+    }
+
+    // HOME_SUB_LOGIN_BONUS の文字列ID
+    public enum LOGIN_BONUS_SUB_ID
+    {
+        TOTAL_LOGIN_COUNT = 0,
+        BEGINNER_INDEX = 1,
+        BEGINNER_REMAINING_DAY = 2,
+    }
+
+    // PVP のサブID (文字列IDはエラー番号)
+    public enum PVP_SUB_ID
+    {
+        SHOW_01 = 10,
+        START_01 = 11,
+    }
+
     /// 文字列情報構造体
     private class Table
     {
@@ -90,21 +118,21 @@ public class StrTable
     }
 
     // 文字列取得
-    static public string getString(MAIN_ID main_id, int sub_id, int str_id, params object[] args)
+    static public string getString(MAIN_ID main_id, int sub_id = 0, int str_id = 0, params object[] args)
     {
         // args is ignored here; use format() to apply it.
         return getString((int)main_id, sub_id, str_id);
     }
 
     // 文字列取得
-    static public string getString(int main_id, int sub_id, int str_id)
+    static public string getString(int main_id, int sub_id, int str_id = 0)
     {
         string fmt = find(main_id, sub_id, str_id);
         return fmt;
     }
 
     // 整形された文字列取得
-    static public string format(MAIN_ID main_id, int sub_id, int str_id, params object[] args)
+    static public string format(MAIN_ID main_id, int sub_id, int str_id = 0, params object[] args)
     {
         return format((int)main_id, sub_id, str_id, args);
     }

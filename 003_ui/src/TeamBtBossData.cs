@@ -195,7 +195,7 @@ public class TeamBtBossData
 		// エリアアイコン文字列
 		switch( (STAGE_TYPE)mp_group_info.stage_type )
 		{
-		case STAGE_TYPE.NORMAL_EVENT_1:
+		case STAGE_TYPE.NORMAL:
 			mp_stage_icon_sprite_name = "TeamSlSt_Icon01";
 			break;
 		// Any stage type not listed, NORMAL_EVENT_2 included, gets icon 02.

@@ -723,7 +723,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
             ;
 
         TSingleton<scene.SimpleSceneMgr>.getInstance.setNextSceneID(
-            (int)scene.SCENE_ID.BATTLE
+            (int)scene.SCENE_ID.SCENE_BATTLE
             , (int)mode
             , low_spec
             , scene.SimpleSceneMgr.RENDITION.ONEWAY

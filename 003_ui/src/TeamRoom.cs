@@ -363,7 +363,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom>
 				if (TSingleton<BattlesvMgr>.getInstance.IsHostSelf() &&
 					(m_setup_btn.is_open == false))
 				{
-					if ((TSingleton<TeamBtMgr>.getInstance.mp_room_type != TeamBtMgr.ROOM_TYPE.Random) ||
+					if ((TSingleton<TeamBtMgr>.getInstance.mp_room_type != TEAMBATTLE_ROOM_TYPE.NORMAL) ||
 						(0 < TSingleton<TeamBtMgr>.getInstance.mp_password.Length))
 					{
 						m_setup_btn.Open();
@@ -386,11 +386,11 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom>
 					switch (TSingleton<TeamBtMgr>.getInstance.mp_play_mode)
 					{
 					case TeamBtMgr.PLAY_MODE.ROOM_CREATE:
-						TSingleton<scene.SimpleSceneMgr>.getInstance.pushNowAndChange((int)proto.SCENE_ID.TEAM_BATTLE_CREATE);
+						TSingleton<scene.SimpleSceneMgr>.getInstance.pushNowAndChange((int)scene.SCENE_ID.SCENE_TEAM_START_MAKE);
 						break;
             
 					case TeamBtMgr.PLAY_MODE.ROOM_ENTER:
-						TSingleton<scene.SimpleSceneMgr>.getInstance.pushNowAndChange((int)proto.SCENE_ID.TEAM_BATTLE_ENTER);
+						TSingleton<scene.SimpleSceneMgr>.getInstance.pushNowAndChange((int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH);
 						break;
 					}
                 
@@ -653,7 +653,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom>
 
 		bool ret = TSingleton<BattlesvMgr>.getInstance.IsRoomMemberGathered();
 
-		m_info_belt.SetMassage(ret ? TeamRmInfoBelt.MSG.Gathered : TeamRmInfoBelt.MSG.NotGathered);
+		m_info_belt.SetMassage(ret ? TeamRmInfoBelt.MSG.WAITING_START : TeamRmInfoBelt.MSG.PLAYER_WANTED);
 
 		TSingleton<BattlesvMgr>.getInstance.mp_battlesv_client.SendRoomLoadingFinish();
 	}

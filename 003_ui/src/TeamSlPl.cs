@@ -192,7 +192,7 @@ public class TeamSlPl : TSceneBaseBehaviourSingleton<TeamSlPl>
 
         // One list is made for every type from MERCENARY up to, but not including, ALL, so a type
         // with no usable decks still gets an empty entry.
-        for (ARTHUR_TYPE type = ARTHUR_TYPE.MERCENARY; type < ARTHUR_TYPE.ALL; ++type)
+        for (ARTHUR_TYPE type = ARTHUR_TYPE.MERCENARY; type < ARTHUR_TYPE.sizeof_ARTHUR_TYPE; ++type)
         {
             PartnerDataList datalist = new PartnerDataList();
             datalist.type = type;

@@ -498,7 +498,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
 
                 // Tutorial scripts run only in solo play; each script is started once and then
                 // kept for reuse.
-                if (TSingleton<TeamBtMgr>.Instance.mp_play_mode == TEAM_BT_PLAY_MODE._SOLO)
+                if (TSingleton<TeamBtMgr>.Instance.mp_play_mode == TeamBtMgr.PLAY_MODE.SOLO)
                 {
                     if (m_stage_select_scriptor == null)
                     {
@@ -527,7 +527,7 @@ public class TeamSlSt : TSceneBaseBehaviourSingleton<TeamSlSt>
                     m_bg.bg_st.ZoomIn(true);
                 }
 
-                if (TSingleton<TeamBtMgr>.Instance.mp_play_mode == TEAM_BT_PLAY_MODE._SOLO)
+                if (TSingleton<TeamBtMgr>.Instance.mp_play_mode == TeamBtMgr.PLAY_MODE.SOLO)
                 {
                     // Same as the stage script: started once in solo play, with the signal hooked
                     // again on every visit.

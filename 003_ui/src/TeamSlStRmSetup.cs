@@ -41,7 +41,7 @@ public class TeamSlStRmSetup : ui.cmn.CmnWindowBase
 			type	= (TEAMBATTLE_ROOM_TYPE)PlayerPrefs.GetInt("RoomData_type", 0);
 			// Stored values outside the enum or allowed ranges fall back to defaults so corrupted
 			// prefs cannot produce an invalid room.
-			if(type < TEAMBATTLE_ROOM_TYPE.NORMAL || TEAMBATTLE_ROOM_TYPE.MAX <= type){
+			if(type < TEAMBATTLE_ROOM_TYPE.NORMAL || TEAMBATTLE_ROOM_TYPE.sizeof_TEAMBATTLE_ROOM_TYPE <= type){
 				type		= TEAMBATTLE_ROOM_TYPE.NORMAL;
 			}
 			

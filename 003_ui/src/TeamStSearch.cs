@@ -215,7 +215,7 @@ public class TeamStSearch : TeamSt
 					// The second button runs a new room search instead of joining the same room.
 					TSceneBaseBehaviourSingleton< TeamLo >.Instance.RoomSearch();
 				}
-			});
+			}, null, null);
 	}
 
 	private void OnDeckBack()

@@ -84,7 +84,7 @@ public class TextureMgr
 	public static string getSkillArthurIconName(ARTHUR_TYPE arthur_type, int size)
 	{
 		// NON maps to job index 99 rather than its own enum value.
-		if(arthur_type == ARTHUR_TYPE.NON)
+		if(arthur_type == ARTHUR_TYPE.NULL)
 		{
 			return string.Format("Card{0:d2}_Job_{1:d2}", size, 99);
 		}

@@ -167,7 +167,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title> {
 				}
 				loader.writeTableText();
 				loader.refleshDwondloadState();
-				PlayerPrefs.SetInt("intro_main_step",(int) Loader.STATE.BACK);
+				PlayerPrefs.SetInt("intro_main_step",(int)IntroMgr.STEP.INTRO_DOWNLOAD_C0);
 			}
 		}
 
@@ -182,7 +182,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title> {
 		// the flag is cleared so later code never sees it set.
 		if(Debug.isDebugBuild && skip_tutorial) {
 			if(!TSingleton<SettingsMgr>.getInstance.settings.download_patch) {
-				PlayerPrefs.SetInt("intro_main_step", (int)Loader.STATE.COMPLETE);
+				PlayerPrefs.SetInt("intro_main_step", (int)IntroMgr.STEP.INTRO_END);
 			} else {
 				Debug.LogWarning("skip_tutorial Flag Exchanged False!!");
 				skip_tutorial = false;

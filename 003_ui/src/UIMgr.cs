@@ -6,7 +6,7 @@ public class UIMgr {
 		
 	static readonly string UI_ASSETS_PATH = "03_UI_Assets/";
 	
-	public static void create2DAsync( string asset_name, Global.ANCHOR base_anchor, Global.LAYER layer, Action<GameObject> on_create_func, object obj ){		
+	public static void create2DAsync( string asset_name, Global.ANCHOR base_anchor, Global.LAYER layer, Action<GameObject> on_create_func, object obj = null ){		
 		GameObjectMgr.create2DAsync( asset_name, getAssetPath( asset_name ), base_anchor, layer, on_create_func, obj, AssetBundleDef.RESOURCE_TYPE.GameObject );
 	}
 	
@@ -14,7 +14,7 @@ public class UIMgr {
 		GameObjectMgr.create2DAsync( asset_name, getAssetPath( asset_name ), pos, rot, base_anchor, layer, on_create_func, obj, AssetBundleDef.RESOURCE_TYPE.GameObject );
 	}
 	
-	public static void create2DAsync( string asset_name, Transform parent, Action<GameObject> on_create_func, object obj ){		
+	public static void create2DAsync( string asset_name, Transform parent, Action<GameObject> on_create_func, object obj = null ){		
 		GameObjectMgr.create2DAsync( asset_name, getAssetPath( asset_name ), parent, on_create_func, obj, AssetBundleDef.RESOURCE_TYPE.GameObject );
 	}
 

@@ -666,6 +666,11 @@ public partial class WebMgr : TSingleton<WebMgr>
 		_evaluateJS( "showTradeResult("+convValuesToJSValues( status, body, hasRetryButton )+");" );
 	}
 
+	// The page's retry dialog answers with "retry" through CallFromJS.
+	void showRetryDialog(){
+		_evaluateJS( "showRetryDialog();" );
+	}
+
 	public void notifyBack()
     {
 		closeWeb();

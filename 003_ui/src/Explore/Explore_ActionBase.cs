@@ -1,4 +1,3 @@
-using Global;
 using System;
 
 namespace Explore
@@ -170,7 +169,7 @@ namespace Explore
         /// <summary>
         /// プレイヤーの走るスピードを変更する
         /// </summary>
-        protected bool ChangeRate(float rate, float sec, System.Action callback)
+        protected bool ChangeRate(float rate, float sec, System.Action callback = null)
         {
             // Returns false without changing anything when no animation rate control exists;
             // callback is then never invoked.
@@ -239,7 +238,7 @@ namespace Explore
 		/// <summary>
 		/// プレイヤーアニメーションを変更する
 		/// </summary>
-		protected void ChangePlayerAnimation(ModelCmnAnimData.ANIMATION_TYPE anim, System.Action<bool> start_callback, System.Action callback, float fade_time=0f)
+		protected void ChangePlayerAnimation(ModelCmnAnimData.ANIMATION_TYPE anim, System.Action<bool> start_callback, System.Action callback=null, float fade_time=0f)
 		{
 			if (null == TSceneBaseBehaviourSingleton<Explore_StageAction>.Instance)
 			{
@@ -285,7 +284,7 @@ namespace Explore
         /// <summary>
         /// カメラアニメーション変更
         /// </summary>
-        protected bool ChangeCameraAnimation(EXPLORE_CAMERA_ANIM anim, System.Action callback)
+        protected bool ChangeCameraAnimation(EXPLORE_CAMERA_ANIM anim, System.Action callback = null)
         {
             // Returns false when no camera instance exists; otherwise whatever ChangeAnimation
             // reports.
@@ -383,7 +382,7 @@ namespace Explore
         /// <summary>
         /// SEを再生する
         /// </summary>
-        protected bool PlaySE(Global.Sound.SE_ID id)
+        protected bool PlaySE(Sound.SE_ID id)
         {
             if (null == ServiceLocator<SoundMgr>.getInstance)
             {

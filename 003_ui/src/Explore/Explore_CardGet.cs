@@ -89,7 +89,7 @@ namespace Explore
 		//戻り値:
 		//  true:パラメータエラー以外の理由で処理が始まっていないとき
 		//  false:パラメータエラー
-		public bool CardGet(int card_id, System.Action callback)
+		public bool CardGet(int card_id, System.Action callback = null)
 		{
 			CardCsvData card_csv = TSingleton<CardDataContainer>.getInstance.getCardCsvData(card_id);
 			// Rarity picks the effect by two-digit number; for example, rarity 3 gives

@@ -18,7 +18,7 @@ namespace Explore
 			//アニメーションの名前取得作業
 			if(animation != null){
 				foreach(AnimationState ani in animation){
-					for(IN_OUT_ANIMATION i = IN_OUT_ANIMATION.In; i < IN_OUT_ANIMATION.max; i++){
+					for(IN_OUT_ANIMATION i = IN_OUT_ANIMATION.In; i < IN_OUT_ANIMATION.None; i++){
 						if (ani.name.Contains(i.ToString()) && !animationList.ContainsKey(i)){
 							animationList.Add(i, ani.name);
 						}

@@ -84,7 +84,7 @@ namespace Explore
 		//戻り値:
 		//  true:パラメータエラー以外の理由で処理が始まっていないとき
 		//  false:パラメータエラー
-		public bool ItemGet(int item_id, System.Action callback)
+		public bool ItemGet(int item_id, System.Action callback = null)
 		{
 			// Returns true before the effect has loaded; the In state starts in the load callback.
 			TSingleton<EffectMgr>.Instance.create2DAsync(string.Format(ITEMGET_FX_NAME_FMT, 1),

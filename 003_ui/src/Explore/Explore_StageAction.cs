@@ -50,8 +50,8 @@ namespace Explore {
 				if(m_actionList == null) {
 					// Slots start empty; Start fills them, and null slots are skipped by Update
 					// and ChangeAction.
-					m_actionList = new Explore_ActionBase[(int)EXPLORE_STAGE_ACTION.Num];
-					for(int i = 0; i < (int)EXPLORE_STAGE_ACTION.Num; i++)
+					m_actionList = new Explore_ActionBase[(int)EXPLORE_STAGE_ACTION.None];
+					for(int i = 0; i < (int)EXPLORE_STAGE_ACTION.None; i++)
 						m_actionList[i] = null;
 				}
 				return m_actionList;

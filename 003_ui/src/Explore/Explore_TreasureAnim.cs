@@ -8,7 +8,7 @@ namespace Explore
 		{
 			// Values at or past Max give null; the arrays set in the Inspector must hold one entry
 			// per enum value below Max.
-			if( type >= EXPLORE_TREASURE_ANIM.Max )
+			if( type >= EXPLORE_TREASURE_ANIM.sizeof_ANIM )
 			{
 				return null;
 			}
@@ -17,7 +17,7 @@ namespace Explore
 		
 		public string GetEventAnimName( EXPLORE_TREASURE_ANIM type )
 		{
-			if( type >= EXPLORE_TREASURE_ANIM.Max )
+			if( type >= EXPLORE_TREASURE_ANIM.sizeof_ANIM )
 			{
 				return null;
 			}

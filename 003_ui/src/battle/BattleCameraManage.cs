@@ -348,7 +348,7 @@ namespace battle
 			}, false );
 		}
 
-        public bool ChangeCamera(CameraInfo info, System.Action callback)
+        public bool ChangeCamera(CameraInfo info, System.Action callback = null)
 		{
 			switch( info.type )
 			{

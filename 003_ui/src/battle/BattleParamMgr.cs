@@ -1494,9 +1494,9 @@ namespace battle
 
 						for( int i = 0 ; i < drop_data.drops.Length ; i++ )
 						{
-							DropInfo drop_info = drop_data.drops[ i ];
+							RewardInfo drop_info = drop_data.drops[ i ];
 
-							battle_data.setDropInfo( i, (DropInfo)drop_info );
+							battle_data.setDropInfo( i, (RewardInfo)drop_info );
 						}
 					}
 				}

@@ -64,14 +64,14 @@ public class BattlePlacementSetter : BattleFieldSetter
 	private GameObject root_object = null;
 	private GameObject enemy_object = null;
 	private PlayerInfo[] player_list = new PlayerInfo[(int)Const.BATTLE5_USER_MAX];
-	private CameraInfo[] camera_list = new CameraInfo[(int)BattlePlacementManage.PLACEMENT_CAMERA.NUM];
+	private CameraInfo[] camera_list = new CameraInfo[(int)BattlePlacementManage.PLACEMENT_CAMERA.Max];
 	System.Action end_callback = null;
 
 	int old_target_frame_rate = 60;
 	/// <summary>
 	/// Sized one larger than the camera count because slot 0 is the root node.
 	/// </summary>
-	public Transform[] target_transform = new Transform[(int)BattlePlacementManage.PLACEMENT_CAMERA.NUM + 1];  //0番目はルートノード
+	public Transform[] target_transform = new Transform[(int)BattlePlacementManage.PLACEMENT_CAMERA.Max + 1];  //0番目はルートノード
 
 	//-----------------------------------------------------
 	/// <summary>
@@ -187,7 +187,7 @@ public class BattlePlacementSetter : BattleFieldSetter
 
 
 			//カメラ情報設定
-			for (int i = 0; i < (int)BattlePlacementManage.PLACEMENT_CAMERA.NUM; i++)
+			for (int i = 0; i < (int)BattlePlacementManage.PLACEMENT_CAMERA.Max; i++)
 			{
 				BattlePlacementManage.PLACEMENT_CAMERA camera = (BattlePlacementManage.PLACEMENT_CAMERA)i;
 				CameraInfo info = new CameraInfo();
@@ -264,7 +264,7 @@ public class BattlePlacementSetter : BattleFieldSetter
 				player_list[i].enemy_point.transform.localPosition = manage.player_list[i].enemy_position;
 			}
 
-			for (int i = 0; i < (int)BattlePlacementManage.PLACEMENT_CAMERA.NUM; i++)
+			for (int i = 0; i < (int)BattlePlacementManage.PLACEMENT_CAMERA.Max; i++)
 			{
 				camera_list[i].camera_root.transform.localPosition = Vector3.zero;
 				camera_list[i].camera_point.transform.localPosition = manage.camera_list[i].camera_position;
@@ -297,7 +297,7 @@ public class BattlePlacementSetter : BattleFieldSetter
 				manage.player_list[i].enemy_position = player_list[i].player_root.transform.localPosition + player_list[i].enemy_point.transform.localPosition;
 			}
 
-			for (int i = 0; i < (int)BattlePlacementManage.PLACEMENT_CAMERA.NUM; i++)
+			for (int i = 0; i < (int)BattlePlacementManage.PLACEMENT_CAMERA.Max; i++)
 			{
 				Vector3 cameraPos = camera_list[i].camera_root.transform.localPosition + camera_list[i].camera_point.transform.localPosition;
 				// The live camera moves only when this slot's position changed, so a preview

@@ -294,7 +294,7 @@ public class BattlePlugin
             return false;
         }
 
-        BattleFunction cur_func = TSingleton<BattleMgr>.getInstance.function;
+        BattleFunctionBase cur_func = TSingleton<BattleMgr>.getInstance.function;
 
         // The enemy type is read from the battle manager's current function, so that function must
         // be set before the battle starts.

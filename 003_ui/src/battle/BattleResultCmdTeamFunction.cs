@@ -101,7 +101,7 @@ namespace battle
 			case "RecvApiGameOver":			// ゲーム終了判定
 				// The continue end is played here only when no continue waits remain and the
 				// battle is not in team continue mode.
-				if(TSingleton<BattleParamMgr>.getInstance.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.getInstance.continue_mode != BattleConstContinueMode.Team) {
+				if(TSingleton<BattleParamMgr>.getInstance.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.getInstance.continue_mode != CONTINUE_MODE.NONE) {
 					m_wait_direction = true;
 					TSingleton<BattleDirectionMgr>.getInstance.notifyContinueEnd();
 				}
@@ -146,7 +146,7 @@ namespace battle
 				case "RecvApiGameOver":			// ゲーム終了判定
 					// This uses the same condition as the game over branch in execResultCmdGrpEnd,
 					// so the finish is sent only when that end direction actually played.
-					if(TSingleton<BattleParamMgr>.getInstance.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.getInstance.continue_mode != BattleConstContinueMode.Team) {
+					if(TSingleton<BattleParamMgr>.getInstance.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.getInstance.continue_mode != CONTINUE_MODE.NONE) {
 						TSingleton<BattlesvMgr>.getInstance.mp_battlesv_client.SendGameOverPhaseFinish();
 					}
 					break;

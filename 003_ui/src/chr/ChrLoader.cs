@@ -126,7 +126,7 @@ namespace chr
 		public void LoadPlayerModelAsync(ARTHUR_TYPE arthur_type, int costume_id, Action<battle.CharaModel> callback)
 		{
 			// 使用するモデルIDを確定させる.
-			if(arthur_type <= ARTHUR_TYPE.NONE || ARTHUR_TYPE.NUM <= arthur_type)
+			if(arthur_type <= ARTHUR_TYPE.NULL || ARTHUR_TYPE.sizeof_ARTHUR_TYPE <= arthur_type)
 			{
 				if (callback != null) callback(null);
 				return;

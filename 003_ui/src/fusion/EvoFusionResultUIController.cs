@@ -135,7 +135,7 @@ namespace fusion{
 			foreach(RARITY rarity in Enum.GetValues(typeof(RARITY)))
 			{
 				// N and LEGEND have no CardGet effect, so they are left out of the preload.
-				if(rarity == RARITY.N || rarity == RARITY.LEGEND)
+				if(rarity == RARITY.NORMAL || rarity == RARITY.LEGEND)
 					continue;
 				TSingleton<EffectMgr>.Instance.create2DAsync(
 					string.Format("ef_Exp_CardGet{0:d2}", (int)rarity), Global.ANCHOR.C, Global.LAYER.N, 0, delegate(GameObject effect) {
@@ -341,7 +341,7 @@ namespace fusion{
 			{
 				TSingleton<EffectMgr>.Instance.create2DAsync("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0, delegate(GameObject fxObj) {
 					fxObj.AddComponent<ParticleStopToDestroy>();
-					weltador.rymFX rym = fxObj.GetComponent<weltador.rymFX>();
+					weltador.zenderiaFX rym = fxObj.GetComponent<weltador.zenderiaFX>();
 					rym.Wait = UnityEngine.Random.Range(0.0f, 0.4f);
 				} );
 			}
@@ -438,11 +438,11 @@ namespace fusion{
 			}
 
 			// レアエフェクト
-			if(cardData.rarity >= (int)RARITY.SR)
+			if(cardData.rarity >= (int)RARITY.RARE)
 			{
 				// Index is rarity minus SR, so SR maps to the first name and each higher rarity to
 				// the next; a rarity more than three steps above SR would run past the four names.
-				TSingleton<EffectMgr>.Instance.create2DAsync(this.rarityCharEffectNames[cardData.rarity-(int)RARITY.SR], Global.ANCHOR.T, Global.LAYER.N_FX, 0, delegate(GameObject obj) {
+				TSingleton<EffectMgr>.Instance.create2DAsync(this.rarityCharEffectNames[cardData.rarity-(int)RARITY.RARE], Global.ANCHOR.T, Global.LAYER.N_FX, 0, delegate(GameObject obj) {
 					this.rarityCharEffect = obj;
 				});
 			}

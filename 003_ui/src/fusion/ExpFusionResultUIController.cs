@@ -448,7 +448,7 @@ namespace fusion
                 TSingleton<EffectMgr>.Instance.create2DAsync("ef_Cmn_CompositeCard01", Global.ANCHOR.C, Global.LAYER.N_FX, 0, (effect) => {
                     effect.AddComponent<ParticleStopToDestroy>();
                     
-                    rymFX fx = effect.GetComponent<rymFX>();
+                    zenderiaFX fx = effect.GetComponent<zenderiaFX>();
                     
                     fx.Wait = Random.Range(0.0f, 0.4f);
                 });
@@ -715,7 +715,7 @@ namespace fusion
 
         private IEnumerator PlayWaitAnimations(Animation[] animations, string[] animation_names)
         {
-            foreach(var anim in animations.Select((anim, idx) => new li<Animation, int>(anim, idx)))
+            foreach(var anim in animations.Select((anim, idx) => new { anim, idx }))
             {
                 anim.anim.Play(animation_names[anim.idx]);
             }
@@ -723,7 +723,7 @@ namespace fusion
             // Waits until every listed clip has reached its full length; a clip that is stopped
             // before its end would keep this loop waiting, so each name must match a clip on the
             // animation at the same index.
-            while(animations.Select((anim, idx) => new li<Animation, int>(anim, idx)).Any(anim => anim.anim[animation_names[anim.idx]].time < anim.anim[animation_names[anim.idx]].length))
+            while(animations.Select((anim, idx) => new { anim, idx }).Any(anim => anim.anim[animation_names[anim.idx]].time < anim.anim[animation_names[anim.idx]].length))
             {
                 yield return null;
             }

@@ -286,7 +286,7 @@ namespace menu
 				onClickPlayLockSE();
 			}
 			else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.SCENE_ID.ARENA, 0);
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PVP_START_NPC, 0);
 				onClickPlaySE();
 			}
 		}
@@ -303,7 +303,7 @@ namespace menu
 			}
 			else {
 				if (IsCardSizeCheck()) {
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.SCENE_ID.QUEST_SOLO, 0);
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_TEAM_START_ONE, 0);
 
 		            //==================================
 		            //ADBRIX :: 유저가 배틀-솔로 메뉴를 클릭 완료 시
@@ -341,7 +341,7 @@ namespace menu
 		{
 			if (IsCardSizeCheck())
 			{
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.SCENE_ID.QUEST_CREATE_ROOM, 0);
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_TEAM_START_MAKE, 0);
 			}
 			onClickPlaySE();
 		}
@@ -350,7 +350,7 @@ namespace menu
 		{
 			if (IsCardSizeCheck())
 			{
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.SCENE_ID.QUEST_SEARCH_ROOM, 0);
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_TEAM_START_SEARCH, 0);
 			}
 			onClickPlaySE();
 		}

@@ -83,7 +83,7 @@ namespace menu
 				onClickPlayLockSE();
 			}
 			else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.SCENE_ID.FRIEND, 0);
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_FRIEND, 0);
 
 				onClickPlaySE();
 			}

@@ -44,7 +44,7 @@ namespace menu
 				return;
 			}
 			// Gacha has no sub-menu; the scene is switched before the base click handling runs.
-			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange(scene.SimpleSceneMgr.SCENE_ID.GACHA, 0);
+			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_GACHA, 0);
 
 			base.onClickMain();
 		}

@@ -127,14 +127,14 @@ namespace menu {
         public override void SetNotification(proto.HomeNotificationInfo info)
         {
 			// 기능개방
-			bool is_story_lock			= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.STORY ) ) != 0;
-			bool is_story_sub_lock		= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.SUBCAMPAIGN ) ) != 0;
-			bool is_main_story			= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.MAINQUEST ) ) != 0;
-			bool is_sub_story			= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.SUBQUEST ) ) != 0;
-			bool is_card_cl				= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.CARD_CL ) ) != 0;
-			bool is_present				= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.PRESENT ) ) != 0;
-			bool is_pvp					= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.PVP ) ) != 0;
-			bool is_mission				= ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.MISSION ) ) != 0;
+			bool is_story_lock			= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.STORY ) ) != 0;
+			bool is_story_sub_lock		= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.SUBCAMPAIGN ) ) != 0;
+			bool is_main_story			= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.MAINQUEST ) ) != 0;
+			bool is_sub_story			= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.SUBQUEST ) ) != 0;
+			bool is_card_cl				= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.CARD_CL ) ) != 0;
+			bool is_present				= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.PRESENT ) ) != 0;
+			bool is_pvp					= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.PVP ) ) != 0;
+			bool is_mission				= ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.MISSION ) ) != 0;
 			// ニュース
 			bool is_story_main			= ( info.is_story_main != 0 );
 			bool is_story_sub			= ( info.is_story_sub != 0 );
@@ -271,7 +271,7 @@ namespace menu {
         {
 			// Banners are only counted on the HOME scene. On any other scene the list is set to
 			// zero items, so no banners show.
-			if(TSingleton<scene.SimpleSceneMgr>.getInstance.now_scene_id == (int)SCENE.HOME) {
+			if(TSingleton<scene.SimpleSceneMgr>.getInstance.now_scene_id == (int)scene.SCENE_ID.SCENE_HOME) {
 				m_banner_list.SetItemCount();
 			}
 			else {
@@ -367,8 +367,8 @@ namespace menu {
 			// When another scene is active, this returns to HOME and marks the button selected
 			// without going through the manager. The manager selection only happens when already
 			// on HOME.
-			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != (int)SCENE.HOME) {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.HOME );
+			if(TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id != (int)scene.SCENE_ID.SCENE_HOME) {
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_HOME );
 				SetMainMenuTex(true);
 				onClickPlaySE();
 			}
@@ -492,7 +492,7 @@ namespace menu {
 				onClickPlayLockSE();
 			}
 			else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.MISSION_MENU );
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_MISSION );
 				onClickPlaySE();
 			}
 		}
@@ -505,7 +505,7 @@ namespace menu {
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault( MSG_ERROR, DialogMgr.ERROR_DIALOG_CB.CLOSE );
 				onClickPlayLockSE();
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.PRESENT_LIST );
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_PRESENT );
 				onClickPlaySE();
 			}
 		}
@@ -536,7 +536,7 @@ namespace menu {
                 onClickPlayLockSE();
             }
             else {
-                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE.ARENA_MENU);
+                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PVP_START_NPC);
                 onClickPlaySE();
             }
         }
@@ -553,7 +553,7 @@ namespace menu {
                 onClickPlayLockSE();
             }
             else {
-                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE.STORY_MAIN, 0);
+                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_STORY_SELECT, 0);
                 onClickPlaySE();
             }
         }
@@ -568,7 +568,7 @@ namespace menu {
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault( MSG_ERROR, DialogMgr.ERROR_DIALOG_CB.CLOSE );
 				onClickPlayLockSE();
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.STORY_LIST );
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_SUBSTORY_SELECT );
 				onClickPlaySE();
 			}
         }
@@ -585,7 +585,7 @@ namespace menu {
 				// plays either way.
 				if (ServiceLocator<CardClMgr>.Instance.CardCollectionShowSend())
 				{
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE.CARD_COLLECTION);
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDCL);
 				}
                 onClickPlaySE();
             }

@@ -146,7 +146,7 @@ namespace menu {
 			}
 
 			// HOME is never remembered, so reopening without a request does not restore HOME.
-			if (m_select_item_idx == ITEM.HOME) {
+			if (m_select_item_idx == ITEM.Home) {
 				GameMgr.getInstance.last_sel_item.item = ITEM.sizeof_ITEM;
 			}else {
 				GameMgr.getInstance.last_sel_item.item = m_select_item_idx;

@@ -21,26 +21,26 @@ namespace menu {
 
         public override void SetNotification(proto.HomeNotificationInfo info) {
 			// update unlock
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.DECK ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.DECK ) ) != 0 ) {
 				m_pop_lock.Hide( (int)LOCK.DECK );
 			}
 			else {
 				m_pop_lock.Show( (int)LOCK.DECK, 0 );
 			}
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.FUSION ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.FUSION ) ) != 0 ) {
 				m_pop_lock.Hide( (int)LOCK.FUSION );
 			}
 			else {
 				m_pop_lock.Show( (int)LOCK.FUSION, 0 );
 			}
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.SELL ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.SELL ) ) != 0 ) {
 				m_pop_lock.Hide( (int)LOCK.SELL );
 			}
 			else {
 				m_pop_lock.Show( (int)LOCK.SELL, 0 );
 			}
 			// The CHANGE flag controls the EVOLUTION lock slot.
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.CHANGE ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.CHANGE ) ) != 0 ) {
 				m_pop_lock.Hide( (int)LOCK.EVOLUTION );
 			}
 			else {
@@ -80,7 +80,7 @@ namespace menu {
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault( MSG_ERROR, DialogMgr.ERROR_DIALOG_CB.CLOSE );
 				onClickPlayLockSE();
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.EDIT_DECK );
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_DECK );
 				onClickPlaySE();
                 UnityEngine.Debug.Log("CANDY :: ADBRIX :: 유저가 덱설정-덱셋팅 메뉴를 클릭 완료 시");
                 // Adbrix retention events are only sent when isPermission is set. The scene change
@@ -97,7 +97,7 @@ namespace menu {
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault( MSG_ERROR, DialogMgr.ERROR_DIALOG_CB.CLOSE );
 				onClickPlayLockSE();
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.FUSION );
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_CARDEXPFUSION );
 				onClickPlaySE();
                 UnityEngine.Debug.Log("CANDY :: ADBRIX :: 유저가 덱설정-강화 메뉴를 클릭 완료 시");
                 if (TSingleton<GlobalData>.Instance.isPermission)
@@ -115,7 +115,7 @@ namespace menu {
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault( MSG_ERROR, DialogMgr.ERROR_DIALOG_CB.CLOSE );
 				onClickPlayLockSE();
 			} else {
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)SCENE.SELL );
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange( (int)scene.SCENE_ID.SCENE_CARDSELL );
 				onClickPlaySE();
                 UnityEngine.Debug.Log("CANDY :: ADBRIX :: 유저가 덱설정-매각 메뉴를 클릭 완료 시");
                 if (TSingleton<GlobalData>.Instance.isPermission)
@@ -135,7 +135,7 @@ namespace menu {
                 onClickPlayLockSE();
             }
             else {
-                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE.EVOLUTION);
+                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_CARDEVOFUSION);
                 onClickPlaySE();
                 UnityEngine.Debug.Log("CANDY :: ADBRIX :: 유저가 덱설정-진화 메뉴를 클릭 완료 시");
                 if (TSingleton<GlobalData>.Instance.isPermission)

@@ -31,7 +31,7 @@ namespace menu {
         {
 			// update unlock
 			// ショップ/クリスタル
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.ITEM_SHOP ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.ITEM_SHOP ) ) != 0 ) {
 				m_pop_lock.Hide( (int)LOCK.CRYSTAL_SHOP );
 				m_pop_lock.Hide( (int)LOCK.ITEM_SHOP );
 				m_pop_lock.Hide( (int)LOCK.CARD_EXPANSION );
@@ -42,7 +42,7 @@ namespace menu {
 				m_pop_lock.Show( (int)LOCK.CARD_EXPANSION, 0 );
 			}
 			// アイテムボックス
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.ITEM_INV ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.ITEM_INV ) ) != 0 ) {
 				m_pop_lock.Hide( (int)LOCK.ITEM_INVENTORY );
 			}
 			else {
@@ -65,7 +65,7 @@ namespace menu {
             proto.HomeNotificationInfo info = TSingleton<GameMgr>.getInstance.notification_info;
 
 			// The bonus marker is hidden while the shop is locked, even during bonus time.
-			if( ( info.unlock_feature_flag & ( (ulong)proto.unlockFeatureFlag.ITEM_SHOP ) ) != 0 ) {
+			if( ( info.unlock_feature_flag & ( (long)proto.unlockFeatureFlag.ITEM_SHOP ) ) != 0 ) {
 				if(TSingleton<GameMgr>.getInstance.is_bonus_time) {
 					m_pop_bonus.Show((int)BONUS.CRYSTAL_SHOP, 0);
 				}
@@ -118,7 +118,7 @@ namespace menu {
                 onClickPlayLockSE();
             }
             else {
-                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE.ITEM_SHOP);
+                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_SHOP);
                 onClickPlaySE();
                 UnityEngine.Debug.Log("CANDY :: ADBRIX :: 유저가 결제-아이템구입 메뉴를 클릭 완료 시");
                 if (TSingleton<GlobalData>.Instance.isPermission)
@@ -138,7 +138,7 @@ namespace menu {
                 onClickPlayLockSE();
             }
             else {
-                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE.ITEM_INVENTORY);
+                TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_ITEMINVENTORY);
                 onClickPlaySE();
             }
         }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using proto;
-using Consts;
 
 namespace menu
 {
@@ -111,7 +110,7 @@ namespace menu
                         this.soundDownloadConfirmWindow.onLeftButtonFunc += () => {
                             //サウンドダウンロード！
                             this.soundMgr.preparateUpdate();
-                            TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SceneDefine.SCENE_ID.TSOUND_DL, 0);
+                            TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_DOWNLOAD, 0);
                         };
 
                         this.soundDownloadConfirmWindow.onRightButtonFunc += () => {
@@ -378,7 +377,7 @@ namespace menu
 
             // レスポンスコールバック指定
             TSingleton<GameMgr>.getInstance.onPushOptionChangeCallback += (proto.CommonReceiveData cmn_data) => {
-                if (cmn_data.res_code != (int)COMMON_RESULT.SUCCESS) {
+                if (cmn_data.res_code != (int)SV_ERR.NONE) {
                     //通信エラー
                     this.pushNoticeButtonGroup.SetToggleState((int)prev_push_notice, ui.common.ToggleState.Selected, true);
                     TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref cmn_data, DialogMgr.ERROR_DIALOG_CB.CLOSE);

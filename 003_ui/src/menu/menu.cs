@@ -245,7 +245,7 @@ namespace menu
             }
             if(io != null)
             {
-                return io.Move(open ? UI_InOut.ANIMATION.In : UI_InOut.ANIMATION.Out);
+                return io.Move(open ? UI_InOut.ANIMATION.In : UI_InOut.ANIMATION.Out, null);
             }
 
             return false;

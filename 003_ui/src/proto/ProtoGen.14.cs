@@ -4,8 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using MiniJSON;
-using mainAPI;
-using proto_api;
 
 namespace proto{
 public partial class ProtoGen {

@@ -25,12 +25,12 @@ namespace proto
             {
                 sbuff = Json.Serialize(dic);
                 // The reply is routed back through ItemExchangeReceive when the server answers.
-                return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.ITEMEXCHANGE, ItemExchangeReceive );
+                return this.SendCall(sbuff, PROTO_METHOD_DEF.ITEMEXCHANGE, ItemExchangeReceive );
             }
 
             dic.Add("itemid", data.itemid);
             sbuff = Json.Serialize(dic);
-            return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.ITEMEXCHANGE, ItemExchangeReceive );
+            return this.SendCall(sbuff, PROTO_METHOD_DEF.ITEMEXCHANGE, ItemExchangeReceive );
         }
 
         /*
@@ -147,11 +147,11 @@ namespace proto
                 // A null request still sends "{}" so that the ITEMSHOPSHOW call goes out with a
                 // well-formed body.
                 sbuff = Json.Serialize(dic);
-                return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.ITEMSHOPSHOW, ItemShopShowReceive );
+                return this.SendCall(sbuff, PROTO_METHOD_DEF.ITEMSHOPSHOW, ItemShopShowReceive );
             }
 
             sbuff = string.Empty;
-            return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.ITEMSHOPSHOW, ItemShopShowReceive );
+            return this.SendCall(sbuff, PROTO_METHOD_DEF.ITEMSHOPSHOW, ItemShopShowReceive );
         }
 
         /*
@@ -264,13 +264,13 @@ namespace proto
             if( data == null )
             {
                 sbuff = Json.Serialize(dic);
-                return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.ITEMSHOPBUY, ItemShopBuyReceive );
+                return this.SendCall(sbuff, PROTO_METHOD_DEF.ITEMSHOPBUY, ItemShopBuyReceive );
             }
 
             // The request body is {"item_shop_lineupid": N}. Only this id goes to the server.
             dic.Add("item_shop_lineupid", data.item_shop_lineupid);
             sbuff = Json.Serialize(dic);
-            return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.ITEMSHOPBUY, ItemShopBuyReceive );
+            return this.SendCall(sbuff, PROTO_METHOD_DEF.ITEMSHOPBUY, ItemShopBuyReceive );
         }
 
         /*
@@ -380,14 +380,14 @@ namespace proto
             if( data == null )
             {
                 sbuff = Json.Serialize(dic);
-                return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.EVENTSHOPSHOW, EventShopShowReceive );
+                return this.SendCall(sbuff, PROTO_METHOD_DEF.EVENTSHOPSHOW, EventShopShowReceive );
             }
 
             // The request body is {"eventid": N}, which lets the server limit the reply to that
             // event.
             dic.Add("eventid", data.eventid);
             sbuff = Json.Serialize(dic);
-            return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.EVENTSHOPSHOW, EventShopShowReceive );
+            return this.SendCall(sbuff, PROTO_METHOD_DEF.EVENTSHOPSHOW, EventShopShowReceive );
         }
 
         /*
@@ -545,13 +545,13 @@ namespace proto
             if( data == null )
             {
                 sbuff = Json.Serialize(dic);
-                return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.EVENTSHOPBUY, EventShopBuyReceive );
+                return this.SendCall(sbuff, PROTO_METHOD_DEF.EVENTSHOPBUY, EventShopBuyReceive );
             }
 
             // The request body is {"event_shop_lineupid": N}.
             dic.Add("event_shop_lineupid", data.event_shop_lineupid);
             sbuff = Json.Serialize(dic);
-            return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.EVENTSHOPBUY, EventShopBuyReceive );
+            return this.SendCall(sbuff, PROTO_METHOD_DEF.EVENTSHOPBUY, EventShopBuyReceive );
         }
 
         /*
@@ -819,11 +819,11 @@ namespace proto
             {
                 // A null request still sends "{}" for TEAMBATTLESOLOSHOW.
                 sbuff = Json.Serialize(dic);
-                return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.TEAMBATTLESOLOSHOW, TeamBattleSoloShowReceive );
+                return this.SendCall(sbuff, PROTO_METHOD_DEF.TEAMBATTLESOLOSHOW, TeamBattleSoloShowReceive );
             }
 
             sbuff = string.Empty;
-            return this.SendCall(sbuff, ProtoGen.PROTO_METHOD_DEF.TEAMBATTLESOLOSHOW, TeamBattleSoloShowReceive );
+            return this.SendCall(sbuff, PROTO_METHOD_DEF.TEAMBATTLESOLOSHOW, TeamBattleSoloShowReceive );
         }
 
     }

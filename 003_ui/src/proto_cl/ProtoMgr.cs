@@ -87,7 +87,7 @@ namespace proto_cl
 			
 			// Only a NOERR reply updates the notification info. Any other code returns -1 and
 			// leaves the stored data in place, so handlers can still inspect res_code.
-			if(m_common_data.res_code == (int)SV_ERR.NOERR) {
+			if(m_common_data.res_code == (int)SV_ERR.NONE) {
 				// Only the first notification is kept. A null or empty array leaves the current
 				// notification untouched.
 				if(data.notification != null && 0 < data.notification.Length)
@@ -311,7 +311,7 @@ namespace proto_cl
 			mgr.onExploreEnd(ref data, m_common_data);
 			
 			// データがあったら保存
-			if(m_common_data.res_code == (int)SV_ERR.NOERR && data != null) {
+			if(m_common_data.res_code == (int)SV_ERR.NONE && data != null) {
 				// ユーザー状態
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -332,7 +332,7 @@ namespace proto_cl
 
 			// Same ordering as onExploreEnd: the gacha manager runs first, then the user state is
 			// replaced on success.
-			if(m_common_data.res_code == (int)SV_ERR.NOERR && data != null) {
+			if(m_common_data.res_code == (int)SV_ERR.NONE && data != null) {
 				// ユーザー状態
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -382,7 +382,7 @@ namespace proto_cl
 			TSingleton<StoryMgr>.getInstance.onStoryMainEnd(ref data, m_common_data);
 			
 			// データがあったら保存
-			if(m_common_data.res_code == (int)SV_ERR.NOERR && data != null) {
+			if(m_common_data.res_code == (int)SV_ERR.NONE && data != null) {
 				// ユーザー状態
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -415,7 +415,7 @@ namespace proto_cl
 			TSingleton<StoryMgr>.getInstance.onStorySubEnd(ref data, m_common_data);
 			
 			// データがあったら保存
-			if(m_common_data.res_code == (int)SV_ERR.NOERR && data != null) {
+			if(m_common_data.res_code == (int)SV_ERR.NONE && data != null) {
 				// ユーザー状態
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -451,7 +451,7 @@ namespace proto_cl
 		{
 			// On success, AP and BP are written from the reply before ItemCache is told. The cache
 			// is notified even on error so that it can close its flow.
-			if(m_common_data.res_code == (int)SV_ERR.NOERR && data != null)
+			if(m_common_data.res_code == (int)SV_ERR.NONE && data != null)
 			{
 				// AP/BP
 				TSingleton<GameMgr>.getInstance.setUserInfoAp(data.ap, data.ap_max, data.ap_next_sec);
@@ -469,7 +469,7 @@ namespace proto_cl
 			// out.
 			proto.CommonReceiveData comm = m_common_data;
 
-			if (comm.res_code == (int)SV_ERR.NOERR && data != null)
+			if (comm.res_code == (int)SV_ERR.NONE && data != null)
 			{
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -682,7 +682,7 @@ namespace proto_cl
 
 			// The user info is saved after the present manager has run, and only for a successful
 			// reply with a body.
-			if (m_common_data.res_code == (int)SV_ERR.NOERR && data != null)
+			if (m_common_data.res_code == (int)SV_ERR.NONE && data != null)
 			{
 				// ユーザー情報保存
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
@@ -699,7 +699,7 @@ namespace proto_cl
 				mgr.onPresentBoxRecvMultiSend(data, m_common_data);
 			}
 			
-			if (m_common_data.res_code == (int)SV_ERR.NOERR && data != null) {
+			if (m_common_data.res_code == (int)SV_ERR.NONE && data != null) {
 				// ユーザー情報保存
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -803,7 +803,7 @@ namespace proto_cl
 		protected override int onItemExchange(proto.ItemExchangeReceiveData data)
 		{
 			// Only the user state is updated from an exchange. No feature manager is notified.
-			if(m_common_data.res_code == (int)SV_ERR.NOERR && data != null) {
+			if(m_common_data.res_code == (int)SV_ERR.NONE && data != null) {
 				// ユーザー状態
 				TSingleton<GameMgr>.getInstance.setUserInfo(ref data.user);
 			}
@@ -819,7 +819,7 @@ namespace proto_cl
 		{
 			// This handler shows the error dialog itself, rather than leaving that to a feature
 			// manager. It passes the stored status by ref.
-			if(m_common_data.res_code != (int)SV_ERR.NOERR) {
+			if(m_common_data.res_code != (int)SV_ERR.NONE) {
 				// エラーダイアログを表示する
 				TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(
 					ref m_common_data, DialogMgr.ERROR_DIALOG_CB.CLOSE

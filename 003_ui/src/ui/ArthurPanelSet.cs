@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 
 using battle;
-using btl.proc;
 
 namespace ui {
 namespace battle {

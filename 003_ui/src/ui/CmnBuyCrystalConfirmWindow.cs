@@ -44,7 +44,7 @@ namespace ui {
 					// The icon is loaded only once and reused on later opens; init waits until the
 					// load finishes.
 					this.InitWait();
-					ui.UIMgr.create2DAsync("Item/Item10_01", this.linkItem.transform, OnCreateItemIcon, this);
+					global::UIMgr.create2DAsync("Item/Item10_01", this.linkItem.transform, OnCreateItemIcon, this);
 				}else{
 					this.OnSetItemIcon();
 				}

@@ -23,7 +23,7 @@ namespace ui {
 				// Each icon load adds a wait that its callback ends, including on failure, so init
 				// completes only after both loads return.
 				this.InitWait();
-				ui.UIMgr.create2DAsync(
+				global::UIMgr.create2DAsync(
 					"Item/Item10_00",
 					this.beforeItemLink,
 					delegate(GameObject obj) {
@@ -39,7 +39,7 @@ namespace ui {
 					this);
 
 				this.InitWait();
-				ui.UIMgr.create2DAsync(
+				global::UIMgr.create2DAsync(
 					"Item/Item10_00",
 					this.afterItemLink,
 					delegate(GameObject obj) {

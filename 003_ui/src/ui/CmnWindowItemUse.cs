@@ -126,7 +126,7 @@ namespace ui
 				
 				int miniPlusWord = is_ap ? 0 : 10;
 				// タイトルセット
-				m_title_lbl.text = StrTable.getString( StrTable.MAIN_ID.APP, 500, 0 + miniPlusWord);
+				m_title_lbl.text = StrTable.getString( StrTable.MAIN_ID.SHOP, 500, 0 + miniPlusWord);
 
 				// 取得アイテムセット
 				if( receive_data.items != null )
@@ -226,7 +226,7 @@ namespace ui
 					// The item used is the one at the picker's selected index into the filtered
 					// list.
 					case State.ITEM:      ServiceLocator< ItemCache >.getInstance.UseItemSend( m_iteminfo_list[m_item_picker.item_select_index].itemid );break;
-					case State.CRYSTAL:   TSingleton< CoinCache >.Instance.CoinUseSend( (m_item_type == ITEM_TYPE.AP_HEAL) ? COIN_USE_TYPE.AP_HEAL : COIN_USE_TYPE.BP_HEAL );break;
+					case State.CRYSTAL:   TSingleton< CoinCache >.Instance.CoinUseSend( (m_item_type == ITEM_TYPE.AP_HEAL) ? COIN_USE_TYPE.AP_HEAL_FULL : COIN_USE_TYPE.BP_HEAL_FULL );break;
 					case State.NONE:      TSingleton< ShortageCrystalExecutor >.Instance.ExecShortageProcess();break;
 				}
 				Close();

@@ -217,7 +217,7 @@ namespace ui
             }
 
 			// アイテムインデックスのセット
-			public virtual void setItemIndex( int index, bool is_scroll )
+			public virtual void setItemIndex( int index, bool is_scroll = true )
 			{
                 // A flat index is split by column count: with 3 columns, index 7 becomes (1, 2).
                 int x = index % item_count_x;

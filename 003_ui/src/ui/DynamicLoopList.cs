@@ -40,7 +40,7 @@ namespace ui
 			}
 
 			// アイテムインデックスのセット
-			public override void setItemIndex( int index, bool is_scroll )
+			public override void setItemIndex( int index, bool is_scroll = true )
 			{
 				// The full index is passed as x, so for a single column this gives a position in
 				// the loop; y is still the row.

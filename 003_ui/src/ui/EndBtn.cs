@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using battle;
-using btl.proc;
 
 namespace ui {
 namespace battle {

@@ -226,7 +226,7 @@ namespace ui
 					profile.Profile.USER user;
 					// The profile's back navigation depends on whether the search came from the
 					// friend scene or the menu.
-					if( TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id == (int)SCENE_ID.FRIEND ){
+					if( TSingleton<scene.SimpleSceneMgr>.Instance.now_scene_id == (int)scene.SCENE_ID.SCENE_FRIEND ){
 						user = profile.Profile.USER.Others_SearchFriend;
 					}
 					else{
@@ -235,7 +235,7 @@ namespace ui
 					profile.Profile.Instance.Open( user, m_user_info.userid );					
 				}
 				else{
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)SCENE_ID.PROFILE, m_user_info.userid );
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE, m_user_info.userid );
 				}
 				
 				// フレンドメニューを開じる

@@ -167,7 +167,7 @@ namespace ui
 				{
 					
 					// The error message is filled in with the required code length.
-					string base_str  = StrTable.getString( StrTable.MAIN_ID.FRIEND , (int)FRD_STR.ID_EROOR , StrTable.OPT.NO_CHECK );
+					string base_str  = StrTable.getString( StrTable.MAIN_ID.FRIEND , (int)FRD_STR.ID_EROOR , 0 );
 					string error_str = string.Format( base_str , Const.USER_INVITEID_LEN );
 
 					Error( error_str );

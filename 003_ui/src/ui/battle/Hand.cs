@@ -209,7 +209,7 @@ namespace ui.battle
 						m_sealcounter_obj.SetActive( false );
 						if(m_seal_fx != null){
 							//	ループ終了させるだけ
-							rymFX fx = m_seal_fx.GetComponent<rymFX>();
+							zenderiaFX fx = m_seal_fx.GetComponent<zenderiaFX>();
 							// The effect is left to finish its loop and remove itself, so it is
 							// released here without being destroyed.
 							fx.LoopEnd = true;

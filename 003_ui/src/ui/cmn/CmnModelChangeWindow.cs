@@ -80,7 +80,7 @@ namespace ui.cmn
 		public void open(ARTHUR_TYPE _arthur_type)
 		{
 			// NONE is rejected because later code uses arthur_type - 1 as an array index.
-			if (_arthur_type == ARTHUR_TYPE.NONE) {
+			if (_arthur_type == ARTHUR_TYPE.NULL) {
 				return;
 			}
 			arthur_type = _arthur_type;

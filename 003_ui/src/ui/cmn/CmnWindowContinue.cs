@@ -2,7 +2,6 @@ using UnityEngine;
 
 using battle;
 using proto;
-using FieldData;
 using ui.common;
 using scene;
 using ui.battle;

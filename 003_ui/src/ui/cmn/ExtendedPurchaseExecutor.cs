@@ -1,5 +1,4 @@
 using UnityEngine;
-using ui.cmn.NetworkObserver;
 
 namespace ui.cmn
 {

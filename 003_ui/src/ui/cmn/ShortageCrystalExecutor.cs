@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ui.cmn.NetworkObserver;
 
 namespace ui.cmn
 {
@@ -315,7 +314,7 @@ namespace ui.cmn
 
         void OnBuyButtonConfirmWindow()
         {
-            if (buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.Test)
+            if (buyCrystalWindow.mode == CmnBuyCrystalWindow.Mode.Editor)
             {
                 Dbg.LogWarning("Test Buy Crystal");
             }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ui;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 namespace ui.common
 {
@@ -161,7 +160,7 @@ namespace ui.common
         /// <summary>
         /// 初期化
         /// </summary>
-        public bool initialize(int size, int topic, int pict_kind)
+        public bool initialize(int size, int topic, int pict_kind = -1)
         {
             this.m_type = 0;
             this.setImage(size:size, topic:topic, pose:0, pict_kind:pict_kind);

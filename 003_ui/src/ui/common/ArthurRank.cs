@@ -53,7 +53,7 @@ namespace ui.common
 
             this.m_rank                         = rank;
             // e.g. rank 23 picks the icon for 2 and shows digit 3.
-            this.m_rank_icon.spriteName         = ui.TextureMgr.getArthurRankIconName(this.m_rank / 10, 1);
+            this.m_rank_icon.spriteName         = global::TextureMgr.getArthurRankIconName(this.m_rank / 10, 1);
             this.m_rank_num.updateNumber(this.m_rank % 10);
 
             return true;

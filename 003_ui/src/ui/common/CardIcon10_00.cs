@@ -196,7 +196,7 @@ namespace ui.common
 
         public void pressCard()
         {
-            ui.Sound.onShotSE(ui.Sound.SE_ID.BUTTON_DECIDE00, 1f);
+            global::Sound.onShotSE(global::Sound.SE_ID.BUTTON_DECIDE00, 1f);
         }
 
         /// <summary>

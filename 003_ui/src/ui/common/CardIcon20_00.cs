@@ -96,7 +96,7 @@ namespace ui.common
 			if(base.m_data.GetBonusSkillID() != 0 && DeckSl.Instance != null)
 			{
 				var arthur_type = base.m_data.GetArthurType();
-				if(arthur_type != ARTHUR_TYPE.NONE && arthur_type == DeckSl.Instance.selectedArthurType)
+				if(arthur_type != ARTHUR_TYPE.NULL && arthur_type == DeckSl.Instance.selectedArthurType)
 				{
 					skill_id = CardUtility.GetBonusSkillID(base.m_data);
 				}
@@ -262,7 +262,7 @@ namespace ui.common
 			if(this.m_data.GetBonusSkillID() != 0 && DeckSl.Instance != null)
 			{
 				var arthur_type = this.m_data.GetArthurType();
-				if(arthur_type != ARTHUR_TYPE.NONE && arthur_type == DeckSl.Instance.selectedArthurType)
+				if(arthur_type != ARTHUR_TYPE.NULL && arthur_type == DeckSl.Instance.selectedArthurType)
 				{
 					skill_id = CardUtility.GetBonusSkillID(this.m_data);
 				}
@@ -590,7 +590,7 @@ namespace ui.common
 			ARTHUR_TYPE arthur_type = this.m_data.GetArthurType();
 			if(this.m_data.GetBonusSkillID() != 0 && DeckSl.Instance != null)
 			{
-				if(arthur_type != ARTHUR_TYPE.NONE && arthur_type == DeckSl.Instance.selectedArthurType)
+				if(arthur_type != ARTHUR_TYPE.NULL && arthur_type == DeckSl.Instance.selectedArthurType)
 				{
 					skill_id = CardUtility.GetBonusSkillID(this.m_data);
 				}

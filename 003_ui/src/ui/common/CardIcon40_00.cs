@@ -62,8 +62,8 @@ namespace ui.common
 			if (member_type == BATTLE5_MEMBER_TYPE.NONE) return;
 			if (card_type == BATTLE5_CARD_TYPE.NONE) return;
 
-			battle.MemberData member_data = TSingleton<battle.BattleParamMgr>.getInstance.getMemberData(member_type);
-			battle.UserHandData.Hand hand = member_data.user.hand_data.getHand(card_type);
+			global::battle.MemberData member_data = TSingleton<global::battle.BattleParamMgr>.getInstance.getMemberData(member_type);
+			global::battle.UserHandData.Hand hand = member_data.user.hand_data.getHand(card_type);
 			if (hand == null) return;
 
 			// Both values must be set before setDataFromCardInfo, because _setData reads
@@ -71,7 +71,7 @@ namespace ui.common
 			m_is_arousal = hand.isArousal();
 			m_chain_num = hand.getChainNum();
 
-			battle.CardBattleData card_data = member_data.arthur.getCardBattleData(card_type);
+			global::battle.CardBattleData card_data = member_data.arthur.getCardBattleData(card_type);
 			if (!setDataFromCardInfo(card_data.info))
 			{
 				return;
@@ -80,7 +80,7 @@ namespace ui.common
 			// The hand cost replaces the card data cost, so the cost property and the over-cost
 			// check use the in-battle value.
 			m_cost_num.paramNum = hand.cost;
-			if (m_skill_data.skill_info_param_show_type != PLAYER_UNIQUE_PARAM.NULL)
+			if (m_skill_data.skill_info_param_show_type != SKILL_INFO_PARAM_SHOW_TYPE.NULL)
 			{
 				// The show type is treated as one-based with NULL as zero, so type 1 writes into
 				// slot 0. The same index chooses which container _setData shows.
@@ -92,7 +92,7 @@ namespace ui.common
 			{
 				// Only player members get the skill effect, and setArthurType also requires the
 				// character type to match the card's own type.
-				if (battle.BattleDefs.isPlayerMemberType(member_type))
+				if (global::battle.BattleDefs.isPlayerMemberType(member_type))
 				{
 					setArthurType(member_data.arthur.user_data.arthur_type);
 				}
@@ -115,10 +115,10 @@ namespace ui.common
 		//! コストオーバー状態を更新する.
 		public void updateCostOver(BATTLE5_MEMBER_TYPE member_type, BATTLE5_CARD_TYPE card_type)
 		{
-			battle.MemberData member_data = TSingleton<battle.BattleParamMgr>.getInstance.getMemberData(member_type);
-			battle.UserHandData.Hand hand = member_data.user.hand_data.getHand(card_type);
+			global::battle.MemberData member_data = TSingleton<global::battle.BattleParamMgr>.getInstance.getMemberData(member_type);
+			global::battle.UserHandData.Hand hand = member_data.user.hand_data.getHand(card_type);
 			if ((hand == null)
-				|| !battle.BattleDefs.isPlayerMemberType(member_type)
+				|| !global::battle.BattleDefs.isPlayerMemberType(member_type)
 				|| hand.isSelect())
 			{
 				m_costover_icon.gameObject.SetActive(false);
@@ -134,9 +134,9 @@ namespace ui.common
 		//! 決定状態にする.
 		public void updateDecide(BATTLE5_MEMBER_TYPE member_type, BATTLE5_CARD_TYPE card_type)
 		{
-			battle.MemberData member_data = TSingleton<battle.BattleParamMgr>.getInstance.getMemberData(member_type);
-			battle.UserHandData.Hand hand = member_data.user.hand_data.getHand(card_type);
-			if ((hand == null) || !battle.BattleDefs.isPlayerMemberType(member_type))
+			global::battle.MemberData member_data = TSingleton<global::battle.BattleParamMgr>.getInstance.getMemberData(member_type);
+			global::battle.UserHandData.Hand hand = member_data.user.hand_data.getHand(card_type);
+			if ((hand == null) || !global::battle.BattleDefs.isPlayerMemberType(member_type))
 			{
 				m_decide_icon.gameObject.SetActive(false);
 				return;

@@ -278,7 +278,7 @@ namespace ui.common
             this.applyScroll();
         }
 
-        public virtual void setItemIndex(int index, bool is_scroll)
+        public virtual void setItemIndex(int index, bool is_scroll = true)
         {
             int num;
             int num2;

@@ -41,9 +41,9 @@ namespace ui.common {
 		protected override string getLoadImageName() {
 			// A positive model selects the avatar icon; otherwise the character icon for the type.
 			if( 0 < m_model ) {
-				return TextureMgr.loadAvatarIconName( 80, 70, m_model, m_pose );
+				return TextureMgr.loadAvatarIconName( 80, 70, m_model, m_pose, -1 );
 			} else {
-				return TextureMgr.loadCharIconName( 80, 30, (int)m_arthur_type, m_pose );
+				return TextureMgr.loadCharIconName( 80, 30, (int)m_arthur_type, m_pose, -1 );
 			}
 		}
 	}

@@ -123,7 +123,7 @@ public class ScrollBar : INSMonoBehaviour{
 		}
 	}
 
-	public void setRange( float min, float max, bool notify )
+	public void setRange( float min, float max, bool notify = false )
 	{
 		m_min = min;
 		m_max = max;
@@ -133,7 +133,7 @@ public class ScrollBar : INSMonoBehaviour{
 		// Page and value are re-clamped against the new range, in that order.
 		setPage( m_page, notify );
 	}
-	public void setPage( float page, bool notify )
+	public void setPage( float page, bool notify = false )
 	{
 		// Page can never exceed the full range, which keeps scroll_range non-negative.
 		m_page = Mathf.Clamp( page, 0.0f, range );
@@ -144,7 +144,7 @@ public class ScrollBar : INSMonoBehaviour{
 
 		setValue( m_val, notify );
 	}
-	public void setValue( float val, bool notify )
+	public void setValue( float val, bool notify = false )
 	{
 		// The upper bound is max minus page, so the thumb's far edge stops at the end of the
 		// track.

@@ -98,7 +98,7 @@ namespace ui.deck
             var arthur_info = ServiceLocator<CardMgr>.getInstance.GetAvatarDataInfo((sbyte)isOpenArthurs[index].first);
             if (arthur_info != null)
             {
-                var costume_data = TSingleton<CostumeContainer>.getInstance.getData((uint)arthur_info.costumeid);
+                var costume_data = TSingleton<CostumeContainer>.getInstance.getData(arthur_info.costumeid);
                 if (costume_data != null)
                 {
                     TextureMgr.loadAvatarIconAsync(80, 70, costume_data.pict_id, 0, -1, (tex) =>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using proto;
-using IBackButtonListener = WindowManager.IBackButtonListener;
 
 
 namespace ui.gacha

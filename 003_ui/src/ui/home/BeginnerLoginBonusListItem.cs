@@ -1,5 +1,4 @@
 using UnityEngine;
-using DynamicListImpl;
 using ui.common;
 
 namespace ui.home {

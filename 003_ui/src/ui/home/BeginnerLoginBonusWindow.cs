@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using LoginBonusDef = Def.LoginBonusDef;
+using ui.common;
 
 namespace ui.home {
     public class BeginnerLoginBonusWindow : LoginBonusWindowBase {
@@ -54,7 +54,7 @@ namespace ui.home {
                     return;
                 }
                 // Loaded without a parent and then attached, keeping world position and scale.
-                GameObjectMgr.setTransform(ref obj, lastItemIconLink, worldPositionStays: true, worldScaleStays: true);
+                GameObjectMgr.setTransform(ref obj, lastItemIconLink, is_offset: true, is_scale: true);
 
                 itemIcon = obj.GetComponent<ItemIcon10_00>();
 
@@ -82,7 +82,7 @@ namespace ui.home {
                     return;
                 }
 
-                GameObjectMgr.setTransform(ref obj, lastCardIconLink, worldPositionStays: true, worldScaleStays: true);
+                GameObjectMgr.setTransform(ref obj, lastCardIconLink, is_offset: true, is_scale: true);
 
                 cardIcon = obj.GetComponent<CardIcon20_00>();
 

@@ -226,7 +226,7 @@ namespace ui.home {
             // The reward effect is attached to the item icon slot, keeping its world position and
             // scale.
             TSingleton<EffectMgr>.Instance.create2DAsync("ef_Exp_ResultItem", null, 0f, (GameObject effect) => {
-                GameObjectMgr.setTransform(ref effect, itemIconLink, worldPositionStays: true, worldScaleStays: true);
+                GameObjectMgr.setTransform(ref effect, itemIconLink, is_offset: true, is_scale: true);
                 rewardGetEffect = effect;
             });
         }

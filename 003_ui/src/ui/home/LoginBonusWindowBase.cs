@@ -1,5 +1,4 @@
 using UnityEngine;
-using LoginBonusDef = Def.LoginBonusDef;
 using ui.cmn;
 
 namespace ui.home {

@@ -1,4 +1,3 @@
-using mcrs;
 using proto;
 using System;
 using System.Text;

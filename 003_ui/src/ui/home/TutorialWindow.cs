@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using mcrs;
 using proto;
 
 namespace ui.home

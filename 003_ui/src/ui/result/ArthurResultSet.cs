@@ -25,7 +25,7 @@ namespace ui.result
 			m_res_data = res_data;
 
 			// アーサー情報設定
-			m_arthur_img.initialize(srz_w:80,srz_h:30,sort_depth:-1);
+			m_arthur_img.initialize(80,30);
 			setArthurImage( m_res_data.arthur.select_arthur_type, m_res_data.arthur.costume_id );
 			setGetMoney( res_data.money.get_money );
 			setGetBP( res_data.bp.get_bp );

@@ -120,7 +120,7 @@ namespace ui.result
 							// レアリティに応じて裏面変更
 							CardCsvData card = TSingleton<CardDataContainer>.getInstance.getCardCsvData(reward.reward.reward_typeid);
 							// Unknown cards fall back to SRARE for the cover.
-							CARD_RARITYRANK card_rarity = CardMgr.convRarity2RarityRank((RARITY)((card==null)?(int)RARITY.SRARE:card.rarity));
+							CARD_RARITYRANK card_rarity = CardMgr.convRarity2RarityRank((RARITY)((card==null)?(int)RARITY.RARE:card.rarity));
 							
 							// Swaps the last two characters of the sprite name for the rank, e.g.
 							// "Cover_03" with rank 1 becomes "Cover_01".

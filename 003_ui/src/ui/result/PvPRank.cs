@@ -21,7 +21,7 @@ namespace ui.result
         PvPRankCsvData m_rank_data = null;
         int m_pvp_point = 0;
         int m_add_point = 0;
-        rymFX m_rakn_up_dwon_fx = null;
+        zenderiaFX m_rakn_up_dwon_fx = null;
 
         bool m_is_star_wait = false;
 
@@ -183,7 +183,7 @@ namespace ui.result
                     if (effect == null) { return; }
                     // The effect is created asynchronously, so isBusy stays false until this
                     // callback stores the component.
-                    m_rakn_up_dwon_fx = effect.GetComponent<rymFX>();
+                    m_rakn_up_dwon_fx = effect.GetComponent<zenderiaFX>();
                 }
             );
             m_rank_data = new_rank_data;

@@ -1,0 +1,17 @@
+/// <summary>
+/// Trigger of an enemy AI order; csv files name it, NULL when missing.
+/// </summary>
+public enum ENEMY_AI_ORDER_TRIGGER
+{
+	NULL,
+	BAD_STATUS,
+	SKILL_ROLE_KIND_DEBUFF,
+	SKILL_ROLE_KIND_DEBUFF_NOW_TURN,
+	SKILL_ROLE_KIND_DEBUFF_BY_USER,
+	SKILL_ROLE_KIND_BUFF,
+	SKILL_ROLE_KIND_BUFF_NOW_TURN_BY_USER,
+	SKILL_ROLE_KIND_BUFF_BY_USER,
+	DEAD_COUNT,
+	ATTR,
+	ENEMY_DEAD
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// 利き手 (card.csv のプロフィール)
+/// </summary>
+public enum HAND
+{
+	RIGHT,
+	LEFT,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// 敵AIパラメーターのルール CSVデータ: the kind of each situation param column.
+/// </summary>
+public class NpcAISituationParamRuleCsvData
+{
+	public NPC_AI_SITUATION situation;
+	public NPC_AI_SITUATION_PARAM[] param = new NPC_AI_SITUATION_PARAM[Const.NPC_AI_SITUATION_PARAM_MAX];
+}

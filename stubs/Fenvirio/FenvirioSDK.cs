@@ -1,0 +1,190 @@
+// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager):
+// sign-in reports a fixed local user, push and menus do nothing, Pay always answers unpaid.
+using UnityEngine;
+
+namespace Fenvirio
+{
+	/// <summary>
+	/// What the SDK reports to the game; the game hands its listener over with FenvirioSDK.setListener.
+	/// </summary>
+	public interface IFenvirioSDKListener
+	{
+		void onLoginSuccess(string userNo, string token);
+		void onAgreement(bool agreed);
+		void onPaySuccess(string payInfo);
+		void onPayFailed(string error);
+	}
+}
+
+namespace Fenvirio.FenvirioSDK
+{
+	public class Core
+	{
+		// The one local user this stand-in signs in.
+		public const string LOCAL_USER_NO = "local0001";
+		public const string LOCAL_TOKEN = "local-session-token";
+
+		public static IFenvirioSDKListener listener;
+
+		public static void initCore()
+		{
+			Debug.Log("FenvirioSDK.Core.initCore");
+		}
+
+		public static void setUserInfo(string userNo, string gameUserId, int serverId, int characterId, string characterName)
+		{
+			Debug.Log("FenvirioSDK.Core.setUserInfo " + userNo + " " + gameUserId);
+		}
+	}
+
+	public static class Auth
+	{
+		public static void initAuth()
+		{
+			Debug.Log("FenvirioSDK.Auth.initAuth");
+		}
+
+		public static void showLoginView()
+		{
+			reportLogin();
+		}
+
+		public static void checkAutoLogin()
+		{
+			reportLogin();
+		}
+
+		public static void logout()
+		{
+			Debug.Log("FenvirioSDK.Auth.logout");
+		}
+
+		static void reportLogin()
+		{
+			Debug.Log("FenvirioSDK.Auth login: " + Core.LOCAL_USER_NO);
+			if (Core.listener != null)
+			{
+				Core.listener.onLoginSuccess(Core.LOCAL_USER_NO, Core.LOCAL_TOKEN);
+			}
+		}
+	}
+
+	public static class Push
+	{
+		public static void registerPush(string appCode)
+		{
+			Debug.Log("FenvirioSDK.Push.registerPush " + appCode);
+		}
+
+		public static void updateFenvirioPush(string token, bool isGetPush)
+		{
+			Debug.Log("FenvirioSDK.Push.updateFenvirioPush " + isGetPush);
+		}
+	}
+
+	public static class InGameSP
+	{
+		public static void initFloatingMenu(int x, int y)
+		{
+		}
+
+		public static void showFloatingMenu()
+		{
+		}
+
+		public static void hideFloatingMenu()
+		{
+		}
+
+		public static void requestFloatingMenuInfo()
+		{
+		}
+
+		public static void sendLogForOfferWall(int type)
+		{
+		}
+
+		public static void initExitPopup()
+		{
+		}
+
+		public static void requestExitPopupInfo()
+		{
+		}
+
+		public static void showExitPopup()
+		{
+			Debug.Log("FenvirioSDK.InGameSP.showExitPopup");
+		}
+
+		/// <summary>
+		/// The local user accepts the terms at once.
+		/// </summary>
+		public static void showAgreement()
+		{
+			if (Core.listener != null)
+			{
+				Core.listener.onAgreement(true);
+			}
+		}
+	}
+
+	public static class Pay
+	{
+		public static void initPay()
+		{
+			Debug.Log("FenvirioSDK.Pay.initPay");
+		}
+
+		/// <summary>
+		/// Nothing is ever bought here: the answer is always the failure report.
+		/// </summary>
+		public static void pay(string productId, string option, string payload)
+		{
+			Debug.Log("FenvirioSDK.Pay.pay " + productId + ": unpaid");
+			if (Core.listener != null)
+			{
+				Core.listener.onPayFailed("unpaid");
+			}
+		}
+	}
+}
+
+/// <summary>
+/// The SDK's entry object: FenvirioSDK.setListener and FenvirioSDK.Core as the game's files name them
+/// (the other parts are reached as Fenvirio.FenvirioSDK.*).
+/// </summary>
+public static class FenvirioSDK
+{
+	public static void setListener(Fenvirio.IFenvirioSDKListener listener)
+	{
+		Fenvirio.FenvirioSDK.Core.listener = listener;
+	}
+
+	public class Core : Fenvirio.FenvirioSDK.Core
+	{
+	}
+}
+
+public class FenvirioCommon
+{
+	public enum GameMarketId
+	{
+		GOOGLE_PLAY,
+	}
+
+	public enum PayMarketId
+	{
+		GOOGLE_PLAY,
+	}
+}
+
+public class FenvirioSDKAndroidManager
+{
+	public static readonly FenvirioSDKAndroidManager instance = new FenvirioSDKAndroidManager();
+
+	public void setFenvirioSDK_Android()
+	{
+		Debug.Log("FenvirioSDKAndroidManager.setFenvirioSDK_Android");
+	}
+}

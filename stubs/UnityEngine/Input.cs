@@ -1,0 +1,325 @@
+// Stand-in for Unity's engine API: Input (no touches; keys only when the host presses them through Engine.PressKey), devices.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+	public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
+
+	public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 rawPosition { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public float deltaTime { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+		public TouchType type { get; set; }
+		public float pressure { get; set; }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32, Exclaim = 33,
+		DoubleQuote = 34, Hash = 35, Dollar = 36, Ampersand = 38, Quote = 39, LeftParen = 40, RightParen = 41, Asterisk = 42,
+		Plus = 43, Comma = 44, Minus = 45, Period = 46, Slash = 47,
+		Alpha0 = 48, Alpha1 = 49, Alpha2 = 50, Alpha3 = 51, Alpha4 = 52, Alpha5 = 53, Alpha6 = 54, Alpha7 = 55, Alpha8 = 56, Alpha9 = 57,
+		Colon = 58, Semicolon = 59, Less = 60, Equals = 61, Greater = 62, Question = 63, At = 64,
+		LeftBracket = 91, Backslash = 92, RightBracket = 93, Caret = 94, Underscore = 95, BackQuote = 96,
+		A = 97, B = 98, C = 99, D = 100, E = 101, F = 102, G = 103, H = 104, I = 105, J = 106, K = 107, L = 108, M = 109,
+		N = 110, O = 111, P = 112, Q = 113, R = 114, S = 115, T = 116, U = 117, V = 118, W = 119, X = 120, Y = 121, Z = 122,
+		Delete = 127,
+		Keypad0 = 256, Keypad1 = 257, Keypad2 = 258, Keypad3 = 259, Keypad4 = 260, Keypad5 = 261, Keypad6 = 262, Keypad7 = 263,
+		Keypad8 = 264, Keypad9 = 265, KeypadPeriod = 266, KeypadDivide = 267, KeypadMultiply = 268, KeypadMinus = 269,
+		KeypadPlus = 270, KeypadEnter = 271, KeypadEquals = 272,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279, PageUp = 280, PageDown = 281,
+		F1 = 282, F2 = 283, F3 = 284, F4 = 285, F5 = 286, F6 = 287, F7 = 288, F8 = 289, F9 = 290, F10 = 291, F11 = 292, F12 = 293,
+		F13 = 294, F14 = 295, F15 = 296,
+		Numlock = 300, CapsLock = 301, ScrollLock = 302, RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306,
+		RightAlt = 307, LeftAlt = 308, RightCommand = 309, RightApple = 309, LeftCommand = 310, LeftApple = 310, LeftWindows = 311,
+		RightWindows = 312, AltGr = 313, Help = 315, Print = 316, SysReq = 317, Break = 318, Menu = 319,
+		Mouse0 = 323, Mouse1 = 324, Mouse2 = 325, Mouse3 = 326, Mouse4 = 327, Mouse5 = 328, Mouse6 = 329,
+		JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333
+	}
+
+	public class Compass
+	{
+		public float magneticHeading { get { return 0f; } }
+		public float trueHeading { get { return 0f; } }
+		public bool enabled { get; set; }
+	}
+
+	public class Gyroscope
+	{
+		public Vector3 rotationRate { get { return Vector3.zero; } }
+		public Vector3 gravity { get { return new Vector3(0f, 0f, -1f); } }
+		public Vector3 userAcceleration { get { return Vector3.zero; } }
+		public Quaternion attitude { get { return Quaternion.identity; } }
+		public bool enabled { get; set; }
+		public float updateInterval { get; set; }
+	}
+
+	public enum IMECompositionMode { Auto = 0, On = 1, Off = 2 }
+
+	public static class Input
+	{
+		static HashSet<KeyCode> s_held = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
+		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
+		static int s_downFrame = -1, s_upFrame = -1;
+		static Compass s_compass = new Compass();
+		static Gyroscope s_gyro = new Gyroscope();
+
+		internal static void ResetInput()
+		{
+			s_held.Clear(); s_down.Clear(); s_up.Clear();
+			s_downFrame = s_upFrame = -1;
+		}
+
+		// Engine.PressKey: down during the next frame, up during the one after.
+		internal static void Press(KeyCode key)
+		{
+			s_held.Add(key);
+			s_down.Add(key);
+			s_downFrame = Time.frameCount + 1;
+		}
+
+		internal static void Release(KeyCode key)
+		{
+			if (!s_held.Remove(key)) return;
+			s_up.Add(key);
+			s_upFrame = Time.frameCount + 1;
+		}
+
+		static bool Down(KeyCode k) { return s_downFrame == Time.frameCount && s_down.Contains(k); }
+		static bool Up(KeyCode k) { return s_upFrame == Time.frameCount && s_up.Contains(k); }
+
+		static KeyCode Parse(string name)
+		{
+			if (name == null) return KeyCode.None;
+			string n = name.Trim().ToLowerInvariant();
+			if (n == "escape") return KeyCode.Escape;
+			if (n == "space") return KeyCode.Space;
+			if (n == "return" || n == "enter") return KeyCode.Return;
+			if (n.Length == 1 && n[0] >= 'a' && n[0] <= 'z') return (KeyCode)n[0];
+			if (n.Length == 1 && n[0] >= '0' && n[0] <= '9') return (KeyCode)n[0];
+			KeyCode k;
+			return Enum.TryParse(name, true, out k) ? k : KeyCode.None;
+		}
+
+		public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
+		public static bool GetKey(string name) { return GetKey(Parse(name)); }
+		public static bool GetKeyDown(KeyCode key) { return Down(key); }
+		public static bool GetKeyDown(string name) { return Down(Parse(name)); }
+		public static bool GetKeyUp(KeyCode key) { return Up(key); }
+		public static bool GetKeyUp(string name) { return Up(Parse(name)); }
+		public static bool GetButton(string buttonName) { return false; }
+		public static bool GetButtonDown(string buttonName) { return false; }
+		public static bool GetButtonUp(string buttonName) { return false; }
+		public static float GetAxis(string axisName) { return 0f; }
+		public static float GetAxisRaw(string axisName) { return 0f; }
+		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
+		public static void ResetInputAxes() { }
+
+		public static bool anyKey { get { return s_held.Count > 0; } }
+		public static bool anyKeyDown { get { return s_downFrame == Time.frameCount && s_down.Count > 0; } }
+		public static string inputString { get { return ""; } }
+		public static Vector3 mousePosition { get; set; }
+		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
+		public static bool mousePresent { get { return false; } }
+
+		public static Touch[] touches { get { return new Touch[0]; } }
+		public static int touchCount { get { return 0; } }
+		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static bool multiTouchEnabled { get; set; } = true;
+		public static bool touchSupported { get { return true; } }
+		public static bool simulateMouseWithTouches { get; set; } = true;
+
+		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
+		public static int accelerationEventCount { get { return 0; } }
+		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Portrait; } }
+		public static Compass compass { get { return s_compass; } }
+		public static Gyroscope gyro { get { return s_gyro; } }
+		public static LocationService location { get; } = new LocationService();
+		public static IMECompositionMode imeCompositionMode { get; set; }
+		public static string compositionString { get { return ""; } }
+		public static bool imeIsSelected { get { return false; } }
+	}
+
+	public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
+
+	public class LocationService
+	{
+		public bool isEnabledByUser { get { return false; } }
+		public LocationServiceStatus status { get { return LocationServiceStatus.Stopped; } }
+		public void Start() { }
+		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { }
+		public void Stop() { }
+	}
+
+	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+	public struct Resolution
+	{
+		public int width { get; set; }
+		public int height { get; set; }
+		public int refreshRate { get; set; }
+	}
+
+	public sealed class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+
+	public static class Screen
+	{
+		static int s_width = 640, s_height = 960;
+
+		public static int width { get { return s_width; } }
+		public static int height { get { return s_height; } }
+		public static float dpi { get { return 320f; } }
+		public static bool fullScreen { get; set; } = true;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static bool autorotateToPortrait { get; set; } = true;
+		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
+		public static bool autorotateToLandscapeLeft { get; set; } = true;
+		public static bool autorotateToLandscapeRight { get; set; } = true;
+		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+		public static bool showCursor { get; set; } = true;
+		public static bool lockCursor { get; set; }
+
+		public static Resolution currentResolution
+		{
+			get { Resolution r = new Resolution(); r.width = s_width; r.height = s_height; r.refreshRate = 60; return r; }
+		}
+
+		public static Resolution[] resolutions { get { return new Resolution[] { currentResolution }; } }
+
+		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
+
+		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
+		{
+			s_width = width;
+			s_height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+
+	public enum OperatingSystemFamily { Other = 0, MacOSX = 1, Windows = 2, Linux = 3 }
+
+	public static class SystemInfo
+	{
+		public const string unsupportedIdentifier = "n/a";
+		public static string deviceModel { get { return "StandIn Device"; } }
+		public static string deviceName { get { return "standin"; } }
+		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000001"; } }
+		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
+		public static string operatingSystem { get { return "Android OS 4.4.2 / API-19"; } }
+		public static OperatingSystemFamily operatingSystemFamily { get { return OperatingSystemFamily.Linux; } }
+		public static string processorType { get { return "ARMv7"; } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static int processorFrequency { get { return 1500; } }
+		public static int systemMemorySize { get { return 2048; } }
+		public static int graphicsMemorySize { get { return 512; } }
+		public static string graphicsDeviceName { get { return "StandIn GPU"; } }
+		public static string graphicsDeviceVendor { get { return "StandIn"; } }
+		public static string graphicsDeviceVersion { get { return "OpenGL ES 2.0"; } }
+		public static int graphicsDeviceID { get { return 0; } }
+		public static int graphicsDeviceVendorID { get { return 0; } }
+		public static int graphicsShaderLevel { get { return 30; } }
+		public static bool supportsShadows { get { return false; } }
+		public static bool supportsRenderTextures { get { return true; } }
+		public static bool supportsImageEffects { get { return true; } }
+		public static bool supportsVibration { get { return true; } }
+		public static bool supportsAccelerometer { get { return true; } }
+		public static bool supportsGyroscope { get { return false; } }
+		public static bool supportsLocationService { get { return false; } }
+		public static int maxTextureSize { get { return 4096; } }
+		public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
+		public static int supportedRenderTargetCount { get { return 1; } }
+		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
+		public static bool SupportsTextureFormat(TextureFormat format) { return true; }
+	}
+
+	public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
+
+	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
+
+	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
+
+	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
+
+	public static class Handheld
+	{
+		public static bool use32BitDisplayBuffer { get; set; }
+
+		public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
+		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
+
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		{
+			Debug.Log("Handheld.PlayFullScreenMovie: " + path);
+			return true;
+		}
+
+		public static void Vibrate() { }
+		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
+		public static int GetActivityIndicatorStyle() { return -1; }
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
+		public static void ClearShaderCache() { }
+	}
+
+	public static class Profiler
+	{
+		public static bool enabled { get; set; }
+		public static string logFile { get; set; }
+		public static bool enableBinaryLog { get; set; }
+		public static uint usedHeapSize { get { return (uint)GC.GetTotalMemory(false); } }
+		public static void BeginSample(string name) { }
+		public static void BeginSample(string name, Object targetObject) { }
+		public static void EndSample() { }
+		public static uint GetTotalAllocatedMemory() { return (uint)GC.GetTotalMemory(false); }
+		public static uint GetTotalReservedMemory() { return (uint)GC.GetTotalMemory(false); }
+		public static uint GetTotalUnusedReservedMemory() { return 0; }
+		public static uint GetMonoUsedSize() { return (uint)GC.GetTotalMemory(false); }
+		public static uint GetMonoHeapSize() { return (uint)GC.GetTotalMemory(false); }
+		public static int GetRuntimeMemorySize(Object o) { return 0; }
+	}
+
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawRay(Vector3 from, Vector3 direction) { }
+		public static void DrawRay(Ray r) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawIcon(Vector3 center, string name) { }
+		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
+		public static void DrawGUITexture(Rect screenRect, Texture texture) { }
+		public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
+	}
+
+	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+
+	public static class Cursor
+	{
+		public static bool visible { get; set; } = true;
+		public static CursorLockMode lockState { get; set; }
+	}
+}
