@@ -1,13 +1,14 @@
 /// <summary>
 /// Battle mode handed to the battle library; the team battle screens name solo play
 /// TEAMBATTLE_SOLO (played as EXPLORE) and room play TEAMBATTLE_MULTI (played as TEAMBATTLE).
+/// Each alias follows its mode's own name so ToString gives the mode's name.
 /// </summary>
 public enum BATTLE5_MODE
 {
 	EXPLORE,
+	TEAMBATTLE_SOLO = EXPLORE,
 	STORY,
 	TEAMBATTLE,
-	PVP,
-	TEAMBATTLE_SOLO = EXPLORE,
-	TEAMBATTLE_MULTI = TEAMBATTLE
+	TEAMBATTLE_MULTI = TEAMBATTLE,
+	PVP
 }

@@ -434,7 +434,7 @@ public partial class BattleDirection3D : BattleDirectionBase {
 		m_action_num = 0;
 		if ( SkillInfoPanel.Instance == null )
 		{
-			UIMgr.create2DAsync( "Party_SkillInfoPanel" );
+			UIMgr.create2DAsync( "Party_SkillInfoPanel", null, null, null );
 		}
 
 		//バトル戦演出中だけオフにする。

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TsvSymbol;
 
 /// <summary>
 /// PvP staging hooks: adds the PvP script path and routes card play, turns and results to the

@@ -378,7 +378,7 @@ public class BattleDirectionExtendTeam : BattleDirectionExtendBase
 						ArthurMemberPanel member = panel as ArthurMemberPanel;
 						// is_cpu == 0 marks a human teammate; any other value shows the panel as
 						// an NPC.
-						member.setPlayerType( rmi.is_cpu == 0 ? ArthurMemberPanel.PLAYER_TYPE.PLAYER : ArthurMemberPanel.PLAYER_TYPE.NPC );
+						member.setPlayerType( rmi.is_cpu == 0 ? ArthurMemberPanel.PLAYER_TYPE.ONLINE : ArthurMemberPanel.PLAYER_TYPE.NPC );
 					}
 					break;
 				}

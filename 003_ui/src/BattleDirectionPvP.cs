@@ -502,7 +502,7 @@ Error:
 		// right after this call.
 		if(ui.battle.SkillInfoPanel.Instance == null)
 		{
-			UIMgr.create2DAsync("Party_SkillInfoPanel", null);
+			UIMgr.create2DAsync("Party_SkillInfoPanel", null, null, null);
 		}
 		
 		m_battle_ui.SetActive(false);

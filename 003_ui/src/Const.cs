@@ -16,6 +16,11 @@ public class Const{
 	public static readonly sbyte UTF8_BYTE_MAX = 3;
 
 	/// <summary>
+	/// 真偽フラグの真 (is_cpu 等)
+	/// </summary>
+	public static readonly int TRUE = 1;
+
+	/// <summary>
 	/// timestampの最大バイト数
 	/// </summary>
 	public static readonly int TIMESTAMP_MAX_BYTE = 19;

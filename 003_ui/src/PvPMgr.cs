@@ -1,4 +1,3 @@
-using Master;
 using proto;
 using proto_cl;
 using System;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using proto;
 using proto_cl;
-using game_utility;
 
 /// <summary>
 /// This class holds the last built result for the result scene, plus temporary battle input used to

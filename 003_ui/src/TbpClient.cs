@@ -5,7 +5,6 @@ using System.Text;
 using System.Net.Sockets;
 using System.IO;
 
-using UBNCore;
 
 /// <summary>
 /// TCP client for a line-based text protocol. Each message is a method line ending in "{", then CSV

@@ -271,7 +271,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
     public void onTeamBattleSoloShow(ref TeamBattleSoloShowReceiveData data, CommonReceiveData cmndata)
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             this.mp_solo_show_data = data;
 
@@ -327,7 +327,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
                 partner_info.deck_rank = partnaers[i].deck_rank;
                 partner_info.get_fp = 0;
                 partner_info.comment = user_info.comment;
-                partner_info.is_friend = (sbyte)Const.FRIEND_STATE.NONE;
+                partner_info.is_friend = (sbyte)FRIEND_STATE.OTHER;
 
                 partner_info.leader_card = new PartnerCardInfo();
                 partner_info.leader_card.cardid = partnaers[i].leader_card.cardid;
@@ -352,7 +352,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
     public void onTeamBattleSoloStart(ref TeamBattleSoloStartReceiveData data, CommonReceiveData cmndata)
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             foreach (PartnerDeckInfo deck_info in data.partner_deck)
             {
@@ -395,7 +395,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
             {
                 CommonReceiveData data = new CommonReceiveData();
 
-                data.res_code = (int)proto_error.ERR_NONE;
+                data.res_code = (int)SV_ERR.NONE;
                 data.res_str = string.Empty;
 
                 this.m_recv_callback(data);
@@ -407,7 +407,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
         TeamBattleSoloContinueSendData send_data = new TeamBattleSoloContinueSendData();
 
-        send_data.pay_type = (sbyte)Const.PAY.COIN;
+        send_data.pay_type = (sbyte)PAY_TYPE.COIN;
         // battle_idx is zero-based while progress counts from one: battle index 2 is sent as 3.
         send_data.progress = TSingleton<battle.BattleMgr>.getInstance.battle_idx + 1;
         send_data.input_cmd = TSingleton<battle.BattleMgr>.getInstance.function.getInputCmds();
@@ -422,7 +422,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
     public void onTeamBattleSoloContinue(ref TeamBattleSoloContinueReceiveData data, CommonReceiveData cmndata)
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             TSingleton<GameMgr>.getInstance.setUserInfoCoin(data.coin, data.coin_free);
 
@@ -451,7 +451,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
     public void onTeamBattleMultiShow(ref TeamBattleMultiShowReceiveData data, CommonReceiveData cmndata)
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             this.mp_multi_show_data = data;
 
@@ -490,7 +490,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
     public void onTeamBattleMultiRoomCreate(ref TeamBattleMultiRoomCreateReceiveData data, CommonReceiveData cmndata)
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             // Keeps the battle server address and credentials that BattleSvConnect and the room
             // requests on that server depend on.
@@ -529,7 +529,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
 
     public void onTeamBattleMultiRoomSearch(ref TeamBattleMultiRoomSearchReceiveData data, CommonReceiveData cmndata)
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             this.mp_multi_search_data = data;
         }
@@ -559,7 +559,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
     {
         this.mp_is_busy_multi_enter = false;
 
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             this.mp_battlesv = data.battlesv;
 
@@ -691,7 +691,7 @@ public class TeamBtMgr : TSingleton<TeamBtMgr>
        , CommonReceiveData cmndata
        )
     {
-        if (cmndata.res_code == (int)proto_error.ERR_NONE)
+        if (cmndata.res_code == (int)SV_ERR.NONE)
         {
             this.UpdateBossInfo(data.unlock_bosses);
 

@@ -101,7 +101,7 @@ public class TeamLo : TSceneBaseBehaviourSingleton<TeamLo>
         // the wall.
         TSingleton<ScreenEffectMgr>.getInstance.wall();
         mp_is_open = true;
-        TSceneBaseBehaviourSingleton<Menu>.Instance.title.SetTitle(Title.TeamLobbyFriendSearch, true);
+        TSceneBaseBehaviourSingleton<Menu>.Instance.title.SetTitle(menu.Title.TeamLobbyFriendSearch, true);
         m_side_btn.Open(null);
         m_back_btn.Open(null);
         m_update_btn.Open(() =>

@@ -1,10 +1,6 @@
-using Master;
-using mypage;
 using proto;
-using risecore;
 using ui;
 using ui.cmn;
-using UI.Room;
 using UnityEngine;
 
 /// <summary>

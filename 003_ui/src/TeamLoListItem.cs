@@ -1,10 +1,7 @@
 using System;
-using Master;
 using proto;
-using risecore;
 using ui;
 using ui.common;
-using UI.Room;
 using UnityEngine;
 
 /// <summary>

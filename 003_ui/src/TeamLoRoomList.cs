@@ -1,4 +1,3 @@
-using mypage;
 using proto;
 using ui.common;
 using UnityEngine;

@@ -2,8 +2,6 @@ using System;
 using proto;
 using ui;
 using ui.cmn;
-using UI.Message;
-using UI.Room;
 using UnityEngine;
 
 /// <summary>

@@ -1,8 +1,6 @@
 using proto;
 using ui;
 using ui.cmn;
-using UI.Message;
-using UI.Room;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using mypage;
 using UnityEngine;
 using proto;
 using ui.cmn;

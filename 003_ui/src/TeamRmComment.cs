@@ -1,6 +1,4 @@
-using Master;
 using proto;
-using UI.Room;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
-// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager):
-// sign-in reports a fixed local user, push and menus do nothing, Pay always answers unpaid.
+// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager): sign-in reports a fixed local user, push and menus do nothing, Pay always answers unpaid.
 using UnityEngine;
 
 namespace Fenvirio

@@ -98,7 +98,7 @@ public class UILabel : UIWidget
 			for (int i = 0; i < lines.Length; ++i)
 			{
 				int len = lines[i].TrimEnd('\r').Length;
-				int rows = (len == 0) ? 1 : (len + perLine - 1) / perLine;
+				int rows = (len <= perLine) ? 1 : (len + perLine - 1) / perLine;
 				width = Mathf.Max(width, Mathf.Min(len, perLine));
 				count += rows;
 			}

@@ -102,6 +102,10 @@ namespace UnityEngine
 				CallAll("LateUpdate");
 				ProcessDestroys();
 
+				Event.current = new Event();
+				CallAll("OnGUI");
+				ProcessDestroys();
+
 				phase = ++s_tick;
 				ResumeCoroutines(phase, typeof(WaitForEndOfFrame));
 				ProcessDestroys();
@@ -189,6 +193,15 @@ namespace UnityEngine
 				foreach (Component c in go.m_components)
 					if (!c.m_destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			}
+			return r;
+		}
+
+		// An array of the given element type (when it can hold T's), seen as T[].
+		internal static T[] TypedArray<T>(List<T> items, Type type) where T : class
+		{
+			if (type == null || type.IsInterface || !typeof(T).IsAssignableFrom(type)) return items.ToArray();
+			T[] r = (T[])Array.CreateInstance(type, items.Count);
+			for (int i = 0; i < r.Length; i++) r[i] = items[i];
 			return r;
 		}
 
@@ -358,6 +371,7 @@ namespace UnityEngine
 
 		internal static void ComponentAdded(Component c, bool refresh)
 		{
+			if (c is ParticleSystem && refresh && s_suspend == 0) ((ParticleSystem)c).ActiveChanged();
 			Behaviour b = c as Behaviour;
 			if ((object)b == null) return;
 			s_behaviours.Add(b);
@@ -407,6 +421,7 @@ namespace UnityEngine
 			{
 				Behaviour b = c as Behaviour;
 				if ((object)b != null) RefreshBehaviour(b);
+				else if (c is ParticleSystem) ((ParticleSystem)c).ActiveChanged();
 			}
 			foreach (Transform t in go.m_transform.m_children.ToArray())
 				RefreshActive(t.gameObject);
@@ -769,7 +784,8 @@ namespace UnityEngine
 				co.m_wait = y;
 				co.m_waitFrame = Time.frameCount;
 				co.m_waitTick = s_tick;
-				if (y is IEnumerator && !(y is CustomYieldInstruction))
+				// a CustomYieldInstruction (WWW, WaitUntil...) runs as a nested routine, as in Unity
+				if (y is IEnumerator)
 				{
 					co.m_stack.Push((IEnumerator)y);
 					continue;
@@ -807,11 +823,6 @@ namespace UnityEngine
 				else if (co.m_waitFrame >= Time.frameCount) ready = false;
 				else if (w is WaitForSeconds) ready = Time.time >= co.m_waitUntil;
 				else if (w is AsyncOperation) ready = ((AsyncOperation)w).isDone;
-				else if (w is CustomYieldInstruction)
-				{
-					try { ready = !((CustomYieldInstruction)w).keepWaiting; }
-					catch (Exception e) { Debug.LogException(e); ready = true; }
-				}
 				else ready = true;
 				if (ready) Advance(co);
 			}

@@ -92,6 +92,9 @@ namespace UnityEngine
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == typeof(Transform)) return m_transform;
+			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+					if (req != null && GetComponent(req) == null) AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			AttachComponent(c);
 			Engine.ComponentAdded(c, true);
@@ -141,7 +144,7 @@ namespace UnityEngine
 			List<Component> r = new List<Component>();
 			foreach (Component c in m_components)
 				if (!c.m_destroyed && type.IsInstanceOfType(c)) r.Add(c);
-			return r.ToArray();
+			return Engine.TypedArray<Component>(r, type);
 		}
 
 		public T[] GetComponents<T>()
@@ -200,7 +203,7 @@ namespace UnityEngine
 		{
 			List<Component> r = new List<Component>();
 			CollectInChildren(r, includeInactive, type);
-			return r.ToArray();
+			return Engine.TypedArray<Component>(r, type);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -259,7 +262,7 @@ namespace UnityEngine
 		{
 			List<Component> r = new List<Component>();
 			CollectInParent(r, includeInactive, type);
-			return r.ToArray();
+			return Engine.TypedArray<Component>(r, type);
 		}
 
 		public T[] GetComponentsInParent<T>()

@@ -178,9 +178,10 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
+		// The array's runtime type is the asked type's array (so `as T[]` works, as in Unity).
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return Engine.FindObjects(type, false).ToArray();
+			return Engine.TypedArray<Object>(Engine.FindObjects(type, false), type);
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object
@@ -198,7 +199,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			return Engine.FindObjects(type, true).ToArray();
+			return Engine.TypedArray<Object>(Engine.FindObjects(type, true), type);
 		}
 	}
 

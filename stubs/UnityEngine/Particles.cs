@@ -9,7 +9,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool m_playing, m_paused;
+		bool m_playing, m_paused, m_wasActive;
 		float m_playStart, m_pausedAt;
 		int m_emitted;
 
@@ -55,6 +55,16 @@ namespace UnityEngine
 		}
 
 		public EmissionModule emission { get { EmissionModule m; m.m_ps = this; return m; } }
+
+		// Plays when its object becomes active (playOnAwake); stops when it goes inactive.
+		internal void ActiveChanged()
+		{
+			bool active = !m_destroyed && gameObject.activeInHierarchy;
+			if (active == m_wasActive) return;
+			m_wasActive = active;
+			if (!active) Stop(false);
+			else if (playOnAwake) Play(false);
+		}
 
 		float Elapsed { get { return (m_paused ? m_pausedAt : Time.time) - m_playStart; } }
 

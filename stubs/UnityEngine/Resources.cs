@@ -59,22 +59,35 @@ namespace UnityEngine
 			return false;
 		}
 
-		// The file under the resources root whose path without extension is `path`.
+		// The file under the resources root whose path without extension is `path` (names compared without case, as Unity does).
 		static string FindFile(string path)
 		{
-			if (string.IsNullOrEmpty(Engine.ResourcesRoot) || path == null) return null;
-			string full = Path.Combine(Engine.ResourcesRoot, path.Replace('\\', '/'));
-			string dir = Path.GetDirectoryName(full);
-			string name = Path.GetFileName(full);
-			if (!Directory.Exists(dir) || name.Length == 0) return null;
-			string found = null;
-			foreach (string f in Directory.GetFiles(dir, name + ".*"))
+			if (string.IsNullOrEmpty(Engine.ResourcesRoot) || string.IsNullOrEmpty(path)) return null;
+			string[] parts = path.Replace('\\', '/').Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+			if (parts.Length == 0) return null;
+			string dir = Engine.ResourcesRoot;
+			for (int i = 0; i < parts.Length - 1; i++)
 			{
-				if (Path.GetFileNameWithoutExtension(f) != name || f.EndsWith(".meta")) continue;
-				if (found == null || string.CompareOrdinal(f, found) < 0) found = f;
+				dir = FindEntry(Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0], parts[i], false);
+				if (dir == null) return null;
 			}
-			if (found == null && File.Exists(full)) found = full;
-			return found;
+			if (!Directory.Exists(dir)) return null;
+			string[] files = Directory.GetFiles(dir);
+			return FindEntry(files, parts[parts.Length - 1], true) ?? FindEntry(files, parts[parts.Length - 1], false);
+		}
+
+		static string FindEntry(string[] entries, string name, bool stripExt)
+		{
+			Array.Sort(entries, StringComparer.Ordinal);
+			string loose = null;
+			foreach (string e in entries)
+			{
+				if (e.EndsWith(".meta")) continue;
+				string n = stripExt ? Path.GetFileNameWithoutExtension(e) : Path.GetFileName(e);
+				if (n == name) return e;
+				if (loose == null && string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) loose = e;
+			}
+			return loose;
 		}
 
 		internal static Object LoadFile(string file, Type type)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: Social and UnityEngine.SocialPlatforms (the default local platform signs its user in and keeps progress in memory).
+// Stand-in for Unity's engine API: Social and UnityEngine.SocialPlatforms (the default platform has no service: its user is never signed in).
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
@@ -139,8 +139,7 @@ namespace UnityEngine.SocialPlatforms
 
 		public void Authenticate(ILocalUser user, Action<bool> callback)
 		{
-			((User)localUser).m_authenticated = true;
-			if (callback != null) callback(true);
+			if (callback != null) callback(false);
 		}
 
 		public void ReportProgress(string achievementID, double progress, Action<bool> callback)

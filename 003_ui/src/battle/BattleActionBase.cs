@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using mcanmsg2;
-using Message;
 using UnityEngine;
 
 namespace battle

@@ -1,5 +1,3 @@
-using mcanmsg2;
-using Message;
 using UnityEngine;
 
 namespace battle

@@ -1,6 +1,4 @@
 using System;
-using mcanmsg2;
-using Message;
 
 namespace battle
 {

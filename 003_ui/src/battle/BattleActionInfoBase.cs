@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using mcanmsg2;
-using Message;
 using UnityEngine;
 
 namespace battle

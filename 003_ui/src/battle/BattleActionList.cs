@@ -1,4 +1,3 @@
-using Message;
 using UnityEngine;
 
 namespace battle

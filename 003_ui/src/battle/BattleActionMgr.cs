@@ -185,9 +185,9 @@ namespace battle
 		public void ChangeActionPlayList(string tag, string name, Action callback, Action<bool> load_callback)
 		{
 			GetPlayList(tag, name, (List<string> list) => {
+				if(load_callback != null) load_callback(list != null);
 				// A missing list still runs (and ends at once), so the end callback always comes.
 				ChangeActionPlayList(tag, list, callback);
-				if(load_callback != null) load_callback(list != null);
 			});
 		}
 

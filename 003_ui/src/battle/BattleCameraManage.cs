@@ -1,8 +1,6 @@
 using System;
-using _extension_;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Judgement;
 using Random = UnityEngine.Random;
 using Object = UnityEngine.Object;
 using System.Runtime.InteropServices;

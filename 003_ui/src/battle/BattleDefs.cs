@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using text = System.Text;
 using UnityEngine;
-using env = TsEnv;
 using TsMemberList = System.Collections.Generic.List<BATTLE5_MEMBER_TYPE>;
 
 //--------------------------------.

@@ -4,7 +4,6 @@ using System.Reflection;
 
 using UnityEngine;
 
-using env = TsEnv;
 
 namespace battle
 {

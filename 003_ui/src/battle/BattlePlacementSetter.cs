@@ -149,7 +149,7 @@ public class BattlePlacementSetter : BattleFieldSetter
 			//カメラ起動
 			this.SettingCamera(BattleCameraManage.CAMERA_TYPE.All);
 			//モンスター起動
-			this.SettingEnemy(BATTLE5_MEMBER_TYPE.ENEMY1, enemy_model_id);
+			this.SettingEnemy(BATTLE5_MEMBER_TYPE.ENEMY1, enemy_model_id, 0, null);
 			// Runs only after SettingMap calls back, so spheres and models are built against a
 			// loaded map.
 			TSingleton<BattleFxDataContainer>.Instance.initialize(null);
@@ -180,7 +180,7 @@ public class BattlePlacementSetter : BattleFieldSetter
 				// Player slots are consecutive from USER1, so index i maps to USER1 + i; for
 				// example i = 2 gives USER3.
 				BATTLE5_MEMBER_TYPE type = (BATTLE5_MEMBER_TYPE)((int)BATTLE5_MEMBER_TYPE.USER1 + i);
-				SettingPlayer(type, player_types[i], player_costume_ids[i]);
+				SettingPlayer(type, player_types[i], player_costume_ids[i], null);
 
 				player_list[i] = info;
 			}

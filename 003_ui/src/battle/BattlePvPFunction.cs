@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using BattleDebug;
 using UnityEngine.SceneManagement;
 
 namespace battle

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using BattleDebug;
-using TsvSymbol;
 
 namespace battle
 {

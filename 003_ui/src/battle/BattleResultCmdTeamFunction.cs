@@ -1,7 +1,3 @@
-using rym2;
-using rym2.battle;
-using mcanmsg2;
-using Message;
 
 namespace battle
 {

@@ -455,6 +455,25 @@ namespace proto
         public int unlock_expire_time;      // Boss出現期限 (出現時刻からの秒数)
         public int enemy_partyid;           // 敵パーティID
         public int[] pickup_cardid;         // 要はスピリット。ピックアップカード
+
+        // unlock_expire_time counts from when this info arrived (the object is built from the reply).
+        private System.DateTime m_recv_time = System.DateTime.Now;
+
+        // A boss with unlock buffs is locked until one is used.
+        public bool IsExistLockCondition()
+        {
+            return user_buff_id != null && user_buff_id.Length > 0;
+        }
+
+        public System.TimeSpan GetRemainingTimeSpan()
+        {
+            return System.TimeSpan.FromSeconds(unlock_expire_time) - (System.DateTime.Now - m_recv_time);
+        }
+
+        public bool IsLock()
+        {
+            return IsExistLockCondition() && GetRemainingTimeSpan().TotalSeconds <= 0;
+        }
     }
 
     public class TeamBattleBossGroupInfo

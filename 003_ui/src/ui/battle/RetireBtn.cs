@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using SPRPG;
 using battle;
 
 namespace ui.battle

@@ -1,12 +1,6 @@
 using UnityEngine;
 using System;
 using proto;
-using proto_raidpvp;
-using proto_crystal_shop;
-using ChronoPartyHttp;
-using master_data_item;
-using master_data_cost_condition;
-using master_data_crystal_pack;
 
 namespace ui.result
 {

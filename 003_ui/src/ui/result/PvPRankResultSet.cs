@@ -1,11 +1,5 @@
 using UnityEngine;
 using proto;
-using proto_raidpvp;
-using proto_crystal_shop;
-using ChronoPartyHttp;
-using master_data_item;
-using master_data_cost_condition;
-using master_data_crystal_pack;
 
 namespace ui.result
 {
