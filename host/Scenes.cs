@@ -15,15 +15,16 @@ namespace host
 
 		static Dictionary<string, Type> s_types;
 
-		// The class of the game whose name is the scene's, or null.
+		// The class of the game (or of a plug-in's stand-in) whose name is the scene's, or null.
 		public static Type SceneClass(string name)
 		{
 			if (s_types == null)
 			{
 				s_types = new Dictionary<string, Type>();
-				foreach (Type t in typeof(App).Assembly.GetTypes())
-					if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !s_types.ContainsKey(t.Name))
-						s_types[t.Name] = t;
+				foreach (Assembly a in new[] { typeof(App).Assembly, typeof(CriWare).Assembly })
+					foreach (Type t in a.GetTypes())
+						if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !s_types.ContainsKey(t.Name))
+							s_types[t.Name] = t;
 			}
 			Type r;
 			return s_types.TryGetValue(name, out r) ? r : null;

@@ -29,7 +29,15 @@ namespace UnityEngine
 		public static void LogError(object message) { Write(LogType.Error, Str(message), null); }
 		public static void LogError(object message, Object context) { Write(LogType.Error, Str(message), null); }
 		public static void LogErrorFormat(string format, params object[] args) { Write(LogType.Error, string.Format(format, args), null); }
-		public static void LogException(Exception exception) { Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace); Console.Out.WriteLine(exception.StackTrace); }
+		public static void LogException(Exception exception)
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			foreach (string line in (exception.StackTrace ?? "").Split('\n'))
+				if (line.Trim().Length > 0 && !line.TrimStart().StartsWith("at System.Reflection.")) sb.Append(line.TrimEnd('\r')).Append('\n');
+			string stack = sb.ToString();
+			Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, stack);
+			if (stack.Length > 0) Console.Out.Write(stack);
+		}
 		public static void LogException(Exception exception, Object context) { LogException(exception); }
 
 		public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }

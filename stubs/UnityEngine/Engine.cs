@@ -253,6 +253,19 @@ namespace UnityEngine
 			return r;
 		}
 
+		static Dictionary<KeyValuePair<Type, string>, MethodInfo> s_noArg = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+
+		static MethodInfo NoArgMethod(Type type, string name)
+		{
+			KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(type, name);
+			MethodInfo m;
+			if (s_noArg.TryGetValue(key, out m)) return m;
+			foreach (MethodInfo x in Methods(type, name))
+				if (x.GetParameters().Length == 0) m = x;
+			s_noArg[key] = m;
+			return m;
+		}
+
 		static MethodInfo Pick(MethodInfo[] ms, bool hasArg)
 		{
 			MethodInfo zero = null, one = null;
@@ -289,12 +302,18 @@ namespace UnityEngine
 			return null;
 		}
 
-		// Calls an engine callback if the behaviour has it; a coroutine-shaped callback is started as a coroutine.
+		// Calls an engine callback if the behaviour has it (without parameters, or with one taking `arg`);
+		// a coroutine-shaped callback is started as a coroutine.
 		static void CallCallback(Behaviour b, string name, object arg)
 		{
-			MethodInfo[] ms = Methods(b.GetType(), name);
-			if (ms.Length == 0) return;
-			MethodInfo m = Pick(ms, arg != null);
+			MethodInfo m = null;
+			foreach (MethodInfo x in Methods(b.GetType(), name))
+			{
+				ParameterInfo[] ps = x.GetParameters();
+				if (ps.Length == 1 && arg != null && ps[0].ParameterType.IsInstanceOfType(arg)) { m = x; break; }
+				if (ps.Length == 0 && m == null) m = x;
+			}
+			if (m == null) return;
 			bool failed;
 			object r = Invoke(m, b, arg, out failed);
 			if (r is IEnumerator && b is MonoBehaviour && !b.m_destroyed) StartCoroutine((MonoBehaviour)b, (IEnumerator)r, null);
@@ -443,10 +462,10 @@ namespace UnityEngine
 			foreach (Behaviour b in s_behaviours.ToArray())
 			{
 				if (b.m_destroyed || !b.m_onEnableCalled || !b.m_started) continue;
-				MethodInfo[] ms = Methods(b.GetType(), name);
-				if (ms.Length == 0) continue;
+				MethodInfo m = NoArgMethod(b.GetType(), name);
+				if (m == null) continue;
 				bool failed;
-				Invoke(ms[0], b, null, out failed);
+				Invoke(m, b, null, out failed);
 			}
 		}
 

@@ -144,7 +144,7 @@ namespace UnityEngine
 
 		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
 		public static int accelerationEventCount { get { return 0; } }
-		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.Portrait; } }
+		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
 		public static Compass compass { get { return s_compass; } }
 		public static Gyroscope gyro { get { return s_gyro; } }
 		public static LocationService location { get; } = new LocationService();
@@ -181,13 +181,13 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		static int s_width = 640, s_height = 960;
+		static int s_width = 1920, s_height = 1080;
 
 		public static int width { get { return s_width; } }
 		public static int height { get { return s_height; } }
 		public static float dpi { get { return 320f; } }
 		public static bool fullScreen { get; set; } = true;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
 		public static bool autorotateToPortrait { get; set; } = true;
 		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
 		public static bool autorotateToLandscapeLeft { get; set; } = true;

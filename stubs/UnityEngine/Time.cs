@@ -3,7 +3,8 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		static float s_time, s_deltaTime, s_unscaledTime, s_unscaledDeltaTime, s_fixedTime;
+		static double s_time, s_unscaledTime;
+		static float s_deltaTime, s_unscaledDeltaTime, s_fixedTime;
 		static int s_frameCount;
 		static float s_timeScale = 1f;
 		static float s_fixedDeltaTime = -1f;
@@ -17,27 +18,28 @@ namespace UnityEngine
 			s_unscaledTime += step;
 			s_deltaTime = step * s_timeScale;
 			s_time += s_deltaTime;
-			s_fixedTime = s_time;
+			s_fixedTime = (float)s_time;
 		}
 
 		internal static void ResetTime()
 		{
-			s_time = s_deltaTime = s_unscaledTime = s_unscaledDeltaTime = s_fixedTime = s_levelLoadTime = 0f;
+			s_time = s_unscaledTime = 0.0;
+			s_deltaTime = s_unscaledDeltaTime = s_fixedTime = s_levelLoadTime = 0f;
 			s_frameCount = 0;
 			s_timeScale = 1f;
 			s_fixedDeltaTime = -1f;
 		}
 
-		public static float time { get { return s_time; } }
+		public static float time { get { return (float)s_time; } }
 		public static float deltaTime { get { return s_inFixed ? fixedDeltaTime : s_deltaTime; } }
 		public static float smoothDeltaTime { get { return s_deltaTime; } }
-		public static float unscaledTime { get { return s_unscaledTime; } }
+		public static float unscaledTime { get { return (float)s_unscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
 		public static float fixedTime { get { return s_fixedTime; } }
-		public static float fixedUnscaledTime { get { return s_unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_time - s_levelLoadTime; } }
+		public static float fixedUnscaledTime { get { return (float)s_unscaledTime; } }
+		public static float timeSinceLevelLoad { get { return (float)s_time - s_levelLoadTime; } }
 		// Frames' time without scale: the stand-in's clock is the frame clock.
-		public static float realtimeSinceStartup { get { return s_unscaledTime; } }
+		public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
 		public static int frameCount { get { return s_frameCount; } }
 		public static int renderedFrameCount { get { return s_frameCount; } }
 		public static bool inFixedTimeStep { get { return s_inFixed; } }

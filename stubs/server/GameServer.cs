@@ -350,7 +350,7 @@ namespace StandInServer
 				{ "res_code", reply.res_code },
 				{ "res_str", reply.res_str ?? string.Empty },
 			};
-			if (reply.res_code == ERR_NONE && account != null && account.created)
+			if (reply.res_code == ERR_NONE && account != null)
 			{
 				header["notification"] = new List<object> { account.Notification() };
 			}
