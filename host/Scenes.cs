@@ -15,16 +15,56 @@ namespace host
 
 		static Dictionary<string, Type> s_types;
 
+		// Scenes whose object carries a class of another name.
+		static readonly Dictionary<string, string> s_sceneClass = new Dictionary<string, string>
+		{
+			{ "Fenvirio", "FenvirioScene" },
+		};
+
+		// Components the real scenes give the objects behind some serialized fields ("Class.field"),
+		// where the code relies on them.
+		static readonly Dictionary<string, Type[]> s_held = new Dictionary<string, Type[]>
+		{
+			{ "BootBeginScene.connect", new[] { typeof(Animation) } },
+			{ "Title.Title_Logo01", new[] { typeof(Animation) } },
+			{ "Title.Title_Logo02", new[] { typeof(Animation), typeof(WidgetChildColorChange) } },
+			{ "Title.Title_Logo04", new[] { typeof(Animation), typeof(WidgetChildColorChange) } },
+			{ "Title.Title_Logo05", new[] { typeof(Animation) } },
+			{ "Title.Title_Logo06", new[] { typeof(Animation) } },
+			{ "Title.Title_Logo07", new[] { typeof(Animation) } },
+			{ "Title.Title_Connect", new[] { typeof(Animation) } },
+			{ "Title.Title_TitleBase", new[] { typeof(Animation) } },
+			{ "Title.Title_Touch_Screen", new[] { typeof(Animation) } },
+		};
+
+		static readonly string[] s_anchors =
+		{
+			Global.UI_ANCHOR_LT_NAME, Global.UI_ANCHOR_T_NAME, Global.UI_ANCHOR_RT_NAME, Global.UI_ANCHOR_L_NAME, Global.UI_ANCHOR_C_NAME,
+			Global.UI_ANCHOR_R_NAME, Global.UI_ANCHOR_LB_NAME, Global.UI_ANCHOR_B_NAME, Global.UI_ANCHOR_RB_NAME,
+		};
+
 		// The class of the game (or of a plug-in's stand-in) whose name is the scene's, or null.
 		public static Type SceneClass(string name)
+		{
+			string other;
+			if (s_sceneClass.TryGetValue(name, out other)) name = other;
+			Type r = ClassNamed(name);
+			return r != null && typeof(MonoBehaviour).IsAssignableFrom(r) ? r : null;
+		}
+
+		// The component class of the game or of the stand-ins with that name (or full name), or null.
+		public static Type ClassNamed(string name)
 		{
 			if (s_types == null)
 			{
 				s_types = new Dictionary<string, Type>();
 				foreach (Assembly a in new[] { typeof(App).Assembly, typeof(CriWare).Assembly })
 					foreach (Type t in a.GetTypes())
-						if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !s_types.ContainsKey(t.Name))
-							s_types[t.Name] = t;
+						if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
+						{
+							if (!s_types.ContainsKey(t.Name)) s_types[t.Name] = t;
+							s_types[t.FullName] = t;
+						}
 			}
 			Type r;
 			return s_types.TryGetValue(name, out r) ? r : null;
@@ -37,11 +77,30 @@ namespace host
 			Type t = SceneClass(name);
 			if (t != null)
 			{
+				if (typeof(SceneBaseBehaviour).IsAssignableFrom(t)) AddUIRoot();
 				root.SetActive(false);
 				Fill(root.AddComponent(t), 0);
 				root.SetActive(true);
 			}
 			Debug.Log("[host] scene " + name + (t != null ? "" : " (empty)"));
+		}
+
+		// The game's scenes each hold their UI: "UI Root (2D)" > "Camera" > the nine anchors.
+		static void AddUIRoot()
+		{
+			GameObject root = new GameObject(Global.UI_ROOT_NAME);
+			root.AddComponent<UIRoot>();
+			root.AddComponent<UIPanel>();
+			GameObject cam = new GameObject(Global.UI_CAMERA_NAME);
+			cam.transform.parent = root.transform;
+			cam.AddComponent<Camera>();
+			cam.AddComponent<UICamera>();
+			foreach (string a in s_anchors)
+			{
+				GameObject anchor = new GameObject(a);
+				anchor.transform.parent = cam.transform;
+				anchor.AddComponent<UIAnchor>();
+			}
 		}
 
 		// Gives each serialized field of the game's own classes that is empty what Unity's deserialization gives it.
@@ -67,8 +126,20 @@ namespace host
 				if (typeof(GameObject) == type || typeof(Transform) == type || typeof(Component).IsAssignableFrom(type))
 				{
 					if (owner == null) return null;
-					GameObject child = new GameObject(name);
+					// an object a prefab file names is the one behind the field of its name
+					Transform named = owner.transform.Find(name);
+					if (named != null)
+					{
+						if (type == typeof(GameObject)) return named.gameObject;
+						if (type == typeof(Transform)) return named;
+						Component had = named.GetComponent(type);
+						if (had != null) return had;
+					}
+					GameObject child = named != null ? named.gameObject : new GameObject(name);
 					child.transform.parent = owner.transform;
+					Type[] held;
+					if (s_held.TryGetValue(owner.GetType().Name + "." + name, out held))
+						foreach (Type h in held) child.AddComponent(h);
 					if (type == typeof(GameObject)) return child;
 					if (type == typeof(Transform)) return child.transform;
 					Component c = child.AddComponent(type);

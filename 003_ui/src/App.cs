@@ -89,11 +89,7 @@ public class App : TMonoBehaviourSingleton< App >
 	{
 		update();
 	}
-	/// <summary>
-	/// Unity's physics callback is spelled FixedUpdate, so this method is not called by the engine
-	/// under this name.
-	/// </summary>
-	void FixUpdate()
+	void FixedUpdate()
 	{
 		fixupdate();
 	}

@@ -3,8 +3,12 @@ using proto;
 using proto_cl;
 
 /// <summary>
-/// Empty scene behaviour; it has no members beyond the base class.
+/// First scene behaviour: once App is fully initialized (sound included), it moves on to the title.
 /// </summary>
 public class DebugLogin: SceneBaseBehaviour
 {
+	protected override void Update()
+	{
+		if (TMonoBehaviourSingleton<App>.Instance.lateinitialize()) Application.LoadLevel(scene.SimpleSceneMgr.SCENE_NAME[0]);
+	}
 }

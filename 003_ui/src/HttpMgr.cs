@@ -241,6 +241,7 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 	private void onComplete()
 	{
 		m_last_recv_time = Time.realtimeSinceStartup;
+		m_req_ping = false;
 
 
 		if (m_recv_func != null)
@@ -360,6 +361,10 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 		SendData data = m_send_queue[0];
 		m_send_queue.RemoveAt(0);
 		RequestData req_data = data.req_data;
+		if (req_data == null) { req_data = new RequestData(); req_data.url = m_api_url + data.method; }
+		m_recv_func = data.recv_func;
+		m_tex_recv_func = data.tex_recv_func;
+		m_err_dlg_cb = data.err_dlg_cb;
 
 		string host = req_data.https ? "https" : "http";
 		host += "://";

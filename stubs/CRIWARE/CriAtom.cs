@@ -43,6 +43,13 @@ public class CriAtom : MonoBehaviour
 	{
 		s_category_volumes[name] = volume;
 	}
+
+	// 1 for a category never set.
+	public static float GetCategoryVolume(string name)
+	{
+		float volume;
+		return s_category_volumes.TryGetValue(name, out volume) ? volume : 1.0f;
+	}
 }
 
 public class CriAtomExAcb

@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager): sign-in reports a fixed local user, push and menus do nothing, Pay always answers unpaid.
+// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager): sign-in reports a fixed local user, its terms and sign-in screens wait for the user's tap, push and menus do nothing, Pay always answers unpaid.
 using UnityEngine;
 
 namespace Fenvirio
@@ -43,9 +43,11 @@ namespace Fenvirio.FenvirioSDK
 			Debug.Log("FenvirioSDK.Auth.initAuth");
 		}
 
+		// The SDK's sign-in screen: the local user signs in with the user's tap (FenvirioLogin Login).
 		public static void showLoginView()
 		{
-			reportLogin();
+			Debug.Log("FenvirioSDK.Auth.showLoginView: waiting for the user's tap (FenvirioLogin Login)");
+			new GameObject("FenvirioLogin").AddComponent<FenvirioView>().answer = reportLogin;
 		}
 
 		public static void checkAutoLogin()
@@ -58,7 +60,7 @@ namespace Fenvirio.FenvirioSDK
 			Debug.Log("FenvirioSDK.Auth.logout");
 		}
 
-		static void reportLogin()
+		internal static void reportLogin()
 		{
 			Debug.Log("FenvirioSDK.Auth login: " + Core.LOCAL_USER_NO);
 			if (Core.listener != null)
@@ -117,14 +119,38 @@ namespace Fenvirio.FenvirioSDK
 		}
 
 		/// <summary>
-		/// The local user accepts the terms at once.
+		/// The SDK's terms screen: only the user's tap answers it (FenvirioAgreement Agree / Decline).
 		/// </summary>
 		public static void showAgreement()
 		{
-			if (Core.listener != null)
-			{
-				Core.listener.onAgreement(true);
-			}
+			Debug.Log("FenvirioSDK.InGameSP.showAgreement: waiting for the user's tap (FenvirioAgreement Agree / Decline)");
+			FenvirioView view = new GameObject("FenvirioAgreement").AddComponent<FenvirioView>();
+			view.answer = () => { if (Core.listener != null) Core.listener.onAgreement(true); };
+			view.decline = () => { if (Core.listener != null) Core.listener.onAgreement(false); };
+		}
+	}
+
+	/// <summary>
+	/// A screen of the SDK's own, up until the user taps one of its buttons.
+	/// </summary>
+	public class FenvirioView : MonoBehaviour
+	{
+		public System.Action answer;
+		public System.Action decline;
+
+		void Awake()
+		{
+			DontDestroyOnLoad(gameObject);
+		}
+
+		void Login() { close(answer); }
+		void Agree() { close(answer); }
+		void Decline() { close(decline); }
+
+		void close(System.Action a)
+		{
+			Destroy(gameObject);
+			if (a != null) a();
 		}
 	}
 

@@ -185,6 +185,8 @@ namespace UnityEngine
 			}
 		}
 
+		internal object Copy() { return MemberwiseClone(); }
+
 		public void AddMixingTransform(Transform mix) { }
 		public void AddMixingTransform(Transform mix, bool recursive) { }
 		public void RemoveMixingTransform(Transform mix) { }
@@ -214,6 +216,18 @@ namespace UnityEngine
 		}
 
 		public AnimationState this[string name] { get { return GetState(name); } }
+
+		internal override void OnCloned()
+		{
+			List<AnimationState> states = new List<AnimationState>();
+			foreach (AnimationState s in m_states)
+			{
+				AnimationState n = (AnimationState)s.Copy();
+				n.m_owner = this;
+				states.Add(n);
+			}
+			m_states = states;
+		}
 
 		public bool isPlaying
 		{

@@ -94,6 +94,8 @@ namespace UnityEngine
 			set { if ((object)m_clip != null) m_time = (float)value / m_clip.frequency; }
 		}
 
+		internal override void OnCloned() { m_playing = false; m_paused = false; m_time = 0f; }
+
 		void OnEnable()
 		{
 			if (playOnAwake && (object)m_clip != null) Play();

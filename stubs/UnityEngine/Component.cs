@@ -11,6 +11,9 @@ namespace UnityEngine
 
 		public GameObject gameObject { get { return m_gameObject; } }
 
+		// Called on an engine component after Instantiate copied its fields from the original.
+		internal virtual void OnCloned() { }
+
 		public Transform transform { get { return (object)m_gameObject == null ? null : m_gameObject.m_transform; } }
 
 		public override string name
@@ -32,13 +35,6 @@ namespace UnityEngine
 		public Renderer renderer { get { return m_gameObject.renderer; } }
 		public Collider collider { get { return m_gameObject.collider; } }
 		public Camera camera { get { return m_gameObject.camera; } }
-		public AudioSource audio { get { return m_gameObject.audio; } }
-		public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
-		public Light light { get { return m_gameObject.light; } }
-		public ParticleSystem particleSystem { get { return m_gameObject.particleSystem; } }
-		public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
-		public GUIText guiText { get { return m_gameObject.guiText; } }
-		public GUITexture guiTexture { get { return m_gameObject.guiTexture; } }
 
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
@@ -85,6 +81,7 @@ namespace UnityEngine
 		internal bool m_onEnableCalled;
 		internal bool m_started;
 		internal bool m_startPending;
+		internal Action[] m_loopCalls;
 
 		public bool enabled
 		{

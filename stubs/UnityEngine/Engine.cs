@@ -102,7 +102,6 @@ namespace UnityEngine
 				CallAll("LateUpdate");
 				ProcessDestroys();
 
-				Event.current = new Event();
 				CallAll("OnGUI");
 				ProcessDestroys();
 
@@ -457,15 +456,50 @@ namespace UnityEngine
 			}
 		}
 
+		static readonly string[] s_loopNames = { "FixedUpdate", "Update", "LateUpdate", "OnGUI" };
+
+		// Per-behaviour delegates for the frame callbacks (slot: 0 FixedUpdate, 1 Update, 2 LateUpdate, 3 OnGUI).
+		static Action LoopCall(Behaviour b, int slot)
+		{
+			if (b.m_loopCalls == null)
+			{
+				b.m_loopCalls = new Action[s_loopNames.Length];
+				for (int i = 0; i < s_loopNames.Length; i++)
+				{
+					MethodInfo m = NoArgMethod(b.GetType(), s_loopNames[i]);
+					if (m == null) continue;
+					if (m.ReturnType == typeof(void)) b.m_loopCalls[i] = (Action)Delegate.CreateDelegate(typeof(Action), b, m);
+					else
+					{
+						MethodInfo mm = m;
+						Behaviour bb = b;
+						b.m_loopCalls[i] = () => { object r = mm.Invoke(bb, null); };
+					}
+				}
+			}
+			return b.m_loopCalls[slot];
+		}
+
 		static void CallAll(string name)
 		{
+			int slot = Array.IndexOf(s_loopNames, name);
 			foreach (Behaviour b in s_behaviours.ToArray())
 			{
 				if (b.m_destroyed || !b.m_onEnableCalled || !b.m_started) continue;
-				MethodInfo m = NoArgMethod(b.GetType(), name);
-				if (m == null) continue;
-				bool failed;
-				Invoke(m, b, null, out failed);
+				Action a = LoopCall(b, slot);
+				if (a == null) continue;
+				try
+				{
+					a();
+				}
+				catch (TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException ?? e);
+				}
+				catch (Exception e)
+				{
+					Debug.LogException(e);
+				}
 			}
 		}
 
@@ -675,6 +709,7 @@ namespace UnityEngine
 					if (!skip) f.SetValue(dst, v);
 				}
 			}
+			dst.OnCloned();
 		}
 
 		static bool Serialized(FieldInfo f)

@@ -56,6 +56,8 @@ namespace UnityEngine
 
 		public EmissionModule emission { get { EmissionModule m; m.m_ps = this; return m; } }
 
+		internal override void OnCloned() { m_wasActive = false; m_playing = false; m_paused = false; }
+
 		// Plays when its object becomes active (playOnAwake); stops when it goes inactive.
 		internal void ActiveChanged()
 		{

@@ -763,6 +763,8 @@ namespace UnityEngine
 			}
 		}
 
+		internal override void OnCloned() { m_instanced = false; }
+
 		public Material sharedMaterial
 		{
 			get { return m_materials.Length > 0 ? m_materials[0] : null; }

@@ -22,7 +22,7 @@ namespace StandInServer
 	/// One device (uuid) on the server. A login makes the account; the game user in it exists only
 	/// once UserCreate has named it (Connect answers is_user 0 until then).
 	/// </summary>
-	public sealed class Account
+	public sealed partial class Account
 	{
 		// Card ids of the master data (card CSV); the first is the leader.
 		public static readonly int[] STARTER_CARDS = { 10010010, 10020010, 10020050 };

@@ -23,6 +23,8 @@ namespace StandInServer
 			Actions["UserCreate"] = UserCreate;
 			Actions["TutorialProgress"] = TutorialProgress;
 			Actions["StoryMainStart"] = StoryMainStart;
+			registerStoryActions();
+			registerExploreActions();
 		}
 
 		void addSavedUser()

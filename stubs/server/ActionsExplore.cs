@@ -1,0 +1,111 @@
+// Stand-in for the game's server: the explore actions (a run's events when it starts, its rewards when it ends).
+using System.Collections.Generic;
+
+namespace StandInServer
+{
+	public sealed partial class Account
+	{
+		// The rewards of the run in progress (type, reward_typeid, num), given at its end; null when no run is going.
+		public List<int[]> explore_rewards;
+
+		public Card addCard(int cardid)
+		{
+			Card c = new Card { uniqid = m_next_uniqid++, cardid = cardid };
+			cards.Add(c);
+			return c;
+		}
+	}
+
+	public sealed partial class GameServer
+	{
+		public const int ERR_EXPLORE_NOT_STARTED = -1;
+		public const int EXPLORE_AP = 1;
+		// REWARD_TYPE values
+		const int REWARD_GOLD = 0, REWARD_ITEM = 3, REWARD_CARD = 6;
+		// The one stage: id, name, map (Container/explore/explore_stage_map.csv), floor.
+		const int EXPLORE_STAGEID = 1, EXPLORE_MAPID = 1;
+
+		void registerExploreActions()
+		{
+			Actions["ExploreStart"] = ExploreStart;
+			Actions["ExploreEnd"] = ExploreEnd;
+		}
+
+		static Dictionary<string, object> reward(int[] r)
+		{
+			return new Dictionary<string, object> { { "type", r[0] }, { "reward_typeid", r[1] }, { "num", r[2] } };
+		}
+
+		// A run of three events: an item symbol, a card symbol, then a treasure box of gold. Costs AP.
+		Reply ExploreStart(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			if (account.ap < EXPLORE_AP) return Reply.Error(ERR_GENERIC, "not enough AP");
+			account.ap -= EXPLORE_AP;
+			Card leader = account.leaderCard();
+			int[] item = { REWARD_ITEM, Account.STARTER_ITEMS[0, 0], 2 };
+			int[] card = { REWARD_CARD, Account.STARTER_CARDS[1], 1 };
+			int[] gold = { REWARD_GOLD, 0, 500 };
+			account.explore_rewards = new List<int[]> { item, card, gold };
+			List<object> events = new List<object> {
+				new Dictionary<string, object> { { "symbols", new List<object> { new Dictionary<string, object> { { "reward", new List<object> { reward(item) } } } } } },
+				new Dictionary<string, object> { { "symbols", new List<object> { new Dictionary<string, object> { { "reward", new List<object> { reward(card) } } } } } },
+				new Dictionary<string, object> { { "treasureboxes", new List<object> { new Dictionary<string, object> {
+					{ "reward", new List<object> { reward(gold) } }, { "talk_cardid", leader != null ? leader.cardid : 0 }, { "is_rare", 0 } } } } },
+			};
+			return Reply.Ok(new Dictionary<string, object> {
+				{ "ap", account.ap }, { "ap_max", account.ap_max }, { "ap_next_sec", 0 },
+				{ "arthur_type", Num(param, "arthur_type", account.arthur_type) },
+				{ "leader_cardid", leader != null ? leader.cardid : 0 },
+				{ "floor_rarity", 0 },
+				{ "stage", new Dictionary<string, object> {
+					{ "explore_stageid", EXPLORE_STAGEID }, { "stage_name", "Meadow" }, { "stage_mapid", EXPLORE_MAPID },
+					{ "stage_type", 0 }, { "state_flag", 1 }, { "limit_sec", 0 },
+					{ "floors", new List<object> { new Dictionary<string, object> { { "explore_floorid", 1 }, { "floor_name", "Meadow 1" } } } } } },
+				{ "avatar", new Dictionary<string, object> { { "costumeid", 0 } } },
+				{ "events", events },
+			});
+		}
+
+		// Gives the run's rewards: gold, items, new cards.
+		Reply ExploreEnd(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			if (account.explore_rewards == null) return Reply.Error(ERR_EXPLORE_NOT_STARTED, "no explore run to end");
+			List<object> results = new List<object>();
+			List<object> new_items = new List<object>();
+			List<object> new_cards = new List<object>();
+			foreach (int[] r in account.explore_rewards)
+			{
+				List<object> uniqids = new List<object>();
+				if (r[0] == REWARD_GOLD) account.gold += r[2];
+				else if (r[0] == REWARD_ITEM)
+				{
+					Item it = account.items.Find(i => i.itemid == r[1]);
+					if (it == null) account.items.Add(it = new Item { itemid = r[1] });
+					it.num += r[2];
+					new_items.Add(new Dictionary<string, object> { { "itemid", it.itemid }, { "num", it.num }, { "limit_time", 0 } });
+				}
+				else if (r[0] == REWARD_CARD)
+				{
+					Card c = account.addCard(r[1]);
+					uniqids.Add(c.uniqid);
+					new_cards.Add(new Dictionary<string, object> {
+						{ "uniqid", c.uniqid }, { "cardid", c.cardid }, { "lv", c.lv }, { "lv_max", 50 }, { "exp", c.exp }, { "love", 0 },
+						{ "hp", 100 }, { "atkp", 10 }, { "intp", 10 }, { "mndp", 10 } });
+				}
+				results.Add(new Dictionary<string, object> { { "reward", reward(r) }, { "uniqid", uniqids }, { "is_new", uniqids.Count > 0 ? 1 : 0 } });
+			}
+			account.explore_rewards = null;
+			return Reply.Ok(new Dictionary<string, object> {
+				{ "result_rewards", results },
+				{ "new_cards", new_cards },
+				{ "new_items", new_items },
+				{ "is_result_reward_in_present_box", 0 },
+				{ "user", account.UserInfo() },
+			});
+		}
+	}
+}
