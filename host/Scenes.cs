@@ -1,8 +1,11 @@
 // Stand-in for Unity's scene loading (scenes are not written): a scene named X is a root GameObject carrying
-// the component whose class is named X, its serialized fields filled as Unity's deserialization leaves them.
+// the component whose class is named X, its serialized fields filled as Unity's deserialization leaves them,
+// with what 003_ui/Resources/scenes/X.prefab says the real scene holds (and scenes/parts/<class>.prefab what every
+// object of a class holds); the game's scenes also hold their UI root.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -19,22 +22,14 @@ namespace host
 		static readonly Dictionary<string, string> s_sceneClass = new Dictionary<string, string>
 		{
 			{ "Fenvirio", "FenvirioScene" },
-		};
-
-		// Components the real scenes give the objects behind some serialized fields ("Class.field"),
-		// where the code relies on them.
-		static readonly Dictionary<string, Type[]> s_held = new Dictionary<string, Type[]>
-		{
-			{ "BootBeginScene.connect", new[] { typeof(Animation) } },
-			{ "Title.Title_Logo01", new[] { typeof(Animation) } },
-			{ "Title.Title_Logo02", new[] { typeof(Animation), typeof(WidgetChildColorChange) } },
-			{ "Title.Title_Logo04", new[] { typeof(Animation), typeof(WidgetChildColorChange) } },
-			{ "Title.Title_Logo05", new[] { typeof(Animation) } },
-			{ "Title.Title_Logo06", new[] { typeof(Animation) } },
-			{ "Title.Title_Logo07", new[] { typeof(Animation) } },
-			{ "Title.Title_Connect", new[] { typeof(Animation) } },
-			{ "Title.Title_TitleBase", new[] { typeof(Animation) } },
-			{ "Title.Title_Touch_Screen", new[] { typeof(Animation) } },
+			{ "Explore", "Explore_StageAction" },
+			{ "GachaRe", "GachaResult" },
+			{ "ItemInve", "ItemInventory" },
+			{ "CardInfo", "CardDetail" },
+			{ "Fusion", "ExpFusion" },
+			{ "FusionEv", "EvoFusion" },
+			{ "FusionRe", "fusion.FusionResult" },
+			{ "CardInve", "CardInventory" },
 		};
 
 		static readonly string[] s_anchors =
@@ -75,14 +70,19 @@ namespace host
 		{
 			GameObject root = new GameObject(name);
 			Type t = SceneClass(name);
-			if (t != null)
+			// what the real scene holds beyond the controller's fields, in the prefab files' form
+			string file = Path.Combine(Engine.ResourcesRoot ?? "", "scenes", name + ".prefab");
+			if (t != null || File.Exists(file))
 			{
-				if (typeof(SceneBaseBehaviour).IsAssignableFrom(t)) AddUIRoot();
+				if (t != null && typeof(SceneBaseBehaviour).IsAssignableFrom(t)) AddUIRoot();
 				root.SetActive(false);
-				Fill(root.AddComponent(t), 0);
+				Component c = t != null ? root.AddComponent(t) : null;
+				List<Component> held = File.Exists(file) ? Prefabs.Build(root, file) : new List<Component>();
+				if (c != null) Fill(c, 0);
+				foreach (Component h in held) if (h != c) Fill(h, 0);
 				root.SetActive(true);
 			}
-			Debug.Log("[host] scene " + name + (t != null ? "" : " (empty)"));
+			Debug.Log("[host] scene " + name + (t != null || File.Exists(file) ? "" : " (empty)"));
 		}
 
 		// The game's scenes each hold their UI: "UI Root (2D)" > "Camera" > the nine anchors.
@@ -109,41 +109,61 @@ namespace host
 			for (Type t = obj.GetType(); t != null && t != typeof(object) && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.GetValue(obj) != null) continue;
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
+					// the scene's data replaces what the constructor put there, where a description names it
+					Component owner = obj as Component;
+					bool described = owner != null && (owner.transform.Find(f.Name) != null || owner.transform.Find(f.Name + "[0]") != null);
+					if (f.GetValue(obj) != null && !described) continue;
 					object v = Blank(f.FieldType, f.Name, obj as Component, depth);
 					if (v != null) f.SetValue(obj, v);
 				}
 		}
 
+		static bool IsSceneObject(Type type)
+		{
+			return typeof(GameObject) == type || typeof(Component).IsAssignableFrom(type);
+		}
+
 		static object Blank(Type type, string name, Component owner, int depth)
 		{
 			if (type == typeof(string)) return "";
+			if (type.IsArray && type.GetArrayRank() == 1 && IsSceneObject(type.GetElementType()) && owner != null)
+			{
+				// the elements a description names "field[0]", "field[1]" ...
+				List<object> items = new List<object>();
+				while (owner.transform.Find(name + "[" + items.Count + "]") != null)
+					items.Add(Blank(type.GetElementType(), name + "[" + items.Count + "]", owner, depth));
+				Array a = Array.CreateInstance(type.GetElementType(), items.Count);
+				for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i);
+				return a;
+			}
 			if (type.IsArray) return type.GetArrayRank() == 1 ? Array.CreateInstance(type.GetElementType(), 0) : null;
 			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-			if (depth >= MAX_DEPTH || type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type)) return null;
+			// an object a description names is the one behind the field of its name
+			Transform named = owner != null && IsSceneObject(type) ? owner.transform.Find(name) : null;
+			if (named != null)
+			{
+				if (type == typeof(GameObject)) return named.gameObject;
+				if (type == typeof(Transform)) return named;
+				Component had = named.GetComponent(type);
+				if (had != null) return had;
+			}
+			if ((depth >= MAX_DEPTH && named == null) || type.IsAbstract || type.IsInterface || typeof(Delegate).IsAssignableFrom(type)) return null;
 			if (typeof(Object).IsAssignableFrom(type))
 			{
-				if (typeof(GameObject) == type || typeof(Transform) == type || typeof(Component).IsAssignableFrom(type))
+				if (IsSceneObject(type))
 				{
 					if (owner == null) return null;
-					// an object a prefab file names is the one behind the field of its name
-					Transform named = owner.transform.Find(name);
-					if (named != null)
-					{
-						if (type == typeof(GameObject)) return named.gameObject;
-						if (type == typeof(Transform)) return named;
-						Component had = named.GetComponent(type);
-						if (had != null) return had;
-					}
 					GameObject child = named != null ? named.gameObject : new GameObject(name);
 					child.transform.parent = owner.transform;
-					Type[] held;
-					if (s_held.TryGetValue(owner.GetType().Name + "." + name, out held))
-						foreach (Type h in held) child.AddComponent(h);
 					if (type == typeof(GameObject)) return child;
 					if (type == typeof(Transform)) return child.transform;
 					Component c = child.AddComponent(type);
-					if (c != null) Fill(c, depth + 1);
+					if (c == null) return null;
+					// what every object of that class holds (scenes/parts/<class>.prefab)
+					string part = Path.Combine(Engine.ResourcesRoot ?? "", "scenes", "parts", type.FullName + ".prefab");
+					if (File.Exists(part)) foreach (Component h in Prefabs.Build(child, part)) if (h != c) Fill(h, depth + 1);
+					Fill(c, depth + 1);
 					return c;
 				}
 				ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);

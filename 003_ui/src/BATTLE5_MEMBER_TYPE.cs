@@ -17,6 +17,7 @@ public enum BATTLE5_MEMBER_TYPE
 	SIDEBACK = USER2,
 	USER3 = 3,
 	USER4 = 4,
+	PLAYER8 = USER4,	// the last seat of a room: BattlesvMgr counts room members PLAYER1..PLAYER8
 	ENEMY1 = 5,
 	FRONT_CENTER_E = ENEMY1,
 	ENEMY_START = ENEMY1,
@@ -25,7 +26,6 @@ public enum BATTLE5_MEMBER_TYPE
 	ENEMY2 = 6,
 	ENEMY3 = 7,
 	ENEMY4 = 8,
-	PLAYER8 = ENEMY4,
 	EVIL2 = ENEMY4,
 	HELP_CARD = 9,
 	HELPCARD1 = HELP_CARD,

@@ -11,20 +11,20 @@ public sealed class Dbg
 	/// Every method has an empty body, so calls cost only argument building and write nothing.
 	/// </summary>
 	public static void Log(object message)
-	{Debug.Log("[dbg] "+message);
+	{
 	}
 	public static void LogError(object message)
-	{Debug.Log("[dbgE] "+message);
+	{
 	}
 	public static void LogWarning(object message)
-	{Debug.Log("[dbgW] "+message);
+	{
 	}
 	public static void LogException(object message)
 	{
 	}
 
 	public static void LogProto(object message)
-	{Debug.Log("[dbgP] "+message);
+	{
 	}
 	
 	/// <summary>
@@ -40,5 +40,6 @@ public sealed class Dbg
 	// スクリプトを実行してみたログを出す
 	public static void LogScript(string script_name, object message, bool is_warning = false)
 	{
+		if (is_warning) Debug.LogWarning("[script] " + script_name + ": " + message);
 	}
 }

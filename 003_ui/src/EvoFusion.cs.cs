@@ -586,9 +586,8 @@ public class EvoFusion : FusionSceneBase
         // The request is sent before the window closes and its handlers are removed.
         this.fusionUI.SendFusionInfo();
         this.deckUseCheckWindow.Close();
-        // This removes the deck-warning handlers, not the confirmation handlers that were added in
-        // OpenConfirmWindow.
-        this.CancelDeckCardUseCautionButtonEvents();
+        // Removes the confirmation handlers that were added in OpenConfirmWindow.
+        this.CancelEvoFusionConfirmButtonEvents();
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager): sign-in reports a fixed local user, its terms and sign-in screens wait for the user's tap, push and menus do nothing, Pay always answers unpaid.
+// Stand-in for the publisher SDK Fenvirio (FenvirioSDK Core/Auth/Push/InGameSP/Pay, FenvirioCommon, FenvirioSDKAndroidManager): sign-in reports a fixed local user, its terms, sign-in and exit screens wait for the user's tap, push and menus do nothing, Pay always answers unpaid.
 using UnityEngine;
 
 namespace Fenvirio
@@ -113,9 +113,12 @@ namespace Fenvirio.FenvirioSDK
 		{
 		}
 
+		// The SDK's exit popup: the user's tap ends the game (FenvirioExitPopup Exit) or goes back (Cancel).
 		public static void showExitPopup()
 		{
-			Debug.Log("FenvirioSDK.InGameSP.showExitPopup");
+			Debug.Log("FenvirioSDK.InGameSP.showExitPopup: waiting for the user's tap (FenvirioExitPopup Exit / Cancel)");
+			FenvirioView view = new GameObject("FenvirioExitPopup").AddComponent<FenvirioView>();
+			view.answer = Application.Quit;
 		}
 
 		/// <summary>
@@ -146,6 +149,8 @@ namespace Fenvirio.FenvirioSDK
 		void Login() { close(answer); }
 		void Agree() { close(answer); }
 		void Decline() { close(decline); }
+		void Exit() { close(answer); }
+		void Cancel() { close(decline); }
 
 		void close(System.Action a)
 		{

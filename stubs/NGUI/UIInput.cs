@@ -1,4 +1,4 @@
-// Stands in for NGUI 2.x UIInput: a text field shown through a UILabel; keeps text, default text and selection.
+// Stands in for NGUI 2.x UIInput: a text field shown through a UILabel; keeps text, default text and selection; typed text comes as OnInput.
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -62,6 +62,12 @@ public class UIInput : MonoBehaviour
 	void Start()
 	{
 		Init();
+	}
+
+	// Typed characters, as UICamera sends them to the selected input.
+	void OnInput(string input)
+	{
+		text = text + input;
 	}
 
 	void UpdateLabel()

@@ -24,7 +24,6 @@ namespace UnityEngine
 		{
 			Debug.Log("AndroidJavaObject: " + what);
 			if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(what, true);
-			if (typeof(T) == typeof(AndroidJavaClass)) return (T)(object)new AndroidJavaClass(what, true);
 			return default(T);
 		}
 
@@ -32,12 +31,7 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) { return Answer<T>(m_className + "." + methodName + "()"); }
 		public void CallStatic(string methodName, params object[] args) { Debug.Log("AndroidJavaObject: " + m_className + "." + methodName + "()"); }
 		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(m_className + "." + methodName + "()"); }
-		public T Get<T>(string fieldName) { return Answer<T>(m_className + "." + fieldName); }
-		public void Set<T>(string fieldName, T val) { Debug.Log("AndroidJavaObject: " + m_className + "." + fieldName + " ="); }
 		public T GetStatic<T>(string fieldName) { return Answer<T>(m_className + "." + fieldName); }
-		public void SetStatic<T>(string fieldName, T val) { Debug.Log("AndroidJavaObject: " + m_className + "." + fieldName + " ="); }
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
 		public void Dispose() { }
 	}
 
@@ -47,19 +41,5 @@ namespace UnityEngine
 		{
 			Debug.Log("AndroidJavaClass: " + className);
 		}
-
-		internal AndroidJavaClass(string className, bool quiet) : base(className, true) { }
-	}
-
-	public class AndroidJavaProxy
-	{
-		public readonly string javaInterface;
-		public AndroidJavaProxy(string javaInterface) { this.javaInterface = javaInterface; }
-		public virtual AndroidJavaObject Invoke(string methodName, object[] args) { return null; }
-	}
-
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message) { }
 	}
 }

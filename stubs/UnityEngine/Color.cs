@@ -27,9 +27,6 @@ namespace UnityEngine
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-		public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
-		public Color linear { get { return this; } }
-		public Color gamma { get { return this; } }
 
 		public float this[int index]
 		{
@@ -57,39 +54,6 @@ namespace UnityEngine
 		public static bool operator !=(Color lhs, Color rhs) { return !(lhs == rhs); }
 		public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
 		public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
-
-		public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
-		{
-			float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b)), min = Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
-			V = max;
-			float d = max - min;
-			S = max > 0f ? d / max : 0f;
-			if (d <= 0f) { H = 0f; return; }
-			float h;
-			if (max == rgb.r) h = (rgb.g - rgb.b) / d;
-			else if (max == rgb.g) h = 2f + (rgb.b - rgb.r) / d;
-			else h = 4f + (rgb.r - rgb.g) / d;
-			h /= 6f;
-			if (h < 0f) h += 1f;
-			H = h;
-		}
-
-		public static Color HSVToRGB(float H, float S, float V)
-		{
-			if (S <= 0f) return new Color(V, V, V, 1f);
-			float h = (H - (float)Math.Floor(H)) * 6f;
-			int i = (int)Math.Floor(h);
-			float f = h - i, p = V * (1f - S), q = V * (1f - S * f), t = V * (1f - S * (1f - f));
-			switch (i)
-			{
-				case 0: return new Color(V, t, p, 1f);
-				case 1: return new Color(q, V, p, 1f);
-				case 2: return new Color(p, V, t, 1f);
-				case 3: return new Color(p, q, V, 1f);
-				case 4: return new Color(t, p, V, 1f);
-				default: return new Color(V, p, q, 1f);
-			}
-		}
 
 		public override bool Equals(object other) { return other is Color && r.Equals(((Color)other).r) && g.Equals(((Color)other).g) && b.Equals(((Color)other).b) && a.Equals(((Color)other).a); }
 		public override int GetHashCode() { return ((Vector4)this).GetHashCode(); }

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
 		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-		public bool TryGetComponent<T>(out T component) { return m_gameObject.TryGetComponent(out component); }
 		public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public void GetComponents<T>(List<T> results) { m_gameObject.GetComponents(results); }
@@ -102,19 +101,7 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
-		{
-			return Engine.StartCoroutine(this, routine, null);
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
 		{
 			return Engine.StartCoroutine(this, routine, null);
 		}
@@ -210,13 +197,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_until;
-		public WaitForSecondsRealtime(float time) { m_until = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_until; } }
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
 	}
@@ -255,19 +235,16 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_isDone; } }
 		public float progress { get { return m_progress; } }
-		public int priority { get; set; }
 		public bool allowSceneActivation
 		{
 			get { return m_allowSceneActivation; }
 			set { m_allowSceneActivation = value; }
 		}
-		public event Action<AsyncOperation> completed;
 
 		internal void Finish()
 		{
 			m_progress = 1f;
 			m_isDone = true;
-			if (completed != null) completed(this);
 		}
 	}
 }

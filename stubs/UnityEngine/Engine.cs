@@ -16,11 +16,13 @@ namespace UnityEngine
 		public static string ResourcesRoot;
 		// Builds a scene by name; called after the non-persistent roots are unloaded (not when additive).
 		public static Action<string> SceneLoader;
+		// Builds the prefab kept in a ".prefab" file under ResourcesRoot (the host's hook); without it such a load gives null.
+		public static Func<string, Object> PrefabLoader;
 		// Real seconds Step waits at most for HTTP requests started in earlier frames.
-		public static float NetWaitSeconds = 30f;
+		public static float NetWaitSeconds = 10f;
 
 		static string s_workFolder;
-		// Application.persistentDataPath, temporaryCachePath and dataPath lie under it.
+		// Application.persistentDataPath, temporaryCachePath and dataPath lie under it (PlayerPrefs too: setting it rereads them).
 		public static string WorkFolder
 		{
 			get
@@ -28,7 +30,7 @@ namespace UnityEngine
 				if (s_workFolder == null) s_workFolder = Path.Combine(Path.GetTempPath(), "unity_standin");
 				return s_workFolder;
 			}
-			set { s_workFolder = value; }
+			set { s_workFolder = value; PlayerPrefs.ResetCache(); }
 		}
 
 		// Set by Application.Quit; the host stops running frames.
@@ -334,12 +336,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		internal static void CallMethod(object target, string name)
-		{
-			object r;
-			CallByName(target, name, null, false, out r);
-		}
-
 		internal static bool SendTo(GameObject go, string name, object value)
 		{
 			if (go.m_destroyed || !go.activeInHierarchy) return false;
@@ -356,33 +352,6 @@ namespace UnityEngine
 				}
 			}
 			return any;
-		}
-
-		// An animation event goes to every script on the object with that method, its argument chosen by the parameter's type.
-		internal static void SendAnimationEvent(GameObject go, AnimationEvent e)
-		{
-			foreach (Component c in go.m_components.ToArray())
-			{
-				MonoBehaviour b = c as MonoBehaviour;
-				if ((object)b == null || b.m_destroyed) continue;
-				MethodInfo[] ms = Methods(b.GetType(), e.functionName);
-				if (ms.Length == 0) continue;
-				MethodInfo m = Pick(ms, true);
-				ParameterInfo[] ps = m.GetParameters();
-				object arg = null;
-				if (ps.Length == 1)
-				{
-					Type pt = ps[0].ParameterType;
-					if (pt == typeof(AnimationEvent)) arg = e;
-					else if (pt == typeof(string)) arg = e.stringParameter;
-					else if (pt == typeof(float)) arg = e.floatParameter;
-					else if (pt == typeof(int)) arg = e.intParameter;
-					else if (pt.IsEnum) arg = Enum.ToObject(pt, e.intParameter);
-					else if (typeof(Object).IsAssignableFrom(pt)) arg = e.objectReferenceParameter;
-				}
-				bool failed;
-				Invoke(m, b, arg, out failed);
-			}
 		}
 
 		// ---------------------------------------------------------------- life cycle
@@ -510,8 +479,6 @@ namespace UnityEngine
 			if ((object)obj == null || obj.m_destroyed) return;
 			if (t > 0f) { s_timedDestroys.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); return; }
 			if (!s_pendingDestroys.Contains(obj)) s_pendingDestroys.Add(obj);
-			GameObject go = obj as GameObject;
-			if ((object)go != null) go.m_destroyPending = true;
 		}
 
 		static void TimedDestroys()
@@ -665,7 +632,6 @@ namespace UnityEngine
 			c.m_activeSelf = src.m_activeSelf;
 			c.tag = src.tag;
 			c.layer = src.layer;
-			c.isStatic = src.isStatic;
 			map[src] = c;
 			map[src.m_transform] = c.m_transform;
 			c.m_transform.m_localPosition = src.m_transform.m_localPosition;
@@ -954,7 +920,6 @@ namespace UnityEngine
 					try { SceneLoader(r.name); }
 					catch (Exception e) { Debug.LogException(e); }
 				}
-				SceneManagement.SceneManager.RaiseLoaded(r.name, r.additive);
 				r.op.Finish();
 			}
 		}

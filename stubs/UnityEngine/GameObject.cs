@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine API: GameObject (components, activation, find, messages).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -15,11 +14,9 @@ namespace UnityEngine
 		internal Transform m_transform;
 		internal bool m_activeSelf = true;
 		internal bool m_dontDestroy;
-		internal bool m_destroyPending;
 		string m_tag = "Untagged";
 
 		public int layer;
-		public bool isStatic;
 
 		public GameObject() : this("New Game Object") { }
 
@@ -66,19 +63,6 @@ namespace UnityEngine
 			}
 		}
 
-		// Unity 3 names.
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
-
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in m_transform.GetComponentsInChildren<Transform>(true))
-				t.gameObject.SetActive(state);
-		}
-
 		public void SetActive(bool value)
 		{
 			if (m_activeSelf == value) return;
@@ -86,15 +70,12 @@ namespace UnityEngine
 			Engine.RefreshActive(this);
 		}
 
-		public SceneManagement.Scene scene { get { return SceneManagement.SceneManager.GetActiveScene(); } }
-
 		// components
 		public Component AddComponent(Type componentType)
 		{
 			if (componentType == typeof(Transform)) return m_transform;
 			foreach (RequireComponent rc in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in new Type[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-					if (req != null && GetComponent(req) == null) AddComponent(req);
+				if (rc.m_Type0 != null && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			AttachComponent(c);
 			Engine.ComponentAdded(c, true);
@@ -131,12 +112,6 @@ namespace UnityEngine
 			foreach (Component c in m_components)
 				if (!c.m_destroyed && Engine.TypeNamed(c.GetType(), type)) return c;
 			return null;
-		}
-
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null;
 		}
 
 		public Component[] GetComponents(Type type)
@@ -379,24 +354,11 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in Engine.AllGameObjects())
 				if (go.m_tag == tag && go.activeInHierarchy) return go;
 			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject go in Engine.AllGameObjects())
-				if (go.m_tag == tag && go.activeInHierarchy) r.Add(go);
-			return r.ToArray();
 		}
 
 		public static GameObject CreatePrimitive(PrimitiveType type)

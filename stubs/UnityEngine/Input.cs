@@ -8,19 +8,14 @@ namespace UnityEngine
 
 	public enum DeviceOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, FaceUp = 5, FaceDown = 6 }
 
-	public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
-
 	public struct Touch
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
 		public Vector2 deltaPosition { get; set; }
 		public float deltaTime { get; set; }
 		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public TouchType type { get; set; }
-		public float pressure { get; set; }
 	}
 
 	public enum KeyCode
@@ -47,33 +42,12 @@ namespace UnityEngine
 		JoystickButton0 = 330, JoystickButton1 = 331, JoystickButton2 = 332, JoystickButton3 = 333
 	}
 
-	public class Compass
-	{
-		public float magneticHeading { get { return 0f; } }
-		public float trueHeading { get { return 0f; } }
-		public bool enabled { get; set; }
-	}
-
-	public class Gyroscope
-	{
-		public Vector3 rotationRate { get { return Vector3.zero; } }
-		public Vector3 gravity { get { return new Vector3(0f, 0f, -1f); } }
-		public Vector3 userAcceleration { get { return Vector3.zero; } }
-		public Quaternion attitude { get { return Quaternion.identity; } }
-		public bool enabled { get; set; }
-		public float updateInterval { get; set; }
-	}
-
-	public enum IMECompositionMode { Auto = 0, On = 1, Off = 2 }
-
 	public static class Input
 	{
 		static HashSet<KeyCode> s_held = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static int s_downFrame = -1, s_upFrame = -1;
-		static Compass s_compass = new Compass();
-		static Gyroscope s_gyro = new Gyroscope();
 
 		internal static void ResetInput()
 		{
@@ -118,59 +92,14 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return Down(Parse(name)); }
 		public static bool GetKeyUp(KeyCode key) { return Up(key); }
 		public static bool GetKeyUp(string name) { return Up(Parse(name)); }
-		public static bool GetButton(string buttonName) { return false; }
 		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
-		public static float GetAxisRaw(string axisName) { return 0f; }
-		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
-		public static void ResetInputAxes() { }
-
-		public static bool anyKey { get { return s_held.Count > 0; } }
-		public static bool anyKeyDown { get { return s_downFrame == Time.frameCount && s_down.Count > 0; } }
-		public static string inputString { get { return ""; } }
-		public static Vector3 mousePosition { get; set; }
-		public static Vector2 mouseScrollDelta { get { return Vector2.zero; } }
-		public static bool mousePresent { get { return false; } }
 
 		public static Touch[] touches { get { return new Touch[0]; } }
 		public static int touchCount { get { return 0; } }
 		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-		public static bool multiTouchEnabled { get; set; } = true;
-		public static bool touchSupported { get { return true; } }
-		public static bool simulateMouseWithTouches { get; set; } = true;
 
 		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
-		public static int accelerationEventCount { get { return 0; } }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }
-		public static Compass compass { get { return s_compass; } }
-		public static Gyroscope gyro { get { return s_gyro; } }
-		public static LocationService location { get; } = new LocationService();
-		public static IMECompositionMode imeCompositionMode { get; set; }
-		public static string compositionString { get { return ""; } }
-		public static bool imeIsSelected { get { return false; } }
-	}
-
-	public enum LocationServiceStatus { Stopped = 0, Initializing = 1, Running = 2, Failed = 3 }
-
-	public class LocationService
-	{
-		public bool isEnabledByUser { get { return false; } }
-		public LocationServiceStatus status { get { return LocationServiceStatus.Stopped; } }
-		public void Start() { }
-		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { }
-		public void Stop() { }
-	}
-
-	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
-
-	public struct Resolution
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-		public int refreshRate { get; set; }
 	}
 
 	public sealed class SleepTimeout
@@ -181,145 +110,45 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		static int s_width = 1920, s_height = 1080;
-
-		public static int width { get { return s_width; } }
-		public static int height { get { return s_height; } }
-		public static float dpi { get { return 320f; } }
-		public static bool fullScreen { get; set; } = true;
-		public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-		public static bool autorotateToPortrait { get; set; } = true;
-		public static bool autorotateToPortraitUpsideDown { get; set; } = true;
-		public static bool autorotateToLandscapeLeft { get; set; } = true;
-		public static bool autorotateToLandscapeRight { get; set; } = true;
+		public static int width { get; private set; } = 1920;
+		public static int height { get; private set; } = 1080;
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-		public static bool showCursor { get; set; } = true;
-		public static bool lockCursor { get; set; }
 
-		public static Resolution currentResolution
+		public static void SetResolution(int width, int height, bool fullscreen)
 		{
-			get { Resolution r = new Resolution(); r.width = s_width; r.height = s_height; r.refreshRate = 60; return r; }
-		}
-
-		public static Resolution[] resolutions { get { return new Resolution[] { currentResolution }; } }
-
-		public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
-
-		public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
-		{
-			s_width = width;
-			s_height = height;
-			fullScreen = fullscreen;
+			Screen.width = width;
+			Screen.height = height;
 		}
 	}
-
-	public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-
-	public enum OperatingSystemFamily { Other = 0, MacOSX = 1, Windows = 2, Linux = 3 }
 
 	public static class SystemInfo
 	{
-		public const string unsupportedIdentifier = "n/a";
 		public static string deviceModel { get { return "StandIn Device"; } }
-		public static string deviceName { get { return "standin"; } }
-		public static string deviceUniqueIdentifier { get { return "00000000000000000000000000000001"; } }
-		public static DeviceType deviceType { get { return DeviceType.Handheld; } }
 		public static string operatingSystem { get { return "Android OS 4.4.2 / API-19"; } }
-		public static OperatingSystemFamily operatingSystemFamily { get { return OperatingSystemFamily.Linux; } }
-		public static string processorType { get { return "ARMv7"; } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-		public static int processorFrequency { get { return 1500; } }
 		public static int systemMemorySize { get { return 2048; } }
-		public static int graphicsMemorySize { get { return 512; } }
-		public static string graphicsDeviceName { get { return "StandIn GPU"; } }
-		public static string graphicsDeviceVendor { get { return "StandIn"; } }
-		public static string graphicsDeviceVersion { get { return "OpenGL ES 2.0"; } }
-		public static int graphicsDeviceID { get { return 0; } }
-		public static int graphicsDeviceVendorID { get { return 0; } }
-		public static int graphicsShaderLevel { get { return 30; } }
-		public static bool supportsShadows { get { return false; } }
-		public static bool supportsRenderTextures { get { return true; } }
-		public static bool supportsImageEffects { get { return true; } }
-		public static bool supportsVibration { get { return true; } }
-		public static bool supportsAccelerometer { get { return true; } }
-		public static bool supportsGyroscope { get { return false; } }
-		public static bool supportsLocationService { get { return false; } }
-		public static int maxTextureSize { get { return 4096; } }
-		public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
-		public static int supportedRenderTargetCount { get { return 1; } }
-		public static bool SupportsRenderTextureFormat(RenderTextureFormat format) { return true; }
-		public static bool SupportsTextureFormat(TextureFormat format) { return true; }
 	}
-
-	public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
 
 	public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
 
-	public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
-
-	public enum AndroidActivityIndicatorStyle { DontShow = -1, Large = 0, InversedLarge = 1, Small = 2, InversedSmall = 3 }
-
 	public static class Handheld
 	{
-		public static bool use32BitDisplayBuffer { get; set; }
-
-		public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
-		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
-
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode)
 		{
 			Debug.Log("Handheld.PlayFullScreenMovie: " + path);
 			return true;
 		}
-
-		public static void Vibrate() { }
-		public static void SetActivityIndicatorStyle(AndroidActivityIndicatorStyle style) { }
-		public static int GetActivityIndicatorStyle() { return -1; }
-		public static void StartActivityIndicator() { }
-		public static void StopActivityIndicator() { }
-		public static void ClearShaderCache() { }
 	}
 
 	public static class Profiler
 	{
-		public static bool enabled { get; set; }
-		public static string logFile { get; set; }
-		public static bool enableBinaryLog { get; set; }
-		public static uint usedHeapSize { get { return (uint)GC.GetTotalMemory(false); } }
-		public static void BeginSample(string name) { }
-		public static void BeginSample(string name, Object targetObject) { }
-		public static void EndSample() { }
 		public static uint GetTotalAllocatedMemory() { return (uint)GC.GetTotalMemory(false); }
-		public static uint GetTotalReservedMemory() { return (uint)GC.GetTotalMemory(false); }
-		public static uint GetTotalUnusedReservedMemory() { return 0; }
 		public static uint GetMonoUsedSize() { return (uint)GC.GetTotalMemory(false); }
-		public static uint GetMonoHeapSize() { return (uint)GC.GetTotalMemory(false); }
 		public static int GetRuntimeMemorySize(Object o) { return 0; }
 	}
 
 	public static class Gizmos
 	{
 		public static Color color { get; set; } = Color.white;
-		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static void DrawLine(Vector3 from, Vector3 to) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawRay(Ray r) { }
-		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
-		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawSphere(Vector3 center, float radius) { }
-		public static void DrawIcon(Vector3 center, string name) { }
-		public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-		public static void DrawGUITexture(Rect screenRect, Texture texture) { }
-		public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
-	}
-
-	public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
-
-	public static class Cursor
-	{
-		public static bool visible { get; set; } = true;
-		public static CursorLockMode lockState { get; set; }
 	}
 }

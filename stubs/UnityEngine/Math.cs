@@ -119,11 +119,6 @@ namespace UnityEngine
 			int n = NextPowerOfTwo(value), p = n >> 1;
 			return n - value < value - p ? n : p;
 		}
-		public static float PerlinNoise(float x, float y)
-		{
-			double v = Math.Sin(x * 12.9898 + y * 78.233) * 43758.5453;
-			return (float)(v - Math.Floor(v));
-		}
 	}
 
 	[Serializable]
@@ -254,13 +249,6 @@ namespace UnityEngine
 		public override string ToString() { return "Origin: " + m_Origin + ", Dir: " + m_Direction; }
 	}
 
-	public struct Ray2D
-	{
-		public Vector2 origin;
-		public Vector2 direction;
-		public Ray2D(Vector2 origin, Vector2 direction) { this.origin = origin; this.direction = direction.normalized; }
-	}
-
 	public static class GeometryUtility
 	{
 		// Six planes (left, right, bottom, top, near, far) of the camera's view volume, normals inward.
@@ -316,8 +304,6 @@ namespace UnityEngine
 			set { s_seed = value; s_rng = new System.Random(value); }
 		}
 
-		public static void InitState(int seed) { Random.seed = seed; }
-
 		public static float value { get { return (float)s_rng.NextDouble(); } }
 
 		// float range includes max, int range excludes max (as Unity).
@@ -358,9 +344,5 @@ namespace UnityEngine
 				return v;
 			}
 		}
-
-		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
-
-		public static Color ColorHSV() { return Color.HSVToRGB(value, value, value); }
 	}
 }

@@ -150,16 +150,6 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
-		public static void DestroyObject(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -190,32 +180,6 @@ namespace UnityEngine
 			T[] r = new T[list.Count];
 			for (int i = 0; i < r.Length; i++) r[i] = (T)list[i];
 			return r;
-		}
-
-		public static Object[] FindSceneObjectsOfType(Type type)
-		{
-			return FindObjectsOfType(type);
-		}
-
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			return Engine.TypedArray<Object>(Engine.FindObjects(type, true), type);
-		}
-	}
-
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-			Engine.CallMethod(so, "Awake");
-			Engine.CallMethod(so, "OnEnable");
-			return so;
-		}
-
-		public static T CreateInstance<T>() where T : ScriptableObject
-		{
-			return (T)CreateInstance(typeof(T));
 		}
 	}
 }

@@ -7,11 +7,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error) { }
-	}
-
 	public static class PlayerPrefs
 	{
 		// value kinds: i = int, f = float, s = string

@@ -42,12 +42,6 @@ namespace UnityEngine
 		public override string ToString() { return text; }
 	}
 
-	public class ResourceRequest : AsyncOperation
-	{
-		internal Object m_asset;
-		public Object asset { get { return m_asset; } }
-	}
-
 	public static class Resources
 	{
 		static readonly string[] s_imageExt = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".bmp", ".gif", ".exr", ".tif", ".tiff" };
@@ -59,31 +53,39 @@ namespace UnityEngine
 			return false;
 		}
 
-		// The file under the resources root whose path without extension is `path` (names compared without case, as Unity does).
-		static string FindFile(string path)
+		// The files under the resources root whose path without extension is `path` (names compared without case, as Unity does).
+		static List<string> FindFiles(string path)
 		{
-			if (string.IsNullOrEmpty(Engine.ResourcesRoot) || string.IsNullOrEmpty(path)) return null;
+			List<string> r = new List<string>();
+			if (string.IsNullOrEmpty(Engine.ResourcesRoot) || string.IsNullOrEmpty(path)) return r;
 			string[] parts = path.Replace('\\', '/').Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
-			if (parts.Length == 0) return null;
+			if (parts.Length == 0) return r;
 			string dir = Engine.ResourcesRoot;
-			for (int i = 0; i < parts.Length - 1; i++)
-			{
-				dir = FindEntry(Directory.Exists(dir) ? Directory.GetDirectories(dir) : new string[0], parts[i], false);
-				if (dir == null) return null;
-			}
-			if (!Directory.Exists(dir)) return null;
+			for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+				dir = Directory.Exists(dir) ? Match(Directory.GetDirectories(dir), parts[i]) : null;
+			if (dir == null || !Directory.Exists(dir)) return r;
 			string[] files = Directory.GetFiles(dir);
-			return FindEntry(files, parts[parts.Length - 1], true) ?? FindEntry(files, parts[parts.Length - 1], false);
+			Array.Sort(files, StringComparer.Ordinal);
+			string last = parts[parts.Length - 1];
+			foreach (string f in files)
+				if (!f.EndsWith(".meta") && Path.GetFileNameWithoutExtension(f) == last) r.Add(f);
+			if (r.Count == 0)
+				foreach (string f in files)
+					if (!f.EndsWith(".meta") && string.Equals(Path.GetFileNameWithoutExtension(f), last, StringComparison.OrdinalIgnoreCase)) r.Add(f);
+			if (r.Count == 0)
+			{
+				string exact = Match(files, last);
+				if (exact != null) r.Add(exact);
+			}
+			return r;
 		}
 
-		static string FindEntry(string[] entries, string name, bool stripExt)
+		static string Match(string[] entries, string name)
 		{
-			Array.Sort(entries, StringComparer.Ordinal);
 			string loose = null;
 			foreach (string e in entries)
 			{
-				if (e.EndsWith(".meta")) continue;
-				string n = stripExt ? Path.GetFileNameWithoutExtension(e) : Path.GetFileName(e);
+				string n = Path.GetFileName(e);
 				if (n == name) return e;
 				if (loose == null && string.Equals(n, name, StringComparison.OrdinalIgnoreCase)) loose = e;
 			}
@@ -109,6 +111,8 @@ namespace UnityEngine
 				o = new AudioClip();
 			else if (type == typeof(Material))
 				o = new Material(Shader.Find("Diffuse"));
+			else if (ext == ".prefab" && Engine.PrefabLoader != null && (type == typeof(Object) || type == typeof(GameObject)))
+				o = Engine.PrefabLoader(file);
 			if ((object)o != null) o.name = name;
 			return o;
 		}
@@ -120,8 +124,12 @@ namespace UnityEngine
 
 		public static Object Load(string path, Type systemTypeInstance)
 		{
-			string file = FindFile(path);
-			return file == null ? null : LoadFile(file, systemTypeInstance ?? typeof(Object));
+			foreach (string file in FindFiles(path))
+			{
+				Object o = LoadFile(file, systemTypeInstance ?? typeof(Object));
+				if ((object)o != null) return o;
+			}
+			return null;
 		}
 
 		public static T Load<T>(string path) where T : Object
@@ -166,24 +174,6 @@ namespace UnityEngine
 			return r.ToArray();
 		}
 
-		public static ResourceRequest LoadAsync(string path)
-		{
-			return LoadAsync(path, typeof(Object));
-		}
-
-		public static ResourceRequest LoadAsync(string path, Type type)
-		{
-			ResourceRequest r = new ResourceRequest();
-			r.m_asset = Load(path, type);
-			r.Finish();
-			return r;
-		}
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object
-		{
-			return LoadAsync(path, typeof(T));
-		}
-
 		public static void UnloadAsset(Object assetToUnload) { }
 
 		public static AsyncOperation UnloadUnusedAssets()
@@ -192,7 +182,5 @@ namespace UnityEngine
 			op.Finish();
 			return op;
 		}
-
-		public static Object GetBuiltinResource(Type type, string path) { return null; }
 	}
 }

@@ -32,17 +32,13 @@ namespace UnityEngine
 
 		public static float time { get { return (float)s_time; } }
 		public static float deltaTime { get { return s_inFixed ? fixedDeltaTime : s_deltaTime; } }
-		public static float smoothDeltaTime { get { return s_deltaTime; } }
 		public static float unscaledTime { get { return (float)s_unscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_unscaledDeltaTime; } }
 		public static float fixedTime { get { return s_fixedTime; } }
-		public static float fixedUnscaledTime { get { return (float)s_unscaledTime; } }
 		public static float timeSinceLevelLoad { get { return (float)s_time - s_levelLoadTime; } }
 		// Frames' time without scale: the stand-in's clock is the frame clock.
 		public static float realtimeSinceStartup { get { return (float)s_unscaledTime; } }
 		public static int frameCount { get { return s_frameCount; } }
-		public static int renderedFrameCount { get { return s_frameCount; } }
-		public static bool inFixedTimeStep { get { return s_inFixed; } }
 
 		public static float fixedDeltaTime
 		{
@@ -55,8 +51,5 @@ namespace UnityEngine
 			get { return s_timeScale; }
 			set { s_timeScale = value < 0f ? 0f : value; }
 		}
-
-		public static float maximumDeltaTime { get; set; }
-		public static int captureFramerate { get; set; }
 	}
 }

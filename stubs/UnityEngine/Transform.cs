@@ -15,8 +15,6 @@ namespace UnityEngine
 		internal Quaternion m_localRotation = Quaternion.identity;
 		internal Vector3 m_localScale = Vector3.one;
 
-		public bool hasChanged { get; set; }
-
 		public Transform parent
 		{
 			get { return m_parent; }
@@ -50,7 +48,6 @@ namespace UnityEngine
 				Vector3 ps = (object)p == null ? Vector3.one : p.lossyScale;
 				m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
 			}
-			hasChanged = true;
 			Engine.RefreshActive(gameObject);
 		}
 
@@ -69,23 +66,6 @@ namespace UnityEngine
 		public int childCount { get { return m_children.Count; } }
 
 		public Transform GetChild(int index) { return m_children[index]; }
-
-		public int GetSiblingIndex()
-		{
-			return (object)m_parent == null ? 0 : m_parent.m_children.IndexOf(this);
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if ((object)m_parent == null) return;
-			List<Transform> l = m_parent.m_children;
-			l.Remove(this);
-			l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
 		public IEnumerator GetEnumerator()
 		{
@@ -125,19 +105,19 @@ namespace UnityEngine
 		public Vector3 localPosition
 		{
 			get { return m_localPosition; }
-			set { m_localPosition = value; hasChanged = true; }
+			set { m_localPosition = value; }
 		}
 
 		public Quaternion localRotation
 		{
 			get { return m_localRotation; }
-			set { m_localRotation = value; hasChanged = true; }
+			set { m_localRotation = value; }
 		}
 
 		public Vector3 localScale
 		{
 			get { return m_localScale; }
-			set { m_localScale = value; hasChanged = true; }
+			set { m_localScale = value; }
 		}
 
 		public Vector3 localEulerAngles
@@ -205,16 +185,6 @@ namespace UnityEngine
 		public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
 		public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 InverseTransformDirection(float x, float y, float z) { return InverseTransformDirection(new Vector3(x, y, z)); }
-		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
-		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
-
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
 
 		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
@@ -251,15 +221,6 @@ namespace UnityEngine
 			if (relativeTo == Space.Self) localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
 			else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
 		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
-		public void RotateAround(Vector3 axis, float angle) { Rotate(axis, angle, Space.World); }
 
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }

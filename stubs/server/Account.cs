@@ -25,7 +25,7 @@ namespace StandInServer
 	public sealed partial class Account
 	{
 		// Card ids of the master data (card CSV); the first is the leader.
-		public static readonly int[] STARTER_CARDS = { 10010010, 10020010, 10020050 };
+		public static readonly int[] STARTER_CARDS = { 10010010, 10020010, 10020050, 10030010, 10040010, 10050010, 10060010, 10070010, 10080010, 10090010, 10100010, 10110010, 10120010 };
 		// Item ids of the master data (item CSV) with their counts.
 		public static readonly int[,] STARTER_ITEMS = { { 1, 5 }, { 2, 3 } };
 		public const int JOB_HP = 1000;
@@ -83,7 +83,15 @@ namespace StandInServer
 			return cards.Count > 0 ? cards[0] : null;
 		}
 
-		public long naviUnlockFlag() { return 1L << navi_type; }
+		public long naviUnlockFlag() { return (1L << 1) | (1L << 2) | (1L << navi_type); }
+
+		// friend requests waiting for this user's answer (friend state 2)
+		int friendRequests()
+		{
+			int n = 0;
+			foreach (int state in friend_states.Values) if (state == 2) n++;
+			return n;
+		}
 
 		/// <summary>UserInfo as the client's HomeShow/UserCreate replies read it (every field).</summary>
 		public Dictionary<string, object> UserInfo()
@@ -115,12 +123,12 @@ namespace StandInServer
 				{ "bp_max", bp_max },
 				{ "bp_next_sec", 0 },
 				{ "bp_heal_sec", 1200 },
-				{ "card_max_extend", 0 },
+				{ "card_max_extend", card_max_extend },
 				{ "card_num", cards.Count },
-				{ "card_max", 100 },
+				{ "card_max", 100 + card_max_extend },
 				{ "card_extend_limit", 200 },
-				{ "friend_max", 20 },
-				{ "friend_max_extend", 0 },
+				{ "friend_max", 20 + friend_max_extend },
+				{ "friend_max_extend", friend_max_extend },
 				{ "friend_extend_limit", 50 },
 				{ "gold", gold },
 				{ "fp", fp },
@@ -143,9 +151,9 @@ namespace StandInServer
 				{ "is_story_main", 0 },
 				{ "is_story_sub", 0 },
 				{ "is_boss", 0 },
-				{ "present_num", 0 },
+				{ "present_num", presents.Count },
 				{ "is_present_limit", 0 },
-				{ "friend_request_num", 0 },
+				{ "friend_request_num", friendRequests() },
 				{ "friend_gacha_num", 0 },
 				{ "events", new List<object>() },
 				{ "unlock_feature_flag", unlock_feature_flag },

@@ -25,6 +25,10 @@ namespace StandInServer
 			Actions["StoryMainStart"] = StoryMainStart;
 			registerStoryActions();
 			registerExploreActions();
+			registerTeamActions();
+			registerCardActions();
+			registerBattleActions();
+			registerShopActions();
 		}
 
 		void addSavedUser()
@@ -33,6 +37,7 @@ namespace StandInServer
 			account.create("Tester", 1);
 			account.lv = 5;
 			account.exp = 420;
+			account.ap = 12;
 			Accounts[SAVED_USER_UUID] = account;
 		}
 
@@ -45,7 +50,7 @@ namespace StandInServer
 		{
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "is_user", account.created ? 1 : 0 },
-				{ "push_option", new Dictionary<string, object> { { "enable_flag", 1 } } },
+				{ "push_option", new Dictionary<string, object> { { "enable_flag", account.push_enable_flag } } },
 				{ "revision", new List<object>() },
 				{ "navi_unlock_flag", account.created ? account.naviUnlockFlag() : 0 },
 				{ "cl_behavior_flag", 0 },

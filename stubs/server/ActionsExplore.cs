@@ -86,7 +86,8 @@ namespace StandInServer
 					Item it = account.items.Find(i => i.itemid == r[1]);
 					if (it == null) account.items.Add(it = new Item { itemid = r[1] });
 					it.num += r[2];
-					new_items.Add(new Dictionary<string, object> { { "itemid", it.itemid }, { "num", it.num }, { "limit_time", 0 } });
+					new_items.Add(new Dictionary<string, object> { { "itemid", it.itemid }, { "num", it.num }, { "limit_time", 0 },
+						{ "exchange", new Dictionary<string, object> { { "eventid", 0 }, { "reward", reward(new[] { 0, 0, 0 }) } } } });
 				}
 				else if (r[0] == REWARD_CARD)
 				{

@@ -49,6 +49,9 @@ namespace StandInServer
 		Thread m_thread;
 		volatile bool m_running;
 
+		/// <summary>The actions answered, in order (read it under lock when the server runs).</summary>
+		public readonly List<string> Answered = new List<string>();
+
 		public int Port { get; private set; }
 		public string ResourceRoot { get; private set; }
 		public Action<string> Log;
@@ -77,6 +80,7 @@ namespace StandInServer
 			m_running = false;
 			if (m_listener != null) m_listener.Stop();
 			m_listener = null;
+			if (m_battlesv != null) m_battlesv.Stop();
 		}
 
 		public void Dispose() { Stop(); }
@@ -205,7 +209,7 @@ namespace StandInServer
 			{
 				if (name == VERSION_ROOT) text = onVersion(param);
 				else if (name == LOGIN_ROOT) text = onLogin(param);
-				else if (method == "POST") text = onAction(name, sess_key, param);
+				else if (method == "POST") { text = onAction(name, sess_key, param); Answered.Add(name); }
 				else
 				{
 					status = 404;

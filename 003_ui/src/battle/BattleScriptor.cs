@@ -415,9 +415,11 @@ namespace battle
 
         protected override void cbBattleSetup()
         {
+            System.Console.WriteLine("J6DBG cbBattleSetup"); // J6DBG
             // スクリプトセットアップ
             if (this.battle_idx == 0)
             {
+                System.Console.WriteLine("J6DBG UserSet"); // J6DBG
                 if (!TSingleton<BattlePluginMgr>.getInstance.UserSet())
                 {
                     // Any failed set returns before createBattleObject, so the setup flag stays
@@ -425,16 +427,19 @@ namespace battle
                     return;
                 }
 
+                System.Console.WriteLine("J6DBG NpcAISet"); // J6DBG
                 if (!TSingleton<BattlePluginMgr>.getInstance.NpcAISet())
                 {
                     return;
                 }
             }
-            if (!TSingleton<BattlePluginMgr>.getInstance.EnemySet())
+            System.Console.WriteLine("J6DBG EnemySet"); // J6DBG
+                if (!TSingleton<BattlePluginMgr>.getInstance.EnemySet())
             {
                 return;
             }
-            if (!TSingleton<BattlePluginMgr>.getInstance.HandSet())
+            System.Console.WriteLine("J6DBG HandSet"); // J6DBG
+                if (!TSingleton<BattlePluginMgr>.getInstance.HandSet())
             {
                 return;
             }
@@ -448,6 +453,7 @@ namespace battle
                     break;
             }
 
+            System.Console.WriteLine("J6DBG sets done"); // J6DBG
             // バトルオブジェクト生成
             this.createBattleObject(() =>
             {
@@ -556,6 +562,7 @@ namespace battle
         /// </summary>
         protected override void cbBattleSetup()
         {
+            System.Console.WriteLine("J6DBG sets done"); // J6DBG
             // バトルオブジェクト生成
             this.createBattleObject(() =>
             {

@@ -86,7 +86,7 @@ namespace ui.cmn
 		}
 
 		//! 破棄処理.
-		private void Destroy()
+		protected override void DoDestroy()
 		{
 			ui.cmn.CmnTextPickerItem.OnItemUpdateFunc -= GetString;
 		}

@@ -1,0 +1,130 @@
+// Stand-in for the game's server: the team-battle actions (boss list, rooms handed to the battle server, the result of a room's battle).
+using System.Collections.Generic;
+
+namespace StandInServer
+{
+	public sealed partial class Account
+	{
+		// Rooms whose result this user has taken.
+		public readonly HashSet<long> team_results = new HashSet<long>();
+	}
+
+	public sealed partial class GameServer
+	{
+		// SV_ERR values of the team-battle actions
+		public const int ERR_TEAMBATTLE_ROOM_NOT_FOUND = -3208;
+		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
+		// The one boss group: a boss of one difficulty and the enemy party it fights with (enemy party data of the client).
+		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101, TEAM_ENEMY_PARTYID = 1;
+		public const int TEAM_WIN_GOLD = 300;
+
+		void registerTeamActions()
+		{
+			Actions["TeamBattleMultiShow"] = TeamBattleMultiShow;
+			Actions["TeamBattleMultiRoomCreate"] = TeamBattleMultiRoomCreate;
+			Actions["TeamBattleMultiRoomSearch"] = TeamBattleMultiRoomSearch;
+			Actions["TeamBattleMultiRoomEnter"] = TeamBattleMultiRoomEnter;
+			Actions["TeamBattleResult"] = TeamBattleResult;
+			Actions["UserBuffExec"] = UserBuffExec;
+		}
+
+		/// <summary>TeamBattleBossGroupInfo of the one boss group (a fresh copy each time: the client keeps what it gets).</summary>
+		static Dictionary<string, object> teamBossGroup()
+		{
+			Dictionary<string, object> boss = new Dictionary<string, object> {
+				{ "bossid", TEAM_BOSSID }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", "Normal" }, { "bp_use", 1 },
+				{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", string.Empty },
+				{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
+				{ "unlock_expire_time", 0 }, { "enemy_partyid", TEAM_ENEMY_PARTYID }, { "pickup_cardid", new List<object>() },
+			};
+			return new Dictionary<string, object> {
+				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", "Old Dragon" }, { "appear_end", 0 },
+				{ "bosses", new List<object> { boss } },
+			};
+		}
+
+		static BattlesvStage[] teamStages()
+		{
+			return new BattlesvStage[] { new BattlesvStage { enemy_partyid = TEAM_ENEMY_PARTYID, enemy_type = 1 } };
+		}
+
+		static Dictionary<string, object> teamContinue(Dictionary<string, object> body)
+		{
+			body["is_unlimited_free_continue"] = 0;
+			body["unlimited_free_continue_lv"] = 0;
+			body["free_continue_remain"] = 1;
+			return body;
+		}
+
+		Reply TeamBattleMultiShow(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			return Reply.Ok(new Dictionary<string, object> {
+				{ "normal_groups", new List<object> { teamBossGroup() } },
+				{ "event_groups", new List<object>() },
+			});
+		}
+
+		Reply TeamBattleMultiRoomCreate(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			if (Num(param, "bossid") != TEAM_BOSSID) return Reply.Error(ERR_TEAMBATTLE_BOSS_NOT_APPEAR, "no such boss");
+			account.comment = Str(param, "comment") ?? account.comment;
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(), true) } }));
+		}
+
+		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one.
+		Reply TeamBattleMultiRoomSearch(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			int bossid = (int)Num(param, "bossid");
+			List<BattlesvRoom> rooms = Battlesv.FindRooms(bossid, Str(param, "pass"));
+			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(TEAM_BOSSID, teamStages(), true));
+			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup())) } });
+		}
+
+		Reply TeamBattleMultiRoomEnter(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			if (Battlesv.FindRoom(Num(param, "roomid")) == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, null, true) } }));
+		}
+
+		// The room's battle must have ended; a won battle gives gold to each player in it.
+		Reply TeamBattleResult(Account account, Dictionary<string, object> param)
+		{
+			Reply no = needUser(account);
+			if (no != null) return no;
+			BattlesvRoom room = Battlesv.FindRoom(Num(param, "roomid"));
+			if (room == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			if (!room.finished) return Reply.Error(ERR_TEAMBATTLE_REWARD_NOT_FOUND, "the battle has not ended");
+			if (!account.team_results.Add(room.roomid)) return Reply.Error(ERR_TEAMBATTLE_REWARD_ALREADY_GET, "the result was taken already");
+			List<object> rewards = new List<object>();
+			List<object> members = new List<object>();
+			List<object> online = new List<object>();
+			if (room.result == BattlesvRoom.END_USER_WIN && System.Array.IndexOf(room.userids, account.userid) >= 0)
+			{
+				int[] gold = { REWARD_GOLD, 0, TEAM_WIN_GOLD };
+				account.gold += TEAM_WIN_GOLD;
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(gold) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+			}
+			return Reply.Ok(new Dictionary<string, object> {
+				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", new List<object>() },
+				{ "new_cards", new List<object>() }, { "new_items", new List<object>() },
+				{ "is_result_reward_in_present_box", 0 }, { "is_clear_reward_in_present_box", 0 }, { "is_fame_reward_in_present_box", 0 },
+				{ "members", members }, { "members_is_online", online }, { "unlock_notice", new List<object>() },
+				{ "user", account.UserInfo() },
+			});
+		}
+
+		// No boss is locked behind a buff here: nothing unlocks, no item is used.
+		Reply UserBuffExec(Account account, Dictionary<string, object> param)
+		{
+			return Reply.Ok(new Dictionary<string, object> { { "unlock_bosses", new List<object>() }, { "update_items", new List<object>() } });
+		}
+	}
+}
