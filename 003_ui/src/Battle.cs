@@ -60,7 +60,7 @@ public class Battle : SceneBaseBehaviour
 	{
 		// Result data is released only when the next scene is not BATTLE, so it survives the move
 		// into the result flow.
-		if(TSingleton<scene.SimpleSceneMgr>.Instance.next_scene_id != (int)scene.SCENE_ID.SCENE_BATTLE)
+		if(TSingleton<scene.SimpleSceneMgr>.Instance.next_scene_id != (int)scene.SCENE_ID.SCENE_RESULT)
 		{
 			//Resutl以外から離れたとき
 			if(TSingleton<ResultMgr>.getInstance != null )

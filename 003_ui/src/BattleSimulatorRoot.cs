@@ -37,10 +37,12 @@ public class BattleSimulatorRoot : SceneBaseBehaviour
 		TSingleton<EnemyLevelupDataContainer>.Instance.initialize(null);
 		TSingleton<EnemyPartyDataContainer>.Instance.initialize(null);
 		TSingleton<EnemyAIOrderDataContainer>.Instance.initialize(null);
-		TSingleton<NpcAIDataContainer>.Instance.initialize(null);
 		TSingleton<NpcAISituationParamRuleContainer>.Instance.initialize(null);
+		TSingleton<NpcAIDataContainer>.Instance.initialize(null);
 		TSingleton<EnemyUIPosDataContainer>.Instance.initialize(null);
 		TSingleton<BattleFxDataContainer>.Instance.initialize(null);
+		TSingleton<CpkFileDataContainer>.Instance.initialize(null);
+		TSingleton<StoryMgr>.Instance.initialize();
 	}
 	
 	protected override void Start()
@@ -99,6 +101,7 @@ public class BattleSimulatorRoot : SceneBaseBehaviour
 			TSingleton<battle.BattlePluginMgr>.getInstance.UserSet(BATTLE5_MEMBER_TYPE.USER1);
 		}
 		TSingleton<battle.BattleMgr>.getInstance.battleStart();
+		TSingleton<battle.BattleMgr>.getInstance.notifyPreLoadEnd();
 	}
 
 	

@@ -54,10 +54,10 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return s_loadedLevelName; } }
 		public static int loadedLevel { get { return s_loadedLevel; } }
 
-		public static void LoadLevel(string name) { Engine.RequestScene(name, false, false); }
-		public static void LoadLevelAdditive(string name) { Engine.RequestScene(name, true, false); }
-		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestScene(name, false, true); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestScene(name, true, true); }
+		public static void LoadLevel(string name) { Engine.RequestScene(name, false); }
+		public static void LoadLevelAdditive(string name) { Engine.RequestScene(name, true); }
+		public static AsyncOperation LoadLevelAsync(string name) { return Engine.RequestScene(name, false); }
+		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestScene(name, true); }
 
 		// Every scene can be built by the host's scene loader.
 		public static bool CanStreamedLevelBeLoaded(string levelName) { return !string.IsNullOrEmpty(levelName); }

@@ -320,11 +320,6 @@ namespace UnityEngine
 			if (r is IEnumerator && b is MonoBehaviour && !b.m_destroyed) StartCoroutine((MonoBehaviour)b, (IEnumerator)r, null);
 		}
 
-		internal static bool HasCallback(Type t, string name)
-		{
-			return Methods(t, name).Length > 0;
-		}
-
 		// Calls a method by name (any access level); true when the object has one.
 		internal static bool CallByName(object target, string name, object arg, bool wantResult, out object result)
 		{
@@ -886,7 +881,7 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- scenes
 
-		internal static AsyncOperation RequestScene(string name, bool additive, bool async)
+		internal static AsyncOperation RequestScene(string name, bool additive)
 		{
 			SceneRequest r = new SceneRequest();
 			r.name = name;

@@ -29,6 +29,7 @@ namespace StandInServer
 			registerCardActions();
 			registerBattleActions();
 			registerShopActions();
+			registerSystemActions();
 		}
 
 		void addSavedUser()

@@ -40,7 +40,7 @@ namespace StandInServer
 		// REWARD_TYPE values (0 gold, 1 coin, 2 fp, 3 item, 6 card)
 		public const int REWARD_ITEM_TYPE = 3;
 		// PAY_TYPE values
-		const int PAY_COIN = 1, PAY_FP = 2, PAY_ITEM = 3;
+		const int PAY_COIN = 1, PAY_FP = 2;
 		// COIN_USE_TYPE values and how many slots one extension adds (Const.COIN_USE_*)
 		const int COIN_USE_AP = 1, COIN_USE_BP = 2, COIN_USE_CARD_MAX = 3, COIN_USE_FRIEND_MAX = 4, EXTEND_NUM = 5;
 
@@ -102,17 +102,6 @@ namespace StandInServer
 		}
 
 		#region shared pieces
-		// UserInfo with the capacities this file changes.
-		static Dictionary<string, object> shopUser(Account a)
-		{
-			Dictionary<string, object> u = a.UserInfo();
-			u["card_max_extend"] = a.card_max_extend;
-			u["card_max"] = 100 + a.card_max_extend;
-			u["friend_max_extend"] = a.friend_max_extend;
-			u["friend_max"] = 20 + a.friend_max_extend;
-			return u;
-		}
-
 		static Dictionary<string, object> shopReward(long type, long typeid, long num)
 		{
 			return new Dictionary<string, object> { { "type", type }, { "reward_typeid", typeid }, { "num", num } };
@@ -236,7 +225,7 @@ namespace StandInServer
 				{ "rewards", rewards },
 				{ "gacha_list", gachaList(account) },
 				{ "is_reward_in_present_box", 0 },
-				{ "user", shopUser(account) },
+				{ "user", account.UserInfo() },
 				{ "item", shopItem(none) },
 			});
 		}
@@ -317,7 +306,7 @@ namespace StandInServer
 			else if (type == COIN_USE_BP) account.bp = account.bp_max;
 			else if (type == COIN_USE_CARD_MAX) account.card_max_extend += EXTEND_NUM;
 			else account.friend_max_extend += EXTEND_NUM;
-			return Reply.Ok(new Dictionary<string, object> { { "type", type }, { "user", shopUser(account) } });
+			return Reply.Ok(new Dictionary<string, object> { { "type", type }, { "user", account.UserInfo() } });
 		}
 
 		// The crystal packs the store sells (the purchase itself goes through the publisher SDK).
@@ -373,7 +362,7 @@ namespace StandInServer
 			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", results }, { "new_cards", new_cards }, { "new_items", new_items },
-				{ "presentid", ids }, { "failed_presentid", new List<object>() }, { "user", shopUser(account) },
+				{ "presentid", ids }, { "failed_presentid", new List<object>() }, { "user", account.UserInfo() },
 			});
 		}
 

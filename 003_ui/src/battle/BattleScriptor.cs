@@ -415,11 +415,9 @@ namespace battle
 
         protected override void cbBattleSetup()
         {
-            System.Console.WriteLine("J6DBG cbBattleSetup"); // J6DBG
             // スクリプトセットアップ
             if (this.battle_idx == 0)
             {
-                System.Console.WriteLine("J6DBG UserSet"); // J6DBG
                 if (!TSingleton<BattlePluginMgr>.getInstance.UserSet())
                 {
                     // Any failed set returns before createBattleObject, so the setup flag stays
@@ -427,18 +425,15 @@ namespace battle
                     return;
                 }
 
-                System.Console.WriteLine("J6DBG NpcAISet"); // J6DBG
                 if (!TSingleton<BattlePluginMgr>.getInstance.NpcAISet())
                 {
                     return;
                 }
             }
-            System.Console.WriteLine("J6DBG EnemySet"); // J6DBG
                 if (!TSingleton<BattlePluginMgr>.getInstance.EnemySet())
             {
                 return;
             }
-            System.Console.WriteLine("J6DBG HandSet"); // J6DBG
                 if (!TSingleton<BattlePluginMgr>.getInstance.HandSet())
             {
                 return;
@@ -453,7 +448,6 @@ namespace battle
                     break;
             }
 
-            System.Console.WriteLine("J6DBG sets done"); // J6DBG
             // バトルオブジェクト生成
             this.createBattleObject(() =>
             {
@@ -562,7 +556,6 @@ namespace battle
         /// </summary>
         protected override void cbBattleSetup()
         {
-            System.Console.WriteLine("J6DBG sets done"); // J6DBG
             // バトルオブジェクト生成
             this.createBattleObject(() =>
             {

@@ -102,7 +102,6 @@ namespace ui.battle
 					//	敵UI作成
 					string prefab_name = ENEMY_PREFAB_NAME[layout_idx][(int)data.size];
 					UIMgr.create2DAsync(prefab_name, connect_obj.transform, (obj)=>{
-						System.Console.WriteLine("J6DBG enemy loaded " + (obj != null)); // J6DBG
 						if(obj == null){
 							notifyInitialize();
 							return;
@@ -112,9 +111,7 @@ namespace ui.battle
 							MemberData member = TSingleton<BattleParamMgr>.getInstance.getMemberData(member_type);
 							// The enemy is added to m_enemy_list and counted only after its own
 							// initialize finishes.
-							System.Console.WriteLine("J6DBG enemy init " + member_type); // J6DBG
 							enemy.initialize(member_type, member.enemy.getParentMemberType(), member.enemy.battle_data.data.enemyid, ()=>{
-								System.Console.WriteLine("J6DBG enemy init done"); // J6DBG
 								//	親じゃない時は親子関係を結ぶ.
 								if(!enemy.is_parent){
 									enemy.setRootObj(this.gameObject);

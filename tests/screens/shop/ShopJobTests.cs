@@ -1,0 +1,331 @@
+using System;
+using System.Collections.Generic;
+using StandInServer;
+using tests.start;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace tests.screens
+{
+	/// <summary>
+	/// The menu screens' jobs from Home, each through the screen's own classes (their buttons' methods, as the taps
+	/// call them) and the server stand-in; what a screen sends changes what the server user holds.
+	/// </summary>
+	[Collection("Engine")]
+	public class ShopJobTests : IDisposable
+	{
+		StartRun run;
+		Account user;
+		readonly List<string> logged = new List<string>();
+
+		public ShopJobTests() { Application.logMessageReceived += Log; }
+		public void Dispose() { Application.logMessageReceived -= Log; }
+		void Log(string text, string stack, LogType type) { lock (logged) logged.Add(text); }
+
+		// The saved user at Home, through the game's own start; it has spent some AP.
+		StartRun AtHome(int crystals = 50)
+		{
+			run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID));
+			user = run.server.Accounts[GameServer.SAVED_USER_UUID];
+			user.ap = 12;
+			user.coin_free = crystals;
+			Assert.True(run.RunUntil(AtTouchPrompt));
+			run.Tap("Title OnTouchScreen");
+			// the first start offers the sounds' download; then the title again
+			Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
+			run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
+			Assert.True(run.RunUntil(AtTouchPrompt));
+			run.Tap("Title OnTouchScreen");
+			Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && TSingleton<scene.SimpleSceneMgr>.Instance.step_none));
+			return run;
+		}
+
+		// The title waits for the user's touch (as tests/start sees it).
+		static bool AtTouchPrompt()
+		{
+			return StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
+				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
+		}
+
+		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+		// A tap on a button of the object holding the component: its message, as UIButtonMessage sends it.
+		static void Tap(Component c, string method, object arg = null) { c.gameObject.SendMessage(method, arg); }
+
+		// A tap on the main menu's item (m_items[0] home, [4] friend, [5] shop, [6] gacha), then the scene ready.
+		void Go(string menu_tap, Func<bool> ready)
+		{
+			run.Tap("Menu/m_itemm_mgr/m_items" + menu_tap);
+			Assert.True(run.RunUntil(ready));
+			run.RunUntil(() => false, 120);
+		}
+
+		bool Open<T>() where T : ui.cmn.CmnWindowBase
+		{
+			return run.RunUntil(() => Array.Exists(Object.FindObjectsOfType<T>(), w => w.isOpen), 600);
+		}
+
+		[Fact]
+		public void GachaSingleThenMulti()
+		{
+			using (AtHome())
+			{
+				int cards = user.cards.Count;
+				Go("[6] onClickMain", () => StartRun.Scene == "Gacha" && !ServiceLocator<GachaMgr>.Instance.is_busy);
+				// one draw: the single button of the confirm window
+				Tap(Find<global::Gacha>(), "SelectGachaGroup", 0);
+				Assert.True(Open<ui.gacha.GachaCheckWindow>());
+				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnLeftButton");
+				Assert.True(run.RunUntil(() => Find<GachaResult>() != null));
+				Assert.Equal(GachaPlayType.Single, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
+				Assert.Equal(cards + 1, user.cards.Count);
+				Assert.Equal(45, user.coin + user.coin_free);
+				// taps through the result's effects, then its back button
+				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
+				for (int i = 0; i < 3; i++) { run.RunUntil(() => false, 120); Tap(Find<GachaResult>(), "OnClick"); }
+				Tap(Find<GachaResult>(), "OnBackButton");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Gacha"));
+				run.RunUntil(() => false, 120);
+				// as many draws as the crystals pay for: nine
+				Tap(Find<global::Gacha>(), "SelectGachaGroup", 0);
+				Assert.True(Open<ui.gacha.GachaCheckWindow>());
+				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnRightButton");
+				Assert.True(run.RunUntil(() => Find<GachaResult>() != null && user.cards.Count == cards + 10));
+				Assert.Equal(GachaPlayType.Multi, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
+				Assert.Equal(0, user.coin + user.coin_free);
+				// the list of the nine cards drawn; skip the effects, back to the gacha
+				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
+				Assert.Equal(9, Find<GachaResult>().transform.Find("cardGetList").GetComponent<ui.common.DynamicPicker>().item_count);
+				Tap(Find<GachaResult>(), "OnSkipButton");
+				run.RunUntil(() => false, 120);
+				Tap(Find<GachaResult>(), "OnBackButton");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Gacha"));
+			}
+		}
+
+		[Fact]
+		public void GachaRefusedForCrystalsThenPurchaseUnpaid()
+		{
+			using (AtHome(3))
+			{
+				Go("[6] onClickMain", () => StartRun.Scene == "Gacha" && !ServiceLocator<GachaMgr>.Instance.is_busy);
+				// too few crystals: the confirm window offers one draw, which is refused before sending
+				Tap(Find<global::Gacha>(), "SelectGachaGroup", 0);
+				Assert.True(Open<ui.gacha.GachaCheckWindow>());
+				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnCenterButton");
+				Assert.True(Open<ui.cmn.CmnWindow02>());
+				Assert.Equal(Account.STARTER_CARDS.Length, user.cards.Count);
+				// buying crystals: the packs the store sells, the publisher's payment answers unpaid
+				Tap(Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow02>(), w => w.isOpen), "OnLeftButton");
+				Assert.True(Open<ui.cmn.CmnBuyCrystalWindow>());
+				Assert.True(run.RunUntil(() => ServiceLocator<StoreMgr>.Instance.item_list != null && ServiceLocator<StoreMgr>.Instance.item_list.Count == 2));
+				Tap(Find<ui.cmn.CmnBuyCrystalWindow>(), "OnBuyButton", 0);
+				run.RunUntil(() => false, 120);
+				Assert.Equal(3, user.coin + user.coin_free);
+				Assert.Equal(3, GameMgr.getInstance.coin);
+				Assert.Contains(logged, l => l.Contains("unpaid"));
+				Assert.DoesNotContain("GooglePlayPurchaseProductComplete", run.server.Answered);
+			}
+		}
+
+		[Fact]
+		public void ShopBuysAnItemForCrystals()
+		{
+			using (AtHome())
+			{
+				Go("[5] onClickItemShop", () => StartRun.Scene == "Shop" && ServiceLocator<ShopMgr>.Instance.item_shop_data_list.Count == 2);
+				// the BP potion (2 in stock): what its list item's tap calls, then the confirm window's buy button
+				ServiceLocator<ShopMgr>.Instance.ItemShopBuy(1);
+				Assert.True(Open<ui.cmn.CmnBuyCrystalConfirmWindow>());
+				Tap(Find<ui.cmn.CmnBuyCrystalConfirmWindow>(), "OnBuyButton");
+				Assert.True(run.RunUntil(() => user.items.Find(i => i.itemid == 2).num == 4));
+				Assert.Equal(47, user.coin + user.coin_free);
+				Assert.Equal(47, GameMgr.getInstance.coin);
+				Assert.True(run.RunUntil(() => ServiceLocator<ShopMgr>.Instance.item_shop_data_list.Count == 2 && ServiceLocator<ShopMgr>.Instance.item_shop_data_list[1].info.stock_remain_num == 1));
+			}
+		}
+
+		// The error dialog open now: its text, then a tap that closes it.
+		string ErrorDialog()
+		{
+			Assert.True(Open<ui.cmn.CmnWindow01>());
+			ui.cmn.CmnWindow01 w = Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow01>(), x => x.isOpen);
+			string text = w.transform.Find("m_msg_lbl").GetComponent<UILabel>().text;
+			Tap(w, "onEventCallBack");
+			run.RunUntil(() => !w.isOpen, 600);
+			return text;
+		}
+
+		[Fact]
+		public void ShopAndCoinPreChecksRefuseBeforeSending()
+		{
+			using (AtHome(2))
+			{
+				Go("[5] onClickItemShop", () => StartRun.Scene == "Shop" && ServiceLocator<ShopMgr>.Instance.item_shop_data_list.Count == 2);
+				ShopMgr shop = ServiceLocator<ShopMgr>.Instance;
+				// a lineup as the list reply gives it: a sale that has ended, one sold out, one dearer than the 2 crystals, one that is fine
+				shop.onItemShopShow(new proto.ItemShopShowReceiveData { lineup = new[] {
+					new proto.ItemShopLineupInfo { item_shop_lineupid = 1, price = 1, appear_end = 1 },
+					new proto.ItemShopLineupInfo { item_shop_lineupid = 2, price = 1, appear_end = -1, stock_type = 1, stock_num = 2 },
+					new proto.ItemShopLineupInfo { item_shop_lineupid = 1, price = 3, appear_end = -1 },
+					new proto.ItemShopLineupInfo { item_shop_lineupid = 1, price = 2, appear_end = -1 } } }, new proto.CommonReceiveData());
+				shop.ItemShopBuy(0);
+				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 40, 2), ErrorDialog());
+				shop.ItemShopBuy(1);
+				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 40, 3), ErrorDialog());
+				shop.ItemShopBuy(2);
+				Assert.True(Open<ui.cmn.CmnWindow02>());
+				Assert.False(Array.Exists(Object.FindObjectsOfType<ui.cmn.CmnBuyCrystalConfirmWindow>(), w => w.isOpen));
+				shop.ItemShopBuy(3);
+				Assert.True(Open<ui.cmn.CmnBuyCrystalConfirmWindow>());
+				Assert.DoesNotContain("ItemShopBuy", run.server.Answered);
+
+				// crystals for more card slots: refused at the extension limit and when short of crystals, else sent
+				proto.UserInfo info = GameMgr.getInstance.user_info;
+				info.card_max_extend = info.card_extend_limit;
+				Assert.False(TSingleton<CoinCache>.Instance.CoinUseSend(COIN_USE_TYPE.CARD_MAX_EXTEND));
+				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 400, 0), ErrorDialog());
+				info.card_max_extend = 0;
+				GameMgr.getInstance.setUserInfoCoin(0, 0);
+				Assert.False(TSingleton<CoinCache>.Instance.CoinUseSend(COIN_USE_TYPE.CARD_MAX_EXTEND));
+				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 400, 10), ErrorDialog());
+				Assert.DoesNotContain("CoinUse", run.server.Answered);
+				GameMgr.getInstance.setUserInfoCoin(0, 2);
+				Assert.True(TSingleton<CoinCache>.Instance.CoinUseSend(COIN_USE_TYPE.CARD_MAX_EXTEND));
+				Assert.True(run.RunUntil(() => GameMgr.getInstance.user_info.card_max == 105));
+				Assert.Equal(5, user.card_max_extend);
+			}
+		}
+
+		[Fact]
+		public void ItemUseRefillsAp()
+		{
+			using (AtHome())
+			{
+				Go("[5] onClickItemInventory", () => StartRun.Scene == "ItemInve" && ServiceLocator<ItemCache>.Instance.itemInfos != null);
+				// the AP potion's use button (the message its list item sends), then the confirm window's use button
+				Tap(Find<ItemInventory>(), "OnUseButton", 0);
+				Assert.True(Open<ui.cmn.CmnWindow02>());
+				Tap(Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow02>(), w => w.isOpen), "OnLeftButton");
+				Assert.True(run.RunUntil(() => ServiceLocator<ItemCache>.Instance.GetHaveItemNumFromID(1) == 4));
+				Assert.Equal(20, user.ap);
+				Assert.Equal(20, GameMgr.getInstance.user_info.ap);
+				// AP is full now: a second use is refused before sending
+				Tap(Find<ItemInventory>(), "OnUseButton", 0);
+				Assert.True(Open<ui.cmn.CmnWindow06>());
+				Assert.Equal(4, user.items.Find(i => i.itemid == 1).num);
+			}
+		}
+
+		[Fact]
+		public void PresentsOneThenAll()
+		{
+			using (AtHome())
+			{
+				Go("[0] onClickPresent", () => StartRun.Scene == "Present" && !ServiceLocator<PresentMgr>.Instance.is_busy);
+				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
+				// one: what the first present's get button sends (2 AP potions)
+				ServiceLocator<PresentMgr>.Instance.PresentBoxRecvSend(ServiceLocator<PresentMgr>.Instance.GetPresentList()[0].presentid);
+				Assert.True(run.RunUntil(() => user.presents.Count == 2 && !ServiceLocator<PresentMgr>.Instance.is_busy));
+				Assert.Equal(7, user.items.Find(i => i.itemid == 1).num);
+				// all: the get-all button (gold and a card)
+				int gold = user.gold, cards = user.cards.Count;
+				run.Tap("/Present getAll");
+				Assert.True(run.RunUntil(() => user.presents.Count == 0 && !ServiceLocator<PresentMgr>.Instance.is_busy));
+				Assert.Equal(gold + 1000, user.gold);
+				Assert.Equal(cards + 1, user.cards.Count);
+				Assert.Equal(gold + 1000, GameMgr.getInstance.user_info.gold);
+			}
+		}
+
+		[Fact]
+		public void MissionRewardTaken()
+		{
+			using (AtHome())
+			{
+				Go("[0] onClickMission", () => StartRun.Scene == "Mission" && !TSingleton<MissionMgr>.Instance.is_busy);
+				MissionMgr missions = TSingleton<MissionMgr>.Instance;
+				Assert.Equal(1, Array.FindAll(missions.missionInfos, m => m.state == 1).Length);
+				int coin = user.coin_free;
+				// the receive-all button: only the cleared mission (log in) gives its reward
+				run.Tap("/Mission OnMissionRewardAllReceiveSend");
+				Assert.True(run.RunUntil(() => !missions.is_busy && missions.receivedMissionInfos.Length == 1));
+				Assert.Equal(coin + 5, user.coin_free);
+				Assert.Equal(2, missions.missionInfos.Length);
+				Assert.Contains(1, user.missions_rewarded);
+			}
+		}
+
+		[Fact]
+		public void FriendSearchRequestAgreeRemove()
+		{
+			using (AtHome())
+			{
+				Go("[4] onClickFriend", () => StartRun.Scene == "Friend" && ServiceLocator<FriendMgr>.Instance.show_data != null);
+				FriendMgr friends = ServiceLocator<FriendMgr>.Instance;
+				Assert.Single(friends.show_data.friends);
+				// search by invite id and ask
+				friends.FriendSearchSend("npc1", null);
+				Assert.True(run.RunUntil(() => friends.search_data != null && friends.search_data.user != null));
+				Assert.Equal(900001, friends.search_data.user[0].userid);
+				friends.FriendRequestSend(friends.search_data.user[0], null);
+				Assert.True(run.RunUntil(() => user.friend_states.ContainsKey(900001)));
+				Assert.Equal(1, user.friend_states[900001]);
+				// the request received: agree from the notice tab, the friend list has two
+				Tap(Find<global::Friend>(), "AgreeSend", 0);
+				Assert.True(run.RunUntil(() => user.friend_states[900002] == 3 && friends.show_data.friends != null && friends.show_data.friends.Length == 2));
+				// remove the first friend, confirmed in the dialog
+				Tap(Find<global::Friend>(), "RemoveSend", 0);
+				Assert.True(Open<ui.cmn.CmnWindow02>());
+				Tap(Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow02>(), w => w.isOpen), "OnLeftButton");
+				Assert.True(run.RunUntil(() => friends.show_data.friends != null && friends.show_data.friends.Length == 1));
+				Assert.Single(Array.FindAll(new List<int>(user.friend_states.Values).ToArray(), v => v == 3));
+			}
+		}
+
+		[Fact]
+		public void ProfileNameAndComment()
+		{
+			using (AtHome())
+			{
+				// (no menu item leads here: the profile scene as the game changes to it)
+				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE_BG, 0);
+				Assert.True(run.RunUntil(() => Find<profile.Profile>() != null && GameObject.Find("Profile") != null));
+				run.RunUntil(() => false, 120);
+				// the native text input's answers, as host lines
+				run.Tap("/Profile onSubmitEdit Ayla");
+				Assert.True(run.RunUntil(() => user.name == "Ayla" && GameMgr.getInstance.user_info.name == "Ayla"));
+				run.Tap("/Profile onSubmitComment Hi all");
+				Assert.True(run.RunUntil(() => user.comment == "Hi all"));
+				// an empty name is not sent
+				Tap(Find<profile.Profile>(), "onSubmitEdit", "");
+				run.RunUntil(() => false, 120);
+				Assert.Equal("Ayla", user.name);
+			}
+		}
+
+		[Fact]
+		public void OptionsNaviPushVolumes()
+		{
+			using (AtHome())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
+				Assert.True(Open<menu.OptionWindow>());
+				menu.OptionWindow options = Find<menu.OptionWindow>();
+				run.RunUntil(() => false, 60);
+				// the second navi, push notices off, a lower sound volume, then close (which keeps the volumes)
+				Tap(options, "OnOpenNaviSelect");
+				Assert.True(Open<ui.cmn.CmnTextPickerWindow>());
+				// (the picker reports the second row chosen)
+				Tap(options, "OnDecisionNaviSelect", 1);
+				Assert.True(run.RunUntil(() => user.navi_type == 2));
+				Tap(options.transform.Find("pushNoticeButtonGroup/toggles[1]"), "OnClick");
+				Assert.True(run.RunUntil(() => user.push_enable_flag == 0));
+				options.transform.Find("seVolumeSlider").GetComponent<UISlider>().sliderValue = 0.25f;
+				Tap(options, "OnCloseButton");
+				Assert.Equal(0.25f, PlayerPrefs.GetFloat("SEVolume", 1f));
+			}
+		}
+	}
+}

@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using StandInServer;
+using UnityEngine;
+
+namespace tests.start
+{
+	/// <summary>
+	/// The game started in-process as the host starts it (host.Program, Scenes, the stand-in player loop), with the
+	/// server stand-in on a free loopback port; the client finds that port in its settings.cfg, in a Resources
+	/// root that is the game's own except for that one line.
+	/// </summary>
+	sealed class StartRun : IDisposable
+	{
+		public readonly GameServer server = new GameServer();
+		readonly string work = Path.Combine(Path.GetTempPath(), "start_" + Guid.NewGuid().ToString("N"));
+		// One device folder for the process, emptied for each run: the game fixes its folders at its first start
+		// (CPKAssetbundleConst.cpk_install_directory = <device>/persistent/CPK), as a device's never move.
+		static string Device()
+		{
+			Engine.WorkFolder = Path.Combine(Path.GetTempPath(), "start_device_" + Environment.ProcessId);
+			return Path.GetDirectoryName(Path.GetDirectoryName(Path.GetFullPath(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory)));
+		}
+
+		// device: what the device holds before the start (PlayerPrefs).
+		public StartRun(Action device = null)
+		{
+			ResetGame();
+			string folder = Device();
+			if (Directory.Exists(folder)) Directory.Delete(folder, true);
+			Engine.WorkFolder = folder;
+			if (device != null) device();
+			int port = server.Start(0);
+			string root = Root();
+			host.Program.Start(root, Resources(Path.Combine(root, "003_ui", "Resources"), port));
+		}
+
+		// The repo's root, found from this file's place in the tree.
+		static string Root([CallerFilePath] string self = "")
+		{
+			return Path.GetDirectoryName(Path.GetDirectoryName(Path.GetDirectoryName(self)));
+		}
+
+		// What a device the user has played on keeps: its uuid, the terms accepted.
+		public static void SavedUser(string uuid)
+		{
+			PlayerPrefs.SetString(AES2.EncryptRJ256(Global.key_uuid), AES2.EncryptRJ256(uuid));
+			PlayerPrefs.SetInt("fenvirio_agreement", 1);
+			PlayerPrefs.Save();
+		}
+
+		// One line as the host reads it from standard input.
+		public void Tap(string line)
+		{
+			host.Program.Command(line);
+		}
+
+		// Runs frames until the condition holds (true) or the frames run out (false).
+		public bool RunUntil(Func<bool> done, int frames = 3000)
+		{
+			for (int i = 0; i < frames; i++)
+			{
+				if (done()) return true;
+				Engine.Step();
+			}
+			return done();
+		}
+
+		public static string Scene { get { return Application.loadedLevelName; } }
+
+		public void Dispose()
+		{
+			ResetGame();
+			server.Stop();
+			try { Directory.Delete(work, true); } catch (IOException) { }
+			// nothing of this device is left to a later test (the game's fixed folders are every test's)
+			try { Directory.Delete(Engine.WorkFolder, true); } catch (IOException) { }
+		}
+
+		string Resources(string game, int port)
+		{
+			string dir = Path.Combine(work, "Resources");
+			Directory.CreateDirectory(Path.Combine(dir, "settings"));
+			foreach (string d in Directory.GetDirectories(game))
+				if (Path.GetFileName(d) != "settings") Directory.CreateSymbolicLink(Path.Combine(dir, Path.GetFileName(d)), d);
+			foreach (string f in Directory.GetFiles(Path.Combine(game, "settings")))
+			{
+				string to = Path.Combine(dir, "settings", Path.GetFileName(f));
+				if (Path.GetFileName(f) != "settings.cfg") { File.Copy(f, to); continue; }
+				string[] lines = File.ReadAllLines(f);
+				for (int i = 0; i < lines.Length; i++)
+					if (lines[i].StartsWith("login_php_port,")) lines[i] = "login_php_port," + port;
+				File.WriteAllLines(to, lines);
+			}
+			return dir;
+		}
+
+		static void ResetServices(bool delete)
+		{
+			foreach (Type t in typeof(App).Assembly.GetTypes())
+				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
+				{
+					Type locator = typeof(ServiceLocator<>).MakeGenericType(t);
+					if (delete) locator.GetMethod("delete").Invoke(null, null);
+					// a service whose object the game destroyed itself is forgotten too
+					foreach (FieldInfo f in locator.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
+						f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+				}
+		}
+
+		// A new process would start with no managers: the game's singletons are dropped with the scene objects.
+		static void ResetGame()
+		{
+			ResetServices(true);
+			Engine.Reset();
+			// services the objects' OnDestroy asked for while they went are forgotten too
+			ResetServices(false);
+			foreach (Type t in typeof(App).Assembly.GetTypes())
+				for (Type b = t.BaseType; b != null && !t.IsGenericTypeDefinition; b = b.BaseType)
+					if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(TSingleton<>) && b.GetGenericArguments()[0] == t)
+						b.GetMethod("delete").Invoke(null, null);
+		}
+	}
+}

@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using StandInServer;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace tests.start
+{
+	/// <summary>
+	/// The program's start as a user meets it: boot to the title, then the taps a user makes, answered by the
+	/// server stand-in.
+	/// </summary>
+	[Collection("Engine")]
+	public class StartTests
+	{
+		// The title is waiting for the user's touch once its touch prompt shows (and no connecting mark).
+		static bool AtTouchPrompt()
+		{
+			return StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
+				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
+		}
+
+		[Fact]
+		public void BootReachesTitle()
+		{
+			using (StartRun run = new StartRun())
+			{
+				Assert.True(run.RunUntil(AtTouchPrompt));
+			}
+		}
+
+		static bool Shown(string path)
+		{
+			return GameObject.Find(path) != null;
+		}
+
+		// A new user: the terms, the sound download choice, the intro's story (a tap a line), then a hero and a
+		// name, which the game sends as UserCreate; the intro ends back at the title with the uuid saved.
+		[Fact]
+		public void NewUserMakesUser()
+		{
+			using (StartRun run = new StartRun())
+			{
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => Shown("FenvirioAgreement")));
+				run.Tap("FenvirioAgreement Agree");
+				Assert.True(run.RunUntil(() => Shown("Intro/DownloadSound")));
+				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
+				for (int line = 0; line < 10 && StartRun.Scene != "IntroSlPl"; line++)
+				{
+					Assert.True(run.RunUntil(() => Shown("Story_Msg(Clone)") || StartRun.Scene == "IntroSlPl"));
+					if (Shown("Story_Msg(Clone)")) run.Tap("Story_Msg(Clone) onClick");
+					run.RunUntil(() => false, 30);
+				}
+				Assert.True(run.RunUntil(() => Shown("IntroSlPl/m_chr[0]")));
+				run.Tap("IntroSlPl/m_chr[0] OnClick");
+				run.Tap("IntroSlPl/m_side_btn OnClickOK");
+				Assert.True(run.RunUntil(() => Shown("Cmn_Window02(Clone)")));
+				run.Tap("Cmn_Window02(Clone) OnLeftButton");
+				Assert.True(run.RunUntil(() => Shown("IntroSlPl/m_input_name_window")));
+				run.Tap("IntroSlPl/m_input_name_window/input OnInput Arthur");
+				run.Tap("IntroSlPl/m_input_name_window OnCenterButton");
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.Contains("UserCreate", run.server.Answered);
+				string uuid = PlayerPrefs.GetString(AES2.EncryptRJ256(Global.key_uuid));
+				Assert.Equal("Arthur", run.server.Accounts[uuid].name);
+				Assert.Equal((sbyte)ARTHUR_TYPE.MERCENARY, run.server.Accounts[uuid].arthur_type);
+			}
+		}
+
+		// A reply with res_code not 0 (here the server refuses the Connect) is shown to the user in an error dialog.
+		[Fact]
+		public void ErrorReplyShowsDialog()
+		{
+			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
+			{
+				run.server.Actions["Connect"] = (account, param) => Reply.Error(-1, "The server is under maintenance.");
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				ui.cmn.CmnWindow01 dialog = null;
+				Assert.True(run.RunUntil(() => (dialog = Object.FindObjectOfType<ui.cmn.CmnWindow01>()) != null && dialog.isOpen));
+				Assert.Equal("The server is under maintenance.", dialog.GetComponentInChildren<UILabel>().text);
+			}
+		}
+
+		static string Text(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			UILabel label = go != null ? go.GetComponent<UILabel>() : null;
+			UISprite sprite = go != null ? go.GetComponent<UISprite>() : null;
+			return label != null ? label.text : sprite != null ? sprite.spriteName : null;
+		}
+
+		// A device with the saved user's uuid and no game data yet: the full download first (the user picks the
+		// sound download), back at the title the touch goes Home, which shows the HomeShow reply.
+		[Fact]
+		public void SavedUserGoesHome()
+		{
+			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
+			{
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
+				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_status/m_crystal_label") == "50"));
+				Assert.Equal("Tester", GameMgr.getInstance.user_info.name);
+				Assert.Equal("menu_lv_5", Text("Menu/m_status/m_lv_num/sp_num[0]"));
+				Assert.Contains("HomeShow", run.server.Answered);
+			}
+		}
+	}
+}

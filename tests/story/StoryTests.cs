@@ -1,0 +1,79 @@
+using UnityEngine;
+using Xunit;
+
+namespace tests.story
+{
+	/// <summary>
+	/// Story select and play as the screens drive them: StMainSl / StSubSl ask the server, their start buttons
+	/// start the story, the Story scene plays its script parts in the message window until StoryEnd.
+	/// </summary>
+	[Collection("Engine")]
+	public class StoryTests : System.IDisposable
+	{
+		public void Dispose()
+		{
+			Story.Server.Stop();
+		}
+
+		static global::ui.story.StoryMessageWindow Window()
+		{
+			return Object.FindObjectOfType<global::ui.story.StoryMessageWindow>();
+		}
+
+		static string Shown(global::ui.story.StoryMessageWindow w, string label = "m_msg_lbl")
+		{
+			Story.Run(3f);
+			return w.transform.Find(label).GetComponent<UILabel>().text;
+		}
+
+		[Fact]
+		public void MainStorySelectedAndPlayedToItsEnd()
+		{
+			Story.Login();
+			Story.Scene(Global.SCENE_SUBSTORY_SELECT_NAME);			// a screen with the menu
+			Story.Run(0.5f);
+			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_STORY_SELECT, 0);	// the menu's main story button
+			Story.RunUntil(() => StMainSl.Instance != null && StoryMgr.getInstance.main_storyinfo != null);
+			StoryMgr mgr = StoryMgr.getInstance;
+			Assert.Equal(new[] { 1, 2 }, System.Array.ConvertAll(mgr.main_storyinfo.sections[0].stories, st => st.story_mainid));
+			Story.Run(0.5f);
+			Assert.Equal("Story 2", GameObject.Find("StMainSl/NewBase/m_subtitle_lbl").GetComponent<UILabel>().text);	// the newest story
+			StMainSl.Instance.onEnter();							// the start button: the newest story (2)
+			Story.RunUntil(() => Window() != null && Window().is_open);
+			Assert.Equal(2, mgr.story_id);
+			Assert.Equal("Night falls on the border fort.", Shown(Window()));
+			Assert.Equal("Navi", Shown(Window(), "m_name_lbl"));
+			Window().SendMessage("onLogOpen");						// the log button
+			Assert.True(global::ui.story.StoryLog.Instance.gameObject.activeSelf);
+			Assert.Single(mgr.log_list);
+			global::ui.story.StoryLog.Instance.close();
+			global::ui.story.StoryMessageWindow part0 = Window();
+			Story.Tap(part0);
+			Story.RunUntil(() => Window() != null && Window() != part0 && Window().is_open);	// StoryChangePart 1
+			Assert.Equal(1, mgr.part_id);
+			Assert.Equal("By dawn the fort is ours.", Shown(Window()));
+			Story.Tap(Window());
+			Story.RunUntil(() => mgr.mainexit_data != null);		// StoryEnd: StoryMainEnd answered
+			Assert.Contains(2, Story.Server.Accounts[StandInServer.GameServer.SAVED_USER_UUID].story_main_cleared);
+			Story.RunUntil(() => Application.loadedLevelName == "Result");
+		}
+
+		[Fact]
+		public void SideStorySkippedToItsEnd()
+		{
+			Story.Login();
+			Story.Scene(Global.SCENE_SUBSTORY_SELECT_NAME);
+			Story.RunUntil(() => StoryMgr.getInstance.sub_storyinfo != null);
+			StoryMgr mgr = StoryMgr.getInstance;
+			Story.Run(0.5f);
+			Object.FindObjectOfType<StSubSl>().SubStoryChrPanelClick();	// a tap on the knight's row
+			GameObject.Find("Instance/btn_StSubSlSideBtn/Start").SendMessage("OnClick");	// the start button: its first story
+			Story.RunUntil(() => Window() != null && Window().is_open);
+			Assert.Equal(10000001, mgr.story_id);
+			global::ui.story.StorySkipBtn.Instance.onClick();			// skip: the lines run through
+			Story.RunUntil(() => mgr.subexit_data != null);
+			Assert.Equal(2, mgr.log_list.Count);
+			Assert.Contains(10000001, Story.Server.Accounts[StandInServer.GameServer.SAVED_USER_UUID].story_sub_cleared);
+		}
+	}
+}
