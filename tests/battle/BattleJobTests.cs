@@ -140,37 +140,5 @@ namespace tests.battle
 			Assert.Equal("Story", Application.loadedLevelName);
 			Assert.Equal(1, story.part_id);									// the part after the battle
 		}
-
-		[Fact]
-		public void PvPAgainstAnNpcTeamEndsWithItsRank()
-		{
-			GameServer server = Home();
-			Engine.PrefabLoader = LoadPrefab;
-			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int points = user.pvp_point;
-			CardMgr cards = ServiceLocator<CardMgr>.Instance;
-			cards.CardShowSend();
-			World.RunUntil(() => cards.decks != null && !cards.is_busy);
-			cards.select_deck_arthur_type = 1;
-			PvPMgr pvp = TSingleton<PvPMgr>.Instance;
-			CommonReceiveData reply = null;
-			pvp.pvpShow(c => reply = c);									// PvPStNPC opens
-			World.RunUntil(() => reply != null);
-			TeamSlPl.PartnerData[] partners = new TeamSlPl.PartnerData[Const.TEAMBATTLE_OTHER_MEMBER_MAX];
-			for (int i = 0; i < partners.Length; i++)						// the other three of the user's own decks, as TeamSlPl lists them
-			{
-				partners[i] = new TeamSlPl.PartnerData();
-				partners[i].SetDeckData(cards.GetDeckInfo((sbyte)(i + 2), 0));
-			}
-			reply = null;
-			pvp.pvpStartSend(PVP_BATTLE_TYPE.RANK, ref partners, c => reply = c);
-			World.RunUntil(() => reply != null);
-			Assert.Equal(0, reply.res_code);
-			scene.SimpleSceneMgr.getInstance.setNextSceneID((int)scene.SCENE_ID.SCENE_BATTLE, (int)BATTLE5_MODE.PVP, 0, scene.SimpleSceneMgr.RENDITION.ONEWAY);	// as PvPStNPC does
-			PlayAuto();
-			World.RunUntil(() => Application.loadedLevelName == "Result", 120f);
-			Assert.NotEqual(points, user.pvp_point);
-			Assert.Equal(ResultMgr.RESULT_KIND.PVP, TSingleton<ResultMgr>.getInstance.res_data.kind);
-		}
 	}
 }

@@ -133,7 +133,6 @@ namespace battle
                     createObjec(
                         delegate ( bool res )
                         {
-                            System.Console.WriteLine("J6DBG setup " + res); // J6DBG
                             if( res == true ) {
                                 // The setup flag is set before _battleStart, which also requires
                                 // preload to be done; whichever of the two finishes last starts
@@ -287,7 +286,6 @@ namespace battle
                     TSingleton<PvPModelMgr>.getInstance.createPlayer( member_type, member_type, arthur_type, costume_id,
                         delegate ( bool res )
                         {
-                            System.Console.WriteLine("J6DBG chr " + member_type + " " + res); // J6DBG
                             if( res == false ) {
                                 end_callback( false );
                                 return;
