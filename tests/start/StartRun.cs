@@ -117,10 +117,10 @@ namespace tests.start
 			Engine.Reset();
 			// services the objects' OnDestroy asked for while they went are forgotten too
 			ResetServices(false);
+			// every plain-class singleton, whether or not the class derives from TSingleton
 			foreach (Type t in typeof(App).Assembly.GetTypes())
-				for (Type b = t.BaseType; b != null && !t.IsGenericTypeDefinition; b = b.BaseType)
-					if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(TSingleton<>) && b.GetGenericArguments()[0] == t)
-						b.GetMethod("delete").Invoke(null, null);
+				if (t.IsClass && !t.IsAbstract && !t.ContainsGenericParameters && t.GetConstructor(Type.EmptyTypes) != null)
+					typeof(TSingleton<>).MakeGenericType(t).GetMethod("delete").Invoke(null, null);
 		}
 	}
 }

@@ -1,0 +1,70 @@
+using System.Linq;
+using Explore;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+namespace tests.uiparts
+{
+	[Collection("Engine")]
+	public class ExploreTests
+	{
+		// The Explore scene as the real one holds it: the stage object, and the main camera with its clips.
+		static void LoadScene(string name)
+		{
+			host.Scenes.Load(name);
+			if (name != "Explore") return;
+			GameObject cam = new GameObject("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>();
+			Animation anim = cam.AddComponent<Animation>();
+			foreach (string clip in new[] { "fld", "dashin", "dashout" })
+				anim.AddClip(new AnimationClip { length = 0.3f }, "cam_" + clip);
+			anim = Explore_StageAction.Instance.npc_msgwindow.gameObject.AddComponent<Animation>();	// the leader's window slides in and out
+			anim.AddClip(new AnimationClip { length = 0.2f }, "Explore_ChrWin_In_00");
+			anim.AddClip(new AnimationClip { length = 0.2f }, "Explore_ChrWin_Out_00");
+		}
+
+		[Fact]
+		public void ExploreRunsThroughItsEventsToItsResult()
+		{
+			World.Reset();
+			PlayerPrefs.SetInt("TutorialFlag", 1 << (int)global::tutorial.TutorialKind.Explore);	// its tutorial was seen on an earlier run
+			GameServer server = World.GoHome();
+			Engine.SceneLoader = LoadScene;
+			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
+			int gold = user.gold, cards = user.cards.Count;
+			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;	// as the deck choice leaves it
+			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
+			mgr.ExploreStartSend();											// as the menu's explore button does
+			World.RunUntil(() => Explore_StageAction.Instance != null);
+			UILabel[] talk = Explore_StageAction.Instance.npc_msgwindow.GetComponentsInChildren<UILabel>(true);
+			Assert.Equal(3, mgr.exec_data.event_count_max);
+			string leader = TSingleton<CardDataContainer>.getInstance.getCardCsvData(user.leaderCard().cardid).name;
+			World.RunUntil(() => talk.Any(l => l.text == leader));		// the leader speaks first
+			World.RunUntil(() => Application.loadedLevelName == "Result", 60f);
+			Assert.Equal(3, mgr.exec_data.event_count);
+			Assert.Equal(3, mgr.exec_data.reward_list.Count);				// every pickup counted by its script
+			Assert.Equal(gold + 500, user.gold);
+			Assert.Equal(cards + 1, user.cards.Count);
+			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
+		}
+
+		[Fact]
+		public void WithoutAPTheRunDoesNotStart()
+		{
+			World.Reset();
+			GameServer server = World.GoHome();
+			server.Accounts[GameServer.SAVED_USER_UUID].ap = 0;
+			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;
+			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
+			mgr.ExploreStartSend();
+			Assert.True(mgr.is_busy);
+			World.RunUntil(() => !mgr.is_busy);								// the server says no: an error dialog, no scene change
+			World.Run(1f);
+			Assert.Equal("Home", Application.loadedLevelName);
+			Assert.Null(mgr.exec_data.enter_data);
+			Assert.Null(mgr.GetEventInfo());
+		}
+	}
+}
