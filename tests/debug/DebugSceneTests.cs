@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using battle;
+using tests.uiparts;
+using UnityEngine;
+using Xunit;
+
+namespace tests.debugscenes
+{
+	/// <summary>The debug scenes of the first commit, each opened by name as the editor plays it (no boot before it).</summary>
+	[Collection("Engine")]
+	public class DebugSceneTests
+	{
+		static readonly List<string> s_errors = new List<string>();
+
+		static void Log(string message, string stack, LogType type)
+		{
+			if (type == LogType.Exception || type == LogType.Error) s_errors.Add(message + "\n" + stack);
+		}
+
+		// A fresh player loop as the host leaves it (scenes, prefabs, Resources), no manager of an earlier test left.
+		static void Fresh()
+		{
+			World.Reset();
+			foreach (Type t in typeof(App).Assembly.GetTypes())
+				for (Type b = t.BaseType; b != null && !t.IsGenericTypeDefinition; b = b.BaseType)
+					if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(TSingleton<>) && b.GetGenericArguments()[0] == t)
+						b.GetMethod("delete").Invoke(null, null);
+			// a new process: the CRIWARE library is not set up yet
+			typeof(CriWareInitializer).GetField("s_initialized", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, false);
+			s_errors.Clear();
+		}
+
+		static void Open(string scene)
+		{
+			Fresh();
+			if (scene == "test_sound")	// the device holds the sound download: music and SE CPKs with their cue sheets
+				World.InstallCpk("bgm_e.cpk,EASY_BGM,0,0.1\nse_e.cpk,EASY_SE,0,0.1\n", "bgm_e.cpk", "se_e.cpk", "10010.acb", "1001000.acb");
+			Application.logMessageReceived -= Log;
+			Application.logMessageReceived += Log;
+			host.Program.Command("load " + scene);			// as the host is asked for it
+			World.Run(1f);
+		}
+
+		static void Tap(string line) { host.Program.Command(line); World.Run(0.5f); }
+
+		static object Field(Component c, string name)
+		{
+			for (Type t = c.GetType(); t != null; t = t.BaseType)
+			{
+				System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(c);
+			}
+			return null;
+		}
+
+		// Each scene's first observable thing (MotionLoadTest is left out: its Start reads a field nothing assigns).
+		[Theory]
+		[InlineData("BattleSimulatorRoot")]
+		[InlineData("TestBattle")]
+		[InlineData("test_anim")]
+		[InlineData("test_effect")]
+		[InlineData("test_enemytarget")]
+		[InlineData("test_exproler")]
+		[InlineData("test_selectcard")]
+		[InlineData("test_sound")]
+		[InlineData("test_teambattle")]
+		[InlineData("AnimationPlayTest")]
+		[InlineData("CPKLoadTest")]
+		[InlineData("PvPTest")]
+		[InlineData("store_test")]
+		public void DebugSceneOpensByNameAndDoesItsFirstThing(string scene)
+		{
+			if (scene == "CPKLoadTest") File.WriteAllText(Path.Combine(CriWare.streamingAssetsPath, "600010010.acb"), "");
+			Open(scene);
+			Assert.Equal(scene, Application.loadedLevelName);
+			GameObject root = GameObject.Find(scene);
+			switch (scene)
+			{
+			case "BattleSimulatorRoot":	// the battle is set up from the simulator's parameters and started
+				Assert.NotNull(BattleManageBase<BattleSimulatorParameter>.instance);
+				Assert.Equal(BATTLE5_MODE.STORY, TSingleton<BattleMgr>.getInstance.battle_mode);
+				Assert.Equal(BattleManageBase<BattleSimulatorParameter>.instance.seed, TSingleton<BattleParamMgr>.getInstance.seed);
+				break;
+			case "TestBattle":
+				Assert.NotNull(GameObject.Find("TestBattleRun").GetComponent<TestBattleRun>());
+				break;
+			case "test_effect":
+				Tap("test_effect onPlay2D");
+				Assert.NotNull(GameObject.Find("ef_Cmn_Meisei00(Clone)"));
+				break;
+			case "test_enemytarget":
+				Tap("test_enemytarget onUpdate");
+				Assert.NotEmpty((System.Collections.IList)Field(global::ui.battle.EnemyTargetSet.Instance, "m_enemy_list"));
+				break;
+			case "test_selectcard":		// the card list is asked of the server
+				Assert.True(ServiceLocator<CardMgr>.Instance.is_busy);
+				break;
+			case "test_sound":
+				root.GetComponent<test_sound>().se_category_vol = 0.5f;	// as set in the inspector
+				Tap("test_sound onApplyCategoryVolume");
+				Assert.Equal(0.5f, Field(ServiceLocator<SoundMgr>.Instance, "m_se_vol"));
+				Tap("test_sound onPlayBGM");
+				Assert.Equal(10010, Sound.getBGMID());
+				break;
+			case "test_teambattle":		// sound set up (a device with no sound download binds no voice CPK)
+				Assert.NotNull(ServiceLocator<SoundMgr>.getInstance);
+				break;
+			case "AnimationPlayTest":	// lists the clips of the animations below it (a model the test puts there)
+				GameObject model = new GameObject("model");
+				model.transform.parent = root.transform;
+				model.AddComponent<Animation>().clip = new AnimationClip { name = "idle", length = 1f };
+				World.Run(0.1f);
+				Assert.Equal("idle", Field(root.GetComponent<AnimationPlayTest>(), "now_anim"));
+				break;
+			case "CPKLoadTest":			// its button adds the cue sheet and plays the cue to its end
+				Tap("CPKLoadTest PlaySoundFromStreamingAssets");
+				Assert.NotNull(CriAtom.GetAcb("600010010.acb"));
+				break;
+			case "PvPTest":				// the spheres stand where the default placement puts them
+				Assert.True(PvPTest.Instance.mp_initialized);
+				Assert.Equal(TSingleton<PvPModelMgr>.Instance.getPlacementData("default").data[(int)BATTLE5_MEMBER_TYPE.PLAYER1].position,
+					PvPTest.Instance.getMemberSphere(BATTLE5_MEMBER_TYPE.PLAYER1).transform.position);
+				break;
+			case "store_test":			// the store is set up and its window made
+				Assert.NotNull(ServiceLocator<StoreMgr>.getInstance);
+				Assert.NotNull(Field(root.GetComponent<store_test>(), "m_window") as global::ui.cmn.CmnWindow03);
+				break;
+			default:					// test_anim, test_exproler: a scene opened alone builds its App
+				Assert.NotNull(TMonoBehaviourSingleton<App>.Instance);
+				break;
+			}
+			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
+		}
+
+		// The simulator's battle runs through the native stand-in until the battle library reports its end.
+		[Fact]
+		public void BattleSimulatorRunsItsBattleToTheEnd()
+		{
+			Open("BattleSimulatorRoot");
+			World.RunUntil(() => (int)TSingleton<BattleParamMgr>.getInstance.end_type != 0, 30f);
+			Assert.Equal(BATTLE_END_TYPE.USER_WIN, TSingleton<BattleParamMgr>.getInstance.end_type);
+		}
+	}
+}

@@ -1,0 +1,187 @@
+using System.IO;
+using StandInServer;
+using tests.start;
+using UnityEngine;
+using Object = UnityEngine.Object;
+using Xunit;
+
+namespace tests.system
+{
+	/// <summary>
+	/// The system jobs as a user meets them, the game started in-process with the server stand-in (tests.start.StartRun):
+	/// the resource download, the web view's commands, the resume of a saved session, the banner commands.
+	/// </summary>
+	[Collection("Engine")]
+	public class SystemJobTests
+	{
+		static SystemJobTests() { var d = (System.Collections.Generic.Dictionary<string, string>)typeof(host.Scenes).GetField("s_sceneClass", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null); d["Download"] = "Download_Wait"; } // TEMP until ST maps it
+		// The saved user's device: its first download (the light sound set) done, back at the title.
+		static StartRun Played()
+		{
+			StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID));
+			Assert.True(run.RunUntil(AtTitle));
+			run.Tap("Title OnTouchScreen");
+			Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
+			run.Tap("Intro/DownloadSound/Anm_Scale/Btn02 OnClick");
+			Assert.True(run.RunUntil(AtTitle));
+			return run;
+		}
+
+		static bool AtTitle()
+		{
+			return StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
+				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
+		}
+
+		static string Installed(string name)
+		{
+			return Path.Combine(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory, name);
+		}
+
+		static ui.cmn.CmnWindow01 OpenDialog()
+		{
+			ui.cmn.CmnWindow01 w = Object.FindObjectOfType<ui.cmn.CmnWindow01>();
+			return w != null && w.isOpen ? w : null;
+		}
+
+		// A package the server's patch list names is gone from the device: the resource check opens the Download
+		// scene, which installs it again with its bar growing, then shows its close button; 'delete all patches' on
+		// the title removes every package.
+		[Fact]
+		public void DownloadShowsProgressThenDeleteAll()
+		{
+			using (StartRun run = Played())
+			{
+				Assert.True(File.Exists(Installed("se_e.cpk")));
+				File.Delete(Installed("bgm_e.cpk"));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Download"));
+				Transform bar = GameObject.Find("Download/m_dl_info/Anm_Bar").transform;
+				float least = 1f;
+				Assert.True(run.RunUntil(() =>
+				{
+					if (DownloadMgr.Instance.is_busy && bar.localScale.x < least) least = bar.localScale.x;
+					return GameObject.Find("Download/m_close_button") != null;
+				}));
+				Assert.True(least < 1f);
+				foreach (string name in new[] { "bgm_e.cpk", "se_e.cpk", "cpk_patch.txt", "cpk_file.csv" })
+					Assert.True(File.Exists(Installed(name)), name);
+				Assert.False(File.Exists(Installed("bgm.cpk")));
+
+				run.Tap("Download OnCloseButton");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Title"));
+				run.Tap("Title OnPatchDeleteAll");
+				Assert.True(run.RunUntil(() => GameObject.Find("Cmn_Window02(Clone)") != null));
+				run.Tap("Cmn_Window02(Clone) OnLeftButton");
+				Assert.True(run.RunUntil(() => !File.Exists(Installed("se_e.cpk")) && OpenDialog() != null));
+				Assert.Empty(Directory.GetFiles(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory));
+				Assert.Equal(0, PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0));
+			}
+		}
+
+		// The package to fetch again is missing on the server too: the download stops with the error dialog, whose
+		// button leads back to the title, to try again.
+		[Fact]
+		public void MissingFileEndsInRetryDialog()
+		{
+			using (StartRun run = Played())
+			{
+				File.Delete(Installed("bgm_e.cpk"));
+				string served = Path.Combine(run.server.ResourceRoot, "Android", "CPK", "bgm_e.cpk");
+				File.Move(served, served + ".away");
+				try
+				{
+					run.Tap("Title OnTouchScreen");
+					Assert.True(run.RunUntil(() => StartRun.Scene == "Download" && OpenDialog() != null));
+					Assert.False(DownloadMgr.Instance.is_busy);
+					Assert.False(File.Exists(Installed("bgm_e.cpk")));
+					run.Tap("Cmn_Window01(Clone) onEventCallBack");
+					Assert.True(run.RunUntil(AtTitle));
+				}
+				finally
+				{
+					File.Move(served + ".away", served);
+				}
+			}
+		}
+
+		static StartRun Home()
+		{
+			StartRun run = Played();
+			run.Tap("Title OnTouchScreen");
+			Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null));
+			return run;
+		}
+
+		// A web page (opened by a banner's URL) sends its commands through the web view: a serial code puts its
+		// gift in the present box and the page shows the result; a wrong invite code shows the error; a scene
+		// name changes the scene.
+		[Fact]
+		public void WebViewCommands()
+		{
+			using (StartRun run = Home())
+			{
+				new Banner(new proto.HomeBannerInfo { open_url = run.server.BaseUrl + "web/info", home_banner_type = 2 }).OnClick();
+				WebViewObject page = null;
+				Assert.True(run.RunUntil(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
+				Account user = run.server.Accounts[GameServer.SAVED_USER_UUID];
+				int presents = user.presents.Count;
+				run.Tap("WebViewObject CallFromJS unity:code:STANDIN-0001");
+				Assert.True(run.RunUntil(() => page.lastJS != null));
+				Assert.StartsWith("showCodeResult('success','Launch campaign',", page.lastJS);
+				Assert.Equal(presents + 1, user.presents.Count);
+				run.Tap("WebViewObject CallFromJS unity:invite:nobody");
+				Assert.True(run.RunUntil(() => page.lastJS.StartsWith("showInviteResult")));
+				Assert.Equal("showInviteResult('error','No user has this invite code.',false,false);", page.lastJS);
+				run.Tap("WebViewObject CallFromJS unity:review");
+				Assert.True(run.RunUntil(() => !WebMgr.getInstance.is_open));
+				Assert.Contains("AppReview", run.server.Answered);
+				WebMgr.getInstance.openWeb(run.server.BaseUrl + "web/info");
+				Assert.True(run.RunUntil(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
+				run.Tap("WebViewObject CallFromJS unity:scene:Shop");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Shop"));
+			}
+		}
+
+		// An explore saved on its start and not ended (the game left for the title) is ended at the next start:
+		// the game sends its end and shows its result.
+		[Fact]
+		public void InterruptedExploreResumes()
+		{
+			using (StartRun run = Home())
+			{
+				ServiceLocator<ExploreMgr>.Instance.ExploreStartSend();
+				Assert.True(run.RunUntil(() => SaveDataMgr.getInstance.isExistSaveData()));
+				scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE);
+				Assert.True(run.RunUntil(AtTitle));
+				Assert.DoesNotContain("ExploreEnd", run.server.Answered);
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Result"));
+				Assert.Contains("ExploreEnd", run.server.Answered);
+			}
+		}
+
+		// The banners' commands, as a tap on each runs it: a scene of the game, or the web view for a URL.
+		[Fact]
+		public void BannerCommands()
+		{
+			using (StartRun run = Home())
+			{
+				scene.SimpleSceneMgr scenes = scene.SimpleSceneMgr.Instance;
+				(string, scene.SCENE_ID)[] commands = {
+					("gacha", scene.SCENE_ID.SCENE_GACHA), ("arena", scene.SCENE_ID.SCENE_PVP_START_NPC),
+					("mainstory", scene.SCENE_ID.SCENE_STORY_SELECT), ("substory", scene.SCENE_ID.SCENE_SUBSTORY_SELECT),
+					("teambattle:12.top", scene.SCENE_ID.SCENE_TEAMSELECTSTAGE), ("teambattleone:3", scene.SCENE_ID.SCENE_TEAM_START_ONE),
+				};
+				foreach ((string command, scene.SCENE_ID id) in commands)
+				{
+					new Banner(new proto.HomeBannerInfo { open_url = command, home_banner_type = 2 }).OnClick();
+					Assert.Equal((int)id, scenes.next_scene_id);
+				}
+				new Banner(new proto.HomeBannerInfo { open_url = run.server.BaseUrl + "web/event", home_banner_type = 2 }).OnClick();
+				Assert.True(run.RunUntil(() => WebMgr.getInstance.is_open));
+				Assert.Equal(run.server.BaseUrl + "web/event", Object.FindObjectOfType<WebViewObject>().url);
+			}
+		}
+	}
+}
