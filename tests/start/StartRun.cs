@@ -31,10 +31,21 @@ namespace tests.start
 			string folder = Device();
 			if (Directory.Exists(folder)) Directory.Delete(folder, true);
 			Engine.WorkFolder = folder;
+			// the Loader's files on that device, named as its type initializer names them in a new process
+			Loader.PATCH_LOCATION = Application.persistentDataPath + "/patch/";
+			LoaderPath("LOCAL_VER_PATH", "version.txt");
+			LoaderPath("LOCAL_VER_BAK_PATH", "version.bak");
+			LoaderPath("AB_TABLE_PATH", "ab_table.dat");
+			LoaderPath("AB_TABLE_BAK_PATH", "ab_table.bak");
 			if (device != null) device();
 			int port = server.Start(0);
 			string root = Root();
 			host.Program.Start(root, Resources(Path.Combine(root, "003_ui", "Resources"), port));
+		}
+
+		static void LoaderPath(string field, string file)
+		{
+			typeof(Loader).GetField(field, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Loader.PATCH_LOCATION + file);
 		}
 
 		// The repo's root, found from this file's place in the tree.

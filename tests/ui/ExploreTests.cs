@@ -29,8 +29,7 @@ namespace tests.uiparts
 		public void ExploreRunsThroughItsEventsToItsResult()
 		{
 			World.Reset();
-			PlayerPrefs.SetInt("TutorialFlag", 1 << (int)global::tutorial.TutorialKind.Explore);	// its tutorial was seen on an earlier run
-			GameServer server = World.GoHome();
+			GameServer server = World.GoHome();								// a first run: its tutorial not seen yet
 			Engine.SceneLoader = LoadScene;
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold, cards = user.cards.Count;
@@ -38,6 +37,17 @@ namespace tests.uiparts
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
 			mgr.ExploreStartSend();											// as the menu's explore button does
 			World.RunUntil(() => Explore_StageAction.Instance != null);
+			World.RunUntil(() => Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>() != null);	// the explore tutorial plays first
+			global::ui.cmn.CmnWindowNavi navi = Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>();
+			UILabel said = navi.transform.Find("m_msg_lbl").GetComponent<UILabel>();
+			World.Run(3f);
+			Assert.Equal("This is an explore run. Your leader goes ahead on their own.", said.text);
+			navi.gameObject.SendMessage("onClick");
+			World.Run(3f);
+			Assert.Equal("Every event on the way brings a reward.", said.text);
+			navi.gameObject.SendMessage("onClick");
+			World.RunUntil(() => navi == null);								// it ended and let its window go
+			Assert.NotEqual(0, PlayerPrefs.GetInt("TutorialFlag") & (1 << (int)global::tutorial.TutorialKind.Explore));	// remembered
 			UILabel[] talk = Explore_StageAction.Instance.npc_msgwindow.GetComponentsInChildren<UILabel>(true);
 			Assert.Equal(3, mgr.exec_data.event_count_max);
 			string leader = TSingleton<CardDataContainer>.getInstance.getCardCsvData(user.leaderCard().cardid).name;
