@@ -30,6 +30,8 @@ namespace host
 			{ "FusionEv", "EvoFusion" },
 			{ "FusionRe", "fusion.FusionResult" },
 			{ "CardInve", "CardInventory" },
+			{ "TeamRm", "TeamRoom" },
+			{ "Download", "Download_Wait" },
 		};
 
 		static readonly string[] s_anchors =
@@ -103,20 +105,30 @@ namespace host
 			}
 		}
 
-		// Gives each serialized field of the game's own classes that is empty what Unity's deserialization gives it.
-		public static void Fill(object obj, int depth)
+		// Gives each serialized field of the game's own classes that is empty what Unity's deserialization gives it;
+		// a plain [Serializable] object (made here or by an initializer) is filled too, its scene objects beside its holder.
+		public static void Fill(object obj, int depth, Component holder = null)
 		{
 			for (Type t = obj.GetType(); t != null && t != typeof(object) && t.Assembly != typeof(GameObject).Assembly; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
 					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))) continue;
 					// the scene's data replaces what the constructor put there, where a description names it
-					Component owner = obj as Component;
+					Component owner = (obj as Component) ?? holder;
 					bool described = owner != null && (owner.transform.Find(f.Name) != null || owner.transform.Find(f.Name + "[0]") != null);
-					if (f.GetValue(obj) != null && !described) continue;
-					object v = Blank(f.FieldType, f.Name, obj as Component, depth);
+					object had = f.GetValue(obj);
+					if (had != null && IsPlain(had.GetType())) { Fill(had, depth + 1, owner); continue; }
+					if (had != null && !described) continue;
+					object v = Blank(f.FieldType, f.Name, owner, depth);
 					if (v != null) f.SetValue(obj, v);
 				}
+		}
+
+		// A [Serializable] class of the game's that Unity deserializes in place (no asset, array, list or string).
+		static bool IsPlain(Type type)
+		{
+			return type.IsClass && type.IsSerializable && !typeof(Object).IsAssignableFrom(type) && !type.IsArray && type != typeof(string)
+				&& !typeof(IList).IsAssignableFrom(type) && type.Assembly != typeof(GameObject).Assembly && type.Assembly != typeof(object).Assembly;
 		}
 
 		static bool IsSceneObject(Type type)
@@ -127,12 +139,17 @@ namespace host
 		static object Blank(Type type, string name, Component owner, int depth)
 		{
 			if (type == typeof(string)) return "";
-			if (type.IsArray && type.GetArrayRank() == 1 && IsSceneObject(type.GetElementType()) && owner != null)
+			if (type.IsArray && type.GetArrayRank() == 1 && (IsSceneObject(type.GetElementType()) || IsPlain(type.GetElementType())) && owner != null)
 			{
-				// the elements a description names "field[0]", "field[1]" ...
+				// the elements a description names "field[0]", "field[1]" ... (a plain element takes its line's member=value words)
 				List<object> items = new List<object>();
-				while (owner.transform.Find(name + "[" + items.Count + "]") != null)
-					items.Add(Blank(type.GetElementType(), name + "[" + items.Count + "]", owner, depth));
+				Transform at;
+				while ((at = owner.transform.Find(name + "[" + items.Count + "]")) != null)
+				{
+					object item = Blank(type.GetElementType(), name + "[" + items.Count + "]", owner, depth);
+					if (item != null && !IsSceneObject(type.GetElementType())) Prefabs.SetMembers(at, item);
+					items.Add(item);
+				}
 				Array a = Array.CreateInstance(type.GetElementType(), items.Count);
 				for (int i = 0; i < a.Length; i++) a.SetValue(items[i], i);
 				return a;
@@ -172,7 +189,7 @@ namespace host
 			if (type.IsClass && type.IsSerializable && type.GetConstructor(Type.EmptyTypes) != null)
 			{
 				object o = Activator.CreateInstance(type);
-				Fill(o, depth + 1);
+				Fill(o, depth + 1, owner);
 				return o;
 			}
 			return null;

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public class Camera : Behaviour
 	{
-		static List<Camera> s_enabled = new List<Camera>();
-
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
 		public float farClipPlane = 1000f;
@@ -17,16 +15,13 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
-		void OnEnable() { s_enabled.Add(this); }
-		void OnDisable() { s_enabled.Remove(this); }
-
-		// The first enabled camera tagged "MainCamera".
+		// The first enabled camera tagged "MainCamera" (a scene's camera counts from its load, before the scripts' Awake).
 		public static Camera main
 		{
 			get
 			{
-				foreach (Camera c in s_enabled)
-					if (!c.m_destroyed && c.gameObject.CompareTag("MainCamera")) return c;
+				foreach (Camera c in Engine.FindObjects(typeof(Camera), false))
+					if (c.enabled && c.gameObject.CompareTag("MainCamera")) return c;
 				return null;
 			}
 		}

@@ -98,7 +98,7 @@ namespace StandInServer
 		{
 			Card leader = leaderCard();
 			List<object> jobs = new List<object>();
-			for (int i = 0; i < 4; i++)
+			for (int i = 0; i <= 4; i++)
 			{
 				jobs.Add(new Dictionary<string, object> { { "hp", JOB_HP }, { "atkp", 100 }, { "intp", 100 }, { "mndp", 100 } });
 			}

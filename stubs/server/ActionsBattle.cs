@@ -8,7 +8,7 @@ namespace StandInServer
 		// The solo boss battle in progress (its boss id), 0 when none; its continues left.
 		public int solo_bossid;
 		public int solo_free_continue = 1;
-		public int pvp_point = 1000;
+		public int pvp_point = 10;				// rank 3 of Container/pvp/pvp_rank.csv (a point a star, 5 a rank)
 		public int pvp_btluid;
 	}
 
@@ -16,7 +16,7 @@ namespace StandInServer
 	{
 		public const int ERR_BATTLE_NOT_STARTED = -1;
 		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, CONTINUE_COIN = 5;
-		public const int PVP_POINT_WIN = 20, PVP_POINT_LOSE = 10;
+		public const int PVP_POINT_WIN = 1, PVP_POINT_LOSE = 1;
 
 		void registerBattleActions()
 		{

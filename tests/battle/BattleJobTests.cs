@@ -12,28 +12,8 @@ namespace tests.battle
 	[Collection("Engine")]
 	public class BattleJobTests
 	{
-		// Prefabs as the host loads them; a battle enemy's part list gets the one part its file names
-		// ("m_partdatas[0] prefab_name=...", which the host's prefab reader does not fill yet).
-		static Object LoadPrefab(string file)
-		{
-			Object o = host.Prefabs.Load(file);
-			global::ui.battle.Enemy2D enemy = o is GameObject ? ((GameObject)o).GetComponent<global::ui.battle.Enemy2D>() : null;
-			System.Reflection.FieldInfo parts = typeof(global::ui.common.Group).GetField("m_partdatas", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-			if (enemy != null && ((System.Array)parts.GetValue(enemy)).Length == 0)
-			{
-				System.Type part = typeof(global::ui.common.Group).GetNestedType("PartData", System.Reflection.BindingFlags.NonPublic);
-				System.Array a = System.Array.CreateInstance(part, 1);
-				object p = System.Activator.CreateInstance(part);
-				part.GetField("prefab_name").SetValue(p, "Battle_EnemyIcon");
-				a.SetValue(p, 0);
-				parts.SetValue(enemy, a);
-			}
-			return o;
-		}
-
 		static TeamBtMgr StartSolo(GameServer server, int difficulty)
 		{
-			Engine.PrefabLoader = LoadPrefab;
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			CardMgr cards = ServiceLocator<CardMgr>.Instance;
 			cards.CardShowSend();											// the user's cards and decks, as the deck screen asks for them
@@ -118,7 +98,6 @@ namespace tests.battle
 		public void StoryBattleIsWonBackIntoTheStory()
 		{
 			GameServer server = Home();
-			Engine.PrefabLoader = LoadPrefab;
 			StoryMgr story = TSingleton<StoryMgr>.Instance;
 			story.initialize();												// as the story screen opens
 			story.StoryMainShowSend();

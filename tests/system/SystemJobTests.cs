@@ -1,4 +1,7 @@
+using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using StandInServer;
 using tests.start;
 using UnityEngine;
@@ -14,17 +17,29 @@ namespace tests.system
 	[Collection("Engine")]
 	public class SystemJobTests
 	{
-		static SystemJobTests() { var d = (System.Collections.Generic.Dictionary<string, string>)typeof(host.Scenes).GetField("s_sceneClass", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null); d["Download"] = "Download_Wait"; } // TEMP until ST maps it
 		// The saved user's device: its first download (the light sound set) done, back at the title.
 		static StartRun Played()
 		{
 			StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID));
-			Assert.True(run.RunUntil(AtTitle));
+			Assert.True(Until(AtTitle));
 			run.Tap("Title OnTouchScreen");
-			Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
+			Assert.True(Until(() => GameObject.Find("Intro/DownloadSound") != null));
 			run.Tap("Intro/DownloadSound/Anm_Scale/Btn02 OnClick");
-			Assert.True(run.RunUntil(AtTitle));
+			Assert.True(Until(AtTitle));
 			return run;
+		}
+
+		// Frames until the condition holds, for up to 20 s of real time: the server's replies come on other threads.
+		static bool Until(Func<bool> done)
+		{
+			Stopwatch clock = Stopwatch.StartNew();
+			while (!done())
+			{
+				if (clock.Elapsed.TotalSeconds > 20) return false;
+				Engine.Step();
+				Thread.Sleep(1);
+			}
+			return true;
 		}
 
 		static bool AtTitle()
@@ -55,10 +70,10 @@ namespace tests.system
 				Assert.True(File.Exists(Installed("se_e.cpk")));
 				File.Delete(Installed("bgm_e.cpk"));
 				run.Tap("Title OnTouchScreen");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "Download"));
+				Assert.True(Until(() => StartRun.Scene == "Download"));
 				Transform bar = GameObject.Find("Download/m_dl_info/Anm_Bar").transform;
 				float least = 1f;
-				Assert.True(run.RunUntil(() =>
+				Assert.True(Until(() =>
 				{
 					if (DownloadMgr.Instance.is_busy && bar.localScale.x < least) least = bar.localScale.x;
 					return GameObject.Find("Download/m_close_button") != null;
@@ -69,11 +84,11 @@ namespace tests.system
 				Assert.False(File.Exists(Installed("bgm.cpk")));
 
 				run.Tap("Download OnCloseButton");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "Title"));
+				Assert.True(Until(() => StartRun.Scene == "Title"));
 				run.Tap("Title OnPatchDeleteAll");
-				Assert.True(run.RunUntil(() => GameObject.Find("Cmn_Window02(Clone)") != null));
+				Assert.True(Until(() => GameObject.Find("Cmn_Window02(Clone)") != null));
 				run.Tap("Cmn_Window02(Clone) OnLeftButton");
-				Assert.True(run.RunUntil(() => !File.Exists(Installed("se_e.cpk")) && OpenDialog() != null));
+				Assert.True(Until(() => !File.Exists(Installed("se_e.cpk")) && OpenDialog() != null));
 				Assert.Empty(Directory.GetFiles(CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory));
 				Assert.Equal(0, PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), 0));
 			}
@@ -92,11 +107,11 @@ namespace tests.system
 				try
 				{
 					run.Tap("Title OnTouchScreen");
-					Assert.True(run.RunUntil(() => StartRun.Scene == "Download" && OpenDialog() != null));
+					Assert.True(Until(() => StartRun.Scene == "Download" && OpenDialog() != null));
 					Assert.False(DownloadMgr.Instance.is_busy);
 					Assert.False(File.Exists(Installed("bgm_e.cpk")));
 					run.Tap("Cmn_Window01(Clone) onEventCallBack");
-					Assert.True(run.RunUntil(AtTitle));
+					Assert.True(Until(AtTitle));
 				}
 				finally
 				{
@@ -109,7 +124,7 @@ namespace tests.system
 		{
 			StartRun run = Played();
 			run.Tap("Title OnTouchScreen");
-			Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null));
+			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null));
 			return run;
 		}
 
@@ -123,23 +138,23 @@ namespace tests.system
 			{
 				new Banner(new proto.HomeBannerInfo { open_url = run.server.BaseUrl + "web/info", home_banner_type = 2 }).OnClick();
 				WebViewObject page = null;
-				Assert.True(run.RunUntil(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
+				Assert.True(Until(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
 				Account user = run.server.Accounts[GameServer.SAVED_USER_UUID];
 				int presents = user.presents.Count;
 				run.Tap("WebViewObject CallFromJS unity:code:STANDIN-0001");
-				Assert.True(run.RunUntil(() => page.lastJS != null));
+				Assert.True(Until(() => page.lastJS != null));
 				Assert.StartsWith("showCodeResult('success','Launch campaign',", page.lastJS);
 				Assert.Equal(presents + 1, user.presents.Count);
 				run.Tap("WebViewObject CallFromJS unity:invite:nobody");
-				Assert.True(run.RunUntil(() => page.lastJS.StartsWith("showInviteResult")));
+				Assert.True(Until(() => page.lastJS.StartsWith("showInviteResult")));
 				Assert.Equal("showInviteResult('error','No user has this invite code.',false,false);", page.lastJS);
 				run.Tap("WebViewObject CallFromJS unity:review");
-				Assert.True(run.RunUntil(() => !WebMgr.getInstance.is_open));
+				Assert.True(Until(() => !WebMgr.getInstance.is_open));
 				Assert.Contains("AppReview", run.server.Answered);
 				WebMgr.getInstance.openWeb(run.server.BaseUrl + "web/info");
-				Assert.True(run.RunUntil(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
+				Assert.True(Until(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
 				run.Tap("WebViewObject CallFromJS unity:scene:Shop");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "Shop"));
+				Assert.True(Until(() => StartRun.Scene == "Shop"));
 			}
 		}
 
@@ -151,12 +166,12 @@ namespace tests.system
 			using (StartRun run = Home())
 			{
 				ServiceLocator<ExploreMgr>.Instance.ExploreStartSend();
-				Assert.True(run.RunUntil(() => SaveDataMgr.getInstance.isExistSaveData()));
+				Assert.True(Until(() => SaveDataMgr.getInstance.isExistSaveData()));
 				scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE);
-				Assert.True(run.RunUntil(AtTitle));
+				Assert.True(Until(AtTitle));
 				Assert.DoesNotContain("ExploreEnd", run.server.Answered);
 				run.Tap("Title OnTouchScreen");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "Result"));
+				Assert.True(Until(() => StartRun.Scene == "Result"));
 				Assert.Contains("ExploreEnd", run.server.Answered);
 			}
 		}
@@ -179,7 +194,7 @@ namespace tests.system
 					Assert.Equal((int)id, scenes.next_scene_id);
 				}
 				new Banner(new proto.HomeBannerInfo { open_url = run.server.BaseUrl + "web/event", home_banner_type = 2 }).OnClick();
-				Assert.True(run.RunUntil(() => WebMgr.getInstance.is_open));
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
 				Assert.Equal(run.server.BaseUrl + "web/event", Object.FindObjectOfType<WebViewObject>().url);
 			}
 		}

@@ -1,0 +1,226 @@
+using System;
+using System.Diagnostics;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using proto;
+using StandInServer;
+using tests.uiparts;
+using ui.battle;
+using UnityEngine;
+using Xunit;
+
+namespace tests.battle
+{
+	/// <summary>
+	/// Team battle as the screens join TeamBtMgr, BattlesvMgr, BattlesvClient and TbpClient, against the
+	/// stand-in server and its battle server in-process on free loopback ports.
+	/// </summary>
+	[Collection("Engine")]
+	public class TeamBattleTests
+	{
+		// Frames until the condition holds; the battle server's timers run on the wall clock.
+		static void RunUntil(Func<bool> done, double seconds = 20)
+		{
+			Stopwatch w = Stopwatch.StartNew();
+			while (!done() && w.Elapsed.TotalSeconds < seconds) { Engine.Step(); System.Threading.Thread.Sleep(1); }
+			Assert.True(done(), "timed out");
+		}
+
+		static CommonReceiveData s_reply;
+		static void Reply(CommonReceiveData r) { s_reply = r; }
+		static CommonReceiveData Await(Action<Action<CommonReceiveData>> send)
+		{
+			s_reply = null;
+			send(Reply);
+			RunUntil(() => s_reply != null);
+			return s_reply;
+		}
+
+		static TeamBtMgr Team { get { return TSingleton<TeamBtMgr>.getInstance; } }
+		static BattlesvMgr Sv { get { return TSingleton<BattlesvMgr>.getInstance; } }
+
+		static GameServer Start(TeamBtMgr.PLAY_MODE mode)
+		{
+			World.Reset();
+			TSingleton<BattlesvMgr>.delete();
+			World.InstallCpk("");
+			GameServer server = World.GoHome();
+			server.Battlesv.BotDelayMs = 50;
+			server.Battlesv.CountdownSec = 1;
+			ServiceLocator<CardMgr>.Instance.CardShowSend();				// TeamSt: the cards and decks
+			RunUntil(() => !ServiceLocator<CardMgr>.Instance.is_busy);
+			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;	// as the deck choice leaves it
+			TSingleton<TeamBtMgr>.Instance.Initialize(mode);					// TeamStMake / TeamStSearch
+			return server;
+		}
+
+		// BattleSvConnect then the room request, as TeamStMake.RoomCreateSend / TeamStSearch.RoomEnterSend chain them.
+		static int ConnectAndRequest(bool create)
+		{
+			bool? connected = null;
+			Team.BattleSvConnect(r => connected = r);
+			RunUntil(() => connected != null);
+			Assert.True(connected);
+			int? code = null;
+			if (create) Team.BattleSvRoomCreateRequest((c, s) => code = c);
+			else Team.BattleSvRoomEnterRequest((c, s) => code = c);
+			RunUntil(() => code != null);
+			return code.Value;
+		}
+
+		static void Search(string pass)
+		{
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomSearchSend(1, 0, GameServer.TEAM_BOSSID, pass, r)).res_code);
+			Team.SetRoomIdx(0);												// TeamLoListItem
+		}
+
+		[Fact]
+		public void RoomCreatedFilledCountedDownPlayedToItsResult()
+		{
+			GameServer server = Start(TeamBtMgr.PLAY_MODE.ROOM_CREATE);
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiShowSend(r)).res_code);
+			Team.SetBossSelectGroupIndex(0);								// TeamSlSt
+			Team.SetBossSelectDiffIndex(0);
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomCreateSend(1, 0, r)).res_code);
+			server.Battlesv.BotFillTo = 4;
+			Assert.Equal(0, ConnectAndRequest(true));
+			RunUntil(() => Sv.IsRoomMemberMinimum());						// computer-run members join
+			Assert.True(Sv.IsHostSelf());
+			RunUntil(() => Sv.IsRoomMemberGathered());						// all four seats
+			Sv.mp_battlesv_client.SendRoomLoadingFinish();					// TeamRoom.Ready
+			Sv.mp_battlesv_client.SendRoomCountdownStartRequest();			// TeamRmStartBtn
+			RunUntil(() => Sv.mp_multi_start_data != null);
+			Assert.Equal(GameServer.TEAM_ENEMY_PARTYID, Sv.mp_multi_start_data.enemy_partyid[0]);
+			int gold = server.Accounts[GameServer.SAVED_USER_UUID].gold;
+			Team.GoToBattleScene();											// TeamRoom, state Battle
+			RunUntil(() => Application.loadedLevelName == "Result", 40);
+			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, server.Accounts[GameServer.SAVED_USER_UUID].gold);
+			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
+		}
+
+		// The arthur panels (the battle UI's set; the room shows the same), set up from the room's members as TeamRoom.SetupMember does.
+		static ArthurPanelBase[] Panels()
+		{
+			host.Scenes.Load("BattleUI");
+			ArthurPanelBase[] panels = ArthurPanelSet.Instance.arthurpanels;
+			for (int i = 0; i < 4; i++)
+			{
+				RoomMemberInfo info = Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER1 + i);
+				if (info != null) panels[i].initialize(BATTLE5_MEMBER_TYPE.USER1 + i, info);
+				else panels[i].initialize(BATTLE5_MEMBER_TYPE.USER1 + i, ARTHUR_TYPE.MERCENARY, string.Empty, 0, 0, 0, 0, 0);
+			}
+			return panels;
+		}
+
+		static string Said(ArthurPanelBase panel)
+		{
+			return ((UILabel)typeof(ArthurPanelBase).GetField("m_msg_lbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).text;
+		}
+
+		[Fact]
+		public void RoomFoundBySearchJoinedAndChattedIn()
+		{
+			Start(TeamBtMgr.PLAY_MODE.ROOM_ENTER);
+			Search(string.Empty);											// no room waits: a computer-run member opens one
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
+			Assert.Equal(0, ConnectAndRequest(false));
+			RunUntil(() => Sv.GetRoomMemberInfoPlayer() != null);
+			Assert.Equal(BATTLE5_MEMBER_TYPE.USER2, Sv.mp_member_type_player);
+			Assert.False(Sv.IsHostSelf());
+			host.Scenes.Load("Chat");										// TeamRoom's added scene
+			ArthurPanelBase[] panels = Panels();
+			string text = StrTable.getString(200, 0, 3);					// the strategy tab's fourth message
+			Assert.NotEmpty(text);
+			Chat.Instance.SendChat(0, 3);									// ChatWindow.onClickWinMsg04: msg_id 3
+			Assert.Equal(text, Said(panels[1]));							// shown at once on the sender's panel
+			RunUntil(() => Said(panels[0]) == text);						// the computer-run host answers it
+			Sv.mp_battlesv_client.SendRoomLoadingFinish();					// the computer-run host then counts down
+			RunUntil(() => Sv.mp_multi_start_data != null);
+		}
+
+		// Another player, outside the client: a raw connection to the battle server with the API's credentials.
+		static TcpClient Other(GameServer server, int userid, string request)
+		{
+			Account a = new Account("other" + userid, userid);
+			a.create("Rival" + userid, 2);
+			var t = server.BattlesvFor(a, null, true);
+			TcpClient c = new TcpClient("127.0.0.1", server.Battlesv.Port);
+			byte[] b = Encoding.UTF8.GetBytes(request.Replace("{id}", userid.ToString()).Replace("{tok}", t["auth_token"] + "," + t["signature"]));
+			c.GetStream().Write(b, 0, b.Length);
+			return c;
+		}
+
+		[Fact]
+		public void BattleServerRefusesWrongPasswordFullRoomAndGoneRoom()
+		{
+			GameServer server = Start(TeamBtMgr.PLAY_MODE.ROOM_ENTER);
+			TcpClient host_player = Other(server, 200001, "RoomCreateRequest{\n{id},101,1,abc,0,0,0,{tok}\n}\n");
+			RunUntil(() => server.Battlesv.FindRooms(GameServer.TEAM_BOSSID, "abc").Count == 1);
+			Search("abc");
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
+			Team.mp_password = "abd";
+			Assert.Equal(BattleServer.ERR_PASSWORD, ConnectAndRequest(false));
+			Sv.Disconnect(true, null);										// TeamStSearch after a failed join
+			RunUntil(() => Sv == null);
+			Search("abc");
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
+			RunUntil(() => server.Battlesv.FindRoom(Team.mp_select_room_info.roomid).userids.Length == 3);
+			TcpClient last = Other(server, 200002, "RoomEnterRequest{\n{id}," + Team.mp_select_room_info.roomid + ",3,abc,{tok}\n}\n");
+			RunUntil(() => server.Battlesv.FindRooms(GameServer.TEAM_BOSSID, "abc").Count == 0);
+			Assert.Equal(BattleServer.ERR_ROOM_FULL, ConnectAndRequest(false));
+			Sv.Disconnect(true, null);
+			RunUntil(() => Sv == null);
+			last.Close();
+			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
+			host_player.Close();											// the host leaves: the room is deleted
+			RunUntil(() => server.Battlesv.FindRoom(Team.mp_select_room_info.roomid) == null);
+			Assert.Equal(BattleServer.ERR_ROOM_NOT_FOUND, ConnectAndRequest(false));
+			Assert.Equal(GameServer.ERR_TEAMBATTLE_ROOM_NOT_FOUND, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
+		}
+
+		[Fact]
+		public void TbpFramingSplitJoinedAndBroken()
+		{
+			World.Reset();
+			Assert.NotNull(TSingleton<GameMgr>.Instance);						// RoomMember asks it for the player
+			TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+			l.Start();
+			BattlesvMgr sv = TSingleton<BattlesvMgr>.Instance.Initialize();
+			Assert.Equal(0, sv.mp_battlesv_client.Connect("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port));
+			NetworkStream s = l.AcceptTcpClient().GetStream();
+			Action<string> send = text => { byte[] b = Encoding.UTF8.GetBytes(text); s.Write(b, 0, b.Length); };
+			Func<BATTLE5_MEMBER_TYPE, RoomMemberInfo> member = t => sv.GetRoomMemberInfo(t);
+			// a message cut inside its method line and inside a body line
+			send("RoomMem");
+			sv.Update();
+			send("ber{\n1,7,3,1,1,900,1,1,1,0,Al");
+			sv.Update();
+			send("ice,0,0,1,2,0,0,0\n}\n");
+			RunUntil(() => { sv.Update(); return member(BATTLE5_MEMBER_TYPE.USER1) != null; });
+			Assert.Equal("Alice", member(BATTLE5_MEMBER_TYPE.USER1).name);
+			// two messages in one read; a body line that only starts with "}" is data; unknown methods are skipped
+			send("Unknown{\n}x\n}\nRoomMember{\n2,8,3,1,1,900,1,1,1,0,}Bob,0,0,1,2,0,0,0\n}\n");
+			RunUntil(() => { sv.Update(); return member(BATTLE5_MEMBER_TYPE.USER2) != null; });
+			Assert.Equal("}Bob", member(BATTLE5_MEMBER_TYPE.USER2).name);
+			// the client pings the server in the same framing
+			byte[] buf = new byte[256];
+			Assert.StartsWith("Ping{\n}\n", Encoding.UTF8.GetString(buf, 0, s.Read(buf, 0, buf.Length)));
+			// a handler that fails and a method line without "{" each end the connection
+			send("RoomMember{\nx\n}\n");
+			RunUntil(() => { sv.Update(); return !sv.mp_battlesv_client.IsConnected(); });
+			sv = TSingleton<BattlesvMgr>.Instance.Initialize();
+			sv.mp_battlesv_client.Connect("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port);
+			s = l.AcceptTcpClient().GetStream();
+			send("RoomMember\n");
+			RunUntil(() => { sv.Update(); return !sv.mp_battlesv_client.IsConnected(); });
+			l.Stop();
+			// a refused connection is told apart from other failures
+			string log = string.Empty;
+			sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
+			Assert.Equal(-1, sv.mp_battlesv_client.Connect("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port));
+			Assert.Contains("Exception[CONNECT_REFUSED]", log);
+		}
+	}
+}

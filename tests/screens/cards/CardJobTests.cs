@@ -1,0 +1,183 @@
+using System.Linq;
+using StandInServer;
+using UnityEngine;
+using Xunit;
+
+namespace tests.screens
+{
+	/// <summary>The card jobs, each through its screen's own classes as the taps drive them, answered by the server stand-in.</summary>
+	[Collection("Engine")]
+	public class CardJobTests
+	{
+		// Families 1001..1012 at level 1, and 10020050, a rare card of family 1002.
+		static readonly int[] BOX = Enumerable.Range(1, 12).Select(Master.Family).Concat(new[] { 10020050 }).ToArray();
+
+		// A tap on a button: NGUI's button message carries the button.
+		static void Tap(Component target, string method)
+		{
+			target.SendMessage(method, new GameObject("button"));
+			CardRun.Settle();
+		}
+
+		// A tap on a card of the open inventory, as its list item takes it.
+		static void Pick(long uniqid)
+		{
+			CardMgr mgr = ServiceLocator<CardMgr>.Instance;
+			int card = System.Array.FindIndex(mgr.cards, c => c.uniqid == uniqid);
+			ServiceLocator<CardInventorySettings>.Instance.CardSelectProcess(uniqid, mgr.cards[card].cardid);
+			Object.FindObjectOfType<CardInventoryUpdater>().OnClickItem(ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList.IndexOf(card));
+			CardRun.Settle();
+		}
+
+		[Fact]
+		public void ExpFusionFeedsACardToAnother()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickExp", "Fusion");
+				ExpFusion screen = Object.FindObjectOfType<ExpFusion>();
+				StandInServer.Card base_card = run.user.cards[0], material = run.user.cards[11];
+				int gold = run.user.gold;
+				Tap(screen, "OnBaseSelectButton");
+				Pick(base_card.uniqid);									// the base list closes on the first tap
+				Tap(screen, "OnMaterialSelectButton");
+				Pick(material.uniqid);
+				Tap(Object.FindObjectOfType<CardInventory>(), "OnDecisionButton");
+				Tap(screen, "OnFusionButton");
+				CardRun.Until(() => Application.loadedLevelName == "FusionRe");
+				Assert.Null(run.user.FindCard(material.uniqid));
+				Assert.Equal(100, base_card.exp);
+				Assert.Equal(gold - 100, run.user.gold);
+				Assert.Equal(5, ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(base_card.uniqid).lv);	// 10+20+30+40 exp
+			}
+		}
+
+		[Fact]
+		public void EvolutionTurnsAMaxLevelCardIntoItsNextForm()
+		{
+			using (CardRun run = new CardRun(BOX.Concat(new[] { 10020010 }).ToArray()))
+			{
+				StandInServer.Card base_card = run.user.cards[0], material = run.user.cards[13];	// a 10020010 in no deck
+				base_card.exp = 450;									// level 10 of 10
+				run.Menu<menu.Menu_KnightItem>("onClickEvo", "FusionEv");
+				EvoFusion screen = Object.FindObjectOfType<EvoFusion>();
+				int gold = run.user.gold;
+				Tap(screen, "OnBaseSelectButton");
+				Pick(base_card.uniqid);									// its material slots fill themselves
+				Assert.Equal(material.uniqid, ServiceLocator<fusion.CardFusionDataPool>.Instance.evoMaterialUniqueIDArray[0]);
+				Tap(screen, "OnFusionButton");
+				CardRun.Until(() => Application.loadedLevelName == "FusionRe");
+				Assert.Equal(10010020, base_card.cardid);
+				Assert.Equal(0, base_card.exp);							// the new form starts again at level 1
+				Assert.Null(run.user.FindCard(material.uniqid));
+				Assert.Equal(gold - 1000, run.user.gold);
+				Assert.Equal(10010020, ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(base_card.uniqid).cardid);
+			}
+		}
+
+		[Fact]
+		public void SoldCardsAreGoneAndPaid()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
+				CardSell screen = Object.FindObjectOfType<CardSell>();
+				long rare = run.user.cards[12].uniqid, plain = run.user.cards[11].uniqid;	// in no deck
+				int gold = run.user.gold;
+				Object.FindObjectOfType<ui.common.ToggleSprite>().SendMessage("OnClick");	// the mode button: sell
+				Pick(rare);
+				Pick(plain);
+				Tap(screen, "OnSellButton");
+				Tap(Object.FindObjectOfType<ui.card.CardSellCheckWindow>(), "OnLeftButton");
+				CardRun.Until(() => run.user.gold == gold + 400);						// 300 + 100 from card.csv
+				Assert.Null(run.user.FindCard(rare));
+				Assert.Null(run.user.FindCard(plain));
+				CardRun.Settle();
+				Assert.Null(ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(rare));
+				Assert.Equal(gold + 400, TSingleton<GameMgr>.getInstance.user_info.gold);
+			}
+		}
+
+		// A tap on a card of the open inventory that shows its details.
+		static void Detail(long uniqid)
+		{
+			int card = System.Array.FindIndex(ServiceLocator<CardMgr>.Instance.cards, c => c.uniqid == uniqid);
+			Object.FindObjectOfType<CardInventory>().OpenCardInfo(ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList.IndexOf(card));
+			CardRun.Settle();
+		}
+
+		[Fact]
+		public void LockedCardStaysLockedUntilUnlocked()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				long id = run.user.cards[5].uniqid;
+				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
+				Detail(id);
+				Tap(CardDetail.Instance, "lockCardData");
+				CardRun.Until(() => run.user.locked_cards.Contains(id));
+				Tap(CardDetail.Instance, "closeWindow");
+				run.Menu<menu.Menu_KnightItem>("onClickExp", "Fusion");
+				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");	// the list comes again from the server
+				Detail(id);
+				Assert.Equal(1, CardDetail.Instance.card_info.is_lock);
+				Tap(CardDetail.Instance, "unlockCardData");
+				CardRun.Until(() => !run.user.locked_cards.Contains(id));
+			}
+		}
+
+		[Fact]
+		public void CollectionCountsTheCardsEverHeld()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_HomeItem>("onClickCardCl", "CardCl");
+				proto.CardCollectionShowReceiveData shown = ServiceLocator<CardClMgr>.Instance.card_collection_data;
+				Assert.Equal(13, shown.find_card_num);						// all but 10010020, not yet made
+				Assert.Equal(14, shown.find_card_max);
+				Assert.Equal(0, shown.pages[0].cards[1].cardid);
+				Assert.Equal("13", GameObject.Find("cardTitle/Label_FindNumL").GetComponent<UILabel>().text);
+			}
+		}
+
+		[Fact]
+		public void CardBoxGrowsForACrystal()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
+				int coins = run.user.coin + run.user.coin_free, max = TSingleton<GameMgr>.getInstance.user_info.card_max;
+				Object.FindObjectOfType<menu.Menu_ShopItem>().SendMessage("onClickCardExpansion");
+				CardRun.Settle();
+				Tap(Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>(), "OnCenterButton");
+				CardRun.Until(() => TSingleton<GameMgr>.getInstance.user_info.card_max == max + Const.COIN_USE_CARD_MAX_EXTEND_NUM);
+				Assert.Equal(coins - 1, run.user.coin + run.user.coin_free);
+			}
+		}
+
+		[Fact]
+		public void DeckTakesTheRecommendedCardsOneSwapAndSavesThem()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickDeck", "Deck");
+				long rare = run.user.cards[12].uniqid, plain = run.user.cards[1].uniqid, last = run.user.cards[11].uniqid;	// 10020050, 10020010, family 1012
+				CardDeck deck = run.user.decks.Find(d => d.arthur_type == run.user.arthur_type && d.idx == 0);
+				Assert.DoesNotContain(last, deck.card_uniqid);			// the first deck holds the first ten families
+				Tap(global::Deck.Instance, "OnOpenRecommendWidnow");
+				Tap(Object.FindObjectOfType<ui.cmn.CmnWindow02>(), "OnLeftButton");	// the hero's own type first, then the strongest
+				long[] recommended = DeckUtility.CreateRecommendDeckUniqueIDArray((ARTHUR_TYPE)run.user.arthur_type, ServiceLocator<CardMgr>.Instance.cards, CardDataContainer.Instance, TSingleton<SkillDataContainer>.Instance);
+				Assert.Contains(rare, recommended);
+				DeckSl.Instance.OnCardSlotClick(System.Array.IndexOf(recommended, rare));	// the rare card's slot: one card to swap
+				CardRun.Settle();
+				Pick(plain);
+				Tap(global::Deck.Instance, "OnBackHome");					// leaving saves the edited decks
+				CardRun.Until(() => deck.card_uniqid.Contains(last));
+				Assert.Contains(plain, deck.card_uniqid);
+				Assert.DoesNotContain(rare, deck.card_uniqid);
+				Assert.Equal(10, deck.card_uniqid.Count(id => id != 0));
+				Assert.Equal(deck.card_uniqid, ServiceLocator<CardMgr>.Instance.GetDeckInfo((sbyte)run.user.arthur_type, 0).card_uniqid);
+			}
+		}
+	}
+}
