@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -45,7 +46,9 @@ namespace tests.story
 			Assert.Equal("Navi", Shown(Window(), "m_name_lbl"));
 			Window().SendMessage("onLogOpen");						// the log button
 			Assert.True(global::ui.story.StoryLog.Instance.gameObject.activeSelf);
-			Assert.Single(mgr.log_list);
+			global::ui.story.StoryLogListItem row = Assert.Single(global::ui.story.StoryLog.Instance.GetComponentsInChildren<global::ui.story.StoryLogListItem>());	// a row a line said
+			Assert.Equal("Night falls on the border fort.", row.transform.Find("m_body_lbl").GetComponent<UILabel>().text);
+			Assert.Equal("Navi", row.transform.Find("m_title_lbl").GetComponent<UILabel>().text);
 			global::ui.story.StoryLog.Instance.close();
 			global::ui.story.StoryMessageWindow part0 = Window();
 			Story.Tap(part0);
@@ -72,7 +75,9 @@ namespace tests.story
 			Assert.Equal(10000001, mgr.story_id);
 			global::ui.story.StorySkipBtn.Instance.onClick();			// skip: the lines run through
 			Story.RunUntil(() => mgr.subexit_data != null);
-			Assert.Equal(2, mgr.log_list.Count);
+			global::ui.story.StoryLog.Instance.open();				// the log lists both lines said, a row each
+			Assert.Equal(new[] { "I was a squire once.", "The old blade still remembers." }, global::ui.story.StoryLog.Instance.GetComponentsInChildren<global::ui.story.StoryLogListItem>()
+				.OrderBy(r => r.index).Select(r => r.transform.Find("m_body_lbl").GetComponent<UILabel>().text));
 			Assert.Contains(10000001, Story.Server.Accounts[StandInServer.GameServer.SAVED_USER_UUID].story_sub_cleared);
 		}
 	}

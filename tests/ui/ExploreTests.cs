@@ -9,28 +9,11 @@ namespace tests.uiparts
 	[Collection("Engine")]
 	public class ExploreTests
 	{
-		// The Explore scene as the real one holds it: the stage object, and the main camera with its clips.
-		static void LoadScene(string name)
-		{
-			host.Scenes.Load(name);
-			if (name != "Explore") return;
-			GameObject cam = new GameObject("Main Camera");
-			cam.tag = "MainCamera";
-			cam.AddComponent<Camera>();
-			Animation anim = cam.AddComponent<Animation>();
-			foreach (string clip in new[] { "fld", "dashin", "dashout" })
-				anim.AddClip(new AnimationClip { length = 0.3f }, "cam_" + clip);
-			anim = Explore_StageAction.Instance.npc_msgwindow.gameObject.AddComponent<Animation>();	// the leader's window slides in and out
-			anim.AddClip(new AnimationClip { length = 0.2f }, "Explore_ChrWin_In_00");
-			anim.AddClip(new AnimationClip { length = 0.2f }, "Explore_ChrWin_Out_00");
-		}
-
 		[Fact]
 		public void ExploreRunsThroughItsEventsToItsResult()
 		{
 			World.Reset();
 			GameServer server = World.GoHome();								// a first run: its tutorial not seen yet
-			Engine.SceneLoader = LoadScene;
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold, cards = user.cards.Count;
 			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;	// as the deck choice leaves it

@@ -88,13 +88,18 @@ namespace tests.battle
 			Assert.Equal(0, ConnectAndRequest(true));
 			RunUntil(() => Sv.IsRoomMemberMinimum());						// computer-run members join
 			Assert.True(Sv.IsHostSelf());
+			string log = string.Empty;
+			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(20, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);	// TeamStMake: on to TeamRm
 			RunUntil(() => Sv.IsRoomMemberGathered());						// all four seats
-			Sv.mp_battlesv_client.SendRoomLoadingFinish();					// TeamRoom.Ready
-			Sv.mp_battlesv_client.SendRoomCountdownStartRequest();			// TeamRmStartBtn
+			RunUntil(() => ArthurPanelSet.Instance != null && Array.TrueForAll(ArthurPanelSet.Instance.arthurpanels, p => Shown(p)));	// the room shows them
+			TeamRmStartBtn start = UnityEngine.Object.FindObjectOfType<TeamRmStartBtn>();
+			RunUntil(() => start.is_open);									// the host's start button
+			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
+			int gold = server.Accounts[GameServer.SAVED_USER_UUID].gold;
+			start.SendMessage("OnClick");									// the countdown, then the room goes to battle
 			RunUntil(() => Sv.mp_multi_start_data != null);
 			Assert.Equal(GameServer.TEAM_ENEMY_PARTYID, Sv.mp_multi_start_data.enemy_partyid[0]);
-			int gold = server.Accounts[GameServer.SAVED_USER_UUID].gold;
-			Team.GoToBattleScene();											// TeamRoom, state Battle
 			RunUntil(() => Application.loadedLevelName == "Result", 40);
 			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, server.Accounts[GameServer.SAVED_USER_UUID].gold);
 			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
@@ -103,7 +108,7 @@ namespace tests.battle
 		// The arthur panels (the battle UI's set; the room shows the same), set up from the room's members as TeamRoom.SetupMember does.
 		static ArthurPanelBase[] Panels()
 		{
-			host.Scenes.Load("BattleUI");
+			host.Scenes.Load("Party");
 			ArthurPanelBase[] panels = ArthurPanelSet.Instance.arthurpanels;
 			for (int i = 0; i < 4; i++)
 			{
@@ -112,6 +117,12 @@ namespace tests.battle
 				else panels[i].initialize(BATTLE5_MEMBER_TYPE.USER1 + i, ARTHUR_TYPE.MERCENARY, string.Empty, 0, 0, 0, 0, 0);
 			}
 			return panels;
+		}
+
+		static bool Shown(ArthurPanelBase panel)
+		{
+			RoomMemberInfo info = Sv.GetRoomMemberInfo(panel.member_type);
+			return info != null && panel.arthur_name == (info.is_cpu == 0 ? info.name : string.Empty);
 		}
 
 		static string Said(ArthurPanelBase panel)
