@@ -40,7 +40,17 @@ namespace tests.start
 			if (device != null) device();
 			int port = server.Start(0);
 			string root = Root();
-			host.Program.Start(root, Resources(Path.Combine(root, "003_ui", "Resources"), port));
+			resources = Resources(Path.Combine(root, "003_ui", "Resources"), port);
+			host.Program.Start(root, resources);
+		}
+
+		string resources;
+
+		// The game closed and started again on the same device; the server goes on.
+		public void Restart()
+		{
+			ResetGame();
+			host.Program.Start(Root(), resources);
 		}
 
 		static void LoaderPath(string field, string file)

@@ -93,7 +93,8 @@ namespace tests.start
 		}
 
 		// A device with the saved user's uuid and no game data yet: the full download first (the user picks the
-		// sound download), back at the title the touch goes Home, which shows the HomeShow reply.
+		// sound download), back at the title the touch goes Home, which shows the HomeShow reply. Started again,
+		// the device keeps the download: the touch goes Home at once.
 		[Fact]
 		public void SavedUserGoesHome()
 		{
@@ -109,6 +110,13 @@ namespace tests.start
 				Assert.Equal("Tester", GameMgr.getInstance.user_info.name);
 				Assert.Equal("menu_lv_5", Text("Menu/m_status/m_lv_num/sp_num[0]"));
 				Assert.Contains("HomeShow", run.server.Answered);
+				// started again, the device that has the download goes from the touch straight Home
+				run.Restart();
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" || StartRun.Scene == "Intro"));
+				Assert.Equal("Home", StartRun.Scene);
+				Assert.True(run.RunUntil(() => Text("Menu/m_status/m_crystal_label") == "50"));
 			}
 		}
 	}
