@@ -50,6 +50,12 @@ namespace tests.screens
 
 		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
+		// The list's row showing item index (a shown copy of the template).
+		static T Row<T>(int index) where T : ui.common.DynamicPickerItem
+		{
+			return Array.Find(Object.FindObjectsOfType<T>(), r => r.index == index && r.gameObject.activeInHierarchy);
+		}
+
 		// A tap on a button of the object holding the component: its message, as UIButtonMessage sends it.
 		static void Tap(Component c, string method, object arg = null) { c.gameObject.SendMessage(method, arg); }
 
@@ -135,8 +141,8 @@ namespace tests.screens
 			using (AtHome())
 			{
 				Go("[5] onClickItemShop", () => StartRun.Scene == "Shop" && ServiceLocator<ShopMgr>.Instance.item_shop_data_list.Count == 2);
-				// the BP potion (2 in stock): what its list item's tap calls, then the confirm window's buy button
-				ServiceLocator<ShopMgr>.Instance.ItemShopBuy(1);
+				// the BP potion (2 in stock): its list row's tap, then the confirm window's buy button
+				Tap(Row<ShopItemListItem>(1), "onClick");
 				Assert.True(Open<ui.cmn.CmnBuyCrystalConfirmWindow>());
 				Tap(Find<ui.cmn.CmnBuyCrystalConfirmWindow>(), "OnBuyButton");
 				Assert.True(run.RunUntil(() => user.items.Find(i => i.itemid == 2).num == 4));
@@ -170,14 +176,14 @@ namespace tests.screens
 					new proto.ItemShopLineupInfo { item_shop_lineupid = 2, price = 1, appear_end = -1, stock_type = 1, stock_num = 2 },
 					new proto.ItemShopLineupInfo { item_shop_lineupid = 1, price = 3, appear_end = -1 },
 					new proto.ItemShopLineupInfo { item_shop_lineupid = 1, price = 2, appear_end = -1 } } }, new proto.CommonReceiveData());
-				shop.ItemShopBuy(0);
+				Tap(Row<ShopItemListItem>(0), "onClick");
 				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 40, 2), ErrorDialog());
-				shop.ItemShopBuy(1);
+				Tap(Row<ShopItemListItem>(1), "onClick");
 				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 40, 3), ErrorDialog());
-				shop.ItemShopBuy(2);
+				Tap(Row<ShopItemListItem>(2), "onClick");
 				Assert.True(Open<ui.cmn.CmnWindow02>());
 				Assert.False(Array.Exists(Object.FindObjectsOfType<ui.cmn.CmnBuyCrystalConfirmWindow>(), w => w.isOpen));
-				shop.ItemShopBuy(3);
+				Tap(Row<ShopItemListItem>(3), "onClick");
 				Assert.True(Open<ui.cmn.CmnBuyCrystalConfirmWindow>());
 				Assert.DoesNotContain("ItemShopBuy", run.server.Answered);
 
@@ -225,8 +231,8 @@ namespace tests.screens
 			{
 				Go("[0] onClickPresent", () => StartRun.Scene == "Present" && !ServiceLocator<PresentMgr>.Instance.is_busy);
 				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
-				// one: what the first present's get button sends (2 AP potions)
-				ServiceLocator<PresentMgr>.Instance.PresentBoxRecvSend(ServiceLocator<PresentMgr>.Instance.GetPresentList()[0].presentid);
+				// one: the first present row's get button (2 AP potions)
+				Tap(Row<Present_BoxInfo>(0), "getPresent");
 				Assert.True(run.RunUntil(() => user.presents.Count == 2 && !ServiceLocator<PresentMgr>.Instance.is_busy));
 				Assert.Equal(7, user.items.Find(i => i.itemid == 1).num);
 				// all: the get-all button (gold and a card)
@@ -276,7 +282,7 @@ namespace tests.screens
 				Tap(Find<global::Friend>(), "AgreeSend", 0);
 				Assert.True(run.RunUntil(() => user.friend_states[900002] == 3 && friends.show_data.friends != null && friends.show_data.friends.Length == 2));
 				// remove the first friend, confirmed in the dialog
-				Tap(Find<global::Friend>(), "RemoveSend", 0);
+				Tap(Row<FriendListItem>(0), "onClickRelease");
 				Assert.True(Open<ui.cmn.CmnWindow02>());
 				Tap(Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow02>(), w => w.isOpen), "OnLeftButton");
 				Assert.True(run.RunUntil(() => friends.show_data.friends != null && friends.show_data.friends.Length == 1));
@@ -317,8 +323,11 @@ namespace tests.screens
 				// the second navi, push notices off, a lower sound volume, then close (which keeps the volumes)
 				Tap(options, "OnOpenNaviSelect");
 				Assert.True(Open<ui.cmn.CmnTextPickerWindow>());
-				// (the picker reports the second row chosen)
-				Tap(options, "OnDecisionNaviSelect", 1);
+				// the second row's tap, then the picker's decide button
+				ui.cmn.CmnTextPickerWindow picker = Array.Find(Object.FindObjectsOfType<ui.cmn.CmnTextPickerWindow>(), w => w.isOpen);
+				Tap(Row<ui.cmn.CmnTextPickerItem>(1), "notifyClick", true);
+				run.RunUntil(() => false, 60);
+				Tap(picker, "OnDecisionButton");
 				Assert.True(run.RunUntil(() => user.navi_type == 2));
 				Tap(options.transform.Find("pushNoticeButtonGroup/toggles[1]"), "OnClick");
 				Assert.True(run.RunUntil(() => user.push_enable_flag == 0));

@@ -40,7 +40,7 @@ namespace ui.common
 
         public override void update()
         {
-            if (!base.updateItem())
+            if (!this.updateItem())
             {
                 return;
             }
