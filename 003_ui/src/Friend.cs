@@ -20,6 +20,13 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	private TAB				m_tab = TAB.FriendList;
 	public TAB				tab { get { return m_tab; } }
 
+	// プロフィール画面を同じシーンに持つ
+	protected override void registAddScenes()
+	{
+		base.registAddScenes();
+		m_addscene_list.Add(new SceneBaseBehaviour.AddScene("Profile", true));
+	}
+
 	protected override void Start()
 	{
 		base.Start();
@@ -30,6 +37,13 @@ public class Friend : TSceneBaseBehaviourSingleton<Friend>
 	private void ShowSend()
 	{
 		ServiceLocator<FriendMgr>.Instance.FriendShowSend(UpdateList);
+	}
+
+	// タブ切り替え (タブのボタン: 0 フレンド一覧, 1 申請通知)
+	public void onClickTab(int tab)
+	{
+		m_tab = (TAB)tab;
+		UpdateList();
 	}
 
 	// 表示中のタブの一覧で更新

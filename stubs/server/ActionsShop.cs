@@ -64,9 +64,9 @@ namespace StandInServer
 		};
 		// Other players: userid, name, inviteid, lv, leader card.
 		static readonly object[][] s_players = {
-			new object[] { 900001, "Alto", "npc1", 8, 10010010 },
-			new object[] { 900002, "Bree", "npc2", 12, 10020010 },
-			new object[] { 900003, "Cid", "npc3", 20, 10020050 },
+			new object[] { 900001, "Alto", "npc000001", 8, 10010010 },
+			new object[] { 900002, "Bree", "npc000002", 12, 10020010 },
+			new object[] { 900003, "Cid", "npc000003", 20, 10020050 },
 		};
 		static readonly int[] s_costumes = { 1, 2 };
 

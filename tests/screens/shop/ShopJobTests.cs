@@ -271,16 +271,29 @@ namespace tests.screens
 				Go("[4] onClickFriend", () => StartRun.Scene == "Friend" && ServiceLocator<FriendMgr>.Instance.show_data != null);
 				FriendMgr friends = ServiceLocator<FriendMgr>.Instance;
 				Assert.Single(friends.show_data.friends);
-				// search by invite id and ask
-				friends.FriendSearchSend("npc1", null);
-				Assert.True(run.RunUntil(() => friends.search_data != null && friends.search_data.user != null));
+				// search by invite id: the menu's friend search window, the id typed, its search button
+				run.Tap("Menu/m_itemm_mgr/m_items[4] onClickFriendSearch");
+				Assert.True(Open<ui.friend.FriendSearchWindow>());
+				ui.friend.FriendSearchWindow search = Find<ui.friend.FriendSearchWindow>();
+				Tap(search.transform.Find("m_input"), "OnInput", "npc000001");
+				Tap(search, "onClickSearch");
+				Assert.True(Open<ui.friend.FriendSearchResultWindow>());
 				Assert.Equal(900001, friends.search_data.user[0].userid);
-				friends.FriendRequestSend(friends.search_data.user[0], null);
+				// the result's detail: the profile, whose side button asks
+				Tap(Find<ui.friend.FriendSearchResultWindow>(), "onClickDetail");
+				Assert.True(run.RunUntil(() => Find<profile.Profile>() != null && Find<profile.Profile>().is_open));
+				Tap(Find<profile.Profile>(), "onClickSide");
 				Assert.True(run.RunUntil(() => user.friend_states.ContainsKey(900001)));
 				Assert.Equal(1, user.friend_states[900001]);
-				// the request received: agree from the notice tab, the friend list has two
-				Tap(Find<global::Friend>(), "AgreeSend", 0);
+				// the request received: agree from the notice tab's row, the friend list has two
+				Tap(Find<profile.Profile>(), "onClickBack");
+				run.RunUntil(() => false, 120);
+				Tap(Find<global::Friend>(), "onClickTab", 1);
+				Assert.True(run.RunUntil(() => Row<FriendListItem>(0) != null));
+				Tap(Row<FriendListItem>(0), "onClickOK");
 				Assert.True(run.RunUntil(() => user.friend_states[900002] == 3 && friends.show_data.friends != null && friends.show_data.friends.Length == 2));
+				Tap(Find<global::Friend>(), "onClickTab", 0);
+				run.RunUntil(() => false, 60);
 				// remove the first friend, confirmed in the dialog
 				Tap(Row<FriendListItem>(0), "onClickRelease");
 				Assert.True(Open<ui.cmn.CmnWindow02>());
