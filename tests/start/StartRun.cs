@@ -132,7 +132,7 @@ namespace tests.start
 		}
 
 		// A new process would start with no managers: the game's singletons are dropped with the scene objects.
-		static void ResetGame()
+		internal static void ResetGame()
 		{
 			ResetServices(true);
 			Engine.Reset();

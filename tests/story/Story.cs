@@ -26,14 +26,7 @@ namespace tests.story
 		{
 			if (Server != null) Server.Stop();
 			Server = null;
-			foreach (Type t in typeof(App).Assembly.GetTypes())
-				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
-					typeof(ServiceLocator<>).MakeGenericType(t).GetMethod("delete").Invoke(null, null);
-			Engine.Reset();
-			foreach (Type t in typeof(App).Assembly.GetTypes())
-				for (Type b = t.BaseType; b != null && !t.IsGenericTypeDefinition; b = b.BaseType)
-					if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(TSingleton<>) && b.GetGenericArguments()[0] == t)
-						b.GetMethod("delete").Invoke(null, null);
+			tests.start.StartRun.ResetGame();
 			if (s_work != null && Directory.Exists(s_work)) Directory.Delete(s_work, true);
 			s_work = Path.Combine(Path.GetTempPath(), "story_" + Guid.NewGuid().ToString("N"));
 			Engine.WorkFolder = s_work;							// a device with nothing saved

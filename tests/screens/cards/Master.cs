@@ -13,14 +13,7 @@ namespace tests.screens
 	{
 		public static void Load()
 		{
-			foreach (Type t in typeof(App).Assembly.GetTypes())
-				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
-					typeof(ServiceLocator<>).MakeGenericType(t).GetMethod("delete").Invoke(null, null);
-			Engine.Reset();
-			foreach (Type t in typeof(App).Assembly.GetTypes())
-				for (Type b = t.BaseType; b != null && !t.IsGenericTypeDefinition; b = b.BaseType)
-					if (b.IsGenericType && b.GetGenericTypeDefinition() == typeof(TSingleton<>) && b.GetGenericArguments()[0] == t)
-						b.GetMethod("delete").Invoke(null, null);
+			tests.start.StartRun.ResetGame();
 			Engine.ResourcesRoot = Root();
 			Engine.SceneLoader = host.Scenes.Load;
 			Engine.PrefabLoader = host.Prefabs.Load;
