@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the gacha, item, shop, present, mission, friend, profile, costume and option actions.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace StandInServer
 {
@@ -187,12 +188,12 @@ namespace StandInServer
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "gacha_list", gachaList(account) },
 				{ "banners", new List<object> { new Dictionary<string, object> {
-					{ "home_banner_type", 0 }, { "image_url", BaseUrl + RESOURCE_ROOT + "/banner/gacha.png" }, { "open_url", string.Empty },
+					{ "home_banner_type", 0 }, { "image_url", BaseUrl + RESOURCE_ROOT + "/banner/gacha.png" }, { "open_url", BaseUrl + WEB_ROOT + "/gacha" },
 					{ "infomation", new List<object> { "Draw new companions." } } } } },
 			});
 		}
 
-		// Pays the price of each draw, then draws one card each from the starter cards' pool.
+		// Pays the price of each draw, then draws one card each from the card master data; a card the user had not is new.
 		Reply GachaPlay(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
@@ -209,9 +210,10 @@ namespace StandInServer
 			account.gacha_plays.TryGetValue((int)g[0], out played);
 			account.gacha_plays[(int)g[0]] = played + draws;
 			List<object> cards = new List<object>(), rewards = new List<object>(), expectancy = new List<object>();
+			int[] pool = CardMaster.AllCardIds().ToArray();
 			for (int i = 0; i < draws; i++)
 			{
-				int cardid = Account.STARTER_CARDS[s_random.Next(Account.STARTER_CARDS.Length)];
+				int cardid = pool[s_random.Next(pool.Length)];
 				bool is_new = !account.cards.Exists(c => c.cardid == cardid);
 				Dictionary<string, object> got = shopGrant(account, 6, cardid, 1, cards, cards);
 				got["is_new"] = is_new ? 1 : 0;
