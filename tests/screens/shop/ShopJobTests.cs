@@ -78,9 +78,10 @@ namespace tests.screens
 			using (AtHome())
 			{
 				int cards = user.cards.Count;
+				List<int> had = user.cards.ConvertAll(c => c.cardid);
 				Go("[6] onClickMain", () => StartRun.Scene == "Gacha" && !ServiceLocator<GachaMgr>.Instance.is_busy);
-				// one draw: the single button of the confirm window
-				Tap(Find<global::Gacha>(), "SelectGachaGroup", 0);
+				// one draw: the premium row of the gacha list, then the single button of the confirm window
+				run.Tap("Gacha/lineupList/Connect/item(Clone)#0 notifyClick true");
 				Assert.True(Open<ui.gacha.GachaCheckWindow>());
 				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnLeftButton");
 				Assert.True(run.RunUntil(() => Find<GachaResult>() != null));
@@ -94,17 +95,25 @@ namespace tests.screens
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Gacha"));
 				run.RunUntil(() => false, 120);
 				// as many draws as the crystals pay for: nine
-				Tap(Find<global::Gacha>(), "SelectGachaGroup", 0);
+				run.Tap("Gacha/lineupList/Connect/item(Clone)#0 notifyClick true");
 				Assert.True(Open<ui.gacha.GachaCheckWindow>());
 				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnRightButton");
 				Assert.True(run.RunUntil(() => Find<GachaResult>() != null && user.cards.Count == cards + 10));
 				Assert.Equal(GachaPlayType.Multi, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
 				Assert.Equal(0, user.coin + user.coin_free);
-				// the list of the nine cards drawn; skip the effects, back to the gacha
+				// the rows of the cards drawn show each card's name, those the user had not marked new
 				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
-				Assert.Equal(9, Find<GachaResult>().transform.Find("cardGetList").GetComponent<ui.common.DynamicPicker>().item_count);
 				Tap(Find<GachaResult>(), "OnSkipButton");
 				run.RunUntil(() => false, 120);
+				Assert.Equal(9, Find<GachaResult>().transform.Find("cardGetList").GetComponent<ui.common.DynamicPicker>().item_count);
+				for (int i = 0; i < 5; i++)
+				{
+					int cardid = user.cards[cards + 1 + i].cardid;
+					Transform row = Row<GachaGetCardListItem>(i).transform;
+					Assert.Equal(TSingleton<CardDataContainer>.getInstance.getCardCsvData(cardid).name, row.Find("cardNameLabel").GetComponent<UILabel>().text);
+					bool is_new = !had.Contains(cardid) && user.cards.FindIndex(cards + 1, c => c.cardid == cardid) == cards + 1 + i;
+					Assert.Equal(is_new, row.GetComponentInChildren<ui.common.CardIcon20_00>().transform.Find("m_left_top_icon").gameObject.activeSelf);
+				}
 				Tap(Find<GachaResult>(), "OnBackButton");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Gacha"));
 			}
@@ -122,11 +131,11 @@ namespace tests.screens
 				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnCenterButton");
 				Assert.True(Open<ui.cmn.CmnWindow02>());
 				Assert.Equal(Account.STARTER_CARDS.Length, user.cards.Count);
-				// buying crystals: the packs the store sells, the publisher's payment answers unpaid
+				// buying crystals: the first pack row of those the store sells, the publisher's payment answers unpaid
 				Tap(Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow02>(), w => w.isOpen), "OnLeftButton");
 				Assert.True(Open<ui.cmn.CmnBuyCrystalWindow>());
 				Assert.True(run.RunUntil(() => ServiceLocator<StoreMgr>.Instance.item_list != null && ServiceLocator<StoreMgr>.Instance.item_list.Count == 2));
-				Tap(Find<ui.cmn.CmnBuyCrystalWindow>(), "OnBuyButton", 0);
+				run.Tap("Cmn_WindowBuy01(Clone)/lineupList/Connect/item(Clone)#0 OnBuyButton");
 				run.RunUntil(() => false, 120);
 				Assert.Equal(3, user.coin + user.coin_free);
 				Assert.Equal(3, GameMgr.getInstance.coin);
