@@ -113,7 +113,7 @@ public class CriFsBindRequest : CriFsRequest
 
 /// <summary>
 /// Copies one file from a local path, file:// or http(s) URL to the target path on a worker
-/// thread; done is reported on a later frame.
+/// thread; the next frame waits for it as for a WWW request, and done is reported then.
 /// </summary>
 public class CriFsInstallRequest : CriFsRequest
 {
@@ -133,6 +133,7 @@ public class CriFsInstallRequest : CriFsRequest
 	{
 		m_done = doneDelegate;
 		m_task = Task.Run(() => copy(srcPath, dstPath, m_cancel.Token));
+		Engine.AddNetTask(m_task);
 	}
 
 	private async Task copy(string src, string dst, CancellationToken cancel)

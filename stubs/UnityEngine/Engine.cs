@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -47,6 +48,7 @@ namespace UnityEngine
 		static int s_suspend;
 		static long s_tick;
 		static bool s_inStep;
+		static bool s_paused;
 
 		class InvokeEntry
 		{
@@ -70,9 +72,24 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !QuitRequested; i++) Step();
 		}
 
+		// Runs frames while the given seconds of real time pass, one each FixedDelta of the wall clock, as a device's
+		// frames go on while its user waits (a frame that takes longer delays the next).
+		public static void RunRealTime(float seconds)
+		{
+			System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+			int frames = (int)Math.Round(seconds / FixedDelta);
+			for (int i = 1; i <= frames && !QuitRequested; i++)
+			{
+				Step();
+				int rest = (int)(i * FixedDelta * 1000f - clock.ElapsedMilliseconds);
+				if (rest > 0) Thread.Sleep(rest);
+			}
+		}
+
 		public static void Step()
 		{
 			if (s_inStep) throw new InvalidOperationException("Engine.Step called from inside a frame");
+			if (s_paused) return;
 			s_inStep = true;
 			try
 			{
@@ -105,6 +122,7 @@ namespace UnityEngine
 				ProcessDestroys();
 
 				CallAll("OnGUI");
+				GUI.s_pressed = null;
 				ProcessDestroys();
 
 				phase = ++s_tick;
@@ -133,6 +151,7 @@ namespace UnityEngine
 			s_sceneRequests.Clear();
 			s_netTasks.Clear();
 			s_suspend = 0;
+			s_paused = false;
 			Time.ResetTime();
 			PlayerPrefs.ResetCache();
 			Application.s_loadedLevelName = "";
@@ -141,15 +160,29 @@ namespace UnityEngine
 			QuitRequested = false;
 		}
 
-		// Calls OnApplicationPause(paused) and OnApplicationFocus(!paused) on every active behaviour.
+		// Calls OnApplicationPause(paused) and OnApplicationFocus(!paused) on every active behaviour; a paused
+		// application runs no frames until it resumes, as a phone's in the background.
 		public static void ApplicationPause(bool paused)
 		{
+			s_paused = paused;
 			foreach (Behaviour b in s_behaviours.ToArray())
 			{
 				if (b.m_destroyed || !b.m_gameObject.activeInHierarchy) continue;
 				CallCallback(b, "OnApplicationPause", paused);
 				CallCallback(b, "OnApplicationFocus", !paused);
 			}
+		}
+
+		// One finger on the screen (at its centre) during the next frame, lifted during the frame after.
+		public static void TouchScreen()
+		{
+			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f));
+		}
+
+		// The IMGUI button or toggle with this label is pressed in the next frame's OnGUI.
+		public static void PressGUIButton(string label)
+		{
+			GUI.s_pressed = label;
 		}
 
 		// The key is down during the next frame (GetKeyDown) and held until ReleaseKey (GetKeyUp the frame after).
@@ -921,7 +954,7 @@ namespace UnityEngine
 
 		// ---------------------------------------------------------------- network
 
-		// A request started in one frame is answered by the next frame (waits at most NetWaitSeconds).
+		// A request (WWW, CRIWARE install) started in one frame is answered by the next frame (waits at most NetWaitSeconds).
 		internal static void AddNetTask(Task t)
 		{
 			lock (s_netTasks) s_netTasks.Add(t);

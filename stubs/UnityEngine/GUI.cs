@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: immediate-mode GUI and GUIText (they keep values; nothing is drawn, no input reaches them).
+// Stand-in for Unity's engine API: immediate-mode GUI and GUIText (they keep values; nothing is drawn; a button is pressed only through Engine.PressGUIButton).
 namespace UnityEngine
 {
 	public sealed class GUIText : Behaviour
@@ -18,10 +18,11 @@ namespace UnityEngine
 		public GUIStyle scrollView = new GUIStyle();
 	}
 
-	// Buttons are never pressed; fields and toggles return what they were given.
+	// The button or toggle of the label Engine.PressGUIButton names is pressed in the next OnGUI; fields return what they were given.
 	public class GUI
 	{
 		static GUISkin s_skin;
+		internal static string s_pressed;
 
 		public static GUISkin skin
 		{
@@ -30,8 +31,8 @@ namespace UnityEngine
 		}
 
 		public static void Box(Rect position, string text) { }
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Toggle(Rect position, bool value, string text) { return value; }
+		public static bool Button(Rect position, string text) { return text == s_pressed; }
+		public static bool Toggle(Rect position, bool value, string text) { return text == s_pressed ? !value : value; }
 		public static string TextArea(Rect position, string text) { return text; }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: Input (no touches; keys only when the host presses them through Engine.PressKey), devices.
+// Stand-in for Unity's engine API: Input (keys and a one-finger touch only when the host gives them through Engine.PressKey and Engine.TouchScreen), devices.
 using System;
 using System.Collections.Generic;
 
@@ -48,11 +48,20 @@ namespace UnityEngine
 		static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static int s_downFrame = -1, s_upFrame = -1;
+		static int s_touchFrame = -1;
+		static Vector2 s_touchPos;
 
 		internal static void ResetInput()
 		{
 			s_held.Clear(); s_down.Clear(); s_up.Clear();
-			s_downFrame = s_upFrame = -1;
+			s_downFrame = s_upFrame = s_touchFrame = -1;
+		}
+
+		// Engine.TouchScreen: a finger down at the position during the next frame, lifted during the one after.
+		internal static void Touch(Vector2 position)
+		{
+			s_touchPos = position;
+			s_touchFrame = Time.frameCount + 1;
 		}
 
 		// Engine.PressKey: down during the next frame, up during the one after.
@@ -94,9 +103,21 @@ namespace UnityEngine
 		public static bool GetKeyUp(string name) { return Up(Parse(name)); }
 		public static bool GetButtonDown(string buttonName) { return false; }
 
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
+		public static Touch[] touches
+		{
+			get
+			{
+				int f = Time.frameCount - s_touchFrame;
+				if (f != 0 && f != 1) return new Touch[0];
+				return new[] { new Touch { position = s_touchPos, phase = f == 0 ? TouchPhase.Began : TouchPhase.Ended, tapCount = 1 } };
+			}
+		}
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int index)
+		{
+			if (index < 0 || index >= touchCount) throw new ArgumentException("Index out of bounds.");
+			return touches[index];
+		}
 
 		public static Vector3 acceleration { get { return new Vector3(0f, 0f, -1f); } }
 		public static DeviceOrientation deviceOrientation { get { return DeviceOrientation.LandscapeLeft; } }

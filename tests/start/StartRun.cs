@@ -78,8 +78,14 @@ namespace tests.start
 			host.Program.Command(line);
 		}
 
-		// Runs frames until the condition holds (true) or the frames run out (false).
+		// Runs frames until the condition holds (true) or the frames run out (false); each frame waits for the
+		// server's replies and the installs started before it.
 		public bool RunUntil(Func<bool> done, int frames = 3000)
+		{
+			return Until(done, frames);
+		}
+
+		public static bool Until(Func<bool> done, int frames = 3000)
 		{
 			for (int i = 0; i < frames; i++)
 			{

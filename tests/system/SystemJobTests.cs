@@ -1,7 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using StandInServer;
 using tests.start;
 using UnityEngine;
@@ -29,17 +27,10 @@ namespace tests.system
 			return run;
 		}
 
-		// Frames until the condition holds, for up to 20 s of real time: the server's replies come on other threads.
+		// Frames until the condition holds (each waits for the server's replies and the installs).
 		static bool Until(Func<bool> done)
 		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!done())
-			{
-				if (clock.Elapsed.TotalSeconds > 20) return false;
-				Engine.Step();
-				Thread.Sleep(1);
-			}
-			return true;
+			return StartRun.Until(done);
 		}
 
 		static bool AtTitle()

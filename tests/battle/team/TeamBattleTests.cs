@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -20,11 +19,10 @@ namespace tests.battle
 	[Collection("Engine")]
 	public class TeamBattleTests
 	{
-		// Frames until the condition holds; the battle server's timers run on the wall clock.
-		static void RunUntil(Func<bool> done, double seconds = 20)
+		// Frames until the condition holds, each lasting its time on the wall clock, where the battle server's timers run.
+		static void RunUntil(Func<bool> done, float seconds = 20f)
 		{
-			Stopwatch w = Stopwatch.StartNew();
-			while (!done() && w.Elapsed.TotalSeconds < seconds) { Engine.Step(); System.Threading.Thread.Sleep(1); }
+			for (float t = 0f; !done() && t < seconds; t += Engine.FixedDelta) Engine.RunRealTime(Engine.FixedDelta);
 			Assert.True(done(), "timed out");
 		}
 

@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.Threading;
 using StandInServer;
 using UnityEngine;
 using Xunit;
@@ -41,16 +39,10 @@ namespace tests.screens
 				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
 		}
 
-		// Frames run at the host's pace while the stand-in server answers in real time.
-		public static void Until(Func<bool> done, double seconds = 30)
+		// Frames until the condition holds (each waits for the stand-in server's replies).
+		public static void Until(Func<bool> done)
 		{
-			Stopwatch w = Stopwatch.StartNew();
-			while (!done() && w.Elapsed.TotalSeconds < seconds)
-			{
-				Engine.Step();
-				Thread.Sleep(1);
-			}
-			Assert.True(done(), "timed out");
+			Assert.True(tests.start.StartRun.Until(done), "timed out");
 		}
 
 		// Runs until the network is quiet for a few frames.
