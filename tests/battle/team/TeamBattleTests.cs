@@ -98,7 +98,7 @@ namespace tests.battle
 			start.SendMessage("OnClick");									// the countdown, then the room goes to battle
 			RunUntil(() => Sv.mp_multi_start_data != null);
 			Assert.Equal(GameServer.TEAM_ENEMY_PARTYID, Sv.mp_multi_start_data.enemy_partyid[0]);
-			RunUntil(() => Application.loadedLevelName == "Result", 40);
+			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 10000));	// the battle: no timers, its replies come at once
 			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, server.Accounts[GameServer.SAVED_USER_UUID].gold);
 			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
 		}
