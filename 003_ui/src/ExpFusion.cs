@@ -206,7 +206,8 @@ public partial class ExpFusion : FusionSceneBase {
 
 		//	探索画面等へ移動する場合は強化用のデータを残す
 		if (TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SCENE_ID.SCENE_STAGE
-		    && TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SCENE_ID.SCENE_PVP_START_NPC) {
+		    && TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SCENE_ID.SCENE_PVP_START_NPC
+		    && TSingleton<SimpleSceneMgr>.Instance.next_scene_id != (int)SCENE_ID.SCENE_CARDFUSIONRESULT) {
 			FinalizeScene();
 		}
 
