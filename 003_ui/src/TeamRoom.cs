@@ -437,7 +437,7 @@ public class TeamRoom : TSceneBaseBehaviourSingleton<TeamRoom>
 	/// </summary>
 	private void HostDisplaySettings()
 	{
-		if (TSingleton<BattlesvMgr>.getInstance.IsHostSelf() == false)
+		if (m_state == STATE.Exit || TSingleton<BattlesvMgr>.getInstance.IsHostSelf() == false)
 		{
 			return;
 		}

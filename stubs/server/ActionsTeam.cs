@@ -16,7 +16,7 @@ namespace StandInServer
 		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
 		// The one boss group: a boss of one difficulty and the enemy party it fights with (enemy party data of the client).
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101, TEAM_ENEMY_PARTYID = 1;
-		public const int TEAM_WIN_GOLD = 300;
+		public const int TEAM_WIN_GOLD = 300, TEAM_BP = 1;
 
 		void registerTeamActions()
 		{
@@ -32,7 +32,7 @@ namespace StandInServer
 		static Dictionary<string, object> teamBossGroup()
 		{
 			Dictionary<string, object> boss = new Dictionary<string, object> {
-				{ "bossid", TEAM_BOSSID }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", "Normal" }, { "bp_use", 1 },
+				{ "bossid", TEAM_BOSSID }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", "Normal" }, { "bp_use", TEAM_BP },
 				{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", string.Empty },
 				{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
 				{ "unlock_expire_time", 0 }, { "enemy_partyid", TEAM_ENEMY_PARTYID }, { "pickup_cardid", new List<object>() },
@@ -71,6 +71,8 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			if (Num(param, "bossid") != TEAM_BOSSID) return Reply.Error(ERR_TEAMBATTLE_BOSS_NOT_APPEAR, "no such boss");
+			if (account.bp < TEAM_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
+			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(), true) } }));
 		}
@@ -91,6 +93,8 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			if (Battlesv.FindRoom(Num(param, "roomid")) == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			if (account.bp < TEAM_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
+			account.bp -= TEAM_BP;
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, null, true) } }));
 		}
 
@@ -106,6 +110,17 @@ namespace StandInServer
 			List<object> rewards = new List<object>();
 			List<object> members = new List<object>();
 			List<object> online = new List<object>();
+			foreach (BattlesvMember m in room.members)
+			{
+				if (m == null || m.userid == account.userid) continue;
+				int state;
+				account.friend_states.TryGetValue(m.userid, out state);
+				members.Add(new Dictionary<string, object> {
+					{ "userid", m.userid }, { "name", m.name }, { "arthur_type", m.arthur_type }, { "lv", m.lv }, { "deck_rank", m.deck_rank },
+					{ "state", state }, { "leader_cardid", m.leader_cardid }, { "leader_card_lv", m.leader_lv }, { "leader_card_fame", m.leader_fame },
+					{ "last_login_time", 0 }, { "comment", string.Empty }, { "pvp_point", 0 }, { "is_first_matching", 0 } });
+				online.Add(findAccount(m.userid) != null ? 1 : 0);
+			}
 			if (room.result == BattlesvRoom.END_USER_WIN && System.Array.IndexOf(room.userids, account.userid) >= 0)
 			{
 				int[] gold = { REWARD_GOLD, 0, TEAM_WIN_GOLD };
