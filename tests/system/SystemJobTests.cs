@@ -149,6 +149,30 @@ namespace tests.system
 			}
 		}
 
+		// The web view's close button shows on the notices page and stays hidden on the bridge page, whose URL
+		// holds the part the string table's page test (400,20,0) names.
+		[Fact]
+		public void CloseButtonOnNoticesNotOnBridge()
+		{
+			using (StartRun run = Home())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickNotice");
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
+				run.Tap("wait 5");
+				Assert.NotNull(GameObject.Find("Cmn_WindowWebView(Clone)/m_close_btn_obj"));
+				run.Tap("WebViewObject CallFromJS unity:close");
+				Assert.True(Until(() => !WebMgr.getInstance.is_open));
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
+				Assert.True(Until(() => GameObject.Find("Option_Window(Clone)") != null));
+				run.Tap("Option_Window(Clone) OnOpenBridgeWeb");
+				run.Tap("Cmn_Window02(Clone) OnLeftButton");
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
+				run.Tap("wait 5");
+				Assert.Contains("/web/bridge/", Object.FindObjectOfType<WebViewObject>().url);
+				Assert.Null(GameObject.Find("Cmn_WindowWebView(Clone)/m_close_btn_obj"));
+			}
+		}
+
 		// An explore saved on its start and not ended (the game left for the title) is ended at the next start:
 		// the game sends its end and shows its result.
 		[Fact]
