@@ -33,7 +33,17 @@ public class test_selectcard : TSceneBaseBehaviourSingleton<test_selectcard>
 		CardMgr mgr = ServiceLocator<CardMgr>.Instance;
 
 		// カードリストをもらう
+		mgr.notify_show_recv += onCardShow;
 		mgr.CardShowSend();
+	}
+
+	/// <summary>
+	/// カードリスト受信: 表示を更新する
+	/// </summary>
+	private void onCardShow( bool res )
+	{
+		ServiceLocator<CardMgr>.Instance.notify_show_recv -= onCardShow;
+		notifyUpdateDisplay();
 	}
 
 	/// <summary>

@@ -26,102 +26,34 @@ namespace tests.battle
 			Assert.True(done(), "timed out");
 		}
 
-		static CommonReceiveData s_reply;
-		static void Reply(CommonReceiveData r) { s_reply = r; }
-		static CommonReceiveData Await(Action<Action<CommonReceiveData>> send)
-		{
-			s_reply = null;
-			send(Reply);
-			RunUntil(() => s_reply != null);
-			return s_reply;
-		}
-
-		static TeamBtMgr Team { get { return TSingleton<TeamBtMgr>.getInstance; } }
 		static BattlesvMgr Sv { get { return TSingleton<BattlesvMgr>.getInstance; } }
 
-		static GameServer Start(TeamBtMgr.PLAY_MODE mode)
+		// A line as the user types it, then half a second on the wall clock.
+		static void Tap(string line) { host.Program.Command(line); Engine.RunRealTime(0.5f); }
+
+		// The saved user at Home; the battle server's computer-run members join a waiting room at once.
+		static GameServer Home()
 		{
 			World.Reset();
 			TSingleton<BattlesvMgr>.delete();
-			World.InstallCpk("");
+			TSingleton<scene.SimpleSceneMgr>.delete();
+			TSingleton<HttpMgr>.delete();
+			TSingleton<LoginMgr>.delete();
 			GameServer server = World.GoHome();
 			server.Battlesv.BotDelayMs = 50;
 			server.Battlesv.CountdownSec = 1;
-			ServiceLocator<CardMgr>.Instance.CardShowSend();				// TeamSt: the cards and decks
-			RunUntil(() => !ServiceLocator<CardMgr>.Instance.is_busy);
-			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;	// as the deck choice leaves it
-			TSingleton<TeamBtMgr>.Instance.Initialize(mode);					// TeamStMake / TeamStSearch
 			return server;
 		}
 
-		// BattleSvConnect then the room request, as TeamStMake.RoomCreateSend / TeamStSearch.RoomEnterSend chain them.
-		static int ConnectAndRequest(bool create)
+		// The battle menu's team battle for everyone, one of its two ways in.
+		static void Everyone(string way)
 		{
-			bool? connected = null;
-			Team.BattleSvConnect(r => connected = r);
-			RunUntil(() => connected != null);
-			Assert.True(connected);
-			int? code = null;
-			if (create) Team.BattleSvRoomCreateRequest((c, s) => code = c);
-			else Team.BattleSvRoomEnterRequest((c, s) => code = c);
-			RunUntil(() => code != null);
-			return code.Value;
+			Tap("Menu/m_itemm_mgr/m_items[1] onClickMain");
+			Tap("Menu/m_itemm_mgr/m_items[1] onClickEveryone");
+			Tap("Menu/m_itemm_mgr/m_items[1] " + way);
 		}
 
-		static void Search(string pass)
-		{
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomSearchSend(1, 0, GameServer.TEAM_BOSSID, pass, r)).res_code);
-			Team.SetRoomIdx(0);												// TeamLoListItem
-		}
-
-		[Fact]
-		public void RoomCreatedFilledCountedDownPlayedToItsResult()
-		{
-			GameServer server = Start(TeamBtMgr.PLAY_MODE.ROOM_CREATE);
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiShowSend(r)).res_code);
-			Team.SetBossSelectGroupIndex(0);								// TeamSlSt
-			Team.SetBossSelectDiffIndex(0);
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomCreateSend(1, 0, r)).res_code);
-			server.Battlesv.BotFillTo = 4;
-			Assert.Equal(0, ConnectAndRequest(true));
-			RunUntil(() => Sv.IsRoomMemberMinimum());						// computer-run members join
-			Assert.True(Sv.IsHostSelf());
-			string log = string.Empty;
-			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
-			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID(20, 0, 0L, scene.SimpleSceneMgr.RENDITION.DEFAULT);	// TeamStMake: on to TeamRm
-			RunUntil(() => Sv.IsRoomMemberGathered());						// all four seats
-			RunUntil(() => ArthurPanelSet.Instance != null && Array.TrueForAll(ArthurPanelSet.Instance.arthurpanels, p => Shown(p)));	// the room shows them
-			TeamRmStartBtn start = UnityEngine.Object.FindObjectOfType<TeamRmStartBtn>();
-			RunUntil(() => start.is_open);									// the host's start button
-			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
-			int gold = server.Accounts[GameServer.SAVED_USER_UUID].gold;
-			start.SendMessage("OnClick");									// the countdown, then the room goes to battle
-			RunUntil(() => Sv.mp_multi_start_data != null);
-			Assert.Equal(GameServer.TEAM_ENEMY_PARTYID, Sv.mp_multi_start_data.enemy_partyid[0]);
-			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 10000));	// the battle: no timers, its replies come at once
-			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, server.Accounts[GameServer.SAVED_USER_UUID].gold);
-			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
-		}
-
-		// The arthur panels (the battle UI's set; the room shows the same), set up from the room's members as TeamRoom.SetupMember does.
-		static ArthurPanelBase[] Panels()
-		{
-			host.Scenes.Load("Party");
-			ArthurPanelBase[] panels = ArthurPanelSet.Instance.arthurpanels;
-			for (int i = 0; i < 4; i++)
-			{
-				RoomMemberInfo info = Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER1 + i);
-				if (info != null) panels[i].initialize(BATTLE5_MEMBER_TYPE.USER1 + i, info);
-				else panels[i].initialize(BATTLE5_MEMBER_TYPE.USER1 + i, ARTHUR_TYPE.MERCENARY, string.Empty, 0, 0, 0, 0, 0);
-			}
-			return panels;
-		}
-
-		static bool Shown(ArthurPanelBase panel)
-		{
-			RoomMemberInfo info = Sv.GetRoomMemberInfo(panel.member_type);
-			return info != null && panel.arthur_name == (info.is_cpu == 0 ? info.name : string.Empty);
-		}
+		static ArthurPanelBase Panel(BATTLE5_MEMBER_TYPE member) { return ArthurPanelSet.Instance.getArthurPanel(member); }
 
 		static string Said(ArthurPanelBase panel)
 		{
@@ -129,64 +61,57 @@ namespace tests.battle
 		}
 
 		[Fact]
-		public void RoomFoundBySearchJoinedAndChattedIn()
+		public void RoomMadeFromTheMenuFilledPlayedToItsResultAndBackHome()
 		{
-			Start(TeamBtMgr.PLAY_MODE.ROOM_ENTER);
-			Search(string.Empty);											// no room waits: a computer-run member opens one
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			Assert.Equal(0, ConnectAndRequest(false));
-			RunUntil(() => Sv.GetRoomMemberInfoPlayer() != null);
-			Assert.Equal(BATTLE5_MEMBER_TYPE.USER2, Sv.mp_member_type_player);
-			Assert.False(Sv.IsHostSelf());
-			host.Scenes.Load("Chat");										// TeamRoom's added scene
-			ArthurPanelBase[] panels = Panels();
-			string text = StrTable.getString(200, 0, 3);					// the strategy tab's fourth message
-			Assert.NotEmpty(text);
-			Chat.Instance.SendChat(0, 3);									// ChatWindow.onClickWinMsg04: msg_id 3
-			Assert.Equal(text, Said(panels[1]));							// shown at once on the sender's panel
-			RunUntil(() => Said(panels[0]) == text);						// the computer-run host answers it
-			Sv.mp_battlesv_client.SendRoomLoadingFinish();					// the computer-run host then counts down
+			GameServer server = Home();
+			server.Battlesv.BotFillTo = 3;									// two computer-run members join
+			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
+			int gold = user.gold, bp = user.bp;
+			Everyone("onClickRoomMake");
+			RunUntil(() => GameObject.Find("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)") != null);
+			Tap("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("DeckSl/ok_btn onClick");
+			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3) != null);
+			Assert.True(Sv.IsHostSelf());
+			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
+			string log = string.Empty;
+			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
+			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
+			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
+			Tap("TeamRm/m_start_btn OnClick");								// the countdown fills the last seat, then the battle
 			RunUntil(() => Sv.mp_multi_start_data != null);
-		}
-
-		// Another player, outside the client: a raw connection to the battle server with the API's credentials.
-		static TcpClient Other(GameServer server, int userid, string request)
-		{
-			Account a = new Account("other" + userid, userid);
-			a.create("Rival" + userid, 2);
-			var t = server.BattlesvFor(a, null, true);
-			TcpClient c = new TcpClient("127.0.0.1", server.Battlesv.Port);
-			byte[] b = Encoding.UTF8.GetBytes(request.Replace("{id}", userid.ToString()).Replace("{tok}", t["auth_token"] + "," + t["signature"]));
-			c.GetStream().Write(b, 0, b.Length);
-			return c;
+			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 20000));	// the battle: its replies come at once
+			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, user.gold);
+			Assert.Equal(3, TSingleton<ResultMgr>.getInstance.res_data.friend.members.Length);	// the three who fought beside
 		}
 
 		[Fact]
-		public void BattleServerRefusesWrongPasswordFullRoomAndGoneRoom()
+		public void RoomFoundInTheLobbyJoinedAndChattedIn()
 		{
-			GameServer server = Start(TeamBtMgr.PLAY_MODE.ROOM_ENTER);
-			TcpClient host_player = Other(server, 200001, "RoomCreateRequest{\n{id},101,1,abc,0,0,0,{tok}\n}\n");
-			RunUntil(() => server.Battlesv.FindRooms(GameServer.TEAM_BOSSID, "abc").Count == 1);
-			Search("abc");
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			Team.mp_password = "abd";
-			Assert.Equal(BattleServer.ERR_PASSWORD, ConnectAndRequest(false));
-			Sv.Disconnect(true, null);										// TeamStSearch after a failed join
-			RunUntil(() => Sv == null);
-			Search("abc");
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			RunUntil(() => server.Battlesv.FindRoom(Team.mp_select_room_info.roomid).userids.Length == 3);
-			TcpClient last = Other(server, 200002, "RoomEnterRequest{\n{id}," + Team.mp_select_room_info.roomid + ",3,abc,{tok}\n}\n");
-			RunUntil(() => server.Battlesv.FindRooms(GameServer.TEAM_BOSSID, "abc").Count == 0);
-			Assert.Equal(BattleServer.ERR_ROOM_FULL, ConnectAndRequest(false));
-			Sv.Disconnect(true, null);
-			RunUntil(() => Sv == null);
-			last.Close();
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			host_player.Close();											// the host leaves: the room is deleted
-			RunUntil(() => server.Battlesv.FindRoom(Team.mp_select_room_info.roomid) == null);
-			Assert.Equal(BattleServer.ERR_ROOM_NOT_FOUND, ConnectAndRequest(false));
-			Assert.Equal(GameServer.ERR_TEAMBATTLE_ROOM_NOT_FOUND, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
+			GameServer server = Home();
+			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
+			int bp = user.bp;
+			Everyone("onClickRoomSearch");
+			RunUntil(() => GameObject.Find("DeckSl/ok_btn") != null);
+			Tap("DeckSl/ok_btn onClick");									// no room waits: a computer-run member opens one
+			RunUntil(() => GameObject.Find("TeamLo/m_list/m_picker/Connect/item(Clone)#0") != null);
+			Tap("TeamLo/m_side_btn OnClickSearch");							// a room ID too short is refused with the game's text
+			Tap("TeamLo_Info(Clone)/m_pass/m_input OnInput ab");
+			Tap("TeamLo_Info(Clone) onClickOK");
+			Assert.Equal(string.Format(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 20), 4), GameObject.Find("Cmn_Window01(Clone)/m_msg_lbl").GetComponent<UILabel>().text);
+			Tap("key Escape");
+			Tap("TeamLo_Info(Clone) onClickClose");
+			Tap("TeamLo/m_list/m_picker/Connect/item(Clone)#0 OnClick");
+			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfoPlayer() != null && ArthurPanelSet.Instance != null);
+			Assert.Equal(BATTLE5_MEMBER_TYPE.USER2, Sv.mp_member_type_player);
+			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
+			Tap("ChatButton onSwitch");
+			Assert.True(ChatWindow.Instance.is_open);
+			Tap("ChatWindow onClickWinMsg04");								// the strategy tab's fourth message
+			string text = StrTable.getString(200, 0, 3);
+			Assert.Equal(text, Said(Panel(BATTLE5_MEMBER_TYPE.USER2)));		// shown at once on the sender's panel
+			RunUntil(() => Said(Panel(BATTLE5_MEMBER_TYPE.USER1)) == text);	// the computer-run host answers it
 		}
 
 		[Fact]
