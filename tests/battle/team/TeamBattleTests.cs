@@ -77,13 +77,16 @@ namespace tests.battle
 			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
 			string log = string.Empty;
 			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
-			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
+			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3) != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
 			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
 			Tap("TeamRm/m_start_btn OnClick");								// the countdown fills the last seat, then the battle
 			RunUntil(() => Sv.mp_multi_start_data != null);
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 20000));	// the battle: its replies come at once
 			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, user.gold);
 			Assert.Equal(3, TSingleton<ResultMgr>.getInstance.res_data.friend.members.Length);	// the three who fought beside
+			for (int i = 0; i < 20 && GameObject.Find("Result_Window01(Clone)") == null; i++) { Tap("touch"); Tap("Result/NextBtn onClick"); }	// the clear, the arthur, the fame bonus
+			Tap("Result_Window01(Clone) onClickClose");						// the members who fought beside
+			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
 		}
 
 		[Fact]
@@ -93,9 +96,9 @@ namespace tests.battle
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int bp = user.bp;
 			Everyone("onClickRoomSearch");
-			RunUntil(() => GameObject.Find("DeckSl/ok_btn") != null);
+			RunUntil(() => DeckSl.Instance != null && DeckSl.Instance.ok_btn.is_open);
 			Tap("DeckSl/ok_btn onClick");									// no room waits: a computer-run member opens one
-			RunUntil(() => GameObject.Find("TeamLo/m_list/m_picker/Connect/item(Clone)#0") != null);
+			RunUntil(() => GameObject.Find("TeamLo/m_list/m_picker/Connect/item(Clone)") != null);
 			Tap("TeamLo/m_side_btn OnClickSearch");							// a room ID too short is refused with the game's text
 			Tap("TeamLo_Info(Clone)/m_pass/m_input OnInput ab");
 			Tap("TeamLo_Info(Clone) onClickOK");
