@@ -148,7 +148,7 @@ namespace StandInServer
 				s_exp_tables[num(c, 0)] = c.Skip(1).Where(s => s.Trim().Length > 0).Select(s => int.Parse(s.Trim())).ToArray();
 		}
 
-		static IEnumerable<string[]> rows(string file)
+		internal static IEnumerable<string[]> rows(string file)
 		{
 			if (!File.Exists(file)) yield break;
 			foreach (string line in File.ReadAllLines(file))
@@ -162,7 +162,7 @@ namespace StandInServer
 		}
 
 		// 003_ui/Resources/Container/card: above the running program, else above this source file.
-		static string findCardFolder([CallerFilePath] string self = "")
+		internal static string findCardFolder([CallerFilePath] string self = "")
 		{
 			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory(), Path.GetDirectoryName(self) })
 				for (string d = start; !string.IsNullOrEmpty(d); d = Path.GetDirectoryName(d))

@@ -1,5 +1,7 @@
 // Stand-in for the game's server: the team-battle actions (boss list, rooms handed to the battle server, the result of a room's battle).
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 
 namespace StandInServer
 {
@@ -14,9 +16,11 @@ namespace StandInServer
 		// SV_ERR values of the team-battle actions
 		public const int ERR_TEAMBATTLE_ROOM_NOT_FOUND = -3208;
 		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
-		// The one boss group: a boss of one difficulty and the enemy party it fights with (enemy party data of the client).
-		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101, TEAM_ENEMY_PARTYID = 1;
+		// The boss group: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1 fights party n), named, and as
+		// strong as, the party's first enemy in enemy.csv.
+		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
 		public const int TEAM_WIN_GOLD = 300, TEAM_BP = 1;
+		static List<string[]> s_team_parties, s_team_enemies;
 
 		void registerTeamActions()
 		{
@@ -28,24 +32,41 @@ namespace StandInServer
 			Actions["UserBuffExec"] = UserBuffExec;
 		}
 
-		/// <summary>TeamBattleBossGroupInfo of the one boss group (a fresh copy each time: the client keeps what it gets).</summary>
+		static string[] teamParty(long bossid)
+		{
+			if (s_team_parties == null)
+			{
+				string dir = CardMaster.findCardFolder();
+				dir = dir == null ? string.Empty : Path.Combine(Path.GetDirectoryName(dir), "enemy");
+				s_team_parties = CardMaster.rows(Path.Combine(dir, "enemy_party.csv")).ToList();
+				s_team_enemies = CardMaster.rows(Path.Combine(dir, "enemy.csv")).ToList();
+			}
+			return s_team_parties.Find(p => p[0] == (bossid - TEAM_BOSSID + 1).ToString());
+		}
+
+		static string[] teamEnemy(string[] party) { return s_team_enemies.Find(e => e[0] == party[2]) ?? new string[8]; }
+
+		/// <summary>TeamBattleBossGroupInfo of the boss group (a fresh copy each time: the client keeps what it gets).</summary>
 		static Dictionary<string, object> teamBossGroup()
 		{
-			Dictionary<string, object> boss = new Dictionary<string, object> {
-				{ "bossid", TEAM_BOSSID }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", "Normal" }, { "bp_use", TEAM_BP },
-				{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", string.Empty },
-				{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
-				{ "unlock_expire_time", 0 }, { "enemy_partyid", TEAM_ENEMY_PARTYID }, { "pickup_cardid", new List<object>() },
-			};
+			List<object> bosses = new List<object>();
+			for (int bossid = TEAM_BOSSID; teamParty(bossid) != null; bossid++)
+				bosses.Add(new Dictionary<string, object> {
+					{ "bossid", bossid }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", teamEnemy(teamParty(bossid))[4] }, { "bp_use", TEAM_BP },
+					{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", string.Empty },
+					{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
+					{ "unlock_expire_time", 0 }, { "enemy_partyid", int.Parse(teamParty(bossid)[0]) }, { "pickup_cardid", new List<object>() },
+				});
 			return new Dictionary<string, object> {
-				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", "Old Dragon" }, { "appear_end", 0 },
-				{ "bosses", new List<object> { boss } },
+				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", teamEnemy(teamParty(TEAM_BOSSID))[4] }, { "appear_end", 0 },
+				{ "bosses", bosses },
 			};
 		}
 
-		static BattlesvStage[] teamStages()
+		static BattlesvStage[] teamStages(long bossid)
 		{
-			return new BattlesvStage[] { new BattlesvStage { enemy_partyid = TEAM_ENEMY_PARTYID, enemy_type = 1 } };
+			string[] enemy = teamEnemy(teamParty(bossid));
+			return new BattlesvStage[] { new BattlesvStage { enemy_partyid = int.Parse(teamParty(bossid)[0]), enemy_type = 1, enemy_hp = new int[] { int.Parse(enemy[6]) }, enemy_atk = int.Parse(enemy[7]) } };
 		}
 
 		static Dictionary<string, object> teamContinue(Dictionary<string, object> body)
@@ -70,11 +91,11 @@ namespace StandInServer
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
-			if (Num(param, "bossid") != TEAM_BOSSID) return Reply.Error(ERR_TEAMBATTLE_BOSS_NOT_APPEAR, "no such boss");
+			if (teamParty(Num(param, "bossid")) == null) return Reply.Error(ERR_TEAMBATTLE_BOSS_NOT_APPEAR, "no such boss");
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
 			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(), true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(Num(param, "bossid")), true) } }));
 		}
 
 		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one.
@@ -84,7 +105,7 @@ namespace StandInServer
 			if (no != null) return no;
 			int bossid = (int)Num(param, "bossid");
 			List<BattlesvRoom> rooms = Battlesv.FindRooms(bossid, Str(param, "pass"));
-			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(TEAM_BOSSID, teamStages(), true));
+			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(TEAM_BOSSID, teamStages(TEAM_BOSSID), true));
 			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup())) } });
 		}
 
