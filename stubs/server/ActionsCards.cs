@@ -262,7 +262,7 @@ namespace StandInServer
 				{ "0", account.cards.ConvertAll(c => (object)compact(CardInfo(account, c))) },
 				{ "1", new List<object>() },
 				{ "2", account.Decks().ConvertAll(d => (object)compact(deckInfo(d))) },
-				{ "3", Enumerable.Range(0, CardDeck.ARTHUR_TYPE_MAX).Select(i => (object)new Dictionary<string, object> { { "0", 0 } }).ToList() },
+				{ "3", Enumerable.Range(1, CardDeck.ARTHUR_TYPE_MAX).Select(type => (object)new Dictionary<string, object> { { "0", account.costume_by_arthur.ContainsKey(type) ? account.costume_by_arthur[type] : 0 } }).ToList() },
 			});
 		}
 
