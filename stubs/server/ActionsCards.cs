@@ -287,6 +287,8 @@ namespace StandInServer
 				d.name = Str(s, "name") ?? string.Empty;
 				d.is_active = (int)Num(s, "is_active");
 				d.is_rental = (int)Num(s, "is_rental");
+				// the hero's active deck's leader is the user's leader
+				if (type == account.arthur_type && d.is_active != 0 && ids[d.leader_card_idx] != 0) account.leader_card_uniqid = ids[d.leader_card_idx];
 			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "cards", account.cards.ConvertAll(c => (object)CardInfo(account, c)) },
