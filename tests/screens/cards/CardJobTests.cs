@@ -19,13 +19,19 @@ namespace tests.screens
 			CardRun.Settle();
 		}
 
-		// A tap on a card of the open inventory, as its list item takes it.
+		// A tap on the row of the open inventory that shows the card, as the host sends it ("<row>#k notifyClick true").
 		static void Pick(long uniqid)
 		{
 			CardMgr mgr = ServiceLocator<CardMgr>.Instance;
-			int card = System.Array.FindIndex(mgr.cards, c => c.uniqid == uniqid);
-			ServiceLocator<CardInventorySettings>.Instance.CardSelectProcess(uniqid, mgr.cards[card].cardid);
-			Object.FindObjectOfType<CardInventoryUpdater>().OnClickItem(ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList.IndexOf(card));
+			int at = ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList.IndexOf(System.Array.FindIndex(mgr.cards, c => c.uniqid == uniqid));
+			int k = 0;
+			foreach (Transform row in GameObject.Find("/CardInve/listUpdater/Connect").transform)
+			{
+				if (!row.gameObject.activeSelf || row.name != "Item(Clone)") continue;
+				if (row.GetComponent<CardInventoryItem>().index == at) break;
+				k++;
+			}
+			host.Program.Command("/CardInve/listUpdater/Connect/Item(Clone)#" + k + " notifyClick true");
 			CardRun.Settle();
 		}
 
@@ -49,6 +55,10 @@ namespace tests.screens
 				Assert.Equal(100, base_card.exp);
 				Assert.Equal(gold - 100, run.user.gold);
 				Assert.Equal(5, ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(base_card.uniqid).lv);	// 10+20+30+40 exp
+				Assert.Equal("FusionRe_Num_5", GameObject.Find("FusionRe/expUIController/statusDisplay/newLevelNumber/sp_num[0]").GetComponent<UISprite>().spriteName);
+				CardRun.Until(() => { host.Program.Command("FusionRe/expUIController OnClick"); return Application.loadedLevelName == "Fusion"; });	// taps skip, then leave
+				CardRun.Settle();
+				Assert.Equal(base_card.uniqid, ServiceLocator<fusion.CardFusionDataPool>.Instance.expBaseUniqueID);	// back with the base still chosen
 			}
 		}
 
@@ -67,6 +77,10 @@ namespace tests.screens
 				Assert.Equal(material.uniqid, ServiceLocator<fusion.CardFusionDataPool>.Instance.evoMaterialUniqueIDArray[0]);
 				Tap(screen, "OnFusionButton");
 				CardRun.Until(() => Application.loadedLevelName == "FusionRe");
+				CardRun.Until(() => { host.Program.Command("FusionRe/evoUIController OnClick"); return CardDetail.Instance.card_info != null; });	// the new form's detail ends the result
+				Assert.Equal(10010020, CardDetail.Instance.card_info.cardid);
+				host.Program.Command("/CardInfo closeWindow");
+				CardRun.Until(() => Application.loadedLevelName == "FusionEv");
 				Assert.Equal(10010020, base_card.cardid);
 				Assert.Equal(0, base_card.exp);							// the new form starts again at level 1
 				Assert.Null(run.user.FindCard(material.uniqid));
@@ -82,12 +96,13 @@ namespace tests.screens
 			{
 				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
 				CardSell screen = Object.FindObjectOfType<CardSell>();
-				long rare = run.user.cards[12].uniqid, plain = run.user.cards[11].uniqid;	// in no deck
+				long rare = run.user.cards[12].uniqid, plain = run.user.cards[1].uniqid;	// in no deck, in the first deck
 				int gold = run.user.gold;
 				Object.FindObjectOfType<ui.common.ToggleSprite>().SendMessage("OnClick");	// the mode button: sell
 				Pick(rare);
 				Pick(plain);
 				Tap(screen, "OnSellButton");
+				Tap(Object.FindObjectOfType<ui.card.DeckCardUseCheckWindow>(), "OnLeftButton");	// a deck card: sold all the same
 				Tap(Object.FindObjectOfType<ui.card.CardSellCheckWindow>(), "OnLeftButton");
 				CardRun.Until(() => run.user.gold == gold + 400);						// 300 + 100 from card.csv
 				Assert.Null(run.user.FindCard(rare));
@@ -137,6 +152,13 @@ namespace tests.screens
 				Assert.Equal(14, shown.find_card_max);
 				Assert.Equal(0, shown.pages[0].cards[1].cardid);
 				Assert.Equal("13", GameObject.Find("cardTitle/Label_FindNumL").GetComponent<UILabel>().text);
+				host.Program.Command("CardCl/cardList/List/Connect/Item(Clone)/Link_Card03 pressCard");	// the first page's third picture
+				host.Program.Command("CardCl/cardList/List/Connect/Item(Clone)/Link_Card03 releaseCard");
+				CardRun.Until(() => !CardDetail.Instance.is_hide);
+				Assert.Equal(10020010, GameObject.Find("/CardInfo/card_info_window/Anm_Card/Link_Card").GetComponentInChildren<ui.common.CardIcon10_00>().data.id);
+				host.Program.Command("/CardInfo closeWindow");
+				host.Program.Command("CardCl OnReturnHomeButton");
+				CardRun.Until(() => Application.loadedLevelName == "Home");
 			}
 		}
 
@@ -168,7 +190,8 @@ namespace tests.screens
 				Tap(Object.FindObjectOfType<ui.cmn.CmnWindow02>(), "OnLeftButton");	// the hero's own type first, then the strongest
 				long[] recommended = DeckUtility.CreateRecommendDeckUniqueIDArray((ARTHUR_TYPE)run.user.arthur_type, ServiceLocator<CardMgr>.Instance.cards, CardDataContainer.Instance, TSingleton<SkillDataContainer>.Instance);
 				Assert.Contains(rare, recommended);
-				DeckSl.Instance.OnCardSlotClick(System.Array.IndexOf(recommended, rare));	// the rare card's slot: one card to swap
+				int slot = System.Array.IndexOf(recommended, rare);					// the rare card's slot: one card to swap
+				host.Program.Command("/DeckSl/deckList/Connect/Item(Clone)#0/" + (slot == 0 ? "leaderCardControl" : "otherCardLinkTransforms[" + (slot - 1) + "]") + " onClickIcon");
 				CardRun.Settle();
 				Pick(plain);
 				Tap(global::Deck.Instance, "OnBackHome");					// leaving saves the edited decks
@@ -177,6 +200,58 @@ namespace tests.screens
 				Assert.DoesNotContain(rare, deck.card_uniqid);
 				Assert.Equal(10, deck.card_uniqid.Count(id => id != 0));
 				Assert.Equal(deck.card_uniqid, ServiceLocator<CardMgr>.Instance.GetDeckInfo((sbyte)run.user.arthur_type, 0).card_uniqid);
+			}
+		}
+		[Fact]
+		public void DeckLeaderAndCostumeAreSavedAndComeBackFromTheServer()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickDeck", "Deck");
+				long outside = run.user.cards[10].uniqid, member = run.user.cards[5].uniqid;	// family 1011 in no deck; one of the first deck
+				CardDeck deck = run.user.decks.Find(d => d.arthur_type == run.user.arthur_type && d.idx == 0);
+				host.Program.Command("/DeckSl/deckList/Connect/Item(Clone)#0/leaderCardControl onClickIcon");
+				CardRun.Settle();
+				Pick(outside);											// the leader's slot takes it
+				Tap(global::Deck.Instance, "OnEditButton");
+				Pick(member);											// a hole: leaving is refused
+				Tap(Object.FindObjectOfType<CardInventory>(), "OnDecisionButton");
+				Tap(global::Deck.Instance, "OnBackHome");
+				Assert.Contains(Object.FindObjectsOfType<ui.cmn.CmnWindow06>(), w => w.isOpen);
+				Assert.Equal("Deck", Application.loadedLevelName);
+				Tap(global::Deck.Instance, "OnEditButton");
+				Pick(member);
+				Tap(Object.FindObjectOfType<CardInventory>(), "OnDecisionButton");
+				host.Program.Command("/DeckSl/modelChangeBtn onClick");					// the costume window: the first costume
+				CardRun.Settle();
+				host.Program.Command("Cmn_WindowModelChange(Clone)/m_model_list/Connect/Item(Clone)#1 notifyClick true");
+				host.Program.Command("Cmn_WindowModelChange(Clone) onCloseButton");
+				CardRun.Until(() => run.user.costume_by_arthur.ContainsKey(1));
+				Tap(global::Deck.Instance, "OnBackHome");
+				CardRun.Until(() => deck.card_uniqid[0] == outside);
+				Assert.Equal(outside, run.user.leader_card_uniqid);
+				CardRun.Until(() => Application.loadedLevelName == "Home" && TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
+				run.Menu<menu.Menu_KnightItem>("onClickDeck", "Deck");					// the card list comes again from the server
+				Assert.Equal(1, ServiceLocator<CardMgr>.Instance.avatars[0].costumeid);
+			}
+		}
+
+		[Fact]
+		public void SortAndHeroFilterReorderTheList()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
+				host.Program.Command("/CardInve OnOpenFilterSortWindow");
+				Assert.True(Object.FindObjectOfType<ui.card.FilterSortMenuWindow>().isOpen);
+				host.Program.Command("/CardInve/filterSortWindow/sortMenuToggleGroup/toggles[2] OnClick");	// rarity
+				host.Program.Command("/CardInve/filterSortWindow/arthurFilterToggles[0] OnClick");		// the first hero's cards off
+				host.Program.Command("/CardInve/filterSortWindow OnChangeButton");
+				CardRun.Settle();
+				proto.CardInfo[] cards = ServiceLocator<CardMgr>.Instance.cards;
+				System.Collections.Generic.List<int> shown = ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList;
+				Assert.Equal(10020050, cards[shown[0]].cardid);
+				Assert.Equal(ARTHUR_TYPE.MERCENARY, CardDataContainer.Instance.getCardCsvData(cards[shown[shown.Count - 1]].cardid).GetArthurType());
 			}
 		}
 	}
