@@ -145,6 +145,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             ui.deck.DeckArthurListItem.isOpenArthurs = isOpenArthurs;
             DeckListItem.isChangeRentalLock = false;
+            deckSlMenuUI.viewChangeButton.OnChangeImageFunc += OnChangeViewMode;
         }
 
         // 警告ダイアログを消す
