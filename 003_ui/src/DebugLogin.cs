@@ -9,6 +9,9 @@ public class DebugLogin: SceneBaseBehaviour
 {
 	protected override void Update()
 	{
-		if (TMonoBehaviourSingleton<App>.Instance.lateinitialize()) Application.LoadLevel(scene.SimpleSceneMgr.SCENE_NAME[0]);
+		if (TMonoBehaviourSingleton<App>.Instance.lateinitialize() && TSingleton<scene.SimpleSceneMgr>.Instance.step_none)
+		{
+			TSingleton<scene.SimpleSceneMgr>.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE);
+		}
 	}
 }
