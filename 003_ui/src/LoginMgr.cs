@@ -23,6 +23,7 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
 	private bool m_is_connect;
 	private bool m_is_busy;
 	private bool m_is_uuid;
+	private bool m_is_fenvirio;
 
 	public bool is_login { get { return m_is_login; } }
 	public bool is_connect { get { return m_is_connect; } }
@@ -62,9 +63,8 @@ public sealed class LoginMgr : TSingleton<LoginMgr>
 			return;
 		}
 		bool is_uuid_ = m_is_uuid;
-		// The login mode comes from the previous call's uuid flag and the stored publisher flag,
-		// captured before clear() resets them.
-		bool is_fenvirio_ = GlobalData.Instance.isFenvirioLogin;
+		// The login mode is the previous login's, captured before clear() resets the uuid flag.
+		bool is_fenvirio_ = m_is_fenvirio;
 		clear();
 		_login(listener, is_uuid_,is_fenvirio_);
 	}
@@ -211,6 +211,7 @@ private void initGooglePlay()
 		m_is_busy = true;
 		m_onlogin = listener;
 		m_is_uuid = is_uuid;
+		m_is_fenvirio = is_fenvirio;
 		
 		if (is_uuid)
 		{
