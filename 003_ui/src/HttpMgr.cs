@@ -188,8 +188,11 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 		}
 		
 		m_send_queue.Clear();
-		// Called with no request in flight, m_www is null here and Dispose throws.
-		m_www.Dispose();
+		// Called with no request in flight, m_www is null here.
+		if (m_www != null)
+		{
+			m_www.Dispose();
+		}
 		m_www = null;
 	}
 
@@ -361,7 +364,11 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 		SendData data = m_send_queue[0];
 		m_send_queue.RemoveAt(0);
 		RequestData req_data = data.req_data;
-		if (req_data == null) { req_data = new RequestData(); req_data.url = m_api_url + data.method; }
+		if (req_data == null)
+		{
+			req_data = new RequestData();
+			req_data.url = m_api_url + data.method;
+		}
 		m_recv_func = data.recv_func;
 		m_tex_recv_func = data.tex_recv_func;
 		m_err_dlg_cb = data.err_dlg_cb;

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Http;
+using System.Text;
 using System.Threading;
 using StandInServer;
 using tests.start;
@@ -59,9 +61,9 @@ namespace tests.system
 			return w != null && w.isOpen ? w : null;
 		}
 
-		// A package the server's patch list names is gone from the device: the resource check opens the Download
-		// scene, which installs it again with its bar growing, then shows its close button; 'delete all patches' on
-		// the title removes every package.
+		// A package the server's patch list names is gone from the device: at the next start the resource check opens
+		// the Download scene, which installs it again with its bar growing, then shows its close button, which goes
+		// back to the title; 'delete all patches' on the title removes every package.
 		[Fact]
 		public void DownloadShowsProgressThenDeleteAll()
 		{
@@ -69,6 +71,8 @@ namespace tests.system
 			{
 				Assert.True(File.Exists(Installed("se_e.cpk")));
 				File.Delete(Installed("bgm_e.cpk"));
+				run.Restart();
+				Assert.True(Until(AtTitle));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(Until(() => StartRun.Scene == "Download"));
 				Transform bar = GameObject.Find("Download/m_dl_info/Anm_Bar").transform;
@@ -173,6 +177,42 @@ namespace tests.system
 				run.Tap("Title OnTouchScreen");
 				Assert.True(Until(() => StartRun.Scene == "Result"));
 				Assert.Contains("ExploreEnd", run.server.Answered);
+			}
+		}
+
+		// Another device signs in as the same user while this one is paused: at the resume the ping goes out at once,
+		// is told the session expired (-5200), and the game logs in again and connects; its calls go on.
+		[Fact]
+		public void ResumeAfterAnotherDeviceLogsInAgain()
+		{
+			using (StartRun run = Home())
+			{
+				Assert.True(Until(() => !HttpMgr.Instance.isBusy()));
+				int answered = run.server.Answered.Count;
+				Engine.ApplicationPause(true);
+				string login = "param=" + Uri.EscapeDataString("{\"uuid\":\"" + GameServer.SAVED_USER_UUID + "\"}");
+				using (HttpClient other = new HttpClient())
+					other.PostAsync(run.server.BaseUrl + "login/", new StringContent(login, Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				Engine.ApplicationPause(false);
+				Assert.True(Until(() => run.server.Answered.Count == answered + 2 && LoginMgr.Instance.is_connect));
+				Assert.Equal(new[] { "Ping", "Connect" }, run.server.Answered.GetRange(answered, 2));
+				bool shown = false;
+				GameMgr.getInstance.HomeShowSend(data => shown = true);
+				Assert.True(Until(() => shown));
+			}
+		}
+
+		// An exception in a frame's update with no request in flight: the frame's handler releases the network and
+		// opens the error dialog.
+		[Fact]
+		public void UpdateFailureOpensErrorDialog()
+		{
+			using (StartRun run = Home())
+			{
+				Assert.True(Until(() => !HttpMgr.Instance.isBusy() && scene.SimpleSceneMgr.Instance.step_none));
+				scene.SimpleSceneMgr.Instance.rendition_out_end_callback += () => throw new InvalidOperationException("scene change failed");
+				scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_SHOP);
+				Assert.True(Until(() => OpenDialog() != null));
 			}
 		}
 
