@@ -40,6 +40,5 @@ public sealed class Dbg
 	// スクリプトを実行してみたログを出す
 	public static void LogScript(string script_name, object message, bool is_warning = false)
 	{
-		if (is_warning) Debug.LogWarning("[script] " + script_name + ": " + message);
 	}
 }

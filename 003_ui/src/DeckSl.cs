@@ -442,8 +442,12 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         modelChangeBtn.Open();
         // The class is applied before the deck index so that the active deck of the class decides
         // the position. The deck index is then forced back to the stored selectedDeckIndex.
-        selectedArthurType = (ARTHUR_TYPE)ServiceLocator<CardMgr>.Instance.select_deck_arthur_type;
-        selectedDeckIndex = ServiceLocator<CardMgr>.Instance.select_deck_arthur_type_idx;
+        // The first open starts from the deck CardMgr holds (no class is selected yet).
+        if (selectedArthurType == ARTHUR_TYPE.NULL)
+        {
+            selectedArthurType = (ARTHUR_TYPE)ServiceLocator<CardMgr>.Instance.select_deck_arthur_type;
+            selectedDeckIndex = ServiceLocator<CardMgr>.Instance.select_deck_arthur_type_idx;
+        }
         ChangeArthur(selectedArthurType, true);
         ChangeDeckIndex(selectedDeckIndex, true);
         UpdateDisplay();

@@ -247,8 +247,8 @@ public partial class ExpFusion : FusionSceneBase {
 		cardInventory.OnInventoryBackFunc += OnBackInventory;
 		cardInventory.OnClickInventoryItemFunc += (index) => {
 			var mode = cardInventory.CurrentInventoryMode;
-			// Only in None mode does a single item click act as a decision; selection modes handle
-			// the click in the inventory.
+			// Only in base selection does a single item click act as a decision; the other modes
+			// handle the click in the inventory.
 			if (mode == CardInventorySettings.InventoryMode.ExpBaseSelect) {
 				cardInventory.Close();
 				OnDecisionInventory();
@@ -514,8 +514,8 @@ public partial class ExpFusion : FusionSceneBase {
 	//	強化・合成画面が終了する時の処理
 	private void OnHomeBackButton(GameObject button) {	
 		SceneChangeProcess();
-		// Exit always goes to the UPDATE scene; OnDestroy then clears the fusion data since that
-		// is not exploration or arena.
+		// Exit always goes Home; OnDestroy then clears the fusion data since that is not the stage
+		// or the arena.
 		TSingleton<SimpleSceneMgr>.Instance.setNextSceneID((int)SCENE_ID.SCENE_HOME, 0);
 	}
 	

@@ -238,8 +238,8 @@ public class GameMgr : TSingleton<GameMgr>
                 TSingleton<KPIMgr>.getInstance.TutorialProgressSend(TUTORIAL_PROGRESS.GAME_START);
             }
 
-            // A new account that had already reached GAME_UPDATE resumes at BRIDGE_HOME when the
-            // initial download finished, otherwise at BRIDGE_BATTLE.
+            // A new account that had already reached INTRO_C0 resumes at INTRO_USERCREATE when the
+            // initial download finished, otherwise at INTRO_C0.
             if (PlayerPrefs.GetInt("intro_main_step", 0) >= (int)IntroMgr.STEP.INTRO_C0)
             {
                 if (PlayerPrefs.GetInt(AES2.EncryptRJ256("init_dl_complete"), default(int)) == 1)

@@ -660,8 +660,8 @@ public class SoundMgr : INSMonoBehaviour
 	}
 
 	/// <summary>
-	/// 警告ダイアログを消す (coroutine the deck screen waits on). SoundMgr opens no warning dialog
-	/// of its own, so there is nothing up to close and it ends at once.
+	/// Closes the warning dialog (a coroutine the deck screen waits on). SoundMgr opens no warning
+	/// dialog of its own, so there is nothing up to close and it ends at once.
 	/// </summary>
 	public System.Collections.IEnumerator clearDialogueWarningAsync()
 	{

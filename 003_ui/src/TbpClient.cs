@@ -163,7 +163,7 @@ public class TbpClient
         {
             Log(String.Concat("SocketException ErrorCode=", e.ErrorCode));
             
-            // 10061 is the Windows Sockets code for connection refused.
+            // Connection refused (10061 in Windows Sockets), by the platform's own code for it.
             if(e.SocketErrorCode == SocketError.ConnectionRefused)
             {
                 // TCP/IP portがmonitorで実行されていない
@@ -503,10 +503,7 @@ public class TbpClient
         // Unknown method names are logged and skipped, and parsing goes on.
         if(m_recv_method_list.ContainsKey(m_request.method_name))
         {
-            int result;
-            // A handler that throws counts as a failed one, so the message does not stay half-read.
-            try { result = m_recv_method_list[m_request.method_name](m_request.csvdata); }
-            catch(Exception e) { Log("request func exception. " + e); result = -1; }
+            int result = m_recv_method_list[m_request.method_name](m_request.csvdata);
             // A handler that returns a negative value closes the connection.
             if(result < 0)
             {

@@ -55,17 +55,14 @@ namespace tests.debugscenes
 			return null;
 		}
 
-		// Each scene's first observable thing (MotionLoadTest is left out: its Start reads a field nothing assigns).
+		// Each scene's first observable thing (MotionLoadTest is left out: its Start reads a field nothing assigns;
+		// test_anim, test_exproler and TestBattle compute nothing; test_teambattle binds its voices before CRIWARE is
+		// up, which binds none; BattleSimulatorRoot has its own test below).
 		[Theory]
-		[InlineData("BattleSimulatorRoot")]
-		[InlineData("TestBattle")]
-		[InlineData("test_anim")]
 		[InlineData("test_effect")]
 		[InlineData("test_enemytarget")]
-		[InlineData("test_exproler")]
 		[InlineData("test_selectcard")]
 		[InlineData("test_sound")]
-		[InlineData("test_teambattle")]
 		[InlineData("AnimationPlayTest")]
 		[InlineData("CPKLoadTest")]
 		[InlineData("PvPTest")]
@@ -78,14 +75,6 @@ namespace tests.debugscenes
 			GameObject root = GameObject.Find(scene);
 			switch (scene)
 			{
-			case "BattleSimulatorRoot":	// the battle is set up from the simulator's parameters and started
-				Assert.NotNull(BattleManageBase<BattleSimulatorParameter>.instance);
-				Assert.Equal(BATTLE5_MODE.STORY, TSingleton<BattleMgr>.getInstance.battle_mode);
-				Assert.Equal(BattleManageBase<BattleSimulatorParameter>.instance.seed, TSingleton<BattleParamMgr>.getInstance.seed);
-				break;
-			case "TestBattle":
-				Assert.NotNull(GameObject.Find("TestBattleRun").GetComponent<TestBattleRun>());
-				break;
 			case "test_effect":
 				Tap("test_effect onPlay2D");
 				Assert.NotNull(GameObject.Find("ef_Cmn_Meisei00(Clone)"));
@@ -103,9 +92,6 @@ namespace tests.debugscenes
 				Assert.Equal(0.5f, Field(ServiceLocator<SoundMgr>.Instance, "m_se_vol"));
 				Tap("test_sound onPlayBGM");
 				Assert.Equal(10010, Sound.getBGMID());
-				break;
-			case "test_teambattle":		// sound set up (a device with no sound download binds no voice CPK)
-				Assert.NotNull(ServiceLocator<SoundMgr>.getInstance);
 				break;
 			case "AnimationPlayTest":	// lists the clips of the animations below it (a model the test puts there)
 				GameObject model = new GameObject("model");
@@ -126,9 +112,6 @@ namespace tests.debugscenes
 			case "store_test":			// the store is set up and its window made
 				Assert.NotNull(ServiceLocator<StoreMgr>.getInstance);
 				Assert.NotNull(Field(root.GetComponent<store_test>(), "m_window") as global::ui.cmn.CmnWindow03);
-				break;
-			default:					// test_anim, test_exproler: a scene opened alone builds its App
-				Assert.NotNull(TMonoBehaviourSingleton<App>.Instance);
 				break;
 			}
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));

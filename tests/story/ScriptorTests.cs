@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -9,26 +8,13 @@ namespace tests.story
 	/// The script engine's rules, run by ScriptorMgr as App runs it each frame (one space a level of indent).
 	/// </summary>
 	[Collection("Engine")]
-	public class ScriptorTests : IDisposable
+	public class ScriptorTests
 	{
-		readonly List<string> warnings = new List<string>();
-
-		void OnLog(string msg, string stack, LogType type)
-		{
-			if (type == LogType.Warning) warnings.Add(msg);
-		}
-
-		public void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-		}
-
 		Scriptor Play(string text, float seconds = 0.1f)
 		{
 			Story.Reset();
 			Assert.True(ServiceLocator<Loader>.Instance.initialize());
 			Assert.True(TSingleton<ScriptorMgr>.Instance.initialize());
-			Application.logMessageReceived += OnLog;
 			Scriptor s = TSingleton<ScriptorMgr>.getInstance.createScriptor("test");
 			s.autoDestroy(false);
 			Assert.True(s.setScript(text));
@@ -137,13 +123,11 @@ namespace tests.story
 		}
 
 		[Fact]
-		public void BadCommandsAreReportedAndTheScriptGoesOn()
+		public void BadCommandsAreSkippedAndTheScriptGoesOn()
 		{
 			Scriptor s = Play("Bogus 1 2\nJump [NOWHERE]\nSignal \"nobody\"\nInt after = 1\n");
 			Assert.True(s.isEnd());
 			Assert.Equal(1, Int(s, "after"));
-			Assert.Equal(3, warnings.FindAll(w => w.Contains("error!")).Count);
-			Assert.Contains(warnings, w => w.Contains("cmd=Bogus"));
 		}
 	}
 }

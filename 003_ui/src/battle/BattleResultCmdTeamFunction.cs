@@ -96,7 +96,7 @@ namespace battle
 				break;
 			case "RecvApiGameOver":			// ゲーム終了判定
 				// The continue end is played here only when no continue waits remain and the
-				// battle is not in team continue mode.
+				// battle has a continue mode (not NONE).
 				if(TSingleton<BattleParamMgr>.getInstance.getContinueWaitNum() <= 0 && TSingleton<BattleMgr>.getInstance.continue_mode != CONTINUE_MODE.NONE) {
 					m_wait_direction = true;
 					TSingleton<BattleDirectionMgr>.getInstance.notifyContinueEnd();

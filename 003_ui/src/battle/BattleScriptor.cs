@@ -430,11 +430,11 @@ namespace battle
                     return;
                 }
             }
-                if (!TSingleton<BattlePluginMgr>.getInstance.EnemySet())
+            if (!TSingleton<BattlePluginMgr>.getInstance.EnemySet())
             {
                 return;
             }
-                if (!TSingleton<BattlePluginMgr>.getInstance.HandSet())
+            if (!TSingleton<BattlePluginMgr>.getInstance.HandSet())
             {
                 return;
             }

@@ -459,7 +459,7 @@ namespace proto
         // unlock_expire_time counts from when this info arrived (the object is built from the reply).
         private System.DateTime m_recv_time = System.DateTime.Now;
 
-        // A boss with unlock buffs is locked until one is used.
+        // A boss with unlock buffs has a lock condition; IsLock holds once its time has run out.
         public bool IsExistLockCondition()
         {
             return user_buff_id != null && user_buff_id.Length > 0;

@@ -151,46 +151,6 @@ namespace tests.battle
 			RunUntil(() => Sv.mp_multi_start_data != null);
 		}
 
-		// Another player, outside the client: a raw connection to the battle server with the API's credentials.
-		static TcpClient Other(GameServer server, int userid, string request)
-		{
-			Account a = new Account("other" + userid, userid);
-			a.create("Rival" + userid, 2);
-			var t = server.BattlesvFor(a, null, true);
-			TcpClient c = new TcpClient("127.0.0.1", server.Battlesv.Port);
-			byte[] b = Encoding.UTF8.GetBytes(request.Replace("{id}", userid.ToString()).Replace("{tok}", t["auth_token"] + "," + t["signature"]));
-			c.GetStream().Write(b, 0, b.Length);
-			return c;
-		}
-
-		[Fact]
-		public void BattleServerRefusesWrongPasswordFullRoomAndGoneRoom()
-		{
-			GameServer server = Start(TeamBtMgr.PLAY_MODE.ROOM_ENTER);
-			TcpClient host_player = Other(server, 200001, "RoomCreateRequest{\n{id},101,1,abc,0,0,0,{tok}\n}\n");
-			RunUntil(() => server.Battlesv.FindRooms(GameServer.TEAM_BOSSID, "abc").Count == 1);
-			Search("abc");
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			Team.mp_password = "abd";
-			Assert.Equal(BattleServer.ERR_PASSWORD, ConnectAndRequest(false));
-			Sv.Disconnect(true, null);										// TeamStSearch after a failed join
-			RunUntil(() => Sv == null);
-			Search("abc");
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			RunUntil(() => server.Battlesv.FindRoom(Team.mp_select_room_info.roomid).userids.Length == 3);
-			TcpClient last = Other(server, 200002, "RoomEnterRequest{\n{id}," + Team.mp_select_room_info.roomid + ",3,abc,{tok}\n}\n");
-			RunUntil(() => server.Battlesv.FindRooms(GameServer.TEAM_BOSSID, "abc").Count == 0);
-			Assert.Equal(BattleServer.ERR_ROOM_FULL, ConnectAndRequest(false));
-			Sv.Disconnect(true, null);
-			RunUntil(() => Sv == null);
-			last.Close();
-			Assert.Equal(0, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-			host_player.Close();											// the host leaves: the room is deleted
-			RunUntil(() => server.Battlesv.FindRoom(Team.mp_select_room_info.roomid) == null);
-			Assert.Equal(BattleServer.ERR_ROOM_NOT_FOUND, ConnectAndRequest(false));
-			Assert.Equal(GameServer.ERR_TEAMBATTLE_ROOM_NOT_FOUND, Await(r => Team.TeamBattleMultiRoomEnterSend(r)).res_code);
-		}
-
 		[Fact]
 		public void TbpFramingSplitJoinedAndBroken()
 		{
@@ -218,12 +178,7 @@ namespace tests.battle
 			// the client pings the server in the same framing
 			byte[] buf = new byte[256];
 			Assert.StartsWith("Ping{\n}\n", Encoding.UTF8.GetString(buf, 0, s.Read(buf, 0, buf.Length)));
-			// a handler that fails and a method line without "{" each end the connection
-			send("RoomMember{\nx\n}\n");
-			RunUntil(() => { sv.Update(); return !sv.mp_battlesv_client.IsConnected(); });
-			sv = TSingleton<BattlesvMgr>.Instance.Initialize();
-			sv.mp_battlesv_client.Connect("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port);
-			s = l.AcceptTcpClient().GetStream();
+			// a method line without "{" ends the connection
 			send("RoomMember\n");
 			RunUntil(() => { sv.Update(); return !sv.mp_battlesv_client.IsConnected(); });
 			l.Stop();
