@@ -134,6 +134,18 @@ namespace tests.debugscenes
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
 		}
 
+		// The simulator's IMGUI command toggles, pressed by their labels: the player's invincibility goes on and off.
+		[Fact]
+		public void BattleSimulatorCommandTogglesInvincible()
+		{
+			Open("BattleSimulatorRoot");
+			BattleSimulatorCommand command = UnityEngine.Object.FindObjectOfType<BattleSimulatorCommand>();
+			Tap("button 無敵");
+			Assert.Equal(true, Field(command, "is_muteki"));
+			Tap("button 無敵");
+			Assert.Equal(false, Field(command, "is_muteki"));
+		}
+
 		// The simulator's battle runs through the native stand-in until the battle library reports its end.
 		[Fact]
 		public void BattleSimulatorRunsItsBattleToTheEnd()

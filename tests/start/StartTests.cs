@@ -81,6 +81,8 @@ namespace tests.start
 				ui.cmn.CmnWindow01 dialog = null;
 				Assert.True(run.RunUntil(() => (dialog = Object.FindObjectOfType<ui.cmn.CmnWindow01>()) != null && dialog.isOpen));
 				Assert.Equal("The server is under maintenance.", dialog.GetComponentInChildren<UILabel>().text);
+				run.Tap("touch");											// an error dialog closes at a touch anywhere
+				Assert.True(run.RunUntil(() => Object.FindObjectOfType<ui.cmn.CmnWindow01>() == null));
 			}
 		}
 
@@ -117,6 +119,33 @@ namespace tests.start
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" || StartRun.Scene == "Intro"));
 				Assert.Equal("Home", StartRun.Scene);
 				Assert.True(run.RunUntil(() => Text("Menu/m_status/m_crystal_label") == "50"));
+			}
+		}
+
+		// At Home, the options' sound effect slider dragged to a quarter sets the SE volume (0.8 at full); the
+		// application sent to the background and back pings the server at once.
+		[Fact]
+		public void VolumeSliderAndResume()
+		{
+			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
+			{
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => Shown("Intro/DownloadSound")));
+				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
+				Assert.True(run.RunUntil(AtTouchPrompt));
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_status/m_crystal_label") == "50"));
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
+				Assert.True(run.RunUntil(() => Shown("Option_Window(Clone)/seVolumeSlider")));
+				run.Tap("slide Option_Window(Clone)/seVolumeSlider 0.25");
+				Assert.Equal(0.2f, CriAtom.GetCategoryVolume("SE"), 3);
+				run.Tap("Option_Window(Clone) OnCloseButton");
+				run.RunUntil(() => false, 30);
+				int pings = run.server.Answered.FindAll(a => a == "Ping").Count;
+				run.Tap("pause");
+				run.Tap("resume");
+				Assert.True(run.RunUntil(() => run.server.Answered.FindAll(a => a == "Ping").Count > pings, 30));
 			}
 		}
 	}
