@@ -1,4 +1,4 @@
-// Stand-in for CRIWARE ADX2 (CriAtom, CriAtomExAcb, CriAtomExPlayer, CriAtomExPlayback, CriAtomEx, CriAtomSource): keeps cue sheets, volumes and player status; a cue plays silently for a fixed time.
+// Stand-in for CRIWARE ADX2 (CriAtom, CriAtomExAcb, CriAtomExPlayer, CriAtomExPlayback, CriAtomEx, CriAtomSource): keeps cue sheets, volumes and player status; a cue plays silently for a fixed time (the log tells what starts and each category's volume).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -41,6 +41,7 @@ public class CriAtom : MonoBehaviour
 
 	public static void SetCategoryVolume(string name, float volume)
 	{
+		Debug.Log("CriAtom: category " + name + " volume " + volume);
 		s_category_volumes[name] = volume;
 	}
 
@@ -126,6 +127,7 @@ public class CriAtomExPlayer : IDisposable
 	public CriAtomExPlayback Start()
 	{
 		m_status = (m_acb == null) ? Status.Error : Status.Playing;
+		Debug.Log("CriAtomExPlayer: " + m_acb + " cue " + m_cue_id + " " + m_status + " at volume " + m_volume);
 		m_played = 0.0f;
 		m_since = Time.realtimeSinceStartup;
 		m_paused = false;

@@ -1,4 +1,4 @@
-// Stand-in for CRIWARE File System (CriFsBinder, CriFsUtility, CriFsRequest and its bind/install/load requests): works on real files, a bound CPK stands for the files beside it.
+// Stand-in for CRIWARE File System (CriFsBinder, CriFsUtility, CriFsRequest and its bind/install/load requests): works on real files; a CPK is a text file listing its members (no data in them).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,7 +27,8 @@ public class CriFsBinder : IDisposable
 
 	/// <summary>
 	/// Size of a file reachable through this binder's bindings (a bound folder's files, or the
-	/// files beside a bound CPK); -1 when there is none.
+	/// members a bound CPK lists); -1 when there is none. A stand-in CPK is a text file naming its
+	/// members one a line ('#' starts a comment); their data is blank, so a member's size is 0.
 	/// </summary>
 	public long GetFileSize(string path)
 	{
@@ -38,11 +39,14 @@ public class CriFsBinder : IDisposable
 				continue;
 			}
 			string bound = binding.Value;
-			string folder = Directory.Exists(bound) ? bound : Path.GetDirectoryName(bound);
-			string file = Path.Combine(folder, path);
-			if (File.Exists(file))
+			string file = Path.Combine(bound, path);
+			if (Directory.Exists(bound) && File.Exists(file))
 			{
 				return new FileInfo(file).Length;
+			}
+			if (File.Exists(bound) && Array.IndexOf(File.ReadAllLines(bound), path) >= 0)
+			{
+				return 0;
 			}
 		}
 		return -1;

@@ -20,6 +20,7 @@ public class CriManaPlayer : MonoBehaviour
 	public bool loop;
 
 	private bool m_file_found;
+	private string m_path;
 	private bool m_paused;
 	private float m_played;
 	private int m_ready_frame;
@@ -41,6 +42,7 @@ public class CriManaPlayer : MonoBehaviour
 	public void SetFile(CriFsBinder binder, string moviePath)
 	{
 		m_file_found = (binder != null) ? binder.GetFileSize(moviePath) != -1 : File.Exists(moviePath);
+		m_path = moviePath;
 	}
 
 	public void Play()
@@ -50,6 +52,7 @@ public class CriManaPlayer : MonoBehaviour
 		if (!m_file_found)
 		{
 			status = Status.Error;
+			Debug.LogWarning("CriManaPlayer: no movie " + m_path);
 			return;
 		}
 		if (m_material == null)
@@ -57,6 +60,7 @@ public class CriManaPlayer : MonoBehaviour
 			m_material = new Material(Shader.Find("Unlit/Transparent"));
 		}
 		status = Status.Ready;
+		Debug.Log("CriManaPlayer: playing " + m_path);
 		m_ready_frame = Time.frameCount;
 	}
 
@@ -96,6 +100,7 @@ public class CriManaPlayer : MonoBehaviour
 			if (m_played >= MOVIE_SECONDS && !loop)
 			{
 				status = Status.PlayEnd;
+				Debug.Log("CriManaPlayer: end of " + m_path);
 			}
 		}
 	}

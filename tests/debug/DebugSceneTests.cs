@@ -35,8 +35,8 @@ namespace tests.debugscenes
 		static void Open(string scene)
 		{
 			Fresh();
-			if (scene == "test_sound")	// the device holds the sound download: music and SE CPKs with their cue sheets
-				World.InstallCpk("bgm_e.cpk,EASY_BGM,0,0.1\nse_e.cpk,EASY_SE,0,0.1\n", "bgm_e.cpk", "se_e.cpk", "10010.acb", "1001000.acb");
+			if (scene == "test_sound")	// the device holds the sound download: music and SE CPKs
+				World.InstallCpk("bgm_e.cpk", "se_e.cpk");
 			Application.logMessageReceived -= Log;
 			Application.logMessageReceived += Log;
 			host.Program.Command("load " + scene);			// as the host is asked for it

@@ -10,7 +10,7 @@ namespace tests.uiparts
 		static Scriptor Play(string script)
 		{
 			World.Reset();
-			World.InstallCpk("op_movie.cpk,MOVIE,1,1\n", "op_movie.cpk", "op_movie.usm");
+			World.InstallCpk("mv_prologue.cpk");
 			World.StartApp();
 			Scriptor s = TSingleton<ScriptorMgr>.getInstance.createScriptor("movie");
 			s.autoDestroy(false);
@@ -24,7 +24,7 @@ namespace tests.uiparts
 		[Fact]
 		public void MovieStartedByTheScriptReachesItsEnd()
 		{
-			Scriptor s = Play("MoviePlayer mov\nmov Play \"op_movie.cpk\"\nWait mov\nInt done = 1\n");
+			Scriptor s = Play("MoviePlayer mov\nmov Play \"mv_prologue.cpk\"\nWait mov\nInt done = 1\n");
 			World.Run(1f);
 			MoviePlayer_forMana movie = TSingleton<MoviePlayer_forMana>.getInstance;
 			Assert.True(movie.isPlaying());
@@ -38,7 +38,7 @@ namespace tests.uiparts
 		[Fact]
 		public void StoppedOrMissingMoviesLetTheScriptGoOn()
 		{
-			Scriptor s = Play("MoviePlayer mov\nmov Play \"op_movie.cpk\"\nWait 1.5\nmov Stop\nWait mov\nInt done = 1\n");
+			Scriptor s = Play("MoviePlayer mov\nmov Play \"mv_prologue.cpk\"\nWait 1.5\nmov Stop\nWait mov\nInt done = 1\n");
 			World.Run(1.9f);
 			Assert.True(Done(s));						// before the movie's own end
 			s = Play("MoviePlayer mov\nmov Play \"no_movie.cpk\"\nWait mov\nInt done = 1\n");

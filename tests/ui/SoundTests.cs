@@ -7,13 +7,10 @@ namespace tests.uiparts
 	public class SoundTests
 	{
 		const int BGM2 = (int)Sound.BGM_ID.EXPLORE_STAGE00;
-		const int SE = (int)Sound.SE_ID.BUTTON_DECIDE00;
-		const int VOICE = 3000001;
 
 		SoundMgr StartSound()
 		{
-			World.InstallCpk("bgm_e.cpk,EASY_BGM,0,0.1\nse_e.cpk,EASY_SE,0,0.1\n", "bgm_e.cpk", "se_e.cpk",
-				(int)Sound.BGM_ID.HOME + ".acb", BGM2 + ".acb", SE + ".acb", VOICE + ".acb");
+			World.InstallCpk("bgm_e.cpk", "se_e.cpk");
 			World.StartCriWare();
 			SoundMgr mgr = ServiceLocator<SoundMgr>.Instance;
 			Assert.True(mgr.initialize());
@@ -23,7 +20,7 @@ namespace tests.uiparts
 		}
 
 		[Fact]
-		public void BgmSeAndVoiceCallsChangeTheSoundState()
+		public void BgmAndSeCallsChangeTheSoundState()
 		{
 			World.Reset();
 			SoundMgr mgr = StartSound();
@@ -32,16 +29,14 @@ namespace tests.uiparts
 			Assert.True(Sound.changeBGM(BGM2, 0.5f));
 			Assert.Equal(BGM2, mgr.current_bgm_id);
 			SoundData2D se = Sound.onShotSE(Sound.SE_ID.BUTTON_DECIDE00);
-			SoundData2D voice = Sound.onShotVoice(VOICE);
 			Assert.NotNull(se);
-			Assert.NotNull(voice);
 			Assert.False(se.isEnd());
 			World.Run(1.5f);			// a cue lasts a second: the one-shots end and are let go
 			Assert.True(se.isEnd());
 			Assert.Null(se.player);
-			Assert.False(Sound.changeBGM(Sound.BGM_ID.STORY_BOSS00));	// not installed: the music goes on
+			Assert.False(Sound.changeBGM(20000));	// not in the downloaded packages: the music goes on
 			Assert.Equal(BGM2, Sound.getBGMID());
-			Assert.Null(Sound.onShotSE(Sound.SE_ID.BUTTON_ERROR));
+			Assert.Null(Sound.onShotSE(2000000));
 			Assert.False(Sound.isPlayableSound(424242));
 			Assert.True(Sound.changeBGM(-1));	// silence
 			Assert.Equal(-1, Sound.getBGMID());

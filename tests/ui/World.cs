@@ -25,7 +25,7 @@ namespace tests.uiparts
 			Engine.ResourcesRoot = Root();
 			Engine.SceneLoader = host.Scenes.Load;
 			Engine.PrefabLoader = host.Prefabs.Load;
-			InstallCpk("");
+			InstallCpk();
 		}
 
 		// A service another test left behind (even one its engine reset destroyed) is dropped, as a fresh start has none.
@@ -76,14 +76,15 @@ namespace tests.uiparts
 			return Server;
 		}
 
-		// Files as the sound download installs them: the package list and CPKs with their cue sheets beside them.
-		public static void InstallCpk(string csv, params string[] files)
+		// The CPKs named, as the game's download installs them from the server stand-in: its package list and those packages.
+		public static void InstallCpk(params string[] cpks)
 		{
 			string dir = CPKAssetbundle.CPKAssetbundleConst.cpk_install_directory;
+			string served = Path.Combine(Root(), "..", "..", "stubs", "server", "res", "Android", "CPK");
 			if (Directory.Exists(dir)) Directory.Delete(dir, true);
 			Directory.CreateDirectory(dir);
-			File.WriteAllText(Path.Combine(dir, CPKVersionChecker.CPK_FILE_CSV_NAME), csv);
-			foreach (string f in files) File.WriteAllText(Path.Combine(dir, f), "");
+			File.WriteAllText(Path.Combine(dir, CPKVersionChecker.CPK_FILE_CSV_NAME), cpks.Length > 0 ? File.ReadAllText(Path.Combine(served, CPKVersionChecker.CPK_FILE_CSV_NAME)) : "");
+			foreach (string f in cpks) File.Copy(Path.Combine(served, f), Path.Combine(dir, f));
 			TSingleton<CpkFileDataContainer>.delete();
 		}
 	}

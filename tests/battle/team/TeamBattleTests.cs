@@ -45,7 +45,7 @@ namespace tests.battle
 		{
 			World.Reset();
 			TSingleton<BattlesvMgr>.delete();
-			World.InstallCpk("");
+			World.InstallCpk();
 			GameServer server = World.GoHome();
 			server.Battlesv.BotDelayMs = 50;
 			server.Battlesv.CountdownSec = 1;
