@@ -42,7 +42,8 @@ namespace live2d.framework
 	}
 
 	/// <summary>
-	/// Places a canvas of the given size: width/height scale it, the rest move its edges or centre.
+	/// Places a canvas of the given size: width/height scale it (the canvas's y runs down, the
+	/// view's up), the rest move its edges or centre.
 	/// </summary>
 	public class L2DModelMatrix : L2DMatrix44
 	{
@@ -59,14 +60,14 @@ namespace live2d.framework
 		{
 			float scale = w / width;
 			tr[0] = scale;
-			tr[5] = scale;
+			tr[5] = -scale;
 		}
 
 		public void setHeight(float h)
 		{
 			float scale = h / height;
 			tr[0] = scale;
-			tr[5] = scale;
+			tr[5] = -scale;
 		}
 
 		public void setCenterPosition(float x, float y)

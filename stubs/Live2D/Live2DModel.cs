@@ -1,4 +1,4 @@
-// Stand-in for the Live2D Cubism 2 SDK core (ALive2DModel, Live2DModelUnity, AMotion, Live2DMotion, MotionQueueManager, UtSystem): keeps parameters and plays motions on them, reads no moc and draws nothing.
+// Stand-in for the Live2D Cubism 2 SDK core (ALive2DModel, Live2DModelUnity, AMotion, Live2DMotion, MotionQueueManager, UtSystem): keeps parameters and plays motions on them, reads the canvas and draw data of a text moc, draws nothing.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -19,11 +19,15 @@ namespace live2d
 	}
 
 	/// <summary>
-	/// Parameter and part-opacity values by id. No moc is read, so the model knows no draw data and
-	/// its canvas counts as 1 by 1.
+	/// Parameter and part-opacity values by id, and the canvas and draw data the moc gives (a canvas
+	/// of 1 by 1 and no draw data when it names none).
 	/// </summary>
 	public class ALive2DModel
 	{
+		protected float m_canvas_width = 1.0f;
+		protected float m_canvas_height = 1.0f;
+		protected readonly List<string> m_draw_ids = new List<string>();
+		protected readonly List<float[]> m_draw_points = new List<float[]>();
 		private Dictionary<string, float> m_params = new Dictionary<string, float>();
 		private Dictionary<string, float> m_saved = new Dictionary<string, float>();
 		private Dictionary<string, float> m_parts_opacity = new Dictionary<string, float>();
@@ -74,22 +78,25 @@ namespace live2d
 
 		public float getCanvasWidth()
 		{
-			return 1.0f;
+			return m_canvas_width;
 		}
 
 		public float getCanvasHeight()
 		{
-			return 1.0f;
+			return m_canvas_height;
 		}
 
 		public int getDrawDataIndex(string drawDataId)
 		{
-			return -1;
+			return m_draw_ids.IndexOf(drawDataId);
 		}
 
+		/// <summary>
+		/// The draw data's points (x, y in turn, canvas units); nothing deforms them.
+		/// </summary>
 		public float[] getTransformedPoints(int drawDataIndex)
 		{
-			return new float[0];
+			return m_draw_points[drawDataIndex];
 		}
 	}
 
@@ -100,12 +107,32 @@ namespace live2d
 		private Matrix4x4 m_matrix = Matrix4x4.identity;
 
 		/// <summary>
-		/// Keeps the moc bytes as they are.
+		/// Keeps the moc bytes. A stand-in moc is text: "$canvas=width,height" and a line
+		/// "drawDataId=x,y,x,y..." a draw data (its points in canvas units); other lines are ignored.
 		/// </summary>
 		public static Live2DModelUnity loadModel(byte[] moc)
 		{
 			Live2DModelUnity model = new Live2DModelUnity();
 			model.m_moc = moc;
+			foreach (string line in Encoding.UTF8.GetString(moc).Split('\n'))
+			{
+				int eq = line.IndexOf('=');
+				if (eq <= 0)
+				{
+					continue;
+				}
+				float[] values = Array.ConvertAll(line.Substring(eq + 1).Split(','), v => float.Parse(v, CultureInfo.InvariantCulture));
+				if (line.StartsWith("$canvas="))
+				{
+					model.m_canvas_width = values[0];
+					model.m_canvas_height = values[1];
+				}
+				else
+				{
+					model.m_draw_ids.Add(line.Substring(0, eq));
+					model.m_draw_points.Add(values);
+				}
+			}
 			return model;
 		}
 
