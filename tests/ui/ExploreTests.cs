@@ -32,14 +32,20 @@ namespace tests.uiparts
 			World.RunUntil(() => navi == null);								// it ended and let its window go
 			Assert.NotEqual(0, PlayerPrefs.GetInt("TutorialFlag") & (1 << (int)global::tutorial.TutorialKind.Explore));	// remembered
 			UILabel[] talk = Explore_StageAction.Instance.npc_msgwindow.GetComponentsInChildren<UILabel>(true);
-			Assert.Equal(3, mgr.exec_data.event_count_max);
-			string leader = TSingleton<CardDataContainer>.getInstance.getCardCsvData(user.leaderCard().cardid).name;
-			World.RunUntil(() => talk.Any(l => l.text == leader));		// the leader speaks first
+			int[][] finds = user.explore_rewards.ToArray();					// the server's draw for this run
+			Assert.Equal(finds.Length, mgr.exec_data.event_count_max);				// a symbol event a find, then the treasure box
+			CardCsvData leader = TSingleton<CardDataContainer>.getInstance.getCardCsvData(user.leaderCard().cardid);
+			string line = leader.GetComment(CardCsvData.COMMENT_TYPE.EXPLORE_START);
+			Assert.NotEmpty(line);
+			World.RunUntil(() => talk.Any(l => l.text == leader.name) && talk.Any(l => l.text == line));	// the leader's line first
+			World.RunUntil(() => mgr.exec_data.reward_list.Count == finds.Length, 60f);	// every pickup counted by its script
+			World.Run(0.5f);
+			int found_gold = finds.Where(f => f[0] == (int)REWARD_TYPE.GOLD).Sum(f => f[2]);
+			Assert.Equal(found_gold.ToString(), Explore_StageAction.Instance.get_item.transform.Find("m_gold_lbl").GetComponent<UILabel>().text);	// the run's counter
 			World.RunUntil(() => Application.loadedLevelName == "Result", 60f);
-			Assert.Equal(3, mgr.exec_data.event_count);
-			Assert.Equal(3, mgr.exec_data.reward_list.Count);				// every pickup counted by its script
-			Assert.Equal(gold + 500, user.gold);
-			Assert.Equal(cards + 1, user.cards.Count);
+			Assert.Equal(mgr.exec_data.event_count_max, mgr.exec_data.event_count);
+			Assert.Equal(gold + found_gold, user.gold);
+			Assert.Equal(cards + finds.Count(f => f[0] == (int)REWARD_TYPE.CARD), user.cards.Count);
 			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
 		}
 
