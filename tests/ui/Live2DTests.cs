@@ -23,5 +23,24 @@ namespace tests.uiparts
 			World.Run(0.5f);
 			Assert.False(navi.isInitialized());
 		}
+
+		// A tap in canvas units, as the navi's view hands a touch on it over (Live2D/navi01's moc: head and body areas).
+		[Fact]
+		public void ATapOnTheNaviPlaysItsTapMotionWithItsComment()
+		{
+			World.Reset();
+			World.GoHome();
+			LAppModel navi = Object.FindObjectOfType<LAppModel>();
+			World.RunUntil(() => navi.isInitialized());
+			UILabel said = navi.transform.Find("message_window/m_msg_lbl").GetComponent<UILabel>();
+			World.Run(5f);													// Home's first comment said and gone
+			Assert.Equal("", said.text);
+			navi.tapEvent(50f, 50f);										// beside the model: nothing
+			World.Run(1f);
+			Assert.Equal("", said.text);
+			navi.tapEvent(640f, 800f);										// the body
+			string comment = TSingleton<NaviCommentDataContainer>.getInstance.getCommentText(1, 8);
+			World.RunUntil(() => said.text == comment, 2f);
+		}
 	}
 }
