@@ -24,7 +24,7 @@ namespace tests.uiparts
 			Assert.False(navi.isInitialized());
 		}
 
-		// A tap in canvas units, as the navi's view hands a touch on it over (Live2D/navi01's moc: head and body areas).
+		// Live2D/navi01's moc: head and body areas; a touch is at the screen's centre, on the body.
 		[Fact]
 		public void ATapOnTheNaviPlaysItsTapMotionWithItsComment()
 		{
@@ -35,10 +35,13 @@ namespace tests.uiparts
 			UILabel said = navi.transform.Find("message_window/m_msg_lbl").GetComponent<UILabel>();
 			World.Run(5f);													// Home's first comment said and gone
 			Assert.Equal("", said.text);
-			navi.tapEvent(50f, 50f);										// beside the model: nothing
+			navi.tapEvent(50f, 50f);										// beside the model (canvas units): nothing
 			World.Run(1f);
 			Assert.Equal("", said.text);
-			navi.tapEvent(640f, 800f);										// the body
+			host.Program.Command("touch");									// a tap on the navi
+			World.Run(0.1f);
+			host.Program.Command("Home/live2dModel/inputObject OnPress true");
+			host.Program.Command("Home/live2dModel/inputObject OnPress false");
 			string comment = TSingleton<NaviCommentDataContainer>.getInstance.getCommentText(1, 8);
 			World.RunUntil(() => said.text == comment, 2f);
 		}
