@@ -1,9 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using StandInServer;
 using tests.start;
 using UnityEngine;
@@ -31,17 +29,10 @@ namespace tests.system
 			return run;
 		}
 
-		// Frames until the condition holds, for up to 20 s of real time: the server's replies come on other threads.
+		// Frames until the condition holds (each waits for the server's replies and the installs).
 		static bool Until(Func<bool> done)
 		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!done())
-			{
-				if (clock.Elapsed.TotalSeconds > 20) return false;
-				Engine.Step();
-				Thread.Sleep(1);
-			}
-			return true;
+			return StartRun.Until(done);
 		}
 
 		static bool AtTitle()
@@ -159,6 +150,30 @@ namespace tests.system
 				Assert.True(Until(() => (page = Object.FindObjectOfType<WebViewObject>()) != null && WebMgr.getInstance.is_open));
 				run.Tap("WebViewObject CallFromJS unity:scene:Shop");
 				Assert.True(Until(() => StartRun.Scene == "Shop"));
+			}
+		}
+
+		// The web view's close button shows on the notices page and stays hidden on the bridge page, whose URL
+		// holds the part the string table's page test (400,20,0) names.
+		[Fact]
+		public void CloseButtonOnNoticesNotOnBridge()
+		{
+			using (StartRun run = Home())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickNotice");
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
+				run.Tap("wait 5");
+				Assert.NotNull(GameObject.Find("Cmn_WindowWebView(Clone)/m_close_btn_obj"));
+				run.Tap("WebViewObject CallFromJS unity:close");
+				Assert.True(Until(() => !WebMgr.getInstance.is_open));
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
+				Assert.True(Until(() => GameObject.Find("Option_Window(Clone)") != null));
+				run.Tap("Option_Window(Clone) OnOpenBridgeWeb");
+				run.Tap("Cmn_Window02(Clone) OnLeftButton");
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
+				run.Tap("wait 5");
+				Assert.Contains("/web/bridge/", Object.FindObjectOfType<WebViewObject>().url);
+				Assert.Null(GameObject.Find("Cmn_WindowWebView(Clone)/m_close_btn_obj"));
 			}
 		}
 
