@@ -1,4 +1,5 @@
 // Stand-in for the game's server: the local-battle actions (solo boss battle, its continue and end; PvP against an NPC team).
+using System;
 using System.Collections.Generic;
 
 namespace StandInServer
@@ -8,6 +9,7 @@ namespace StandInServer
 		// The solo boss battle in progress (its boss id), 0 when none; its continues left.
 		public int solo_bossid;
 		public int solo_free_continue = 1;
+		public readonly List<int> solo_partners = new List<int>();		// the other players fighting beside the account
 		public int pvp_point = 10;				// rank 3 of Container/pvp/pvp_rank.csv (a point a star, 5 a rank)
 		public int pvp_btluid;
 	}
@@ -15,7 +17,10 @@ namespace StandInServer
 	public sealed partial class GameServer
 	{
 		public const int ERR_BATTLE_NOT_STARTED = -1;
-		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, CONTINUE_COIN = 5;
+		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 60, CONTINUE_COIN = 5;
+		public const int SOLO_FP = 10, SOLO_FP_FRIEND = 20;
+		// REWARD_TYPE values
+		const int REWARD_EXP = 4, REWARD_FRIEND = 9;
 		public const int PVP_POINT_WIN = 1, PVP_POINT_LOSE = 1;
 
 		void registerBattleActions()
@@ -30,12 +35,23 @@ namespace StandInServer
 		}
 
 		// One boss group of two bosses: boss n fights enemy party n of Container/enemy/enemy_party.csv (1 a weak goblin, 2 an ogre no party outlasts).
+		// Each boss's clear gives its gold, its exp and its card drop.
+		static readonly int[][] s_solo_bosses = {
+			new[] { SOLO_BOSSID, SOLO_GOLD, SOLO_EXP, Account.STARTER_CARDS[2] },
+			new[] { SOLO_BOSSID_HARD, SOLO_GOLD * 10, SOLO_EXP * 10, Account.STARTER_CARDS[3] },
+		};
+
+		static int[] soloBossRow(long bossid)
+		{
+			return System.Array.Find(s_solo_bosses, b => b[0] == bossid);
+		}
+
 		static Dictionary<string, object> soloBoss(int bossid, string difficulty)
 		{
 			return new Dictionary<string, object> {
 				{ "bossid", bossid }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", difficulty }, { "bp_use", SOLO_BP },
 				{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 1 }, { "hint", string.Empty },
-				{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
+				{ "reward_cardids", new List<object> { soloBossRow(bossid)[3] } }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
 				{ "unlock_expire_time", 0 }, { "enemy_partyid", bossid }, { "pickup_cardid", new List<object>() },
 			};
 		}
@@ -48,49 +64,100 @@ namespace StandInServer
 			};
 		}
 
+		// A partner's strength grows with its level; a friend brings more friend points.
+		static int partnerStat(int lv, int at1) { return at1 + at1 * (lv - 1) / 10; }
+
+		// The other players as partners of one arthur type (PartnerInfo), their friend state the account's.
+		List<object> soloPartners(Account account, int arthur_type)
+		{
+			List<object> list = new List<object>();
+			foreach (object[] p in s_players)
+			{
+				Dictionary<string, object> u = shopPlayer(account, (int)p[0]);
+				int lv = Convert.ToInt32(u["lv"]), friend = Convert.ToInt32(u["state"]) == 3 ? 1 : 0;
+				list.Add(new Dictionary<string, object> {
+					{ "userid", u["userid"] }, { "name", u["name"] }, { "lv", lv }, { "arthur_type", arthur_type }, { "job_type", arthur_type },
+					{ "hp", partnerStat(lv, Account.JOB_HP) }, { "atkp", partnerStat(lv, 100) }, { "intp", partnerStat(lv, 100) }, { "mndp", partnerStat(lv, 100) },
+					{ "deck_rank", lv / 5 }, { "get_fp", friend == 1 ? SOLO_FP_FRIEND : SOLO_FP }, { "comment", u["comment"] }, { "is_friend", friend },
+					{ "leader_card", new Dictionary<string, object> { { "cardid", u["leader_cardid"] }, { "lv", 1 }, { "skill_lv", new List<object> { 1 } }, { "love", 0 } } },
+				});
+			}
+			return list;
+		}
+
 		Reply TeamBattleSoloShow(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
+			List<object> arthurs = new List<object>();
+			for (int t = 1; t <= CardDeck.ARTHUR_TYPE_MAX; t++)
+				arthurs.Add(new Dictionary<string, object> { { "arthur_type", t }, { "partners", soloPartners(account, t) } });
 			return Reply.Ok(new Dictionary<string, object> {
-				{ "normal_groups", new List<object> { soloBossGroup() } }, { "event_groups", new List<object>() }, { "arthurs", new List<object>() },
+				{ "normal_groups", new List<object> { soloBossGroup() } }, { "event_groups", new List<object>() }, { "arthurs", arthurs },
 			});
 		}
 
-		// The deck of a computer partner: ten of the starter cards.
-		static List<object> partnerDeck()
+		static Dictionary<string, object> partnerCard(int cardid, int lv)
 		{
-			List<object> deck = new List<object>();
-			for (int i = 0; i < 10; i++)
-				deck.Add(new Dictionary<string, object> { { "cardid", Account.STARTER_CARDS[i % Account.STARTER_CARDS.Length] }, { "lv", 1 }, { "skill_lv", new List<object> { 1 } }, { "love", 0 } });
-			return deck;
+			return new Dictionary<string, object> { { "cardid", cardid }, { "lv", lv }, { "skill_lv", new List<object> { 1 } }, { "love", 0 } };
 		}
 
-		// The three partners fighting beside the player: the arthur types other than the deck's.
+		// A partner's deck (PartnerDeckInfo) as the client picked it: one of the account's own decks, or another player's leader
+		// card with the starter cards.
+		Dictionary<string, object> partnerDeck(Account account, Dictionary<string, object> select)
+		{
+			int userid = (int)Num(select, "userid"), type = (int)Num(select, "arthur_type"), idx = (int)Num(select, "deck_idx");
+			List<object> deck = new List<object>();
+			int lv = account.lv;
+			if (userid == account.userid)
+			{
+				CardDeck d = account.Decks().Find(x => x.arthur_type == type && x.idx == idx);
+				if (d != null)
+					foreach (long uniqid in d.card_uniqid)
+					{
+						Card c = account.FindCard(uniqid);
+						if (c != null) deck.Add(partnerCard(c.cardid, c.lv));
+					}
+			}
+			else
+			{
+				object[] p = System.Array.Find(s_players, x => (int)x[0] == userid);
+				if (p == null) return null;
+				lv = (int)p[3];
+				deck.Add(partnerCard((int)p[4], 1));
+			}
+			for (int i = 0; deck.Count < CardDeck.DECK_CARD_MAX; i++) deck.Add(partnerCard(Account.STARTER_CARDS[i % Account.STARTER_CARDS.Length], 1));
+			return new Dictionary<string, object> {
+				{ "userid", userid }, { "arthur_type", type }, { "job_type", type }, { "hp", partnerStat(lv, Account.JOB_HP) }, { "atkp", partnerStat(lv, 100) },
+				{ "intp", partnerStat(lv, 100) }, { "mndp", partnerStat(lv, 100) }, { "avatar", new Dictionary<string, object> { { "costumeid", 0 } } }, { "deck", deck },
+			};
+		}
+
+		// The partners the client picked fight beside the player; the boss drops its gold and its card.
 		Reply TeamBattleSoloStart(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
 			int bossid = (int)Num(param, "bossid");
-			if (bossid != SOLO_BOSSID && bossid != SOLO_BOSSID_HARD) return Reply.Error(ERR_GENERIC, "no such boss");
+			int[] boss = soloBossRow(bossid);
+			if (boss == null) return Reply.Error(ERR_GENERIC, "no such boss");
 			if (account.bp < SOLO_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
+			List<object> partners = new List<object>();
+			account.solo_partners.Clear();
+			foreach (object o in param.ContainsKey("partner_deck_selects") ? param["partner_deck_selects"] as List<object> : new List<object>())
+			{
+				Dictionary<string, object> deck = partnerDeck(account, (Dictionary<string, object>)o);
+				if (deck == null) return Reply.Error(ERR_GENERIC, "no such partner");
+				partners.Add(deck);
+				if ((int)deck["userid"] != account.userid) account.solo_partners.Add((int)deck["userid"]);
+			}
 			account.bp -= SOLO_BP;
 			account.solo_bossid = bossid;
 			account.solo_free_continue = 1;
-			long own = Num(param, "deck_arthur_type", 1);
-			List<object> partners = new List<object>();
-			for (int t = 1; t <= 4; t++)
-			{
-				if (t == own) continue;
-				partners.Add(new Dictionary<string, object> {
-					{ "userid", account.userid }, { "arthur_type", t }, { "job_type", 0 }, { "hp", Account.JOB_HP }, { "atkp", 100 }, { "intp", 100 }, { "mndp", 100 },
-					{ "avatar", new Dictionary<string, object> { { "costumeid", 0 } } }, { "deck", partnerDeck() },
-				});
-			}
-			Dictionary<string, object> gold = new Dictionary<string, object> { { "type", REWARD_GOLD }, { "reward_typeid", 0 }, { "num", SOLO_GOLD } };
+			List<object> drops = new List<object> { reward(new[] { REWARD_GOLD, 0, boss[1] }), reward(new[] { REWARD_CARD, boss[3], 1 }) };
 			List<object> battles = new List<object> { new Dictionary<string, object> {
 				{ "enemy_partyid", bossid }, { "enemy_type", 1 },
-				{ "drop", new List<object> { new Dictionary<string, object> { { "enemy_idx", 0 }, { "drops", new List<object> { gold } } } } },
+				{ "drop", new List<object> { new Dictionary<string, object> { { "enemy_idx", 0 }, { "drops", drops } } } },
 				{ "event_special_reward", new List<object>() },
 			} };
 			return Reply.Ok(new Dictionary<string, object> {
@@ -98,7 +165,6 @@ namespace StandInServer
 				{ "is_unlimited_free_continue", 0 }, { "unlimited_free_continue_lv", 0 }, { "free_continue_remain", account.solo_free_continue }, { "cost_initial", -1 },
 			});
 		}
-
 		// A free continue while one is left, else one paid with coins.
 		Reply TeamBattleSoloContinue(Account account, Dictionary<string, object> param)
 		{
@@ -118,25 +184,47 @@ namespace StandInServer
 			});
 		}
 
-		// A cleared battle gives its gold drop.
+		// A cleared battle gives the boss's gold, exp (levels up past 100 x level) and card, and the partners' friend points.
 		Reply TeamBattleSoloEnd(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
 			if (account.solo_bossid == 0) return Reply.Error(ERR_BATTLE_NOT_STARTED, "no solo battle going");
+			int[] boss = soloBossRow(account.solo_bossid);
 			account.solo_bossid = 0;
-			List<object> rewards = new List<object>();
+			List<object> rewards = new List<object>(), new_cards = new List<object>(), partners = new List<object>();
 			if (Num(param, "is_clear") != 0)
 			{
-				account.gold += SOLO_GOLD;
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, SOLO_GOLD }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				account.gold += boss[1];
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, boss[1] }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				account.exp += boss[2];
+				while (account.exp >= 100 * account.lv) account.exp -= 100 * account.lv++;
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_EXP, 0, boss[2] }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				bool is_new = !account.cards.Exists(c => c.cardid == boss[3]);
+				Card card = account.addCard(boss[3]);
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_CARD, boss[3], 1 }) }, { "uniqid", new List<object> { card.uniqid } }, { "is_new", is_new ? 1 : 0 } });
+				new_cards.Add(new Dictionary<string, object> {
+					{ "uniqid", card.uniqid }, { "cardid", card.cardid }, { "lv", card.lv }, { "lv_max", 50 }, { "exp", card.exp }, { "love", 0 },
+					{ "hp", 100 }, { "atkp", 10 }, { "intp", 10 }, { "mndp", 10 } });
+				int fp = 0;
+				foreach (int userid in account.solo_partners)
+				{
+					Dictionary<string, object> u = shopPlayer(account, userid);
+					fp += Convert.ToInt32(u["state"]) == 3 ? SOLO_FP_FRIEND : SOLO_FP;
+					partners.Add(u);
+				}
+				account.fp += fp;
+				if (fp > 0) rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_FRIEND, 0, fp }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
 			}
+			Dictionary<string, object> user = account.UserInfo();
+			user["now_lv_exp"] = account.exp;									// the exp bar: exp into this level, exp to the next
+			user["next_lv_exp"] = 100 * account.lv - account.exp;
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", new List<object>() },
-				{ "deck_cards", new List<object>() }, { "new_cards", new List<object>() }, { "new_stack_cards", new List<object>() },
-				{ "new_items", new List<object>() }, { "partners", new List<object>() },
+				{ "deck_cards", new List<object>() }, { "new_cards", new_cards }, { "new_stack_cards", new List<object>() },
+				{ "new_items", new List<object>() }, { "partners", partners },
 				{ "is_result_reward_in_present_box", 0 }, { "is_clear_reward_in_present_box", 0 }, { "is_fame_reward_in_present_box", 0 },
-				{ "unlock_notice", new List<object>() }, { "user", account.UserInfo() },
+				{ "unlock_notice", new List<object>() }, { "user", user },
 			});
 		}
 
