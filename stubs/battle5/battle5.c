@@ -58,10 +58,11 @@ static int g_rec_len;
 
 /*---------------------------------------------------------------- output */
 
+/* Each result starts from a blank buffer: the client reads all of it, past the first NUL too. */
 static void out_reset(void)
 {
 	g_out_len = 0;
-	g_out[0] = '\0';
+	memset(g_out, 0, sizeof(g_out));
 	g_out_cap = (g.result_size > 1 && g.result_size < OUT_SIZE) ? g.result_size : OUT_SIZE;
 }
 
@@ -212,6 +213,15 @@ static int card_attack(Member *p)
 	return a < 0 ? 0 : (int)a;
 }
 
+/* The played card's skill: its first role's value (a percent of the attack, 100 when unset), 10% more a skill level. */
+static int skill_attack(Member *p, SkillData *s)
+{
+	int rate = s->skill_base.extend[0].role[0].role_param[0];
+	long long a = (long long)card_attack(p) * (rate > 0 ? rate : 100) / 100;
+	if (s->lv > 1) a = a * (100 + (s->lv - 1) * 10) / 100;
+	return (int)a;
+}
+
 static int turn_cost(Member *p)
 {
 	int base = p->cost_initial > 0 ? p->cost_initial : 3;
@@ -301,7 +311,7 @@ static void user_card_attacks(int t)
 		int c = p->played[i];
 		SkillData *s = &p->cards[c].normal_skill;
 		card_skill_line(t, c, s, target);
-		if (hit(target, card_attack(p), s->skill_base.attr) && g.mode != MODE_PVP) {
+		if (hit(target, skill_attack(p, s), s->skill_base.attr) && g.mode != MODE_PVP) {
 			enemy_break(target);
 		}
 	}
@@ -392,7 +402,7 @@ static void deal_member(int t)
 		p->hand[s] = c;
 		out_line("%d,%d,%d,%d", RC_CARD_DEAL, t, c, s);
 		out_line("%d,%d,%d,%d", RC_CARD_COST, t, c, card_cost(p, c));
-		out_line("%d,%d,%d,0,0,0,0,0,%d", RC_CARD_UPDATE, t, c, card_attack(p));
+		out_line("%d,%d,%d,0,0,0,0,0,%d", RC_CARD_UPDATE, t, c, skill_attack(p, &p->cards[c].normal_skill));
 	}
 	out_line("%d,%d,%d,%d", RC_CARD_DECK, t, p->pile_num, reshuffled);
 }
@@ -775,7 +785,7 @@ API const char *battle5_api_resume_data_get(void)
 			char line[256];
 			int n = snprintf(line, sizeof(line), "%d,%d", RC_RESUME_CARD_HAND, t);
 			for (int s = 0; s < CARD_HAND_MAX; s++) {
-				n += snprintf(line + n, sizeof(line) - n, ",%d,%d", p->hand[s], p->hand[s] ? card_attack(p) : 0);
+				n += snprintf(line + n, sizeof(line) - n, ",%d,%d", p->hand[s], p->hand[s] ? skill_attack(p, &p->cards[p->hand[s]].normal_skill) : 0);
 			}
 			out_line("%s", line);
 		}
