@@ -9,7 +9,7 @@ namespace StandInServer
 		// The solo boss battle in progress (its boss id), 0 when none; its continues left.
 		public int solo_bossid;
 		public int solo_free_continue = 1;
-		public readonly List<int> solo_partners = new List<int>();		// the other players fighting beside the account
+		public readonly List<int[]> solo_partners = new List<int[]>();	// the other players fighting beside the account (userid, arthur type)
 		public int pvp_point = 10;				// rank 3 of Container/pvp/pvp_rank.csv (a point a star, 5 a rank)
 		public int pvp_btluid;
 	}
@@ -17,7 +17,7 @@ namespace StandInServer
 	public sealed partial class GameServer
 	{
 		public const int ERR_BATTLE_NOT_STARTED = -1;
-		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 60, CONTINUE_COIN = 5;
+		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 100, CONTINUE_COIN = 5;
 		public const int SOLO_FP = 10, SOLO_FP_FRIEND = 20;
 		// REWARD_TYPE values
 		const int REWARD_EXP = 4, REWARD_FRIEND = 9;
@@ -149,7 +149,7 @@ namespace StandInServer
 				Dictionary<string, object> deck = partnerDeck(account, (Dictionary<string, object>)o);
 				if (deck == null) return Reply.Error(ERR_GENERIC, "no such partner");
 				partners.Add(deck);
-				if ((int)deck["userid"] != account.userid) account.solo_partners.Add((int)deck["userid"]);
+				if ((int)deck["userid"] != account.userid) account.solo_partners.Add(new[] { (int)deck["userid"], (int)deck["arthur_type"] });
 			}
 			account.bp -= SOLO_BP;
 			account.solo_bossid = bossid;
@@ -207,9 +207,10 @@ namespace StandInServer
 					{ "uniqid", card.uniqid }, { "cardid", card.cardid }, { "lv", card.lv }, { "lv_max", 50 }, { "exp", card.exp }, { "love", 0 },
 					{ "hp", 100 }, { "atkp", 10 }, { "intp", 10 }, { "mndp", 10 } });
 				int fp = 0;
-				foreach (int userid in account.solo_partners)
+				foreach (int[] partner in account.solo_partners)
 				{
-					Dictionary<string, object> u = shopPlayer(account, userid);
+					Dictionary<string, object> u = shopPlayer(account, partner[0]);
+					u["arthur_type"] = partner[1];
 					fp += Convert.ToInt32(u["state"]) == 3 ? SOLO_FP_FRIEND : SOLO_FP;
 					partners.Add(u);
 				}
