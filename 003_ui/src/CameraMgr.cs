@@ -43,6 +43,9 @@ public class CameraMgr : TSingleton<CameraMgr>
 		m_camera_controls.Clear();
 		mp_active_camera_control = null;
 		mp_main_camera = null;
+
+		// 自身の開放: the next battle registers its camera controls on a new instance.
+		TSingleton<CameraMgr>.delete();
 	}
 
 	public void update(float elapsed_time, float real_elapsed_time)

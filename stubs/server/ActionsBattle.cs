@@ -12,6 +12,7 @@ namespace StandInServer
 		public readonly List<int[]> solo_partners = new List<int[]>();	// the other players fighting beside the account (userid, arthur type)
 		public int pvp_point = 10;				// rank 3 of Container/pvp/pvp_rank.csv (a point a star, 5 a rank)
 		public int pvp_btluid;
+		public int pvp_type, pvp_opponent;		// the match going: PVP_BATTLE_TYPE, the other player
 	}
 
 	public sealed partial class GameServer
@@ -22,6 +23,7 @@ namespace StandInServer
 		// REWARD_TYPE values
 		const int REWARD_EXP = 4, REWARD_FRIEND = 9;
 		public const int PVP_POINT_WIN = 1, PVP_POINT_LOSE = 1;
+		const int PVP_RANK = 1;				// PVP_BATTLE_TYPE (0 free)
 
 		void registerBattleActions()
 		{
@@ -236,30 +238,39 @@ namespace StandInServer
 			return Reply.Ok(new Dictionary<string, object> { { "result", 0 }, { "pvp_point", account.pvp_point }, { "challenge", 0 } });
 		}
 
-		// An NPC team of the four arthur types with starter-card decks.
+		// The opponent: another player (not the last one met), its team of the four arthur types as strong as its level,
+		// each deck its leader card with the starter cards.
 		Reply PvpStart(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
+			object[][] others = System.Array.FindAll(s_players, x => (int)x[0] != account.pvp_opponent);
+			object[] p = others[s_random.Next(others.Length)];
+			int lv = (int)p[3];
+			account.pvp_opponent = (int)p[0];
+			account.pvp_type = (int)Num(param, "type");
 			account.pvp_btluid = s_random.Next(1, int.MaxValue);
 			List<object> decks = new List<object>();
-			for (int t = 1; t <= 4; t++)
+			for (int t = 1; t <= CardDeck.ARTHUR_TYPE_MAX; t++)
 			{
-				List<object> cards = new List<object>();
-				for (int i = 0; i < 10; i++) cards.Add(new Dictionary<string, object> { { "cardid", Account.STARTER_CARDS[i % Account.STARTER_CARDS.Length] }, { "lv", 1 } });
+				List<object> cards = new List<object> { new Dictionary<string, object> { { "cardid", p[4] }, { "lv", 1 } } };
+				for (int i = 0; cards.Count < CardDeck.DECK_CARD_MAX; i++) cards.Add(new Dictionary<string, object> { { "cardid", Account.STARTER_CARDS[i % Account.STARTER_CARDS.Length] }, { "lv", 1 } });
 				decks.Add(new Dictionary<string, object> {
-					{ "arthur_type", t }, { "job_type", 0 }, { "lv", 1 }, { "hp", Account.JOB_HP / 2 }, { "atkp", 50 }, { "intp", 50 }, { "mndp", 50 },
+					{ "arthur_type", t }, { "job_type", 0 }, { "lv", lv }, { "hp", partnerStat(lv, Account.JOB_HP / 2) }, { "atkp", partnerStat(lv, 50) },
+					{ "intp", partnerStat(lv, 50) }, { "mndp", partnerStat(lv, 50) },
 					{ "leader_card_idx", 0 }, { "cards", cards }, { "avatars", new Dictionary<string, object> { { "costumeid", 0 } } },
 				});
 			}
+			Dictionary<string, object> u = shopPlayer(account, (int)p[0]);
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result", 0 }, { "btluid", account.pvp_btluid }, { "fieldid", 1 }, { "gimmickid", 0 }, { "cost_initial", -1 },
 				{ "seed", s_random.Next(1, int.MaxValue) }, { "pvp_enemy_deck", decks },
-				{ "enemy_info", new Dictionary<string, object> { { "userid", 0 }, { "name", "NPC" }, { "pvp_point", account.pvp_point }, { "state", 0 }, { "last_login_time", 0 }, { "comment", string.Empty } } },
+				{ "enemy_info", new Dictionary<string, object> { { "userid", p[0] }, { "name", p[1] }, { "pvp_point", account.pvp_point + lv - 10 }, { "state", u["state"] },
+					{ "last_login_time", u["last_login_time"] }, { "comment", u["comment"] } } },
 			});
 		}
 
-		// Points before and after: a win adds, a loss takes away.
+		// Points before and after: a ranked win adds, a ranked loss takes away; a free match keeps them.
 		Reply PvpEnd(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
@@ -267,7 +278,7 @@ namespace StandInServer
 			if (account.pvp_btluid == 0 || Num(param, "btluid") != account.pvp_btluid) return Reply.Error(ERR_BATTLE_NOT_STARTED, "no such PvP battle");
 			account.pvp_btluid = 0;
 			int before = account.pvp_point;
-			account.pvp_point = System.Math.Max(0, before + (Num(param, "is_win") != 0 ? PVP_POINT_WIN : -PVP_POINT_LOSE));
+			if (account.pvp_type == PVP_RANK) account.pvp_point = System.Math.Max(0, before + (Num(param, "is_win") != 0 ? PVP_POINT_WIN : -PVP_POINT_LOSE));
 			return Reply.Ok(new Dictionary<string, object> { { "result", 0 }, { "bf_pvp_point", before }, { "af_pvp_point", account.pvp_point }, { "challenge", 0 } });
 		}
 	}
