@@ -1,6 +1,4 @@
-using System.Linq;
 using battle;
-using proto;
 using StandInServer;
 using tests.uiparts;
 using UnityEngine;
@@ -12,27 +10,21 @@ namespace tests.battle
 	[Collection("Engine")]
 	public class BattleJobTests
 	{
-		static TeamBtMgr StartSolo(GameServer server, int difficulty)
+		static void Tap(string line) { host.Program.Command(line); World.Run(0.5f); }
+
+		// From Home as a user taps it: the battle menu's solo quest, the stage select's boss group and difficulty,
+		// the deck, the recommended partners.
+		static void StartSolo(int difficulty)
 		{
-			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			CardMgr cards = ServiceLocator<CardMgr>.Instance;
-			cards.CardShowSend();											// the user's cards and decks, as the deck screen asks for them
-			World.RunUntil(() => cards.decks != null && !cards.is_busy);
-			cards.select_deck_arthur_type = 1;
-			TeamBtMgr mgr = TSingleton<TeamBtMgr>.Instance;
-			mgr.Initialize(TeamBtMgr.PLAY_MODE.SOLO);				// as TeamStOne opens
-			bool shown = false, started = false;
-			mgr.TeamBattleSoloShowSend(c => shown = c.res_code == 0);
-			World.RunUntil(() => shown);
-			mgr.SetBossSelectGroupIndex(0);
-			mgr.SetBossSelectDiffIndex(difficulty);
-			TeamSlPl.PartnerData[] partners = Enumerable.Range(0, Const.TEAMBATTLE_OTHER_MEMBER_MAX).Select(i => new TeamSlPl.PartnerData {
-				name = "NPC" + i, hp = 1000, atkp = 100, intp = 100, mndp = 100, leader_card = new CardInfo { cardid = Account.STARTER_CARDS[0], lv = 1 },
-				select_info = new PartnerDeckSelectInfo { arthur_type = (sbyte)(i + 2) } }).ToArray();
-			mgr.TeamBattleSoloStartSend(1, 0, ref partners, c => started = c.res_code == 0);
-			World.RunUntil(() => started);
-			mgr.GoToBattleScene();
-			return mgr;
+			Tap("Menu/m_itemm_mgr/m_items[1] onClickMain");
+			Tap("Menu/m_itemm_mgr/m_items[1] onClickQuest");
+			Tap("Menu/m_itemm_mgr/m_items[1] onClickOne");
+			World.RunUntil(() => GameObject.Find("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)") != null, 30f);
+			Tap("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#" + difficulty + " notifyClick true");
+			Tap("DeckSl/ok_btn onClick");
+			Tap("TeamSlPl/m_sidebtn OnClickRecommended");
+			Tap("TeamSlPl/m_sidebtn OnClickQuest");
 		}
 
 		// A fresh app at Home; the scene manager left by an earlier test (at Home after a retire) goes too.
@@ -49,7 +41,7 @@ namespace tests.battle
 		static void PlayAuto()
 		{
 			World.RunUntil(() => TSingleton<BattleMgr>.getInstance != null && TSingleton<BattleMgr>.getInstance.is_battle, 30f);
-			global::ui.battle.AutoBtn.Instance.gameObject.SendMessage("onClick");
+			Tap("BattleUI/AutoBtn onClick");
 		}
 
 		static bool ContinueAsked()
@@ -62,13 +54,23 @@ namespace tests.battle
 		{
 			GameServer server = Home();
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int gold = user.gold, bp = user.bp;
-			StartSolo(server, 0);
+			int gold = user.gold, bp = user.bp, lv = user.lv, cards = user.cards.Count;
+			StartSolo(0);
 			PlayAuto();
 			World.RunUntil(() => Application.loadedLevelName == "Result", 120f);
 			Assert.Equal(gold + GameServer.SOLO_GOLD, user.gold);
 			Assert.Equal(bp - GameServer.SOLO_BP, user.bp);
-			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
+			Assert.Equal(lv + 1, user.lv);										// the boss's exp takes the saved user past its level
+			Assert.Equal(cards + 1, user.cards.Count);							// and its card drop
+			ResultMgr.ResultData result = TSingleton<ResultMgr>.getInstance.res_data;
+			Assert.Equal(GameServer.SOLO_GOLD, result.money.get_money);
+			Assert.Equal(GameServer.SOLO_EXP, result.exp.get_exp);
+			Assert.Single(result.drop.rewards);
+			for (int i = 0; i < 20 && !global::ui.result.ArthurResultSet.Instance.isDirectionEnd(); i++) Tap("touch");	// the exp bar, the level-up, the drop
+			Tap("Result/NextBtn onClick");
+			World.RunUntil(() => GameObject.Find("Result_Window01(Clone)") != null, 30f);	// the partners who fought beside
+			Tap("Result_Window01(Clone) onClickClose");
+			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
 		}
 
 		[Fact]
@@ -77,19 +79,17 @@ namespace tests.battle
 			GameServer server = Home();
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold;
-			StartSolo(server, 1);											// the boss no party outlasts
+			StartSolo(1);														// the boss no party outlasts
 			PlayAuto();
 			World.RunUntil(ContinueAsked, 120f);
 			MemberData player = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData();
 			Assert.Equal(0, player.hp);
-			global::ui.cmn.CmnWindowContinue.Instance.gameObject.SendMessage("onYesClick");	// the free continue
+			Tap("Cmn_WindowContinue(Clone) onYesClick");						// the free continue
 			World.RunUntil(() => player.hp > 0, 30f);
 			Assert.Equal(0, user.solo_free_continue);
-			World.RunUntil(ContinueAsked, 120f);
-			global::ui.cmn.CmnWindowContinue.Instance.gameObject.SendMessage("onNoClick");	// give up
-			World.RunUntil(() => GameObject.Find("Cmn_Window02(Clone)") != null, 10f);
-			GameObject confirm = GameObject.Find("Cmn_Window02(Clone)");
-			confirm.SendMessage("OnLeftButton", confirm);				// yes, give up
+			Tap("BattleUI/RetireBtn onClick");									// the pause window, then its retire window
+			Tap("Cmn_WindowPause(Clone) onRetireClick");
+			Tap("Cmn_WindowRetire(Clone) onRetireClick");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
 			Assert.Equal(gold, user.gold);
 		}
@@ -98,26 +98,31 @@ namespace tests.battle
 		public void StoryBattleIsWonBackIntoTheStory()
 		{
 			GameServer server = Home();
-			StoryMgr story = TSingleton<StoryMgr>.Instance;
-			story.initialize();												// as the story screen opens
-			story.StoryMainShowSend();
-			World.RunUntil(() => !story.is_busy);
-			story.story_id = 1;
-			story.StoryMainStartSend();										// the story chosen on the story screen
-			World.RunUntil(() => Application.loadedLevelName == "Story", 30f);
-			story.startStoryBattle(1);										// as the story script's Battle command
-			World.RunUntil(() => TSingleton<BattleMgr>.getInstance != null && TSingleton<BattleMgr>.getInstance.is_battle, 30f);
-			Assert.Equal(BATTLE5_MODE.STORY, TSingleton<BattleMgr>.getInstance.battle_mode);
-			Assert.Equal("Aldo", TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData().name);	// the story's own deck
-			global::ui.battle.AutoBtn.Instance.gameObject.SendMessage("onClick");
-			for (float t = 0f; Application.loadedLevelName != "Story" && t < 120f; t += 0.5f)
+			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
+			Tap("Menu/m_itemm_mgr/m_items[0] onClickMainStory");
+			World.RunUntil(() => GameObject.Find("StMainSl") != null, 30f);
+			World.Run(1f);
+			Tap("StMainSl onEnter");											// the newest story: its script holds a battle
+			bool story_battle = false, npc_talk = false;
+			for (float t = 0f; Application.loadedLevelName != "Result" && t < 300f; t += 0.5f)
 			{
-				World.Run(0.5f);											// the navi's talk in the battle, tapped through
-				global::ui.common.MessageWindowBase talk = Object.FindObjectOfType<global::ui.common.MessageWindowBase>();
-				if (talk != null) talk.gameObject.SendMessage("onClick");
+				BattleMgr battle = TSingleton<BattleMgr>.getInstance;
+				if (!story_battle && battle != null && battle.is_battle && battle.battle_mode == BATTLE5_MODE.STORY)
+				{
+					story_battle = true;
+					Assert.Equal("Aldo", TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData().name);	// the story's own deck
+					Tap("BattleUI/AutoBtn onClick");
+				}
+				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");		// the NPC event of the battle's first turn
+				npc_talk |= navi != null && GameObject.Find("Cmn_NaviWindow(Clone)/m_msg_lbl").GetComponent<UILabel>().text != string.Empty;
+				if (navi != null) Tap("Cmn_NaviWindow(Clone) onClick");
+				else if (GameObject.Find("Story_Msg(Clone)") != null) Tap("Story_Msg(Clone) onClick");
+				else World.Run(0.5f);
 			}
-			Assert.Equal("Story", Application.loadedLevelName);
-			Assert.Equal(1, story.part_id);									// the part after the battle
+			Assert.True(story_battle);
+			Assert.True(npc_talk);
+			Assert.Equal("Result", Application.loadedLevelName);				// the story's end after the part the battle leads to
+			Assert.Contains(user.story_mainid, user.story_main_cleared);
 		}
 	}
 }
