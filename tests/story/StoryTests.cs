@@ -31,6 +31,7 @@ namespace tests.story
 		public void MainStorySelectedAndPlayedToItsEnd()
 		{
 			Story.Login();
+			TMonoBehaviourSingleton<App>.Instance.initializeAssets();		// the master data the title asks for (the story's battle reads it)
 			Story.Scene(Global.SCENE_SUBSTORY_SELECT_NAME);			// a screen with the menu
 			Story.Run(0.5f);
 			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_STORY_SELECT, 0);	// the menu's main story button
@@ -52,7 +53,15 @@ namespace tests.story
 			global::ui.story.StoryLog.Instance.close();
 			global::ui.story.StoryMessageWindow part0 = Window();
 			Story.Tap(part0);
-			Story.RunUntil(() => Window() != null && Window() != part0 && Window().is_open);	// StoryChangePart 1
+			Story.RunUntil(() => TSingleton<global::battle.BattleMgr>.getInstance != null && TSingleton<global::battle.BattleMgr>.getInstance.is_battle, 30f);	// StoryBattle 1
+			global::ui.battle.AutoBtn.Instance.gameObject.SendMessage("onClick");	// the battle left to play itself, its navi talk tapped through
+			for (float t = 0f; Application.loadedLevelName != "Story" && t < 120f; t += 0.5f)
+			{
+				Story.Run(0.5f);
+				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");
+				if (navi != null) navi.SendMessage("onClick");
+			}
+			Story.RunUntil(() => Window() != null && Window() != part0 && Window().is_open, 30f);	// won: on to part 1
 			Assert.Equal(1, mgr.part_id);
 			Assert.Equal("By dawn the fort is ours.", Shown(Window()));
 			Story.Tap(Window());
