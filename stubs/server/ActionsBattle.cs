@@ -21,7 +21,7 @@ namespace StandInServer
 		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 100, CONTINUE_COIN = 5;
 		public const int SOLO_FP = 10, SOLO_FP_FRIEND = 20;
 		// REWARD_TYPE values
-		const int REWARD_EXP = 4, REWARD_FRIEND = 9;
+		const int REWARD_FRIEND = 9;
 		public const int PVP_POINT_WIN = 1, PVP_POINT_LOSE = 1;
 		const int PVP_RANK = 1;				// PVP_BATTLE_TYPE (0 free)
 
