@@ -49,13 +49,13 @@ namespace host
 			return r != null && typeof(MonoBehaviour).IsAssignableFrom(r) ? r : null;
 		}
 
-		// The component class of the game or of the stand-ins with that name (or full name), or null.
+		// The component class of the game, the effect parts or the stand-ins with that name (or full name), or null.
 		public static Type ClassNamed(string name)
 		{
 			if (s_types == null)
 			{
 				s_types = new Dictionary<string, Type>();
-				foreach (Assembly a in new[] { typeof(App).Assembly, typeof(CriWare).Assembly })
+				foreach (Assembly a in new[] { typeof(App).Assembly, typeof(CriWare).Assembly, typeof(weltador.zenderiaFXBinary).Assembly, typeof(eel.EeL_Btl_3D_Emt003Sp_03).Assembly })
 					foreach (Type t in a.GetTypes())
 						if (typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition)
 						{

@@ -173,10 +173,10 @@ namespace UnityEngine
 			}
 		}
 
-		// One finger on the screen (at its centre) during the next frame, lifted during the frame after.
-		public static void TouchScreen()
+		// One finger on the screen (at its centre) from the next frame, held for frames, then lifted.
+		public static void TouchScreen(int frames = 1)
 		{
-			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f));
+			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), frames);
 		}
 
 		// The IMGUI button or toggle with this label is pressed in the next frame's OnGUI.

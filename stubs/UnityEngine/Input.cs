@@ -48,7 +48,7 @@ namespace UnityEngine
 		static HashSet<KeyCode> s_down = new HashSet<KeyCode>();
 		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static int s_downFrame = -1, s_upFrame = -1;
-		static int s_touchFrame = -1;
+		static int s_touchFrame = -1, s_touchFrames = 1;
 		static Vector2 s_touchPos;
 
 		internal static void ResetInput()
@@ -57,11 +57,12 @@ namespace UnityEngine
 			s_downFrame = s_upFrame = s_touchFrame = -1;
 		}
 
-		// Engine.TouchScreen: a finger down at the position during the next frame, lifted during the one after.
-		internal static void Touch(Vector2 position)
+		// Engine.TouchScreen: a finger down at the position during the next frame, held for frames, then lifted.
+		internal static void Touch(Vector2 position, int frames)
 		{
 			s_touchPos = position;
 			s_touchFrame = Time.frameCount + 1;
+			s_touchFrames = frames;
 		}
 
 		// Engine.PressKey: down during the next frame, up during the one after.
@@ -108,8 +109,8 @@ namespace UnityEngine
 			get
 			{
 				int f = Time.frameCount - s_touchFrame;
-				if (f != 0 && f != 1) return new Touch[0];
-				return new[] { new Touch { position = s_touchPos, phase = f == 0 ? TouchPhase.Began : TouchPhase.Ended, tapCount = 1 } };
+				if (f < 0 || f > s_touchFrames) return new Touch[0];
+				return new[] { new Touch { position = s_touchPos, phase = f == 0 ? TouchPhase.Began : f == s_touchFrames ? TouchPhase.Ended : TouchPhase.Stationary, tapCount = 1 } };
 			}
 		}
 		public static int touchCount { get { return touches.Length; } }
