@@ -26,8 +26,8 @@ namespace StandInServer
 	{
 		// Card ids of the master data (card CSV); the first is the leader.
 		public static readonly int[] STARTER_CARDS = { 10010010, 10020010, 10020050, 10030010, 10040010, 10050010, 10060010, 10070010, 10080010, 10090010, 10100010, 10110010, 10120010 };
-		// Item ids of the master data (item CSV) with their counts.
-		public static readonly int[,] STARTER_ITEMS = { { 1, 5 }, { 2, 3 } };
+		// Item ids of the master data (item CSV) with their counts: AP and BP potions, a boss key.
+		public static readonly int[,] STARTER_ITEMS = { { 1, 5 }, { 2, 3 }, { 4, 1 } };
 		public const int JOB_HP = 1000;
 
 		public readonly string uuid;
@@ -52,6 +52,9 @@ namespace StandInServer
 		public long unlock_feature_flag;
 		public int tutorial_step;
 		public int story_mainid;
+		// days logged in and the last day (UTC) a login bonus was given
+		public int login_days;
+		public DateTime bonus_day;
 		public readonly List<Card> cards = new List<Card>();
 		public readonly List<Item> items = new List<Item>();
 		long m_next_uniqid = 1;
@@ -60,7 +63,8 @@ namespace StandInServer
 		{
 			this.uuid = uuid;
 			this.userid = userid;
-			authid = "standin" + userid;
+			// also the invite id: nine characters, as the friend search takes it
+			authid = "inv" + userid.ToString("D6");
 		}
 
 		/// <summary>Makes the game user: name, first hero, the starter cards and items.</summary>
@@ -76,6 +80,8 @@ namespace StandInServer
 			items.Clear();
 			for (int i = 0; i < STARTER_ITEMS.GetLength(0); i++) items.Add(new Item { itemid = STARTER_ITEMS[i, 0], num = STARTER_ITEMS[i, 1] });
 		}
+
+		public int card_max { get { return 100 + card_max_extend; } }
 
 		public Card leaderCard()
 		{
@@ -125,7 +131,7 @@ namespace StandInServer
 				{ "bp_heal_sec", 1200 },
 				{ "card_max_extend", card_max_extend },
 				{ "card_num", cards.Count },
-				{ "card_max", 100 + card_max_extend },
+				{ "card_max", card_max },
 				{ "card_extend_limit", 200 },
 				{ "friend_max", 20 + friend_max_extend },
 				{ "friend_max_extend", friend_max_extend },
@@ -154,7 +160,7 @@ namespace StandInServer
 				{ "present_num", presents.Count },
 				{ "is_present_limit", 0 },
 				{ "friend_request_num", friendRequests() },
-				{ "friend_gacha_num", 0 },
+				{ "friend_gacha_num", fp / GameServer.FRIEND_GACHA_FP },
 				{ "events", new List<object>() },
 				{ "unlock_feature_flag", unlock_feature_flag },
 				{ "is_invitecode_input", 0 },

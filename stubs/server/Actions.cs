@@ -39,6 +39,9 @@ namespace StandInServer
 			account.lv = 5;
 			account.exp = 420;
 			account.ap = 12;
+			// has had today's login bonus
+			account.login_days = 10;
+			account.bonus_day = DateTime.UtcNow.Date;
 			Accounts[SAVED_USER_UUID] = account;
 		}
 
@@ -63,17 +66,61 @@ namespace StandInServer
 			return Reply.Ok(new Dictionary<string, object> { { "stamp", Num(param, "stamp") } });
 		}
 
+		// The first days' login bonus, one reward a day (type, reward_typeid, num: gold, AP potion, gold, BP potion,
+		// friend points, gold, a card); later days each give DAILY_BONUS_GOLD.
+		static readonly int[][] s_beginner_bonus = {
+			new[] { 0, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { 0, 0, 2000 }, new[] { REWARD_ITEM_TYPE, 2, 1 },
+			new[] { 2, 0, 50 }, new[] { 0, 0, 3000 }, new[] { 6, 10020050, 1 },
+		};
+		public const int DAILY_BONUS_GOLD = 500;
+
+		// The day's login bonus, once a day (UTC): the first days' one while they last, then the daily one; null when
+		// today's is given already. The reward goes to the account.
+		Dictionary<string, object> loginBonus(Account account)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			if (account.bonus_day == today) return null;
+			account.bonus_day = today;
+			account.login_days++;
+			List<object> unused = new List<object>();
+			if (account.login_days <= s_beginner_bonus.Length)
+			{
+				int[] r = s_beginner_bonus[account.login_days - 1];
+				shopGrant(account, r[0], r[1], r[2], unused, unused);
+				List<object> rewards = new List<object>();
+				foreach (int[] day in s_beginner_bonus) rewards.Add(new Dictionary<string, object> { { "reward", shopReward(day[0], day[1], day[2]) } });
+				return new Dictionary<string, object> { { "login_bonus_beginner", new List<object> { new Dictionary<string, object> {
+					{ "reward", rewards }, { "day_num", account.login_days }, { "comment", "Day " + account.login_days + " of your first week!" },
+					{ "is_result_reward_in_present_box", 0 } } } } };
+			}
+			return new Dictionary<string, object> { { "login_bonus_daily", new List<object> { new Dictionary<string, object> {
+				{ "day_num", account.login_days }, { "comment", "Welcome back!" }, { "is_result_reward_in_present_box", 0 },
+				{ "reward", shopGrant(account, 0, 0, DAILY_BONUS_GOLD, unused, unused) } } } } };
+		}
+
+		// The home banners (type 1, home): the gacha's, whose tap goes to the gacha, and the notices' web page.
+		List<object> homeBanners()
+		{
+			List<object> list = new List<object>();
+			foreach (string open in new[] { "gacha", BaseUrl + WEB_ROOT + "/info" })
+				list.Add(new Dictionary<string, object> {
+					{ "home_banner_type", 1 }, { "image_url", BaseUrl + RESOURCE_ROOT + "/banner/Banner" + (list.Count + 1) + ".png" },
+					{ "open_url", open }, { "infomation", new List<object>() } });
+			return list;
+		}
+
 		Reply HomeShow(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
-			// No login bonus, quests, banners or friend points: the client leaves those lists out.
-			return Reply.Ok(new Dictionary<string, object> {
-				{ "user", account.UserInfo() },
-				{ "server_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
-				{ "background", 1 },
-				{ "purchase_bonus_end_time", 0 },
-			});
+			// No quests or friend point rewards: the client leaves those lists out.
+			Dictionary<string, object> home = loginBonus(account) ?? new Dictionary<string, object>();
+			home["banners"] = homeBanners();
+			home["user"] = account.UserInfo();
+			home["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			home["background"] = 1;
+			home["purchase_bonus_end_time"] = 0;
+			return Reply.Ok(home);
 		}
 
 		Reply UserCreate(Account account, Dictionary<string, object> param)

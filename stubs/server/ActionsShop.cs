@@ -37,10 +37,13 @@ namespace StandInServer
 		public const int ERR_ITEM_NOT_HAVE = -1200;
 		public const int ERR_ITEM_SHOP_LINEUP_BUY_LIMIT_OVER_FOR_DAY = -3601;
 		public const int ERR_FRIEND_NOT_FOUND = ERR_GENERIC;
+		public const int ERR_INVITECODE_NOT_FOUND = -601;
 		// REWARD_TYPE values (0 gold, 1 coin, 2 fp, 3 item, 6 card)
 		public const int REWARD_ITEM_TYPE = 3;
 		// PAY_TYPE values
 		const int PAY_COIN = 1, PAY_FP = 2;
+		// friend points a friend gacha draw costs (the notices count the draws the user's points pay for)
+		public const int FRIEND_GACHA_FP = 10;
 		// COIN_USE_TYPE values and how many slots one extension adds (Const.COIN_USE_*)
 		const int COIN_USE_AP = 1, COIN_USE_BP = 2, COIN_USE_CARD_MAX = 3, COIN_USE_FRIEND_MAX = 4, EXTEND_NUM = 5;
 
@@ -49,7 +52,7 @@ namespace StandInServer
 		static readonly object[][] s_gachas = {
 			new object[] { 1, 1, 2, PAY_COIN, 5, 1, 1, "Premium draw" },
 			new object[] { 2, 1, 2, PAY_COIN, 5, 10, 1, "Premium draws" },
-			new object[] { 3, 2, 4, PAY_FP, 10, 10, 2, "Friend draws" },
+			new object[] { 3, 2, 4, PAY_FP, FRIEND_GACHA_FP, 10, 2, "Friend draws" },
 		};
 		// The item shop: lineup id, item id, items, price in crystals, stock (0 unlimited), name.
 		static readonly object[][] s_lineups = {
@@ -69,6 +72,9 @@ namespace StandInServer
 			new object[] { 900003, "Cid", "npc000003", 20, 10020050 },
 		};
 		static readonly int[] s_costumes = { 1, 2 };
+		// Items that are the key of an event, exchanged for its reward: item id, event id, reward type, reward_typeid, num
+		// (the boss key for a draw ticket).
+		static readonly int[][] s_exchanges = { new[] { 4, 1, REWARD_ITEM_TYPE, 3, 1 } };
 
 		void registerShopActions()
 		{
@@ -109,9 +115,10 @@ namespace StandInServer
 
 		static Dictionary<string, object> shopItem(Item it)
 		{
+			int[] ex = Array.Find(s_exchanges, x => x[0] == it.itemid);
 			return new Dictionary<string, object> {
 				{ "itemid", it.itemid }, { "num", it.num }, { "limit_time", 0 },
-				{ "exchange", new Dictionary<string, object> { { "eventid", 0 }, { "reward", shopReward(0, 0, 0) } } } };
+				{ "exchange", new Dictionary<string, object> { { "eventid", ex != null ? ex[1] : 0 }, { "reward", ex != null ? shopReward(ex[2], ex[3], ex[4]) : shopReward(0, 0, 0) } } } };
 		}
 
 		static Dictionary<string, object> shopCard(Card c)
@@ -351,9 +358,11 @@ namespace StandInServer
 
 		Reply presentsRecv(Account account, List<long[]> taken)
 		{
-			List<object> results = new List<object>(), new_cards = new List<object>(), new_items = new List<object>(), ids = new List<object>();
+			List<object> results = new List<object>(), new_cards = new List<object>(), new_items = new List<object>(), ids = new List<object>(), failed = new List<object>();
 			foreach (long[] p in taken)
 			{
+				// a card stays in the box while the user's card box is full
+				if (p[1] == 6 && account.cards.Count + p[3] > account.card_max) { failed.Add(p[0]); continue; }
 				results.Add(shopGrant(account, p[1], p[2], p[3], new_cards, new_items));
 				ids.Add(p[0]);
 				account.presents.Remove(p);
@@ -362,7 +371,7 @@ namespace StandInServer
 			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", results }, { "new_cards", new_cards }, { "new_items", new_items },
-				{ "presentid", ids }, { "failed_presentid", new List<object>() }, { "user", account.UserInfo() },
+				{ "presentid", ids }, { "failed_presentid", failed }, { "user", account.UserInfo() },
 			});
 		}
 
@@ -384,7 +393,7 @@ namespace StandInServer
 		#endregion
 
 		#region missions
-		// MissionInfo; state 0 under way, 1 cleared, 2 rewarded.
+		// MissionInfo; state 0 under way, 1 cleared, 2 rewarded; a mission a login clears is on tab 3 (log in only), the others on 1.
 		static Dictionary<string, object> shopMission(Account a, object[] m)
 		{
 			int counter = (int)m[2], max = (int)m[3];
@@ -392,7 +401,7 @@ namespace StandInServer
 			now = Math.Min(now, max);
 			int state = a.missions_rewarded.Contains((int)m[0]) ? 2 : now >= max ? 1 : 0;
 			return new Dictionary<string, object> {
-				{ "missionid", m[0] }, { "tab_type", 1 }, { "view_prio", state == 1 ? 1 : state == 0 ? 2 : 3 }, { "title", m[1] },
+				{ "missionid", m[0] }, { "tab_type", counter == 0 ? 3 : 1 }, { "view_prio", state == 1 ? 1 : state == 0 ? 2 : 3 }, { "title", m[1] },
 				{ "description", m[1] + "." }, { "rewards", new List<object> { shopReward((int)m[4], (int)m[5], (int)m[6]) } },
 				{ "state", state }, { "progress_show_type", 1 }, { "progress_now", now }, { "progress_max", max },
 				{ "clear_limit_time", 0 }, { "open_url", string.Empty } };
@@ -487,7 +496,7 @@ namespace StandInServer
 			object[] p = Array.Find(s_players, x => (string)x[2] == inviteid);
 			int userid = p != null ? (int)p[0] : 0;
 			foreach (Account x in Accounts.Values) if (x.created && x.authid == inviteid && x != account) userid = x.userid;
-			if (userid == 0) return Reply.Error(ERR_FRIEND_NOT_FOUND, "no player with that id");
+			if (userid == 0) return Reply.Error(ERR_INVITECODE_NOT_FOUND, "no player with that id");
 			return Reply.Ok(new Dictionary<string, object> { { "user", new List<object> { shopPlayer(account, userid) } } });
 		}
 

@@ -151,15 +151,15 @@ namespace menu
 
 				// If the profile scene is already current, the profile is reopened for the player
 				// instead of pushing the same scene again.
-				if( ms.now_scene_id != (int)scene.SCENE_ID.SCENE_PROFILE )
-					ms.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE, 0);
+				if( ms.now_scene_id != (int)scene.SCENE_ID.SCENE_PROFILE_BG )
+					ms.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE_BG, 0);
 				else if(TSceneBaseBehaviourSingleton<profile.Profile>.Instance)
 				{
 					TSceneBaseBehaviourSingleton<profile.Profile>.Instance.Close();
 					TSceneBaseBehaviourSingleton<profile.Profile>.Instance.Open(profile.Profile.USER.Player, TSingleton<GameMgr>.getInstance.user_info.userid );
 				}
 				else
-					ms.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE, 0);
+					ms.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE_BG, 0);
 
 
 				onClickPlaySE();

@@ -235,7 +235,7 @@ namespace ui
 					profile.Profile.Instance.Open( user, m_user_info.userid );					
 				}
 				else{
-					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE, m_user_info.userid );
+					TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE_BG, m_user_info.userid );
 				}
 				
 				// フレンドメニューを開じる
