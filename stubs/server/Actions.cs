@@ -66,10 +66,10 @@ namespace StandInServer
 			return Reply.Ok(new Dictionary<string, object> { { "stamp", Num(param, "stamp") } });
 		}
 
-		// The first days' login bonus, one reward a day (type, reward_typeid, num: gold, AP potion, gold, BP potion,
+		// The first days' login bonus, one reward a day (type, reward_typeid, num: AP potion, gold, BP potion, gold,
 		// friend points, gold, a card); later days each give DAILY_BONUS_GOLD.
 		static readonly int[][] s_beginner_bonus = {
-			new[] { 0, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { 0, 0, 2000 }, new[] { REWARD_ITEM_TYPE, 2, 1 },
+			new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { 0, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 2, 1 }, new[] { 0, 0, 2000 },
 			new[] { 2, 0, 50 }, new[] { 0, 0, 3000 }, new[] { 6, 10020050, 1 },
 		};
 		public const int DAILY_BONUS_GOLD = 500;
