@@ -12,6 +12,8 @@ namespace StandInServer
 
 		/// <summary>The device uuid of the user that exists from the start (a client that saved it goes to Home).</summary>
 		public const string SAVED_USER_UUID = "00000000-0000-0000-0000-000000000001";
+		/// <summary>The device uuid of the other user there from the start, whose card box is full.</summary>
+		public const string FULL_BOX_USER_UUID = "00000000-0000-0000-0000-000000000002";
 
 		static readonly Random s_random = new Random();
 
@@ -43,6 +45,13 @@ namespace StandInServer
 			account.login_days = 10;
 			account.bonus_day = DateTime.UtcNow.Date;
 			Accounts[SAVED_USER_UUID] = account;
+			// a second user, whose card box is full: a card present stays in its box
+			Account full = new Account(FULL_BOX_USER_UUID, m_next_userid++);
+			full.create("Veteran", 2);
+			while (full.cards.Count < full.card_max) full.addCard(Account.STARTER_CARDS[full.cards.Count % Account.STARTER_CARDS.Length]);
+			full.login_days = account.login_days;
+			full.bonus_day = account.bonus_day;
+			Accounts[FULL_BOX_USER_UUID] = full;
 		}
 
 		static Reply needUser(Account account)

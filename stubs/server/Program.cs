@@ -23,6 +23,7 @@ namespace StandInServer
 			server.Start(port);
 			Console.WriteLine("stand-in game server on http://127.0.0.1:" + server.Port + "/ (resources from " + server.ResourceRoot + ")");
 			Console.WriteLine("saved user uuid: " + GameServer.SAVED_USER_UUID + "   (Ctrl+C stops)");
+			Console.WriteLine("saved user with a full card box: " + GameServer.FULL_BOX_USER_UUID);
 
 			ManualResetEvent quit = new ManualResetEvent(false);
 			Console.CancelKeyPress += (s, e) => { e.Cancel = true; quit.Set(); };

@@ -124,7 +124,8 @@ namespace tests.system
 		{
 			StartRun run = Played();
 			run.Tap("Title OnTouchScreen");
-			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null));
+			// (the home banners' pictures downloaded: a page's command sent while the client is busy is dropped)
+			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && !TSingleton<HttpMgr>.getInstance.isBusy()));
 			return run;
 		}
 

@@ -23,13 +23,14 @@ namespace tests.screens
 		public void Dispose() { Application.logMessageReceived -= Log; }
 		void Log(string text, string stack, LogType type) { lock (logged) logged.Add(text); }
 
-		// The saved user at Home, through the game's own start; it has spent some AP.
-		StartRun AtHome(int crystals = 50)
+		// The saved user (or another the server has) at Home, through the game's own start; it has spent some AP.
+		StartRun AtHome(int crystals = 50, string uuid = GameServer.SAVED_USER_UUID, Action<Account> before = null)
 		{
-			run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID));
-			user = run.server.Accounts[GameServer.SAVED_USER_UUID];
+			run = new StartRun(() => StartRun.SavedUser(uuid));
+			user = run.server.Accounts[uuid];
 			user.ap = 12;
 			user.coin_free = crystals;
+			if (before != null) before(user);
 			Assert.True(run.RunUntil(AtTouchPrompt));
 			run.Tap("Title OnTouchScreen");
 			// the first start offers the sounds' download; then the title again
@@ -65,6 +66,22 @@ namespace tests.screens
 			run.Tap("Menu/m_itemm_mgr/m_items" + menu_tap);
 			Assert.True(run.RunUntil(ready));
 			run.RunUntil(() => false, 120);
+		}
+
+		static string Text(string path)
+		{
+			GameObject go = GameObject.Find(path);
+			return go != null ? go.GetComponent<UILabel>().text : null;
+		}
+
+		// A label of the list's k-th shown row (as the host line "<list>/Connect/<row>#<k>" names the row).
+		static string Text(string list, int k, string label)
+		{
+			GameObject connect = GameObject.Find(list + "/Connect");
+			if (connect == null) return null;
+			foreach (Transform row in connect.transform)
+				if (row.gameObject.activeInHierarchy && k-- == 0) return row.Find(label).GetComponent<UILabel>().text;
+			return null;
 		}
 
 		bool Open<T>() where T : ui.cmn.CmnWindowBase
@@ -209,9 +226,9 @@ namespace tests.screens
 		{
 			using (AtHome())
 			{
-				Go("[5] onClickItemInventory", () => StartRun.Scene == "ItemInve" && ServiceLocator<ItemCache>.Instance.itemInfos != null);
-				// the AP potion's use button (the message its list item sends), then the confirm window's use button
-				Tap(Find<ItemInventory>(), "OnUseButton", 0);
+				Go("[5] onClickItemInventory", () => StartRun.Scene == "ItemInve" && Text("ItemInve/itemList", 2, "nameLabel") == "Boss Key");
+				// the AP potion's row's use button, then the confirm window's use button
+				run.Tap("ItemInve/itemList/Connect/item(Clone)#0 OnUseButton");
 				Assert.True(Open<ui.cmn.CmnWindow02>());
 				Tap(Array.Find(Object.FindObjectsOfType<ui.cmn.CmnWindow02>(), w => w.isOpen), "OnLeftButton");
 				Assert.True(run.RunUntil(() => ServiceLocator<ItemCache>.Instance.GetHaveItemNumFromID(1) == 4));
@@ -221,6 +238,10 @@ namespace tests.screens
 				Tap(Find<ItemInventory>(), "OnUseButton", 0);
 				Assert.True(Open<ui.cmn.CmnWindow06>());
 				Assert.Equal(4, user.items.Find(i => i.itemid == 1).num);
+				Assert.Equal("4", Text("ItemInve/itemList", 0, "haveNumLabel"));
+				// the boss key's row offers its exchange: the exchange check opens
+				run.Tap("ItemInve/itemList/Connect/item(Clone)#2 OnExchangeButton");
+				Assert.True(Open<ui.cmn.CmnItemExchangeWindow>());
 			}
 		}
 
@@ -308,10 +329,9 @@ namespace tests.screens
 		{
 			using (AtHome())
 			{
-				// (no menu item leads here: the profile scene as the game changes to it)
-				TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_PROFILE_BG, 0);
-				Assert.True(run.RunUntil(() => Find<profile.Profile>() != null && GameObject.Find("Profile") != null));
-				run.RunUntil(() => false, 120);
+				// the menu's profile item: the user's profile
+				run.Tap("Menu/m_itemm_mgr/m_items[2] onClickProfile");
+				Assert.True(run.RunUntil(() => Text("/Profile/m_info/m_player_name") == "Tester"));
 				// the native text input's answers, as host lines
 				run.Tap("/Profile onSubmitEdit Ayla");
 				Assert.True(run.RunUntil(() => user.name == "Ayla" && GameMgr.getInstance.user_info.name == "Ayla"));
@@ -321,6 +341,95 @@ namespace tests.screens
 				Tap(Find<profile.Profile>(), "onSubmitEdit", "");
 				run.RunUntil(() => false, 120);
 				Assert.Equal("Ayla", user.name);
+				// back Home
+				run.Tap("/Profile onClickBack");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home"));
+			}
+		}
+
+		// A user's first day: the first days' bonus window shows the navi's words; its close gives the day's AP potion
+		// and opens the home menu; the next HomeShow that day gives none.
+		[Fact]
+		public void FirstLoginBonusWindowAndReward()
+		{
+			using (AtHome(before: u => { u.login_days = 0; u.bonus_day = default(DateTime); }))
+			{
+				Assert.True(Open<ui.home.BeginnerLoginBonusWindow>());
+				Assert.True(run.RunUntil(() => Text("Home_FtLoginWindow(Clone)/messageWindow/m_msg_lbl") == "Day 1 of your first week!"));
+				Assert.Equal(6, user.items.Find(i => i.itemid == 1).num);
+				run.Tap("Home_FtLoginWindow(Clone) OnCloseButton");
+				Assert.True(run.RunUntil(() => GameObject.Find("Home_FtLoginWindow(Clone)") == null && menu.Menu.Instance.is_open));
+				run.Tap("Menu/m_itemm_mgr/m_items[5] onClickItemInventory");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "ItemInve"));
+				run.Tap("ItemInve OnHomeBackButton");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && run.server.Answered.FindAll(a => a == "HomeShow").Count == 2));
+				Assert.Equal(1, user.login_days);
+			}
+		}
+
+		// A user whose card box is full: receiving all leaves the card present in the box and says so; the history
+		// then lists what came.
+		[Fact]
+		public void CardPresentRefusedWhileBoxFullAndHistory()
+		{
+			using (AtHome(uuid: GameServer.FULL_BOX_USER_UUID))
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickPresent");
+				Assert.True(run.RunUntil(() => Text("Present/m_present_box/List", 2, "Label_Message") == "A new companion"));
+				run.Tap("/Present getAll");
+				Assert.True(Open<ui.cmn.CmnWindow06>());
+				Assert.Single(user.presents);
+				Assert.Equal(6, user.presents[0][1]);
+				run.Tap("Cmn_Window06(Clone) OnCenterButton");
+				run.Tap("/Present closePresentBox");
+				Assert.True(run.RunUntil(() => Text("Present/m_present_log/List", 1, "Label_Message") == "Welcome gift"));
+			}
+		}
+
+		// The missions' tabs: the log-in tab lists the log-in mission only; its detail button opens its window.
+		[Fact]
+		public void MissionTabsAndDetail()
+		{
+			using (AtHome())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickMission");
+				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "missionNameLabel") == "Draw a gacha"));
+				run.Tap("/Mission/missionTypeToggleGroup/toggles[3] OnClick");
+				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "missionNameLabel") == "Log in"));
+				Assert.Null(Text("/Mission/missionList", 1, "missionNameLabel"));
+				run.Tap("/Mission/missionList/Connect/item(Clone)#0 OnMissionDetailButton");
+				Assert.True(Open<MissionDetailWindow>());
+				Assert.Equal("Log in", Text("Mission_InfoWindow(Clone)/titleLabel"));
+			}
+		}
+
+		// An invite id nobody has is refused in a dialog whose close leaves the search open; another user of the
+		// server is found by its nine-character id, typed in the search opened again.
+		[Fact]
+		public void FriendSearchUnknownThenUserFound()
+		{
+			using (AtHome())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[4] onClickFriendSearch");
+				Assert.True(Open<ui.friend.FriendSearchWindow>());
+				run.Tap("Cmn_WindowSearch01(Clone)/m_input OnInput zzz999999");
+				run.Tap("Cmn_WindowSearch01(Clone) onClickSearch");
+				Assert.True(Open<ui.cmn.CmnWindow01>());
+				run.Tap("Cmn_Window01(Clone) onEventCallBack");
+				run.RunUntil(() => false, 120);
+				Assert.Equal("Home", StartRun.Scene);
+				Assert.True(Object.FindObjectOfType<ui.friend.FriendSearchWindow>().isOpen);
+				string other = run.server.Accounts[GameServer.FULL_BOX_USER_UUID].authid;
+				Assert.Equal(9, other.Length);
+				// the search opened again (its field empty), the id typed
+				run.Tap("Cmn_WindowSearch01(Clone) onClickClose");
+				run.RunUntil(() => false, 60);
+				run.Tap("Menu/m_itemm_mgr/m_items[4] onClickFriendSearch");
+				run.RunUntil(() => false, 60);
+				run.Tap("Cmn_WindowSearch01(Clone)/m_input OnInput " + other);
+				run.Tap("Cmn_WindowSearch01(Clone) onClickSearch");
+				Assert.True(Open<ui.friend.FriendSearchResultWindow>());
+				Assert.Equal("Veteran", Text("Cmn_WindowSearch02(Clone)/m_name"));
 			}
 		}
 
