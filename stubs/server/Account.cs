@@ -55,6 +55,8 @@ namespace StandInServer
 		// days logged in and the last day (UTC) a login bonus was given
 		public int login_days;
 		public DateTime bonus_day;
+		// the first login's quest cleared has been told (HomeShow's quests)
+		public bool first_quest_told;
 		public readonly List<Card> cards = new List<Card>();
 		public readonly List<Item> items = new List<Item>();
 		long m_next_uniqid = 1;

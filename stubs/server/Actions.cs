@@ -81,7 +81,7 @@ namespace StandInServer
 			new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { 0, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 2, 1 }, new[] { 0, 0, 2000 },
 			new[] { 2, 0, 50 }, new[] { 0, 0, 3000 }, new[] { 6, 10020050, 1 },
 		};
-		public const int DAILY_BONUS_GOLD = 500;
+		public const int DAILY_BONUS_GOLD = 500, FIRST_QUEST_GOLD = 300;
 
 		// The day's login bonus, once a day (UTC): the first days' one while they last, then the daily one; null when
 		// today's is given already. The reward goes to the account.
@@ -122,8 +122,18 @@ namespace StandInServer
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
-			// No quests or friend point rewards: the client leaves those lists out.
+			// No friend point rewards: the client leaves that list out.
 			Dictionary<string, object> home = loginBonus(account) ?? new Dictionary<string, object>();
+			// the quest a first login clears, told once, its reward given
+			if (account.login_days == 1 && !account.first_quest_told)
+			{
+				account.first_quest_told = true;
+				List<object> unused = new List<object>();
+				home["quests"] = new List<object> { new Dictionary<string, object> { { "clear_quest", new List<object> { new Dictionary<string, object> {
+					{ "questid", 1 }, { "reward", new List<object> { shopGrant(account, 0, 0, FIRST_QUEST_GOLD, unused, unused) } }, { "feature_flag", 0 },
+					{ "title", "First steps" }, { "description", "Log in for the first time." },
+					{ "clear_comment", new List<object> { "You made it!", "Here is some gold for the road." } } } } } } };
+			}
 			home["banners"] = homeBanners();
 			home["user"] = account.UserInfo();
 			home["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();

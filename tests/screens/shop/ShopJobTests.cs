@@ -347,18 +347,24 @@ namespace tests.screens
 			}
 		}
 
-		// A user's first day: the first days' bonus window shows the navi's words; its close gives the day's AP potion
-		// and opens the home menu; the next HomeShow that day gives none.
+		// A user's first day: the first days' bonus window shows the navi's words (the day's AP potion given); its close
+		// shows the first login's quest cleared (its gold given), whose close opens the home menu; the next HomeShow that
+		// day gives none.
 		[Fact]
-		public void FirstLoginBonusWindowAndReward()
+		public void FirstLoginBonusAndQuestWindows()
 		{
-			using (AtHome(before: u => { u.login_days = 0; u.bonus_day = default(DateTime); }))
+			int gold = 0;
+			using (AtHome(before: u => { u.login_days = 0; u.bonus_day = default(DateTime); gold = u.gold; }))
 			{
 				Assert.True(Open<ui.home.BeginnerLoginBonusWindow>());
 				Assert.True(run.RunUntil(() => Text("Home_FtLoginWindow(Clone)/messageWindow/m_msg_lbl") == "Day 1 of your first week!"));
 				Assert.Equal(6, user.items.Find(i => i.itemid == 1).num);
+				Assert.Equal(gold + GameServer.FIRST_QUEST_GOLD, user.gold);
 				run.Tap("Home_FtLoginWindow(Clone) OnCloseButton");
-				Assert.True(run.RunUntil(() => GameObject.Find("Home_FtLoginWindow(Clone)") == null && menu.Menu.Instance.is_open));
+				Assert.True(Open<ui.home.TutorialWindow>());
+				Assert.Equal("Log in for the first time.", Text("Home_TutorialWindow(Clone)/tutorialText"));
+				run.Tap("Home_TutorialWindow(Clone) OnCloseButton");
+				Assert.True(run.RunUntil(() => GameObject.Find("Home_TutorialWindow(Clone)") == null && menu.Menu.Instance.is_open));
 				run.Tap("Menu/m_itemm_mgr/m_items[5] onClickItemInventory");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "ItemInve"));
 				run.Tap("ItemInve OnHomeBackButton");
