@@ -1,7 +1,7 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
+using System.Net.Http;
+using System.Text;
 using StandInServer;
 using tests.start;
 using UnityEngine;
@@ -29,17 +29,10 @@ namespace tests.system
 			return run;
 		}
 
-		// Frames until the condition holds, for up to 20 s of real time: the server's replies come on other threads.
+		// Frames until the condition holds (each waits for the server's replies and the installs).
 		static bool Until(Func<bool> done)
 		{
-			Stopwatch clock = Stopwatch.StartNew();
-			while (!done())
-			{
-				if (clock.Elapsed.TotalSeconds > 20) return false;
-				Engine.Step();
-				Thread.Sleep(1);
-			}
-			return true;
+			return StartRun.Until(done);
 		}
 
 		static bool AtTitle()
@@ -59,9 +52,9 @@ namespace tests.system
 			return w != null && w.isOpen ? w : null;
 		}
 
-		// A package the server's patch list names is gone from the device: the resource check opens the Download
-		// scene, which installs it again with its bar growing, then shows its close button; 'delete all patches' on
-		// the title removes every package.
+		// A package the server's patch list names is gone from the device: at the next start the resource check opens
+		// the Download scene, which installs it again with its bar growing, then shows its close button, which goes
+		// back to the title; 'delete all patches' on the title removes every package.
 		[Fact]
 		public void DownloadShowsProgressThenDeleteAll()
 		{
@@ -69,6 +62,8 @@ namespace tests.system
 			{
 				Assert.True(File.Exists(Installed("se_e.cpk")));
 				File.Delete(Installed("bgm_e.cpk"));
+				run.Restart();
+				Assert.True(Until(AtTitle));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(Until(() => StartRun.Scene == "Download"));
 				Transform bar = GameObject.Find("Download/m_dl_info/Anm_Bar").transform;
@@ -159,6 +154,30 @@ namespace tests.system
 			}
 		}
 
+		// The web view's close button shows on the notices page and stays hidden on the bridge page, whose URL
+		// holds the part the string table's page test (400,20,0) names.
+		[Fact]
+		public void CloseButtonOnNoticesNotOnBridge()
+		{
+			using (StartRun run = Home())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickNotice");
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
+				run.Tap("wait 5");
+				Assert.NotNull(GameObject.Find("Cmn_WindowWebView(Clone)/m_close_btn_obj"));
+				run.Tap("WebViewObject CallFromJS unity:close");
+				Assert.True(Until(() => !WebMgr.getInstance.is_open));
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
+				Assert.True(Until(() => GameObject.Find("Option_Window(Clone)") != null));
+				run.Tap("Option_Window(Clone) OnOpenBridgeWeb");
+				run.Tap("Cmn_Window02(Clone) OnLeftButton");
+				Assert.True(Until(() => WebMgr.getInstance.is_open));
+				run.Tap("wait 5");
+				Assert.Contains("/web/bridge/", Object.FindObjectOfType<WebViewObject>().url);
+				Assert.Null(GameObject.Find("Cmn_WindowWebView(Clone)/m_close_btn_obj"));
+			}
+		}
+
 		// An explore saved on its start and not ended (the game left for the title) is ended at the next start:
 		// the game sends its end and shows its result.
 		[Fact]
@@ -174,6 +193,42 @@ namespace tests.system
 				run.Tap("Title OnTouchScreen");
 				Assert.True(Until(() => StartRun.Scene == "Result"));
 				Assert.Contains("ExploreEnd", run.server.Answered);
+			}
+		}
+
+		// Another device signs in as the same user while this one is paused: at the resume the ping goes out at once,
+		// is told the session expired (-5200), and the game logs in again and connects; its calls go on.
+		[Fact]
+		public void ResumeAfterAnotherDeviceLogsInAgain()
+		{
+			using (StartRun run = Home())
+			{
+				Assert.True(Until(() => !HttpMgr.Instance.isBusy()));
+				int answered = run.server.Answered.Count;
+				Engine.ApplicationPause(true);
+				string login = "param=" + Uri.EscapeDataString("{\"uuid\":\"" + GameServer.SAVED_USER_UUID + "\"}");
+				using (HttpClient other = new HttpClient())
+					other.PostAsync(run.server.BaseUrl + "login/", new StringContent(login, Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
+				Engine.ApplicationPause(false);
+				Assert.True(Until(() => run.server.Answered.Count == answered + 2 && LoginMgr.Instance.is_connect));
+				Assert.Equal(new[] { "Ping", "Connect" }, run.server.Answered.GetRange(answered, 2));
+				bool shown = false;
+				GameMgr.getInstance.HomeShowSend(data => shown = true);
+				Assert.True(Until(() => shown));
+			}
+		}
+
+		// An exception in a frame's update with no request in flight: the frame's handler releases the network and
+		// opens the error dialog.
+		[Fact]
+		public void UpdateFailureOpensErrorDialog()
+		{
+			using (StartRun run = Home())
+			{
+				Assert.True(Until(() => !HttpMgr.Instance.isBusy() && scene.SimpleSceneMgr.Instance.step_none));
+				scene.SimpleSceneMgr.Instance.rendition_out_end_callback += () => throw new InvalidOperationException("scene change failed");
+				scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_SHOP);
+				Assert.True(Until(() => OpenDialog() != null));
 			}
 		}
 
