@@ -177,7 +177,8 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 
 		if (!WebMgr.getInstance.is_open)
 		{
-			if (m_tex_recv_func != null)
+			// only a picture still on its way hears of the failure (a finished one's receiver has had its answer)
+			if (m_www != null && m_tex_recv_func != null)
 			{
 				m_tex_recv_func(null);
 			}

@@ -74,8 +74,11 @@ namespace tests.story
 		public void SideStorySkippedToItsEnd()
 		{
 			Story.Login();
+			TMonoBehaviourSingleton<App>.Instance.initializeAssets();		// the master data the title asks for (the rows' reward icons read it)
 			Story.Scene(Global.SCENE_SUBSTORY_SELECT_NAME);
-			Story.RunUntil(() => StoryMgr.getInstance.sub_storyinfo != null);
+			Story.Run(0.5f);
+			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_SUBSTORY_SELECT, 0);	// as the menu's side story button (the master data loads on the way)
+			Story.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none && StoryMgr.getInstance.sub_storyinfo != null && Object.FindObjectOfType<StSubSl>() != null);
 			StoryMgr mgr = StoryMgr.getInstance;
 			Story.Run(0.5f);
 			Object.FindObjectOfType<StSubSl>().SubStoryChrPanelClick();	// a tap on the knight's row

@@ -120,7 +120,8 @@ namespace tests.system
 			StartRun run = Played();
 			run.Tap("Title OnTouchScreen");
 			// (the home banners' pictures downloaded: a page's command sent while the client is busy is dropped)
-			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && !TSingleton<HttpMgr>.getInstance.isBusy()));
+			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && !TSingleton<HttpMgr>.getInstance.isBusy()
+				&& TSingleton<BannerCache>.getInstance.GetBannerList(BannerCache.KIND.HOME).TrueForAll(b => b.tex != null)));
 			return run;
 		}
 
