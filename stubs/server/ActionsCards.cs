@@ -262,7 +262,7 @@ namespace StandInServer
 				{ "0", account.cards.ConvertAll(c => (object)compact(CardInfo(account, c))) },
 				{ "1", new List<object>() },
 				{ "2", account.Decks().ConvertAll(d => (object)compact(deckInfo(d))) },
-				{ "3", Enumerable.Range(0, CardDeck.ARTHUR_TYPE_MAX).Select(i => (object)new Dictionary<string, object> { { "0", 0 } }).ToList() },
+				{ "3", Enumerable.Range(1, CardDeck.ARTHUR_TYPE_MAX).Select(type => (object)new Dictionary<string, object> { { "0", account.costume_by_arthur.ContainsKey(type) ? account.costume_by_arthur[type] : 0 } }).ToList() },
 			});
 		}
 
@@ -287,6 +287,8 @@ namespace StandInServer
 				d.name = Str(s, "name") ?? string.Empty;
 				d.is_active = (int)Num(s, "is_active");
 				d.is_rental = (int)Num(s, "is_rental");
+				// the hero's active deck's leader is the user's leader
+				if (type == account.arthur_type && d.is_active != 0 && ids[d.leader_card_idx] != 0) account.leader_card_uniqid = ids[d.leader_card_idx];
 			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "cards", account.cards.ConvertAll(c => (object)CardInfo(account, c)) },
