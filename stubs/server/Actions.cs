@@ -12,6 +12,8 @@ namespace StandInServer
 
 		/// <summary>The device uuid of the user that exists from the start (a client that saved it goes to Home).</summary>
 		public const string SAVED_USER_UUID = "00000000-0000-0000-0000-000000000001";
+		/// <summary>The device uuid of the other user there from the start, whose card box is full.</summary>
+		public const string FULL_BOX_USER_UUID = "00000000-0000-0000-0000-000000000002";
 
 		static readonly Random s_random = new Random();
 
@@ -39,7 +41,17 @@ namespace StandInServer
 			account.lv = 5;
 			account.exp = 420;
 			account.ap = 12;
+			// has had today's login bonus
+			account.login_days = 10;
+			account.bonus_day = DateTime.UtcNow.Date;
 			Accounts[SAVED_USER_UUID] = account;
+			// a second user, whose card box is full: a card present stays in its box
+			Account full = new Account(FULL_BOX_USER_UUID, m_next_userid++);
+			full.create("Veteran", 2);
+			while (full.cards.Count < full.card_max) full.addCard(Account.STARTER_CARDS[full.cards.Count % Account.STARTER_CARDS.Length]);
+			full.login_days = account.login_days;
+			full.bonus_day = account.bonus_day;
+			Accounts[FULL_BOX_USER_UUID] = full;
 		}
 
 		static Reply needUser(Account account)
@@ -63,17 +75,71 @@ namespace StandInServer
 			return Reply.Ok(new Dictionary<string, object> { { "stamp", Num(param, "stamp") } });
 		}
 
+		// The first days' login bonus, one reward a day (type, reward_typeid, num: AP potion, gold, BP potion, gold,
+		// friend points, gold, a card); later days each give DAILY_BONUS_GOLD.
+		static readonly int[][] s_beginner_bonus = {
+			new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { 0, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 2, 1 }, new[] { 0, 0, 2000 },
+			new[] { 2, 0, 50 }, new[] { 0, 0, 3000 }, new[] { 6, 10020050, 1 },
+		};
+		public const int DAILY_BONUS_GOLD = 500, FIRST_QUEST_GOLD = 300;
+
+		// The day's login bonus, once a day (UTC): the first days' one while they last, then the daily one; null when
+		// today's is given already. The reward goes to the account.
+		Dictionary<string, object> loginBonus(Account account)
+		{
+			DateTime today = DateTime.UtcNow.Date;
+			if (account.bonus_day == today) return null;
+			account.bonus_day = today;
+			account.login_days++;
+			List<object> unused = new List<object>();
+			if (account.login_days <= s_beginner_bonus.Length)
+			{
+				int[] r = s_beginner_bonus[account.login_days - 1];
+				shopGrant(account, r[0], r[1], r[2], unused, unused);
+				List<object> rewards = new List<object>();
+				foreach (int[] day in s_beginner_bonus) rewards.Add(new Dictionary<string, object> { { "reward", shopReward(day[0], day[1], day[2]) } });
+				return new Dictionary<string, object> { { "login_bonus_beginner", new List<object> { new Dictionary<string, object> {
+					{ "reward", rewards }, { "day_num", account.login_days }, { "comment", "Day " + account.login_days + " of your first week!" },
+					{ "is_result_reward_in_present_box", 0 } } } } };
+			}
+			return new Dictionary<string, object> { { "login_bonus_daily", new List<object> { new Dictionary<string, object> {
+				{ "day_num", account.login_days }, { "comment", "Welcome back!" }, { "is_result_reward_in_present_box", 0 },
+				{ "reward", shopGrant(account, 0, 0, DAILY_BONUS_GOLD, unused, unused) } } } } };
+		}
+
+		// The home banners (type 1, home): the gacha's, whose tap goes to the gacha, and the notices' web page.
+		List<object> homeBanners()
+		{
+			List<object> list = new List<object>();
+			foreach (string open in new[] { "gacha", BaseUrl + WEB_ROOT + "/info" })
+				list.Add(new Dictionary<string, object> {
+					{ "home_banner_type", 1 }, { "image_url", BaseUrl + RESOURCE_ROOT + "/banner/Banner" + (list.Count + 1) + ".png" },
+					{ "open_url", open }, { "infomation", new List<object>() } });
+			return list;
+		}
+
 		Reply HomeShow(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
-			// No login bonus, quests, banners or friend points: the client leaves those lists out.
-			return Reply.Ok(new Dictionary<string, object> {
-				{ "user", account.UserInfo() },
-				{ "server_time", DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
-				{ "background", 1 },
-				{ "purchase_bonus_end_time", 0 },
-			});
+			// No friend point rewards: the client leaves that list out.
+			Dictionary<string, object> home = loginBonus(account) ?? new Dictionary<string, object>();
+			// the quest a first login clears, told once, its reward given
+			if (account.login_days == 1 && !account.first_quest_told)
+			{
+				account.first_quest_told = true;
+				List<object> unused = new List<object>();
+				home["quests"] = new List<object> { new Dictionary<string, object> { { "clear_quest", new List<object> { new Dictionary<string, object> {
+					{ "questid", 1 }, { "reward", new List<object> { shopGrant(account, 0, 0, FIRST_QUEST_GOLD, unused, unused) } }, { "feature_flag", 0 },
+					{ "title", "First steps" }, { "description", "Log in for the first time." },
+					{ "clear_comment", new List<object> { "You made it!", "Here is some gold for the road." } } } } } } };
+			}
+			home["banners"] = homeBanners();
+			home["user"] = account.UserInfo();
+			home["server_time"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			home["background"] = 1;
+			home["purchase_bonus_end_time"] = 0;
+			return Reply.Ok(home);
 		}
 
 		Reply UserCreate(Account account, Dictionary<string, object> param)
