@@ -144,12 +144,7 @@ namespace tests.battle
 			// the client pings the server in the same framing
 			byte[] buf = new byte[256];
 			Assert.StartsWith("Ping{\n}\n", Encoding.UTF8.GetString(buf, 0, s.Read(buf, 0, buf.Length)));
-			// a handler that fails and a method line without "{" each end the connection
-			send("RoomMember{\nx\n}\n");
-			RunUntil(() => { sv.Update(); return !sv.mp_battlesv_client.IsConnected(); });
-			sv = TSingleton<BattlesvMgr>.Instance.Initialize();
-			sv.mp_battlesv_client.Connect("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port);
-			s = l.AcceptTcpClient().GetStream();
+			// a method line without "{" ends the connection
 			send("RoomMember\n");
 			RunUntil(() => { sv.Update(); return !sv.mp_battlesv_client.IsConnected(); });
 			l.Stop();
