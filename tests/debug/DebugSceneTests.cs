@@ -93,12 +93,11 @@ namespace tests.debugscenes
 				Tap("test_sound onPlayBGM");
 				Assert.Equal(10010, Sound.getBGMID());
 				break;
-			case "AnimationPlayTest":	// lists the clips of the animations below it (a model the test puts there)
-				GameObject model = new GameObject("model");
-				model.transform.parent = root.transform;
-				model.AddComponent<Animation>().clip = new AnimationClip { name = "idle", length = 1f };
-				World.Run(0.1f);
-				Assert.Equal("idle", Field(root.GetComponent<AnimationPlayTest>(), "now_anim"));
+			case "AnimationPlayTest":	// lists the clips of the model below it; its NEXT button steps to the next one, which it plays
+				Assert.Equal("mot_0000", Field(root.GetComponent<AnimationPlayTest>(), "now_anim"));
+				Tap("button NEXT");
+				Tap("button mot_0005");
+				Assert.True(root.GetComponentInChildren<Animation>().IsPlaying("mot_0005"));
 				break;
 			case "CPKLoadTest":			// its button adds the cue sheet and plays the cue to its end
 				Tap("CPKLoadTest PlaySoundFromStreamingAssets");
@@ -127,6 +126,26 @@ namespace tests.debugscenes
 			Assert.Equal(true, Field(command, "is_muteki"));
 			Tap("button 無敵");
 			Assert.Equal(false, Field(command, "is_muteki"));
+		}
+
+		// After the start's login the card list comes and fills the lists; a deck card goes out, an inventory card in.
+		[Fact]
+		public void SelectCardAfterTheLoginMovesCardsBetweenItsLists()
+		{
+			Fresh();
+			World.GoHome();
+			s_errors.Clear();
+			Tap("load test_selectcard");
+			test_selectcard scene = test_selectcard.Instance;
+			World.RunUntil(() => scene.deck_info != null);
+			long first = scene.deck_info.card_uniqid[0];
+			int n = scene.deck_info.card_uniqid.Length;
+			Tap("test_selectcard selectDeck 0");
+			Assert.Equal(n - 1, scene.deck_info.card_uniqid.Length);
+			int idx = Array.FindIndex(ServiceLocator<CardMgr>.Instance.cards, c => c.uniqid == first);
+			Tap("test_selectcard selectInventory " + idx);
+			Assert.Equal(first, scene.deck_info.card_uniqid[n - 1]);
+			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
 		}
 
 		// The simulator's battle runs through the native stand-in until the battle library reports its end.
