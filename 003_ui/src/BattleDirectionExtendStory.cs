@@ -65,8 +65,8 @@ public class BattleDirectionExtendStory : BattleDirectionExtendSolo
 		// Unlike solo, nothing is saved or sent here and m_is_nextbattle is never set; StoryMgr
 		// takes over with only the win/lose flag.
 		bool is_master_win = TSingleton<BattleParamMgr>.getInstance.end_type != BATTLE_END_TYPE.ENEMY_WIN;
-		//	ストーリー戦闘に戦闘終了を通知
-		TSingleton<StoryMgr>.getInstance.onStoryBattleResult( is_master_win );
+		//	ストーリー戦闘に戦闘終了を通知 (a battle with no story battle, the simulator's, stays on its scene)
+		if( m_btl_id >= 0 ) TSingleton<StoryMgr>.getInstance.onStoryBattleResult( is_master_win );
 	}
 
 	//  戦闘開始

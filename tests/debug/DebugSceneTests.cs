@@ -155,6 +155,9 @@ namespace tests.debugscenes
 			Open("BattleSimulatorRoot");
 			World.RunUntil(() => (int)TSingleton<BattleParamMgr>.getInstance.end_type != 0, 30f);
 			Assert.Equal(BATTLE_END_TYPE.USER_WIN, TSingleton<BattleParamMgr>.getInstance.end_type);
+			World.Run(10f);										// its end direction: the simulator stays on its scene
+			Assert.Equal("BattleSimulatorRoot", Application.loadedLevelName);
+			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
 		}
 	}
 }
