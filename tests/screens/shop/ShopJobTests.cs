@@ -401,6 +401,22 @@ namespace tests.screens
 			}
 		}
 
+		// The home banners' row: a tap on the gacha's banner goes to the gacha.
+		[Fact]
+		public void BannerRowJumps()
+		{
+			using (AtHome())
+			{
+				// the home menu's two banners' rows shown; a row takes taps once its picture (downloaded from the
+				// banner's image_url) shows
+				Assert.True(run.RunUntil(() => Array.FindAll(Object.FindObjectsOfType<ui.common.BannerListItem>(), r => r.gameObject.activeInHierarchy).Length == 2
+					&& TSingleton<BannerCache>.getInstance.GetBannerList(BannerCache.KIND.HOME).TrueForAll(b => b.tex != null)));
+				// the gacha banner's row (the first banner)
+				Tap(Array.Find(Object.FindObjectsOfType<ui.common.BannerListItem>(), r => r.index == 0 && r.gameObject.activeInHierarchy), "notifyClick", true);
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Gacha"));
+			}
+		}
+
 		// The missions' tabs: the log-in tab lists the log-in mission only; its detail button opens its window.
 		[Fact]
 		public void MissionTabsAndDetail()
