@@ -72,6 +72,7 @@ namespace StandInServer
 			new object[] { 900002, "Bree", "npc000002", 12, 10020010 },
 			new object[] { 900003, "Cid", "npc000003", 20, 10020050 },
 		};
+		// the costumes on offer; 0 is the class's own look, which CostumeSet always takes back
 		static readonly int[] s_costumes = { 1, 2 };
 		// Items that are the key of an event, exchanged for its reward: item id, event id, reward type, reward_typeid, num
 		// (the boss key for a draw ticket).
@@ -611,7 +612,7 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			int costumeid = (int)Num(param, "costumeid");
-			if (Array.IndexOf(s_costumes, costumeid) < 0) return Reply.Error(ERR_GENERIC, "no such costume");
+			if (costumeid != 0 && Array.IndexOf(s_costumes, costumeid) < 0) return Reply.Error(ERR_GENERIC, "no such costume");
 			int arthur_type = (int)Num(param, "arthur_type");
 			account.costume_by_arthur[arthur_type] = costumeid;
 			return Reply.Ok(new Dictionary<string, object> { { "arthur_type", arthur_type }, { "costumeid", costumeid } });
