@@ -102,6 +102,13 @@ namespace StandInServer
 		}
 
 		/// <summary>UserInfo as the client's HomeShow/UserCreate replies read it (every field).</summary>
+		// Exp gained: each 100 x level of it is a level up; exp is what stands into the level.
+		public void addExp(int gained)
+		{
+			exp += gained;
+			while (exp >= 100 * lv) exp -= 100 * lv++;
+		}
+
 		public Dictionary<string, object> UserInfo()
 		{
 			Card leader = leaderCard();
@@ -117,8 +124,8 @@ namespace StandInServer
 				{ "arthur_rank", 1 },
 				{ "lv", lv },
 				{ "exp", exp },
-				{ "now_lv_exp", 0 },
-				{ "next_lv_exp", 100 * lv },
+				{ "now_lv_exp", exp },
+				{ "next_lv_exp", 100 * lv - exp },
 				{ "fame", 0 },
 				{ "leader_card_uniqid", leader != null ? leader.uniqid : 0 },
 				{ "leader_cardid", leader != null ? leader.cardid : 0 },

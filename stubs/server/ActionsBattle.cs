@@ -199,8 +199,7 @@ namespace StandInServer
 			{
 				account.gold += boss[1];
 				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, boss[1] }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
-				account.exp += boss[2];
-				while (account.exp >= 100 * account.lv) account.exp -= 100 * account.lv++;
+				account.addExp(boss[2]);
 				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_EXP, 0, boss[2] }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
 				bool is_new = !account.cards.Exists(c => c.cardid == boss[3]);
 				Card card = account.addCard(boss[3]);
@@ -219,15 +218,12 @@ namespace StandInServer
 				account.fp += fp;
 				if (fp > 0) rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_FRIEND, 0, fp }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
 			}
-			Dictionary<string, object> user = account.UserInfo();
-			user["now_lv_exp"] = account.exp;									// the exp bar: exp into this level, exp to the next
-			user["next_lv_exp"] = 100 * account.lv - account.exp;
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", new List<object>() },
 				{ "deck_cards", new List<object>() }, { "new_cards", new_cards }, { "new_stack_cards", new List<object>() },
 				{ "new_items", new List<object>() }, { "partners", partners },
 				{ "is_result_reward_in_present_box", 0 }, { "is_clear_reward_in_present_box", 0 }, { "is_fame_reward_in_present_box", 0 },
-				{ "unlock_notice", new List<object>() }, { "user", user },
+				{ "unlock_notice", new List<object>() }, { "user", account.UserInfo() },
 			});
 		}
 

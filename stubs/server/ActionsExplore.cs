@@ -113,7 +113,7 @@ namespace StandInServer
 			{
 				List<object> uniqids = new List<object>();
 				if (r[0] == REWARD_GOLD) account.gold += r[2];
-				else if (r[0] == REWARD_EXP) account.exp += r[2];
+				else if (r[0] == REWARD_EXP) account.addExp(r[2]);
 				else if (r[0] == REWARD_BP) account.bp = Math.Min(account.bp_max, account.bp + r[2]);
 				else if (r[0] == REWARD_ITEM)
 				{
