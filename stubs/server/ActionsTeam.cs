@@ -19,7 +19,7 @@ namespace StandInServer
 		// The boss group: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1 fights party n), named, and as
 		// strong as, the party's first enemy in enemy.csv.
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
-		public const int TEAM_WIN_GOLD = 300, TEAM_BP = 1;
+		public const int TEAM_WIN_GOLD = 300, TEAM_BP = 1, TEAM_FREE_CONTINUE = 1;
 		static List<string[]> s_team_parties, s_team_enemies;
 
 		void registerTeamActions()
@@ -73,7 +73,7 @@ namespace StandInServer
 		{
 			body["is_unlimited_free_continue"] = 0;
 			body["unlimited_free_continue_lv"] = 0;
-			body["free_continue_remain"] = 1;
+			body["free_continue_remain"] = TEAM_FREE_CONTINUE;
 			return body;
 		}
 

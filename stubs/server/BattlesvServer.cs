@@ -487,7 +487,7 @@ namespace StandInServer
 					arthur_type = Math.Max(1, (int)account.arthur_type), job_type = Math.Max(1, (int)account.arthur_type),
 					hp_max = Account.JOB_HP, leader_cardid = leader != null ? leader.cardid : 0, leader_lv = leader != null ? leader.lv : 1,
 				},
-				stages = stages, is_continue = is_continue, comment = account.comment,
+				stages = stages, is_continue = is_continue, comment = account.comment, free_continue_remain = TEAM_FREE_CONTINUE,
 				coin = account.coin, coin_free = account.coin_free,
 			};
 			return Battlesv.Issue(t);

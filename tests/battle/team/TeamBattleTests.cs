@@ -60,6 +60,24 @@ namespace tests.battle
 			return ((UILabel)typeof(ArthurPanelBase).GetField("m_msg_lbl", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel)).text;
 		}
 
+		// A room made from the menu for the boss at that row, its two computer-run members in, started by the host.
+		static void MakeRoomAndStart(int boss_row)
+		{
+			Everyone("onClickRoomMake");
+			RunUntil(() => GameObject.Find("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)") != null);
+			Tap("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#" + boss_row + " notifyClick true");
+			Tap("DeckSl/ok_btn onClick");
+			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3) != null);
+			Assert.True(Sv.IsHostSelf());
+			string log = string.Empty;
+			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
+			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3) != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
+			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
+			Tap("TeamRm/m_start_btn OnClick");								// the countdown fills the last seat, then the battle
+			RunUntil(() => Sv.mp_multi_start_data != null);
+		}
+
 		[Fact]
 		public void RoomMadeFromTheMenuFilledPlayedToItsResultAndBackHome()
 		{
@@ -67,25 +85,27 @@ namespace tests.battle
 			server.Battlesv.BotFillTo = 3;									// two computer-run members join
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold, bp = user.bp;
-			Everyone("onClickRoomMake");
-			RunUntil(() => GameObject.Find("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)") != null);
-			Tap("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
-			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
-			Tap("DeckSl/ok_btn onClick");
-			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3) != null);
-			Assert.True(Sv.IsHostSelf());
+			MakeRoomAndStart(0);
 			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
-			string log = string.Empty;
-			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
-			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3) != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
-			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
-			Tap("TeamRm/m_start_btn OnClick");								// the countdown fills the last seat, then the battle
-			RunUntil(() => Sv.mp_multi_start_data != null);
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 20000));	// the battle: its replies come at once
 			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, user.gold);
 			Assert.Equal(3, TSingleton<ResultMgr>.getInstance.res_data.friend.members.Length);	// the three who fought beside
 			for (int i = 0; i < 20 && GameObject.Find("Result_Window01(Clone)") == null; i++) { Tap("touch"); Tap("Result/NextBtn onClick"); }	// the clear, the arthur, the fame bonus
 			Tap("Result_Window01(Clone) onClickClose");						// the members who fought beside
+			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
+		}
+
+		[Fact]
+		public void FallenPartyContinuedFromTheContinueWindowThenRetired()
+		{
+			Home();
+			MakeRoomAndStart(1);												// the Ogre: a member falls each turn, the user's own one waits out its card choices
+			Assert.True(tests.start.StartRun.Until(() => GameObject.Find("Cmn_WindowContinue(Clone)") != null, 20000));	// the party is down
+			Tap("Cmn_WindowContinue(Clone) onYesClick");					// the free continue
+			RunUntil(() => TSingleton<TeamBtMgr>.getInstance.mp_free_continue_remain == 0 && !TSingleton<global::battle.BattleParamMgr>.getInstance.getPlayerMemberData().isDead());
+			Tap("RetireBtn onClick");										// then retired from the pause window
+			Tap("Cmn_WindowPause(Clone) onRetireClick");
+			Tap("Cmn_WindowRetire(Clone) onRetireClick");
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
 		}
 
