@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: Application (an Android player; paths under Engine.WorkFolder; scenes go through Engine.SceneLoader; log hook).
+// Stand-in for Unity's engine API: Application (an Android player; paths under Engine.WorkFolder, the shipped StreamingAssets beside Resources; scenes go through Engine.SceneLoader; log hook).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,7 +46,8 @@ namespace UnityEngine
 		public static string persistentDataPath { get { return Dir("persistent"); } }
 		public static string temporaryCachePath { get { return Dir("cache"); } }
 		public static string dataPath { get { return Dir("data"); } }
-		public static string streamingAssetsPath { get { return Dir(Path.Combine("data", "StreamingAssets")); } }
+		// The game's shipped folder beside its Resources folder, as Assets/StreamingAssets beside Assets/Resources.
+		public static string streamingAssetsPath { get { return Path.Combine(Path.GetDirectoryName(Engine.ResourcesRoot), "StreamingAssets"); } }
 
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate { get; set; }

@@ -69,7 +69,6 @@ namespace tests.debugscenes
 		[InlineData("store_test")]
 		public void DebugSceneOpensByNameAndDoesItsFirstThing(string scene)
 		{
-			if (scene == "CPKLoadTest") File.WriteAllText(Path.Combine(CriWare.streamingAssetsPath, "600010010.acb"), "");
 			Open(scene);
 			Assert.Equal(scene, Application.loadedLevelName);
 			GameObject root = GameObject.Find(scene);
