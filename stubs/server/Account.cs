@@ -45,7 +45,22 @@ namespace StandInServer
 		public int coin;
 		public int coin_free = 50;
 		public int ap = 20, ap_max = 20;
-		public int bp = 3, bp_max = 3;
+		public int bp_max = 3;
+		// BP comes back one point every BP_HEAL_SEC, counted from when it fell below its max.
+		public const int BP_HEAL_SEC = 1200;
+		int m_bp = 3;
+		DateTime m_bp_from;
+		public int bp
+		{
+			get { return m_bp >= bp_max ? m_bp : Math.Min(bp_max, m_bp + (int)((DateTime.UtcNow - m_bp_from).TotalSeconds / BP_HEAL_SEC)); }
+			set
+			{
+				m_bp_from = DateTime.UtcNow.AddSeconds(bp < bp_max ? -(DateTime.UtcNow - m_bp_from).TotalSeconds % BP_HEAL_SEC : 0);
+				m_bp = value;
+			}
+		}
+		// Seconds until the next point comes back (0 at the max).
+		int bpNextSec() { return bp < bp_max ? BP_HEAL_SEC - (int)((DateTime.UtcNow - m_bp_from).TotalSeconds % BP_HEAL_SEC) : 0; }
 		public sbyte navi_type = 1;
 		public string comment = string.Empty;
 		public long leader_card_uniqid;
@@ -136,8 +151,8 @@ namespace StandInServer
 				{ "ap_heal_sec", 300 },
 				{ "bp", bp },
 				{ "bp_max", bp_max },
-				{ "bp_next_sec", 0 },
-				{ "bp_heal_sec", 1200 },
+				{ "bp_next_sec", bpNextSec() },
+				{ "bp_heal_sec", BP_HEAL_SEC },
 				{ "card_max_extend", card_max_extend },
 				{ "card_num", cards.Count },
 				{ "card_max", card_max },
