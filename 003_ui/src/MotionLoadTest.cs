@@ -14,9 +14,11 @@ public class MotionLoadTest : MonoBehaviour {
     // Use this for initialization
     void Start ()
     {
+        // The model below this object takes the clips.
+        model_animation = gameObject.AddComponent<ModelAnimation>();
+        model_animation.Initialize(transform.GetChild(0).name);
         SetAnimationAll();
         animation_no = 0;
-        // Needs model_animation to be set before Start; the field is never assigned here.
         model_animation.ChangeAnimation(GetAnimationName(), EndCallback);
         
         text = FindObjectOfType(typeof(GUIText)) as GUIText;

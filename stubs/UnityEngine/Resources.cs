@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: Resources (reads files under Engine.ResourcesRoot), TextAsset, AssetBundle.
+// Stand-in for Unity's engine API: Resources (reads files under Engine.ResourcesRoot; an .anim file is a blank clip), TextAsset, AssetBundle.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,6 +109,8 @@ namespace UnityEngine
 			}
 			else if (type == typeof(AudioClip) || (type == typeof(Object) && sound))
 				o = new AudioClip();
+			else if (type == typeof(AnimationClip) && ext == ".anim")
+				o = new AnimationClip();
 			else if (type == typeof(Material))
 				o = new Material(Shader.Find("Diffuse"));
 			else if (ext == ".prefab" && Engine.PrefabLoader != null && (type == typeof(Object) || type == typeof(GameObject)))

@@ -55,15 +55,15 @@ namespace tests.debugscenes
 			return null;
 		}
 
-		// Each scene's first observable thing (MotionLoadTest is left out: its Start reads a field nothing assigns;
-		// test_anim, test_exproler and TestBattle compute nothing; test_teambattle binds its voices before CRIWARE is
-		// up, which binds none; BattleSimulatorRoot has its own test below).
+		// Each scene's first observable thing (test_anim, test_exproler and TestBattle compute nothing; test_teambattle
+		// binds its voices before CRIWARE is up, which binds none; BattleSimulatorRoot has its own test below).
 		[Theory]
 		[InlineData("test_effect")]
 		[InlineData("test_enemytarget")]
 		[InlineData("test_selectcard")]
 		[InlineData("test_sound")]
 		[InlineData("AnimationPlayTest")]
+		[InlineData("MotionLoadTest")]
 		[InlineData("CPKLoadTest")]
 		[InlineData("PvPTest")]
 		[InlineData("store_test")]
@@ -97,6 +97,9 @@ namespace tests.debugscenes
 				Tap("button NEXT");
 				Tap("button mot_0005");
 				Assert.True(root.GetComponentInChildren<Animation>().IsPlaying("mot_0005"));
+				break;
+			case "MotionLoadTest":		// plays the first clip under Battle/Player/Motion on the model below it, its name shown
+				Assert.StartsWith("mot_0000 : ", root.GetComponentInChildren<GUIText>().text);
 				break;
 			case "CPKLoadTest":			// its button adds the cue sheet and plays the cue to its end
 				Tap("CPKLoadTest PlaySoundFromStreamingAssets");
