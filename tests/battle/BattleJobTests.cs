@@ -71,6 +71,7 @@ namespace tests.battle
 			World.RunUntil(() => GameObject.Find("Result_Window01(Clone)") != null, 30f);	// the partners who fought beside
 			Tap("Result_Window01(Clone) onClickClose");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
+			Assert.Equal(user.bp, ServiceLocator<BPTimer>.Instance.mp_now);		// the status bar's BP, the spent one still coming back
 		}
 
 		[Fact]
