@@ -100,7 +100,7 @@ namespace StandInServer
 			});
 		}
 
-		// Gives the run's rewards: gold, exp, BP, items, new cards.
+		// Gives the run's rewards: gold, exp (levels up past 100 x level), BP, items, new cards.
 		Reply ExploreEnd(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
@@ -113,7 +113,11 @@ namespace StandInServer
 			{
 				List<object> uniqids = new List<object>();
 				if (r[0] == REWARD_GOLD) account.gold += r[2];
-				else if (r[0] == REWARD_EXP) account.exp += r[2];
+				else if (r[0] == REWARD_EXP)
+				{
+					account.exp += r[2];
+					while (account.exp >= 100 * account.lv) account.exp -= 100 * account.lv++;
+				}
 				else if (r[0] == REWARD_BP) account.bp = Math.Min(account.bp_max, account.bp + r[2]);
 				else if (r[0] == REWARD_ITEM)
 				{
@@ -134,12 +138,15 @@ namespace StandInServer
 				results.Add(new Dictionary<string, object> { { "reward", reward(r) }, { "uniqid", uniqids }, { "is_new", uniqids.Count > 0 ? 1 : 0 } });
 			}
 			account.explore_rewards = null;
+			Dictionary<string, object> user = account.UserInfo();
+			user["now_lv_exp"] = account.exp;
+			user["next_lv_exp"] = 100 * account.lv - account.exp;
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", results },
 				{ "new_cards", new_cards },
 				{ "new_items", new_items },
 				{ "is_result_reward_in_present_box", 0 },
-				{ "user", account.UserInfo() },
+				{ "user", user },
 			});
 		}
 	}

@@ -53,11 +53,16 @@ namespace StandInServer
 			return Reply.Ok(new Dictionary<string, object> { { "sections", sections } });
 		}
 
-		// The first clear of a story gives a little gold.
+		// The first clear of a story gives a little gold, shown on its result.
 		Dictionary<string, object> storyEnd(Account account, HashSet<int> cleared, int id, bool is_clear)
 		{
-			if (is_clear && cleared.Add(id)) account.gold += 100;
-			return new Dictionary<string, object> { { "user", account.UserInfo() }, { "clear_rewards", new List<object>() } };
+			List<object> rewards = new List<object>();
+			if (is_clear && cleared.Add(id))
+			{
+				account.gold += 100;
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, 100 }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+			}
+			return new Dictionary<string, object> { { "user", account.UserInfo() }, { "clear_rewards", rewards } };
 		}
 
 		Reply StoryMainEnd(Account account, Dictionary<string, object> param)
