@@ -68,6 +68,11 @@ namespace tests.story
 			Story.RunUntil(() => mgr.mainexit_data != null);		// StoryEnd: StoryMainEnd answered
 			Assert.Contains(2, Story.Server.Accounts[StandInServer.GameServer.SAVED_USER_UUID].story_main_cleared);
 			Story.RunUntil(() => Application.loadedLevelName == "Result");
+			Story.RunUntil(() => global::ui.result.ArthurResultSet.Instance != null && global::ui.result.ArthurResultSet.Instance.isDirectionEnd());
+			Assert.Equal("+100", GameObject.Find("Result/ArthurResultSet/m_get_money_lbl").GetComponent<UILabel>().text);	// the first clear's gold
+			Story.Run(1f);
+			host.Program.Command("Result/NextBtn onClick");
+			Story.RunUntil(() => Application.loadedLevelName == "StMainSl");	// back to the story list
 		}
 
 		[Fact]

@@ -16,9 +16,9 @@ namespace tests.uiparts
 			GameServer server = World.GoHome();								// a first run: its tutorial not seen yet
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold, cards = user.cards.Count;
-			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;	// as the deck choice leaves it
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
-			mgr.ExploreStartSend();											// as the menu's explore button does
+			Tap("Menu/m_itemm_mgr/m_items[2] onClickMain");					// the menu's explore button
+			Tap("Menu/m_itemm_mgr/m_items[2] onClickExplore");
 			World.RunUntil(() => Explore_StageAction.Instance != null);
 			World.RunUntil(() => Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>() != null);	// the explore tutorial plays first
 			global::ui.cmn.CmnWindowNavi navi = Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>();
@@ -47,7 +47,33 @@ namespace tests.uiparts
 			Assert.Equal(gold + found_gold, user.gold);
 			Assert.Equal(cards + finds.Count(f => f[0] == (int)REWARD_TYPE.CARD), user.cards.Count);
 			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
+			// The result's taps: a touch closes the level-up window, another the new card's show (its card's detail
+			// then closed by its OK); the next button goes Home.
+			global::ui.result.ArthurResultSet arthur = global::ui.result.ArthurResultSet.Instance;
+			global::ui.result.NewCardAnimSet card_show = Object.FindObjectOfType<global::ui.result.NewCardAnimSet>();
+			bool card_shown = false;
+			while (!arthur.isDirectionEnd())
+			{
+				World.RunUntil(() => GameObject.Find("Cmn_LevelUp(Clone)") != null || card_show.isPlay() || arthur.isDirectionEnd(), 30f);
+				World.Run(1f);
+				bool showing = card_show.isPlay();
+				Tap("touch");
+				if (showing)
+				{
+					card_shown = true;
+					World.RunUntil(() => !CardDetail.Instance.is_hide);
+					World.Run(1f);
+					Tap("/CardInfo closeWindow");
+				}
+			}
+			Assert.Equal(finds.Any(f => f[0] == (int)REWARD_TYPE.CARD), card_shown);
+			string next_lv = GameObject.Find("Result/ArthurResultSet/m_nextlv_exp_lbl").GetComponent<UILabel>().text;
+			Assert.Equal((100 * user.lv - user.exp) + " EXP to the next level", next_lv);	// the found exp counted toward the next level
+			Tap("Result/NextBtn onClick");
+			World.RunUntil(() => Application.loadedLevelName == "Home", 30f);
 		}
+
+		static void Tap(string line) { host.Program.Command(line); World.Run(0.5f); }
 
 		[Fact]
 		public void WithoutAPTheRunDoesNotStart()

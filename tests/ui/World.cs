@@ -20,6 +20,7 @@ namespace tests.uiparts
 			if (Server != null) Server.Stop();
 			if (TSingleton<ScriptorMgr>.getInstance != null) TSingleton<ScriptorMgr>.getInstance.release();
 			Forget<Loader>(); Forget<SoundMgr>(); Forget<ExploreMgr>(); Forget<CardMgr>(); Forget<ServiceLocatorRoot>();
+			TSingleton<scene.SimpleSceneMgr>.delete(); TSingleton<HttpMgr>.delete(); TSingleton<LoginMgr>.delete();
 			Engine.Reset();
 			PlayerPrefs.DeleteAll();
 			Engine.ResourcesRoot = Root();
