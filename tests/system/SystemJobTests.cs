@@ -119,7 +119,9 @@ namespace tests.system
 		{
 			StartRun run = Played();
 			run.Tap("Title OnTouchScreen");
-			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null));
+			// (the home banners' pictures downloaded: a page's command sent while the client is busy is dropped)
+			Assert.True(Until(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && !TSingleton<HttpMgr>.getInstance.isBusy()
+				&& TSingleton<BannerCache>.getInstance.GetBannerList(BannerCache.KIND.HOME).TrueForAll(b => b.tex != null)));
 			return run;
 		}
 
