@@ -102,7 +102,8 @@ namespace UnityEngine
 		public static bool GetKeyDown(string name) { return Down(Parse(name)); }
 		public static bool GetKeyUp(KeyCode key) { return Up(key); }
 		public static bool GetKeyUp(string name) { return Up(Parse(name)); }
-		public static bool GetButtonDown(string buttonName) { return false; }
+		// The input manager's default axes: "Fire1" is the left Ctrl key or the left mouse button.
+		public static bool GetButtonDown(string buttonName) { return buttonName == "Fire1" && (Down(KeyCode.LeftControl) || Down(KeyCode.Mouse0)); }
 
 		public static Touch[] touches
 		{

@@ -98,8 +98,10 @@ namespace tests.debugscenes
 				Tap("button mot_0005");
 				Assert.True(root.GetComponentInChildren<Animation>().IsPlaying("mot_0005"));
 				break;
-			case "MotionLoadTest":		// plays the first clip under Battle/Player/Motion on the model below it, its name shown
+			case "MotionLoadTest":		// plays the first clip under Battle/Player/Motion on the model below it, its name shown; Fire1 the next
 				Assert.StartsWith("mot_0000 : ", root.GetComponentInChildren<GUIText>().text);
+				Tap("key LeftControl");
+				Assert.StartsWith("mot_0005 : ", root.GetComponentInChildren<GUIText>().text);
 				break;
 			case "CPKLoadTest":			// its button adds the cue sheet and plays the cue to its end
 				Tap("CPKLoadTest PlaySoundFromStreamingAssets");
