@@ -486,11 +486,13 @@ public class BattlesvMgr : TSingleton<BattlesvMgr>
 	{
 		ContinueResult cmd = new ContinueResult();
 		cmd.CsvParse(csvdata);
-		// Coins and the free-continue count are updated only when the continue succeeded.
+		// Coins, the free-continue count and the continue mode are updated only when the continue succeeded.
 		if (cmd.is_continue)
 		{
 			TSingleton<GameMgr>.getInstance.setUserInfoCoin(cmd.coin, cmd.coin_free);
 			TSingleton<TeamBtMgr>.getInstance.mp_free_continue_remain = cmd.free_continue_remain;
+			// as after a solo continue: the continue mode from the new count
+			TSingleton<battle.BattleMgr>.getInstance.function.updateContinueMode();
 		}
 	}
 
