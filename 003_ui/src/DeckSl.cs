@@ -151,6 +151,10 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         // 警告ダイアログを消す
         yield return StartCoroutine(ServiceLocator<SoundMgr>.Instance.clearDialogueWarningAsync());
 
+        // The first open starts from the deck CardMgr holds.
+        selectedArthurType = (ARTHUR_TYPE)card_mgr.select_deck_arthur_type;
+        selectedDeckIndex = card_mgr.select_deck_arthur_type_idx;
+
         // Set before the replay so the Open call below goes past its isInitialize guard instead of
         // queuing itself again.
         isInitialize = true;
@@ -443,12 +447,6 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         modelChangeBtn.Open();
         // The class is applied before the deck index so that the active deck of the class decides
         // the position. The deck index is then forced back to the stored selectedDeckIndex.
-        // The first open starts from the deck CardMgr holds (no class is selected yet).
-        if (selectedArthurType == ARTHUR_TYPE.NULL)
-        {
-            selectedArthurType = (ARTHUR_TYPE)ServiceLocator<CardMgr>.Instance.select_deck_arthur_type;
-            selectedDeckIndex = ServiceLocator<CardMgr>.Instance.select_deck_arthur_type_idx;
-        }
         ChangeArthur(selectedArthurType, true);
         ChangeDeckIndex(selectedDeckIndex, true);
         UpdateDisplay();
