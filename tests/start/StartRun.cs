@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using StandInServer;
 using UnityEngine;
+using Xunit;
 
 namespace tests.start
 {
@@ -73,6 +74,26 @@ namespace tests.start
 		}
 
 		// One line as the host reads it from standard input.
+		// The title waits for the user's touch once its touch prompt shows (and no connecting mark).
+		public static bool AtTouchPrompt()
+		{
+			return Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
+				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
+		}
+
+		// A device with no game data yet, from the title to Home with the user's taps: the touch, the full download
+		// (the sounds included), the title again and its touch.
+		public void FirstStartHome()
+		{
+			Assert.True(RunUntil(AtTouchPrompt));
+			Tap("Title OnTouchScreen");
+			Assert.True(RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
+			Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
+			Assert.True(RunUntil(AtTouchPrompt));
+			Tap("Title OnTouchScreen");
+			Assert.True(RunUntil(() => Scene == "Home" && GameMgr.getInstance.user_info != null && TSingleton<scene.SimpleSceneMgr>.Instance.step_none));
+		}
+
 		public void Tap(string line)
 		{
 			host.Program.Command(line);

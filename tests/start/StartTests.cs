@@ -13,19 +13,12 @@ namespace tests.start
 	[Collection("Engine")]
 	public class StartTests
 	{
-		// The title is waiting for the user's touch once its touch prompt shows (and no connecting mark).
-		static bool AtTouchPrompt()
-		{
-			return StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
-				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
-		}
-
 		[Fact]
 		public void BootReachesTitle()
 		{
 			using (StartRun run = new StartRun())
 			{
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 			}
 		}
 
@@ -41,7 +34,7 @@ namespace tests.start
 		{
 			using (StartRun run = new StartRun())
 			{
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => Shown("FenvirioAgreement")));
 				run.Tap("FenvirioAgreement Agree");
@@ -61,7 +54,7 @@ namespace tests.start
 				Assert.True(run.RunUntil(() => Shown("IntroSlPl/m_input_name_window")));
 				run.Tap("IntroSlPl/m_input_name_window/input OnInput Arthur");
 				run.Tap("IntroSlPl/m_input_name_window OnCenterButton");
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				Assert.Contains("UserCreate", run.server.Answered);
 				string uuid = PlayerPrefs.GetString(AES2.EncryptRJ256(Global.key_uuid));
 				Assert.Equal("Arthur", run.server.Accounts[uuid].name);
@@ -76,7 +69,7 @@ namespace tests.start
 			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
 			{
 				run.server.Actions["Connect"] = (account, param) => Reply.Error(-1, "The server is under maintenance.");
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				ui.cmn.CmnWindow01 dialog = null;
 				Assert.True(run.RunUntil(() => (dialog = Object.FindObjectOfType<ui.cmn.CmnWindow01>()) != null && dialog.isOpen));
@@ -102,11 +95,11 @@ namespace tests.start
 		{
 			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
 			{
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
 				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_status/m_crystal_label") == "50"));
 				Assert.Equal("Tester", GameMgr.getInstance.user_info.name);
@@ -114,7 +107,7 @@ namespace tests.start
 				Assert.Contains("HomeShow", run.server.Answered);
 				// started again, the device that has the download goes from the touch straight Home
 				run.Restart();
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" || StartRun.Scene == "Intro"));
 				Assert.Equal("Home", StartRun.Scene);
@@ -129,11 +122,11 @@ namespace tests.start
 		{
 			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
 			{
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => Shown("Intro/DownloadSound")));
 				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
-				Assert.True(run.RunUntil(AtTouchPrompt));
+				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_status/m_crystal_label") == "50"));
 				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");

@@ -22,21 +22,8 @@ namespace tests.screens
 			user.cards.Clear();
 			foreach (int id in cardids) user.addCard(id);
 			// the start as tests/start takes it (frames at the host's pace)
-			Assert.True(run.RunUntil(AtTouchPrompt));
-			run.Tap("Title OnTouchScreen");
-			Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
-			run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");	// the first download, sound included
-			Assert.True(run.RunUntil(AtTouchPrompt));
-			run.Tap("Title OnTouchScreen");
-			Until(() => tests.start.StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
+			run.FirstStartHome();
 			Settle();
-		}
-
-		// as tests/start: the title waits for the touch once its prompt shows and no connecting mark
-		static bool AtTouchPrompt()
-		{
-			return tests.start.StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
-				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
 		}
 
 		// Frames until the condition holds (each waits for the stand-in server's replies).

@@ -31,22 +31,8 @@ namespace tests.screens
 			user.ap = 12;
 			user.coin_free = crystals;
 			if (before != null) before(user);
-			Assert.True(run.RunUntil(AtTouchPrompt));
-			run.Tap("Title OnTouchScreen");
-			// the first start offers the sounds' download; then the title again
-			Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
-			run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
-			Assert.True(run.RunUntil(AtTouchPrompt));
-			run.Tap("Title OnTouchScreen");
-			Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && GameMgr.getInstance.user_info != null && TSingleton<scene.SimpleSceneMgr>.Instance.step_none));
+			run.FirstStartHome();
 			return run;
-		}
-
-		// The title waits for the user's touch (as tests/start sees it).
-		static bool AtTouchPrompt()
-		{
-			return StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
-				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
 		}
 
 		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
