@@ -9,6 +9,7 @@ namespace StandInServer
 		// SV_ERR values used below
 		public const int ERR_USER_CREATE_DONE = -1000;
 		public const int ERR_USER_NAME_TOOSHORT = -1010;
+		public const int ERR_USER_NOTENOUGH_BP = -1041;
 
 		/// <summary>The device uuid of the user that exists from the start (a client that saved it goes to Home).</summary>
 		public const string SAVED_USER_UUID = "00000000-0000-0000-0000-000000000001";

@@ -18,7 +18,7 @@ namespace StandInServer
 	public sealed partial class GameServer
 	{
 		public const int ERR_BATTLE_NOT_STARTED = -1;
-		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 100, CONTINUE_COIN = 5;
+		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 100, CONTINUE_COIN = 1;
 		public const int SOLO_FP = 10, SOLO_FP_FRIEND = 20;
 		// REWARD_TYPE values
 		const int REWARD_FRIEND = 9;
@@ -143,7 +143,7 @@ namespace StandInServer
 			int bossid = (int)Num(param, "bossid");
 			int[] boss = soloBossRow(bossid);
 			if (boss == null) return Reply.Error(ERR_GENERIC, "no such boss");
-			if (account.bp < SOLO_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
+			if (account.bp < SOLO_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			List<object> partners = new List<object>();
 			account.solo_partners.Clear();
 			foreach (object o in param.ContainsKey("partner_deck_selects") ? param["partner_deck_selects"] as List<object> : new List<object>())

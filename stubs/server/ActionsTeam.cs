@@ -92,7 +92,7 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			if (teamParty(Num(param, "bossid")) == null) return Reply.Error(ERR_TEAMBATTLE_BOSS_NOT_APPEAR, "no such boss");
-			if (account.bp < TEAM_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
+			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(Num(param, "bossid")), true) } }));
@@ -114,7 +114,7 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			if (Battlesv.FindRoom(Num(param, "roomid")) == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
-			if (account.bp < TEAM_BP) return Reply.Error(ERR_GENERIC, "not enough BP");
+			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, null, true) } }));
 		}
