@@ -79,6 +79,8 @@ namespace tests.screens
 				CardRun.Until(() => Application.loadedLevelName == "FusionRe");
 				CardRun.Until(() => { host.Program.Command("FusionRe/evoUIController OnClick"); return CardDetail.Instance.card_info != null; });	// the new form's detail ends the result
 				Assert.Equal(10010020, CardDetail.Instance.card_info.cardid);
+				Transform new_mark = GameObject.Find("/CardInfo/card_info_window/Anm_Card/Link_Card").GetComponentInChildren<ui.common.CardIcon10_00>().transform.Find("newIconForCardInfoWindow");
+				Assert.True(new_mark.gameObject.activeSelf && new_mark.GetComponent<UISprite>().spriteName != "");	// the new form's NEW mark
 				host.Program.Command("/CardInfo closeWindow");
 				CardRun.Until(() => Application.loadedLevelName == "FusionEv");
 				Assert.Equal(10010020, base_card.cardid);
@@ -136,6 +138,11 @@ namespace tests.screens
 				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");	// the list comes again from the server
 				Detail(id);
 				Assert.Equal(1, CardDetail.Instance.card_info.is_lock);
+				proto.CardInfo info = CardDetail.Instance.card_info;		// the detail's status shows the card box's values; the row its lock mark
+				Transform status = GameObject.Find("/CardInfo/card_info_window/Anm_Card/CardInfo_Status/Status").transform;
+				Assert.Equal(new[] { info.lv_max + "", info.fame + "", "3" }, new[] { "maxLvLabel", "fameLabel", "costLabel" }.Select(l => status.Find(l).GetComponent<UILabel>().text));
+				Assert.Equal("CardInfo_Num_" + info.lv, status.Find("currentLvNumber/sp_num[0]").GetComponent<UISprite>().spriteName);
+				Assert.Contains(Object.FindObjectsOfType<ui.common.CardIcon20_00>(), i => i.info != null && i.info.uniqid == id && i.transform.Find("m_lock_icon").gameObject.activeSelf && i.transform.Find("m_lock_icon").GetComponent<UISprite>().spriteName != "");
 				Tap(CardDetail.Instance, "unlockCardData");
 				CardRun.Until(() => !run.user.locked_cards.Contains(id));
 			}
