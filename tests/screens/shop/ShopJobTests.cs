@@ -257,6 +257,8 @@ namespace tests.screens
 				Assert.True(run.RunUntil(() => user.presents.Count == 0 && !ServiceLocator<PresentMgr>.Instance.is_busy));
 				Assert.Equal(gold + 1000, user.gold);
 				Assert.Equal(cards + 1, user.cards.Count);
+				Assert.True(run.RunUntil(() => Text("Cmn_Belt(Clone)/bodyText") == "You received the gifts."));
+				Assert.False(run.RunUntil(() => GameObject.Find("Cmn_Belt(Clone)") == null, 30));	// the belt stays while its clip plays
 				Assert.Equal(gold + 1000, GameMgr.getInstance.user_info.gold);
 			}
 		}
