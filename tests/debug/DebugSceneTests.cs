@@ -147,8 +147,10 @@ namespace tests.debugscenes
 			Tap("test_selectcard selectDeck 0");
 			Assert.Equal(n - 1, scene.deck_info.card_uniqid.Length);
 			int idx = Array.FindIndex(ServiceLocator<CardMgr>.Instance.cards, c => c.uniqid == first);
-			Tap("test_selectcard selectInventory " + idx);
+			InventoryCardListItem[] rows = GameObject.Find("test_selectcard/m_inventorycard_list/Connect").GetComponentsInChildren<InventoryCardListItem>();
+			Tap("test_selectcard/m_inventorycard_list/Connect/Item(Clone)#" + Array.FindIndex(rows, r => r.index == idx) + " notifyClick true");	// its row tapped
 			Assert.Equal(first, scene.deck_info.card_uniqid[n - 1]);
+			Assert.Equal(n, scene.GetComponentsInChildren<DeckCardListItem>().Length);	// the deck list shows a row a card
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
 		}
 
