@@ -35,8 +35,8 @@ namespace tests.debugscenes
 		static void Open(string scene)
 		{
 			Fresh();
-			if (scene == "test_sound")	// the device holds the sound download: music and SE CPKs
-				World.InstallCpk("bgm_e.cpk", "se_e.cpk");
+			if (scene == "test_sound")	// the device holds the sound download: music, SE and voice CPKs
+				World.InstallCpk("bgm_e.cpk", "se_e.cpk", "CueSheet_First.cpk");
 			Application.logMessageReceived -= Log;
 			Application.logMessageReceived += Log;
 			host.Program.Command("load " + scene);			// as the host is asked for it
@@ -164,6 +164,15 @@ namespace tests.debugscenes
 			World.Run(10f);										// its end direction: the simulator stays on its scene
 			Assert.Equal("BattleSimulatorRoot", Application.loadedLevelName);
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
+		}
+
+		// The sound test's voice button plays its voice, the cue sheet found in the voice package bound at the start.
+		[Fact]
+		public void SoundTestPlaysItsVoice()
+		{
+			Open("test_sound");
+			Tap("test_sound onPlayVoice");
+			Assert.NotNull(CriAtom.GetAcb("3000001.acb"));
 		}
 	}
 }
