@@ -35,8 +35,8 @@ namespace tests.debugscenes
 		static void Open(string scene)
 		{
 			Fresh();
-			if (scene == "test_sound")	// the device holds the sound download: music and SE CPKs
-				World.InstallCpk("bgm_e.cpk", "se_e.cpk");
+			if (scene == "test_sound")	// the device holds the sound download: music, SE and voice CPKs
+				World.InstallCpk("bgm_e.cpk", "se_e.cpk", "CueSheet_First.cpk");
 			Application.logMessageReceived -= Log;
 			Application.logMessageReceived += Log;
 			host.Program.Command("load " + scene);			// as the host is asked for it
@@ -147,8 +147,10 @@ namespace tests.debugscenes
 			Tap("test_selectcard selectDeck 0");
 			Assert.Equal(n - 1, scene.deck_info.card_uniqid.Length);
 			int idx = Array.FindIndex(ServiceLocator<CardMgr>.Instance.cards, c => c.uniqid == first);
-			Tap("test_selectcard selectInventory " + idx);
+			InventoryCardListItem[] rows = GameObject.Find("test_selectcard/m_inventorycard_list/Connect").GetComponentsInChildren<InventoryCardListItem>();
+			Tap("test_selectcard/m_inventorycard_list/Connect/Item(Clone)#" + Array.FindIndex(rows, r => r.index == idx) + " notifyClick true");	// its row tapped
 			Assert.Equal(first, scene.deck_info.card_uniqid[n - 1]);
+			Assert.Equal(n, scene.GetComponentsInChildren<DeckCardListItem>().Length);	// the deck list shows a row a card
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
 		}
 
@@ -162,6 +164,15 @@ namespace tests.debugscenes
 			World.Run(10f);										// its end direction: the simulator stays on its scene
 			Assert.Equal("BattleSimulatorRoot", Application.loadedLevelName);
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
+		}
+
+		// The sound test's voice button plays its voice, the cue sheet found in the voice package bound at the start.
+		[Fact]
+		public void SoundTestPlaysItsVoice()
+		{
+			Open("test_sound");
+			Tap("test_sound onPlayVoice");
+			Assert.NotNull(CriAtom.GetAcb("3000001.acb"));
 		}
 	}
 }
