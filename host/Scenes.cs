@@ -78,8 +78,11 @@ namespace host
 			{
 				if (t != null && typeof(SceneBaseBehaviour).IsAssignableFrom(t)) AddUIRoot();
 				root.SetActive(false);
-				Component c = t != null ? root.AddComponent(t) : null;
+				// the scene's class stands where the description's root line names it (a root's components start in their order), else first
+				bool placed = t != null && File.Exists(file) && Array.Exists(File.ReadAllLines(file), l => System.Text.RegularExpressions.Regex.IsMatch(l.Split('#')[0], @"^\.\s(.*\s)?" + t.Name + @"(\s|$)"));
+				Component c = t != null && !placed ? root.AddComponent(t) : null;
 				List<Component> held = File.Exists(file) ? Prefabs.Build(root, file) : new List<Component>();
+				if (placed) c = root.GetComponent(t);
 				if (c != null) Fill(c, 0);
 				foreach (Component h in held) if (h != c) Fill(h, 0);
 				root.SetActive(true);

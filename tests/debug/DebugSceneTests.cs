@@ -174,5 +174,14 @@ namespace tests.debugscenes
 			Tap("test_sound onPlayVoice");
 			Assert.NotNull(CriAtom.GetAcb("3000001.acb"));
 		}
+
+		// The weapon test attaches a copy of its entry's weapon under the node the entry names, on the model below it.
+		[Fact]
+		public void AttachWeaponTestAttachesItsEntry()
+		{
+			Open("AttachWeaponTest");
+			Assert.NotNull(GameObject.Find("AttachWeaponTest/pl_00101/chr_root/weapon00(Clone)"));
+			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
+		}
 	}
 }
