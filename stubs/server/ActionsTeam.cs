@@ -19,7 +19,8 @@ namespace StandInServer
 		// The boss group: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1 fights party n), named, and as
 		// strong as, the party's first enemy in enemy.csv.
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
-		public const int TEAM_WIN_GOLD = 300, TEAM_BP = 1, TEAM_FREE_CONTINUE = 1;
+		// A won battle gives n x the gold and exp, and each player in the room a fame bonus of n x the fame gold, for boss n.
+		public const int TEAM_WIN_GOLD = 300, TEAM_WIN_EXP = 50, TEAM_FAME_GOLD = 50, TEAM_BP = 1, TEAM_FREE_CONTINUE = 1;
 		static List<string[]> s_team_parties, s_team_enemies;
 
 		void registerTeamActions()
@@ -46,12 +47,12 @@ namespace StandInServer
 
 		static string[] teamEnemy(string[] party) { return s_team_enemies.Find(e => e[0] == party[2]) ?? new string[8]; }
 
-		/// <summary>TeamBattleBossGroupInfo of the boss group (a fresh copy each time: the client keeps what it gets).</summary>
-		static Dictionary<string, object> teamBossGroup()
+		/// <summary>TeamBattleBossGroupInfo of the boss group, or of one boss of it (a room's; a fresh copy each time: the client keeps what it gets).</summary>
+		static Dictionary<string, object> teamBossGroup(long only = 0)
 		{
 			List<object> bosses = new List<object>();
 			for (int bossid = TEAM_BOSSID; teamParty(bossid) != null; bossid++)
-				bosses.Add(new Dictionary<string, object> {
+				if (only == 0 || only == bossid) bosses.Add(new Dictionary<string, object> {
 					{ "bossid", bossid }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", teamEnemy(teamParty(bossid))[4] }, { "bp_use", TEAM_BP },
 					{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", string.Empty },
 					{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
@@ -106,7 +107,7 @@ namespace StandInServer
 			int bossid = (int)Num(param, "bossid");
 			List<BattlesvRoom> rooms = Battlesv.FindRooms(bossid, Str(param, "pass"));
 			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(TEAM_BOSSID, teamStages(TEAM_BOSSID), true));
-			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup())) } });
+			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup(r.bossid))) } });
 		}
 
 		Reply TeamBattleMultiRoomEnter(Account account, Dictionary<string, object> param)
@@ -119,7 +120,7 @@ namespace StandInServer
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, null, true) } }));
 		}
 
-		// The room's battle must have ended; a won battle gives gold to each player in it.
+		// The room's battle must have ended; a won battle gives each player in it the boss's gold and exp, and the fame bonus of each player in the room.
 		Reply TeamBattleResult(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
@@ -131,8 +132,16 @@ namespace StandInServer
 			List<object> rewards = new List<object>();
 			List<object> members = new List<object>();
 			List<object> online = new List<object>();
+			List<object> fame = new List<object>();
+			bool won = room.result == BattlesvRoom.END_USER_WIN && System.Array.IndexOf(room.userids, account.userid) >= 0;
+			int n = room.bossid - TEAM_BOSSID + 1;
 			foreach (BattlesvMember m in room.members)
 			{
+				if (m != null && won && findAccount(m.userid) != null)
+				{
+					account.gold += TEAM_FAME_GOLD * n;
+					fame.Add(new Dictionary<string, object> { { "result_reward", new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, TEAM_FAME_GOLD * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } } }, { "arthur_type", m.arthur_type } });
+				}
 				if (m == null || m.userid == account.userid) continue;
 				int state;
 				account.friend_states.TryGetValue(m.userid, out state);
@@ -142,14 +151,15 @@ namespace StandInServer
 					{ "last_login_time", 0 }, { "comment", string.Empty }, { "pvp_point", 0 }, { "is_first_matching", 0 } });
 				online.Add(findAccount(m.userid) != null ? 1 : 0);
 			}
-			if (room.result == BattlesvRoom.END_USER_WIN && System.Array.IndexOf(room.userids, account.userid) >= 0)
+			if (won)
 			{
-				int[] gold = { REWARD_GOLD, 0, TEAM_WIN_GOLD };
-				account.gold += TEAM_WIN_GOLD;
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(gold) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				account.gold += TEAM_WIN_GOLD * n;
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, TEAM_WIN_GOLD * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				account.addExp(TEAM_WIN_EXP * n);
+				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_EXP, 0, TEAM_WIN_EXP * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
 			}
 			return Reply.Ok(new Dictionary<string, object> {
-				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", new List<object>() },
+				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", fame },
 				{ "new_cards", new List<object>() }, { "new_items", new List<object>() },
 				{ "is_result_reward_in_present_box", 0 }, { "is_clear_reward_in_present_box", 0 }, { "is_fame_reward_in_present_box", 0 },
 				{ "members", members }, { "members_is_online", online }, { "unlock_notice", new List<object>() },

@@ -51,7 +51,7 @@ namespace StandInServer
 		readonly Dictionary<string, BattlesvTicket> m_tickets = new Dictionary<string, BattlesvTicket>();
 		readonly Dictionary<long, BattlesvRoom> m_rooms = new Dictionary<long, BattlesvRoom>();
 		long m_next_roomid = 1001;
-		int m_next_botid = 900001;
+		int m_next_botid = 800001;      // apart from the ids of the players and of the friend players (900001..)
 		static readonly Random s_random = new Random();
 
 		TcpListener m_listener;
