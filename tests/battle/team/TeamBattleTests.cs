@@ -75,6 +75,7 @@ namespace tests.battle
 			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3) != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
 			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
 			Tap("TeamRm/m_start_btn OnClick");								// the countdown fills the last seat, then the battle
+			Assert.Null(GameObject.Find("TeamRm/m_start_btn"));				// the start button closed by its Out clip
 			RunUntil(() => Sv.mp_multi_start_data != null);
 		}
 
@@ -88,8 +89,10 @@ namespace tests.battle
 			MakeRoomAndStart(0);
 			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 20000));	// the battle: its replies come at once
-			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD, user.gold);
+			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD + GameServer.TEAM_FAME_GOLD, user.gold);	// the first boss's gold and the user's fame bonus
 			Assert.Equal(3, TSingleton<ResultMgr>.getInstance.res_data.friend.members.Length);	// the three who fought beside
+			Assert.All(TSingleton<ResultMgr>.getInstance.res_data.friend.members, m => Assert.Equal(0, m.state));	// computer-run, no friends
+			Assert.Single(((ResultMgr.TeamBattleResultData)TSingleton<ResultMgr>.getInstance.res_data).fame.rewards);	// the fame step shows
 			for (int i = 0; i < 20 && GameObject.Find("Result_Window01(Clone)") == null; i++) { Tap("touch"); Tap("Result/NextBtn onClick"); }	// the clear, the arthur, the fame bonus
 			Tap("Result_Window01(Clone) onClickClose");						// the members who fought beside
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
