@@ -12,6 +12,26 @@ namespace StandInServer
 		public int exp;
 	}
 
+	// A point (AP, BP) that comes back one every heal_sec, counted from when it fell below its max.
+	public sealed class Points
+	{
+		public readonly int max, heal_sec;
+		int m_now;
+		DateTime m_from;
+		public Points(int max, int heal_sec) { m_now = this.max = max; this.heal_sec = heal_sec; }
+		public int now
+		{
+			get { return m_now >= max ? m_now : Math.Min(max, m_now + (int)((DateTime.UtcNow - m_from).TotalSeconds / heal_sec)); }
+			set
+			{
+				m_from = DateTime.UtcNow.AddSeconds(now < max ? -(DateTime.UtcNow - m_from).TotalSeconds % heal_sec : 0);
+				m_now = value;
+			}
+		}
+		// Seconds until the next point comes back (0 at the max).
+		public int nextSec() { return now < max ? heal_sec - (int)((DateTime.UtcNow - m_from).TotalSeconds % heal_sec) : 0; }
+	}
+
 	public sealed class Item
 	{
 		public int itemid;
@@ -33,7 +53,10 @@ namespace StandInServer
 		public readonly string uuid;
 		public readonly int userid;
 		public readonly string authid;
-		public string sess_key;
+		// A login gives a new session key: the last login (Unix time) is when; before one, when the account was made.
+		string m_sess_key;
+		public long login_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		public string sess_key { get { return m_sess_key; } set { m_sess_key = value; login_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
 		public bool created;
 		public string name = string.Empty;
@@ -44,23 +67,13 @@ namespace StandInServer
 		public int fp = 100;
 		public int coin;
 		public int coin_free = 50;
-		public int ap = 20, ap_max = 20;
-		public int bp_max = 3;
-		// BP comes back one point every BP_HEAL_SEC, counted from when it fell below its max.
-		public const int BP_HEAL_SEC = 1200;
-		int m_bp = 3;
-		DateTime m_bp_from;
-		public int bp
-		{
-			get { return m_bp >= bp_max ? m_bp : Math.Min(bp_max, m_bp + (int)((DateTime.UtcNow - m_bp_from).TotalSeconds / BP_HEAL_SEC)); }
-			set
-			{
-				m_bp_from = DateTime.UtcNow.AddSeconds(bp < bp_max ? -(DateTime.UtcNow - m_bp_from).TotalSeconds % BP_HEAL_SEC : 0);
-				m_bp = value;
-			}
-		}
-		// Seconds until the next point comes back (0 at the max).
-		int bpNextSec() { return bp < bp_max ? BP_HEAL_SEC - (int)((DateTime.UtcNow - m_bp_from).TotalSeconds % BP_HEAL_SEC) : 0; }
+		// AP and BP come back on a clock (Points).
+		public const int AP_HEAL_SEC = 300, BP_HEAL_SEC = 1200;
+		public readonly Points ap_points = new Points(20, AP_HEAL_SEC), bp_points = new Points(3, BP_HEAL_SEC);
+		public int ap { get { return ap_points.now; } set { ap_points.now = value; } }
+		public int bp { get { return bp_points.now; } set { bp_points.now = value; } }
+		public int ap_max { get { return ap_points.max; } }
+		public int bp_max { get { return bp_points.max; } }
 		public sbyte navi_type = 1;
 		public string comment = string.Empty;
 		public long leader_card_uniqid;
@@ -147,11 +160,11 @@ namespace StandInServer
 				{ "comment", comment },
 				{ "ap", ap },
 				{ "ap_max", ap_max },
-				{ "ap_next_sec", 0 },
-				{ "ap_heal_sec", 300 },
+				{ "ap_next_sec", ap_points.nextSec() },
+				{ "ap_heal_sec", AP_HEAL_SEC },
 				{ "bp", bp },
 				{ "bp_max", bp_max },
-				{ "bp_next_sec", bpNextSec() },
+				{ "bp_next_sec", bp_points.nextSec() },
 				{ "bp_heal_sec", BP_HEAL_SEC },
 				{ "card_max_extend", card_max_extend },
 				{ "card_num", cards.Count },
@@ -174,13 +187,14 @@ namespace StandInServer
 			};
 		}
 
-		/// <summary>The HomeNotificationInfo each successful reply's header carries.</summary>
+		/// <summary>The HomeNotificationInfo each successful reply's header carries: the badges' counts and news (a story not
+		/// cleared, a boss not fought, the missions not shown yet) computed from the account.</summary>
 		public Dictionary<string, object> Notification()
 		{
 			return new Dictionary<string, object> {
-				{ "is_story_main", 0 },
-				{ "is_story_sub", 0 },
-				{ "is_boss", 0 },
+				{ "is_story_main", GameServer.storyNew(story_main_cleared, true) },
+				{ "is_story_sub", GameServer.storyNew(story_sub_cleared, false) },
+				{ "is_boss", GameServer.bossNew(this) },
 				{ "present_num", presents.Count },
 				{ "is_present_limit", 0 },
 				{ "friend_request_num", friendRequests() },
@@ -188,8 +202,8 @@ namespace StandInServer
 				{ "events", new List<object>() },
 				{ "unlock_feature_flag", unlock_feature_flag },
 				{ "is_invitecode_input", 0 },
-				{ "mission_new_receive", 0 },
-				{ "mission_clear_receive", 0 },
+				{ "mission_new_receive", missions_seen ? 0 : 1 },
+				{ "mission_clear_receive", GameServer.missionsCleared(this) },
 			};
 		}
 	}

@@ -9,6 +9,7 @@ namespace StandInServer
 		// The solo boss battle in progress (its boss id), 0 when none; its continues left.
 		public int solo_bossid;
 		public int solo_free_continue = 1;
+		public readonly HashSet<int> solo_fought = new HashSet<int>();	// the bosses fought once
 		public readonly List<int[]> solo_partners = new List<int[]>();	// the other players fighting beside the account (userid, arthur type)
 		public int pvp_point = 10;				// rank 3 of Container/pvp/pvp_rank.csv (a point a star, 5 a rank)
 		public int pvp_btluid;
@@ -48,6 +49,9 @@ namespace StandInServer
 			return System.Array.Find(s_solo_bosses, b => b[0] == bossid);
 		}
 
+		// 1 while a boss was never fought (the quests' news).
+		internal static int bossNew(Account a) { return System.Array.Exists(s_solo_bosses, b => !a.solo_fought.Contains(b[0])) ? 1 : 0; }
+
 		static Dictionary<string, object> soloBoss(int bossid, string difficulty)
 		{
 			return new Dictionary<string, object> {
@@ -80,7 +84,7 @@ namespace StandInServer
 				list.Add(new Dictionary<string, object> {
 					{ "userid", u["userid"] }, { "name", u["name"] }, { "lv", lv }, { "arthur_type", arthur_type }, { "job_type", arthur_type },
 					{ "hp", partnerStat(lv, Account.JOB_HP) }, { "atkp", partnerStat(lv, 100) }, { "intp", partnerStat(lv, 100) }, { "mndp", partnerStat(lv, 100) },
-					{ "deck_rank", lv / 5 }, { "get_fp", friend == 1 ? SOLO_FP_FRIEND : SOLO_FP }, { "comment", u["comment"] }, { "is_friend", friend },
+					{ "deck_rank", u["deck_rank"] }, { "get_fp", friend == 1 ? SOLO_FP_FRIEND : SOLO_FP }, { "comment", u["comment"] }, { "is_friend", friend },
 					{ "leader_card", new Dictionary<string, object> { { "cardid", u["leader_cardid"] }, { "lv", 1 }, { "skill_lv", new List<object> { 1 } }, { "love", 0 } } },
 				});
 			}
@@ -155,6 +159,7 @@ namespace StandInServer
 			}
 			account.bp -= SOLO_BP;
 			account.solo_bossid = bossid;
+			account.solo_fought.Add(bossid);
 			account.solo_free_continue = 1;
 			List<object> drops = new List<object> { reward(new[] { REWARD_GOLD, 0, boss[1] }), reward(new[] { REWARD_CARD, boss[3], 1 }) };
 			List<object> battles = new List<object> { new Dictionary<string, object> {
@@ -204,9 +209,7 @@ namespace StandInServer
 				bool is_new = !account.cards.Exists(c => c.cardid == boss[3]);
 				Card card = account.addCard(boss[3]);
 				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_CARD, boss[3], 1 }) }, { "uniqid", new List<object> { card.uniqid } }, { "is_new", is_new ? 1 : 0 } });
-				new_cards.Add(new Dictionary<string, object> {
-					{ "uniqid", card.uniqid }, { "cardid", card.cardid }, { "lv", card.lv }, { "lv_max", 50 }, { "exp", card.exp }, { "love", 0 },
-					{ "hp", 100 }, { "atkp", 10 }, { "intp", 10 }, { "mndp", 10 } });
+				new_cards.Add(CardInfo(account, card));
 				int fp = 0;
 				foreach (int[] partner in account.solo_partners)
 				{

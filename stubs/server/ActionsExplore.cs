@@ -87,7 +87,7 @@ namespace StandInServer
 			events.Add(new Dictionary<string, object> { { "treasureboxes", new List<object> { new Dictionary<string, object> {
 				{ "reward", new List<object> { reward(gold) } }, { "talk_cardid", leader != null ? leader.cardid : 0 }, { "is_rare", floor_rarity } } } } });
 			return Reply.Ok(new Dictionary<string, object> {
-				{ "ap", account.ap }, { "ap_max", account.ap_max }, { "ap_next_sec", 0 },
+				{ "ap", account.ap }, { "ap_max", account.ap_max }, { "ap_next_sec", account.ap_points.nextSec() },
 				{ "arthur_type", arthur_type },
 				{ "leader_cardid", leader != null ? leader.cardid : 0 },
 				{ "floor_rarity", floor_rarity },
@@ -127,9 +127,7 @@ namespace StandInServer
 				{
 					Card c = account.addCard(r[1]);
 					uniqids.Add(c.uniqid);
-					new_cards.Add(new Dictionary<string, object> {
-						{ "uniqid", c.uniqid }, { "cardid", c.cardid }, { "lv", c.lv }, { "lv_max", 50 }, { "exp", c.exp }, { "love", 0 },
-						{ "hp", 100 }, { "atkp", 10 }, { "intp", 10 }, { "mndp", 10 } });
+					new_cards.Add(CardInfo(account, c));
 				}
 				results.Add(new Dictionary<string, object> { { "reward", reward(r) }, { "uniqid", uniqids }, { "is_new", uniqids.Count > 0 ? 1 : 0 } });
 			}

@@ -22,8 +22,9 @@ namespace StandInServer
 		};
 		public readonly List<long[]> present_history = new List<long[]>();
 		public int presents_received;
-		// Missions whose reward was taken.
+		// Missions whose reward was taken; whether the list was shown.
 		public readonly HashSet<int> missions_rewarded = new HashSet<int>();
+		public bool missions_seen;
 		// Friend states by user id: 1 asked by us, 2 asking us, 3 friends.
 		public readonly Dictionary<int, int> friend_states = new Dictionary<int, int> { { 900002, 2 }, { 900003, 3 } };
 		public int card_max_extend, friend_max_extend;
@@ -123,13 +124,6 @@ namespace StandInServer
 				{ "exchange", new Dictionary<string, object> { { "eventid", ex != null ? ex[1] : 0 }, { "reward", ex != null ? shopReward(ex[2], ex[3], ex[4]) : shopReward(0, 0, 0) } } } };
 		}
 
-		static Dictionary<string, object> shopCard(Card c)
-		{
-			return new Dictionary<string, object> {
-				{ "uniqid", c.uniqid }, { "cardid", c.cardid }, { "lv", c.lv }, { "lv_max", 50 }, { "exp", c.exp }, { "love", 0 },
-				{ "hp", 100 }, { "atkp", 10 }, { "intp", 10 }, { "mndp", 10 }, { "next_lv_exp", 100 }, { "now_lv_exp", 0 } };
-		}
-
 		static Item shopAddItem(Account a, int itemid, int num)
 		{
 			Item it = a.items.Find(i => i.itemid == itemid);
@@ -163,7 +157,7 @@ namespace StandInServer
 				{
 					Card c = a.addCard((int)typeid);
 					uniqids.Add(c.uniqid);
-					new_cards.Add(shopCard(c));
+					new_cards.Add(CardInfo(a, c));
 				}
 				break;
 			}
@@ -262,8 +256,8 @@ namespace StandInServer
 			if (it.itemid == 1) account.ap = account.ap_max;
 			else if (it.itemid == 2) account.bp = account.bp_max;
 			return Reply.Ok(new Dictionary<string, object> {
-				{ "ap", account.ap }, { "ap_max", account.ap_max }, { "ap_next_sec", 0 },
-				{ "bp", account.bp }, { "bp_max", account.bp_max }, { "bp_next_sec", 0 },
+				{ "ap", account.ap }, { "ap_max", account.ap_max }, { "ap_next_sec", account.ap_points.nextSec() },
+				{ "bp", account.bp }, { "bp_max", account.bp_max }, { "bp_next_sec", account.bp_points.nextSec() },
 				{ "item", shopItem(it) },
 			});
 		}
@@ -397,6 +391,7 @@ namespace StandInServer
 
 		#region missions
 		// MissionInfo; state 0 under way, 1 cleared, 2 rewarded; a mission a login clears is on tab 3 (log in only), the others on 1.
+		// A tab-3 mission is the day's: it ends when the day does (UTC, the login bonus's day); tab 1 has no end.
 		static Dictionary<string, object> shopMission(Account a, object[] m)
 		{
 			int counter = (int)m[2], max = (int)m[3];
@@ -407,8 +402,11 @@ namespace StandInServer
 				{ "missionid", m[0] }, { "tab_type", counter == 0 ? 3 : 1 }, { "view_prio", state == 1 ? 1 : state == 0 ? 2 : 3 }, { "title", m[1] },
 				{ "description", m[1] + "." }, { "rewards", new List<object> { shopReward((int)m[4], (int)m[5], (int)m[6]) } },
 				{ "state", state }, { "progress_show_type", 1 }, { "progress_now", now }, { "progress_max", max },
-				{ "clear_limit_time", 0 }, { "open_url", string.Empty } };
+				{ "clear_limit_time", counter == 0 ? new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1)).ToUnixTimeSeconds() : 0 }, { "open_url", string.Empty } };
 		}
+
+		// Missions cleared whose reward is not taken yet (Home's mission badge).
+		internal static int missionsCleared(Account a) { return s_missions.Count(m => (int)shopMission(a, m)["state"] == 1); }
 
 		static int Sum(IEnumerable<int> values)
 		{
@@ -422,6 +420,7 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			bool with_rewarded = Num(param, "is_reward") != 0;
+			account.missions_seen = true;
 			List<object> list = new List<object>();
 			foreach (object[] m in s_missions)
 				if (with_rewarded || !account.missions_rewarded.Contains((int)m[0])) list.Add(shopMission(account, m));
@@ -451,20 +450,23 @@ namespace StandInServer
 		#endregion
 
 		#region friends and profile
-		// FriendUserInfo of another player (or of another account on this server).
+		// FriendUserInfo of another player (or of an account on this server, the user's own too); the other players have been
+		// on since the server started; the deck rank grows with the level.
+		readonly long m_started = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+
 		Dictionary<string, object> shopPlayer(Account a, int userid)
 		{
 			object[] p = Array.Find(s_players, x => (int)x[0] == userid);
 			Account other = p == null ? findAccount(userid) : null;
 			if (p == null && other == null) return null;
-			int state;
+			int state, lv = p != null ? (int)p[3] : other.lv;
 			a.friend_states.TryGetValue(userid, out state);
 			Card leader = other != null ? other.leaderCard() : null;
 			return new Dictionary<string, object> {
-				{ "userid", userid }, { "name", p != null ? p[1] : other.name }, { "arthur_type", 1 }, { "lv", p != null ? p[3] : other.lv },
-				{ "deck_rank", 1 }, { "state", state }, { "leader_cardid", p != null ? p[4] : leader != null ? leader.cardid : 0 },
-				{ "leader_card_lv", 1 }, { "leader_card_fame", 0 }, { "last_login_time", 60 },
-				{ "comment", p != null ? "Hello." : other.comment }, { "pvp_point", 0 }, { "is_first_matching", 0 } };
+				{ "userid", userid }, { "name", p != null ? p[1] : other.name }, { "arthur_type", other != null ? other.arthur_type : 1 }, { "lv", lv },
+				{ "deck_rank", lv / 5 }, { "state", state }, { "leader_cardid", p != null ? p[4] : leader != null ? leader.cardid : 0 },
+				{ "leader_card_lv", leader != null ? leader.lv : 1 }, { "leader_card_fame", 0 }, { "last_login_time", other != null ? other.login_time : m_started },
+				{ "comment", p != null ? "Hello." : other.comment }, { "pvp_point", other != null ? other.pvp_point : 0 }, { "is_first_matching", 0 } };
 		}
 
 		Account findAccount(int userid)
@@ -553,28 +555,16 @@ namespace StandInServer
 			Reply no = needUser(account);
 			if (no != null) return no;
 			int userid = (int)Num(param, "userid", account.userid);
-			Dictionary<string, object> profile;
-			if (userid == account.userid || userid == 0)
-			{
-				Card leader = account.leaderCard();
-				profile = new Dictionary<string, object> {
-					{ "name", account.name }, { "lv", account.lv }, { "comment", account.comment }, { "friend_state", 0 },
-					{ "deck", new Dictionary<string, object> { { "arthur_type", account.arthur_type }, { "job_type", 0 }, { "deck_rank", 1 },
-						{ "leader_cardid", leader != null ? leader.cardid : 0 }, { "leader_card_lv", leader != null ? leader.lv : 0 }, { "leader_card_fame", 0 } } } };
-			}
-			else
-			{
-				Dictionary<string, object> p = shopPlayer(account, userid);
-				if (p == null) return Reply.Error(ERR_FRIEND_NOT_FOUND, "no such player");
-				profile = new Dictionary<string, object> {
-					{ "name", p["name"] }, { "lv", p["lv"] }, { "comment", p["comment"] }, { "friend_state", p["state"] },
-					{ "deck", new Dictionary<string, object> { { "arthur_type", 1 }, { "job_type", 0 }, { "deck_rank", 1 },
-						{ "leader_cardid", p["leader_cardid"] }, { "leader_card_lv", 1 }, { "leader_card_fame", 0 } } } };
-			}
+			Dictionary<string, object> p = shopPlayer(account, userid == 0 ? account.userid : userid);
+			if (p == null) return Reply.Error(ERR_FRIEND_NOT_FOUND, "no such player");
+			Dictionary<string, object> profile = new Dictionary<string, object> {
+				{ "name", p["name"] }, { "lv", p["lv"] }, { "comment", p["comment"] }, { "friend_state", p["state"] },
+				{ "deck", new Dictionary<string, object> { { "arthur_type", p["arthur_type"] }, { "job_type", 0 }, { "deck_rank", p["deck_rank"] },
+					{ "leader_cardid", p["leader_cardid"] }, { "leader_card_lv", p["leader_card_lv"] }, { "leader_card_fame", 0 } } } };
 			profile["hp"] = Account.JOB_HP;
 			profile["atkp"] = profile["intp"] = profile["mndp"] = 100;
-			profile["last_login_time"] = 60;
-			profile["pvp_point"] = 0;
+			profile["last_login_time"] = p["last_login_time"];
+			profile["pvp_point"] = p["pvp_point"];
 			return Reply.Ok(new Dictionary<string, object> { { "profile", profile } });
 		}
 

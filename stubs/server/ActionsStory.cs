@@ -33,6 +33,14 @@ namespace StandInServer
 			return cleared.Contains(id) ? 3 : 1;
 		}
 
+		// 1 while a listed main (or side) story is not cleared.
+		internal static int storyNew(HashSet<int> cleared, bool main)
+		{
+			foreach (object[] s in main ? MAIN_SECTIONS : SUB_SECTIONS)
+				foreach (int id in (int[])s[2]) if (!cleared.Contains(id)) return 1;
+			return 0;
+		}
+
 		Reply StoryMainShow(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);

@@ -16,6 +16,7 @@ namespace tests.uiparts
 			GameServer server = World.GoHome();								// a first run: its tutorial not seen yet
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold, cards = user.cards.Count;
+			user.ap = 1;
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickMain");					// the menu's explore button
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickExplore");
@@ -71,6 +72,11 @@ namespace tests.uiparts
 			Assert.Equal((100 * user.lv - user.exp) + " EXP to the next level", next_lv);	// the found exp counted toward the next level
 			Tap("Result/NextBtn onClick");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 30f);
+			// the run took the last AP, which comes back in its time: the explore button offers the AP potions
+			World.Run(2f);
+			Assert.Equal(0, TSingleton<GameMgr>.getInstance.user_info.ap);
+			Tap("Menu/m_itemm_mgr/m_items[2] onClickExplore");
+			World.RunUntil(() => Object.FindObjectOfType<global::ui.cmn.CmnWindowItemUse>() != null);
 		}
 
 		static void Tap(string line) { host.Program.Command(line); World.Run(0.5f); }

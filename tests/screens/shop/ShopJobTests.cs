@@ -91,6 +91,11 @@ namespace tests.screens
 				Assert.Equal(GachaPlayType.Single, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
 				Assert.Equal(cards + 1, user.cards.Count);
 				Assert.Equal(45, user.coin + user.coin_free);
+				// the card drawn carries the card box's values; the draw cleared a mission: Home's mission badge counts two
+				proto.CardInfo drawn = ServiceLocator<GachaMgr>.Instance.gachaPlayReceiveData.cards[0];
+				Dictionary<string, object> box = GameServer.CardInfo(user, user.cards[cards]);
+				Assert.Equal(box["hp"] + " " + box["lv_max"] + " " + box["next_lv_exp"], drawn.hp + " " + drawn.lv_max + " " + drawn.next_lv_exp);
+				Assert.Equal(2, GameMgr.getInstance.notification_info.mission_clear_receive);
 				// taps through the result's effects, then its back button
 				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
 				for (int i = 0; i < 3; i++) { run.RunUntil(() => false, 120); Tap(Find<GachaResult>(), "OnClick"); }
@@ -306,6 +311,7 @@ namespace tests.screens
 				run.RunUntil(() => false, 120);
 				Tap(Find<global::Friend>(), "onClickTab", 1);
 				Assert.True(run.RunUntil(() => Row<FriendListItem>(0) != null));
+				Assert.EndsWith(string.Format(StrTable.getString(StrTable.MAIN_ID.FRIEND, 1, 0), ""), Row<FriendListItem>(0).transform.Find("m_player_time_num").GetComponent<UILabel>().text);
 				Tap(Row<FriendListItem>(0), "onClickOK");
 				Assert.True(run.RunUntil(() => user.friend_states[900002] == 3 && friends.show_data.friends != null && friends.show_data.friends.Length == 2));
 				Tap(Find<global::Friend>(), "onClickTab", 0);
@@ -414,6 +420,7 @@ namespace tests.screens
 				run.Tap("/Mission/missionTypeToggleGroup/toggles[3] OnClick");
 				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "missionNameLabel") == "Log in"));
 				Assert.Null(Text("/Mission/missionList", 1, "missionNameLabel"));
+				Assert.NotEqual(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 14), Text("/Mission/missionList", 0, "limitTimeLabel"));
 				run.Tap("/Mission/missionList/Connect/item(Clone)#0 OnMissionDetailButton");
 				Assert.True(Open<MissionDetailWindow>());
 				Assert.Equal("Log in", Text("Mission_InfoWindow(Clone)/titleLabel"));
@@ -447,6 +454,9 @@ namespace tests.screens
 				run.Tap("Cmn_WindowSearch01(Clone) onClickSearch");
 				Assert.True(Open<ui.friend.FriendSearchResultWindow>());
 				Assert.Equal("Veteran", Text("Cmn_WindowSearch02(Clone)/m_name"));
+				// its profile shows its own hero
+				run.Tap("Cmn_WindowSearch02(Clone) onClickDetail");
+				Assert.True(run.RunUntil(() => Array.Exists(Object.FindObjectsOfType<UISprite>(), s => s.spriteName == "Prof_Face02_00")));
 			}
 		}
 
