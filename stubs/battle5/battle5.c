@@ -638,10 +638,12 @@ API const char *battle5_api_user_attack(void)
 	return out_get();
 }
 
+/* The solo and story user phase answers no lines: the client's user phase group only starts the input (its TURN
+   line would empty the direction queue once more at USER_PHASE_START and play that step's NPC event again). */
 API const char *battle5_api_user_phase(void)
 {
 	out_reset();
-	user_phase();
+	clear_played_all();
 	return out_get();
 }
 
