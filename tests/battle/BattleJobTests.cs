@@ -56,6 +56,13 @@ namespace tests.battle
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int gold = user.gold, bp = user.bp, lv = user.lv, cards = user.cards.Count;
 			StartSolo(0);
+			World.RunUntil(() => GameObject.Find("BattleUI/EnemySet/EnemyPos00/Battle_EnemyS(Clone)/m_link_hpset_obj/HPSet") != null, 30f);	// the boss shown, its HP gauge
+			UserHandData hands = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData().user.hand_data;
+			World.RunUntil(() => global::ui.battle.HandSet.Instance.mode == global::ui.battle.HandSet.MODE.IN, 30f);	// the input: the card's cost digit
+			Assert.Equal("num_0" + hands.getHand(0).cost, GameObject.Find("BattleUI/HandSet/m_hands[0]/m_icon/m_cost_num/sp_num[0]").GetComponent<UISprite>().spriteName);
+			Tap("BattleUI/HandSet/m_hands[0] onClick");
+			Tap("BattleUI/EnemySet/EnemyPos00/Battle_EnemyS(Clone) onClickTarget");	// the card aimed by a tap on the boss
+			Assert.Equal(BATTLE5_MEMBER_TYPE.ENEMY1, Assert.Single(hands.decide_hands).getTarget());
 			PlayAuto();
 			World.RunUntil(() => Application.loadedLevelName == "Result", 120f);
 			Assert.Equal(gold + GameServer.SOLO_GOLD, user.gold);
@@ -88,8 +95,16 @@ namespace tests.battle
 			Tap("Cmn_WindowContinue(Clone) onYesClick");						// the free continue
 			World.RunUntil(() => player.hp > 0, 30f);
 			Assert.Equal(0, user.solo_free_continue);
+			World.RunUntil(() => ContinueAsked() && player.hp == 0, 120f);		// down again: a paid continue, its window the paid set
+			int crystals = user.coin + user.coin_free;
+			Assert.Null(GameObject.Find("Cmn_WindowContinue(Clone)/m_set01_obj"));
+			Assert.Equal(crystals.ToString(), GameObject.Find("Cmn_WindowContinue(Clone)/m_set02_obj/m_set02_crystalnum_lbl").GetComponent<UILabel>().text);
+			Tap("Cmn_WindowContinue(Clone) onYesClick");
+			World.RunUntil(() => player.hp > 0, 30f);
+			Assert.Equal(crystals - Const.COIN_USE_CONTINUE_COIN_NUM, user.coin + user.coin_free);	// the price the window names
 			Tap("BattleUI/RetireBtn onClick");									// the pause window, then its retire window
 			Tap("Cmn_WindowPause(Clone) onRetireClick");
+			Assert.Equal("Retire?", GameObject.Find("Cmn_WindowRetire(Clone)/m_text_lbl").GetComponent<UILabel>().text);
 			Tap("Cmn_WindowRetire(Clone) onRetireClick");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
 			Assert.Equal(gold, user.gold);
@@ -105,6 +120,7 @@ namespace tests.battle
 			World.Run(1f);
 			Tap("StMainSl onEnter");											// the newest story: its script holds a battle
 			bool story_battle = false, npc_talk = false;
+			System.Collections.Generic.HashSet<GameObject> navis = new System.Collections.Generic.HashSet<GameObject>();
 			for (float t = 0f; Application.loadedLevelName != "Result" && t < 300f; t += 0.5f)
 			{
 				BattleMgr battle = TSingleton<BattleMgr>.getInstance;
@@ -116,12 +132,14 @@ namespace tests.battle
 				}
 				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");		// the NPC event of the battle's first turn
 				npc_talk |= navi != null && GameObject.Find("Cmn_NaviWindow(Clone)/m_msg_lbl").GetComponent<UILabel>().text != string.Empty;
+				if (navi != null) navis.Add(navi);
 				if (navi != null) Tap("Cmn_NaviWindow(Clone) onClick");
 				else if (GameObject.Find("Story_Msg(Clone)") != null) Tap("Story_Msg(Clone) onClick");
 				else World.Run(0.5f);
 			}
 			Assert.True(story_battle);
 			Assert.True(npc_talk);
+			Assert.Single(navis);												// the talk played once
 			Assert.Equal("Result", Application.loadedLevelName);				// the story's end after the part the battle leads to
 			Assert.Contains(user.story_mainid, user.story_main_cleared);
 		}
