@@ -56,11 +56,10 @@ namespace tests.debugscenes
 		}
 
 		// Each scene's first observable thing (test_anim, test_exproler and TestBattle compute nothing; test_teambattle
-		// binds its voices before CRIWARE is up, which binds none; BattleSimulatorRoot has its own test below).
+		// binds its voices before CRIWARE is up, which binds none; BattleSimulatorRoot and test_selectcard have their own tests below).
 		[Theory]
 		[InlineData("test_effect")]
 		[InlineData("test_enemytarget")]
-		[InlineData("test_selectcard")]
 		[InlineData("test_sound")]
 		[InlineData("AnimationPlayTest")]
 		[InlineData("MotionLoadTest")]
@@ -74,16 +73,15 @@ namespace tests.debugscenes
 			GameObject root = GameObject.Find(scene);
 			switch (scene)
 			{
-			case "test_effect":
+			case "test_effect":			// its 2D button plays the effect at the UI's centre anchor, on the effects' top layer
 				Tap("test_effect onPlay2D");
-				Assert.NotNull(GameObject.Find("ef_Cmn_Meisei00(Clone)"));
+				Transform fx = GameObject.Find("ef_Cmn_Meisei00(Clone)").transform;
+				Assert.Equal(Global.getAnchor(Global.ANCHOR.C).transform, fx.parent);
+				Assert.Equal(-329f, fx.localPosition.z);
 				break;
 			case "test_enemytarget":
 				Tap("test_enemytarget onUpdate");
 				Assert.NotEmpty((System.Collections.IList)Field(global::ui.battle.EnemyTargetSet.Instance, "m_enemy_list"));
-				break;
-			case "test_selectcard":		// the card list is asked of the server
-				Assert.True(ServiceLocator<CardMgr>.Instance.is_busy);
 				break;
 			case "test_sound":
 				root.GetComponent<test_sound>().se_category_vol = 0.5f;	// as set in the inspector
@@ -103,18 +101,24 @@ namespace tests.debugscenes
 				Tap("key LeftControl");
 				Assert.StartsWith("mot_0005 : ", root.GetComponentInChildren<GUIText>().text);
 				break;
-			case "CPKLoadTest":			// its button adds the cue sheet and plays the cue to its end
+			case "CPKLoadTest":			// its button adds the cue sheet from StreamingAssets and plays its cue
+				string played = null;
+				Application.LogCallback player = (text, stack, type) => { if (text.StartsWith("CriAtomExPlayer: ")) played = text; };
+				Application.logMessageReceived += player;
 				Tap("CPKLoadTest PlaySoundFromStreamingAssets");
-				Assert.NotNull(CriAtom.GetAcb("600010010.acb"));
+				Application.logMessageReceived -= player;
+				Assert.Equal("CriAtomExPlayer: CriAtomExAcb(" + Path.Combine(CriWare.streamingAssetsPath, "600010010.acb") + ") cue 600010010 Playing at volume 1", played);
 				break;
 			case "PvPTest":				// the spheres stand where the default placement puts them
 				Assert.True(PvPTest.Instance.mp_initialized);
 				Assert.Equal(TSingleton<PvPModelMgr>.Instance.getPlacementData("default").data[(int)BATTLE5_MEMBER_TYPE.PLAYER1].position,
 					PvPTest.Instance.getMemberSphere(BATTLE5_MEMBER_TYPE.PLAYER1).transform.position);
 				break;
-			case "store_test":			// the store is set up and its window made
-				Assert.NotNull(ServiceLocator<StoreMgr>.getInstance);
-				Assert.NotNull(Field(root.GetComponent<store_test>(), "m_window") as global::ui.cmn.CmnWindow03);
+			case "store_test":			// its purchase window made, hidden till a purchase reports, both buttons "OK"
+				Component window = (Component)Field(root.GetComponent<store_test>(), "m_window");
+				Assert.False(window.gameObject.activeSelf);
+				Assert.Equal("OK", window.transform.Find("leftButton/label").GetComponent<UILabel>().text);
+				Assert.Equal("OK", window.transform.Find("rightButton/label").GetComponent<UILabel>().text);
 				break;
 			}
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));

@@ -21,11 +21,11 @@ namespace tests.system
 		static StartRun Played()
 		{
 			StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID));
-			Assert.True(Until(AtTitle));
+			Assert.True(Until(StartRun.AtTouchPrompt));
 			run.Tap("Title OnTouchScreen");
 			Assert.True(Until(() => GameObject.Find("Intro/DownloadSound") != null));
 			run.Tap("Intro/DownloadSound/Anm_Scale/Btn02 OnClick");
-			Assert.True(Until(AtTitle));
+			Assert.True(Until(StartRun.AtTouchPrompt));
 			return run;
 		}
 
@@ -33,12 +33,6 @@ namespace tests.system
 		static bool Until(Func<bool> done)
 		{
 			return StartRun.Until(done);
-		}
-
-		static bool AtTitle()
-		{
-			return StartRun.Scene == "Title" && TSingleton<GlobalData>.Instance.isVersionCheck
-				&& GameObject.Find("Title/Title_Touch_Screen") != null && GameObject.Find("Title/Title_Connect") == null;
 		}
 
 		static string Installed(string name)
@@ -63,7 +57,7 @@ namespace tests.system
 				Assert.True(File.Exists(Installed("se_e.cpk")));
 				File.Delete(Installed("bgm_e.cpk"));
 				run.Restart();
-				Assert.True(Until(AtTitle));
+				Assert.True(Until(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(Until(() => StartRun.Scene == "Download"));
 				Transform bar = GameObject.Find("Download/m_dl_info/Anm_Bar").transform;
@@ -106,7 +100,7 @@ namespace tests.system
 					Assert.False(DownloadMgr.Instance.is_busy);
 					Assert.False(File.Exists(Installed("bgm_e.cpk")));
 					run.Tap("Cmn_Window01(Clone) onEventCallBack");
-					Assert.True(Until(AtTitle));
+					Assert.True(Until(StartRun.AtTouchPrompt));
 				}
 				finally
 				{
@@ -189,7 +183,7 @@ namespace tests.system
 				ServiceLocator<ExploreMgr>.Instance.ExploreStartSend();
 				Assert.True(Until(() => SaveDataMgr.getInstance.isExistSaveData()));
 				scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_TITLE);
-				Assert.True(Until(AtTitle));
+				Assert.True(Until(StartRun.AtTouchPrompt));
 				Assert.DoesNotContain("ExploreEnd", run.server.Answered);
 				run.Tap("Title OnTouchScreen");
 				Assert.True(Until(() => StartRun.Scene == "Result"));
@@ -220,20 +214,25 @@ namespace tests.system
 		}
 
 		// An exception in a frame's update with no request in flight: the frame's handler releases the network and
-		// opens the error dialog.
+		// opens the error dialog, whose touch goes back to the title.
 		[Fact]
 		public void UpdateFailureOpensErrorDialog()
 		{
 			using (StartRun run = Home())
 			{
 				Assert.True(Until(() => !HttpMgr.Instance.isBusy() && scene.SimpleSceneMgr.Instance.step_none));
-				scene.SimpleSceneMgr.Instance.rendition_out_end_callback += () => throw new InvalidOperationException("scene change failed");
+				bool thrown = false;				// the scene change fails once
+				scene.SimpleSceneMgr.Instance.rendition_out_end_callback += () => { if (thrown) return; thrown = true; throw new InvalidOperationException("scene change failed"); };
 				scene.SimpleSceneMgr.Instance.setNextSceneID((int)scene.SCENE_ID.SCENE_SHOP);
 				Assert.True(Until(() => OpenDialog() != null));
+				Assert.Equal("Could not connect to the battle server.", OpenDialog().GetComponentInChildren<UILabel>().text);
+				run.Tap("touch");
+				Assert.True(Until(StartRun.AtTouchPrompt));
 			}
 		}
 
-		// The banners' commands, as a tap on each runs it: a scene of the game, or the web view for a URL.
+		// The banners' commands, as a tap on each runs it: a scene of the game (the gacha's: ShopJobTests.BannerRowJumps),
+		// or the web view for a URL.
 		[Fact]
 		public void BannerCommands()
 		{
@@ -241,7 +240,7 @@ namespace tests.system
 			{
 				scene.SimpleSceneMgr scenes = scene.SimpleSceneMgr.Instance;
 				(string, scene.SCENE_ID)[] commands = {
-					("gacha", scene.SCENE_ID.SCENE_GACHA), ("arena", scene.SCENE_ID.SCENE_PVP_START_NPC),
+					("arena", scene.SCENE_ID.SCENE_PVP_START_NPC),
 					("mainstory", scene.SCENE_ID.SCENE_STORY_SELECT), ("substory", scene.SCENE_ID.SCENE_SUBSTORY_SELECT),
 					("teambattle:12.top", scene.SCENE_ID.SCENE_TEAMSELECTSTAGE), ("teambattleone:3", scene.SCENE_ID.SCENE_TEAM_START_ONE),
 				};

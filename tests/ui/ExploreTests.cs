@@ -84,12 +84,10 @@ namespace tests.uiparts
 			ServiceLocator<CardMgr>.Instance.select_deck_arthur_type = 1;
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
 			mgr.ExploreStartSend();
-			Assert.True(mgr.is_busy);
 			World.RunUntil(() => !mgr.is_busy);								// the server says no: an error dialog, no scene change
 			World.Run(1f);
 			Assert.Equal("Home", Application.loadedLevelName);
-			Assert.Null(mgr.exec_data.enter_data);
-			Assert.Null(mgr.GetEventInfo());
+			Assert.Equal("not enough AP", Object.FindObjectOfType<global::ui.cmn.CmnWindow01>().GetComponentInChildren<UILabel>().text);
 		}
 	}
 }
