@@ -60,7 +60,6 @@ namespace tests.battle
 			World.RunUntil(() => Application.loadedLevelName == "Result", 120f);
 			Assert.Equal(gold + GameServer.SOLO_GOLD, user.gold);
 			Assert.Equal(bp - GameServer.SOLO_BP, user.bp);
-			Assert.Equal(lv + 1, user.lv);										// the boss's exp takes the saved user past its level
 			Assert.Equal(cards + 1, user.cards.Count);							// and its card drop
 			ResultMgr.ResultData result = TSingleton<ResultMgr>.getInstance.res_data;
 			Assert.Equal(GameServer.SOLO_GOLD, result.money.get_money);
@@ -72,6 +71,7 @@ namespace tests.battle
 			Tap("Result_Window01(Clone) onClickClose");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
 			Assert.Equal(user.bp, ServiceLocator<BPTimer>.Instance.mp_now);		// the status bar's BP, the spent one still coming back
+			World.RunUntil(() => GameObject.Find("Menu/m_status/m_lv_num/sp_num[0]").GetComponent<UISprite>().spriteName == "menu_lv_" + (lv + 1));	// its level: the boss's exp took the user past its own
 		}
 
 		[Fact]
@@ -93,37 +93,6 @@ namespace tests.battle
 			Tap("Cmn_WindowRetire(Clone) onRetireClick");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
 			Assert.Equal(gold, user.gold);
-		}
-
-		[Fact]
-		public void StoryBattleIsWonBackIntoTheStory()
-		{
-			GameServer server = Home();
-			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			Tap("Menu/m_itemm_mgr/m_items[0] onClickMainStory");
-			World.RunUntil(() => GameObject.Find("StMainSl") != null, 30f);
-			World.Run(1f);
-			Tap("StMainSl onEnter");											// the newest story: its script holds a battle
-			bool story_battle = false, npc_talk = false;
-			for (float t = 0f; Application.loadedLevelName != "Result" && t < 300f; t += 0.5f)
-			{
-				BattleMgr battle = TSingleton<BattleMgr>.getInstance;
-				if (!story_battle && battle != null && battle.is_battle && battle.battle_mode == BATTLE5_MODE.STORY)
-				{
-					story_battle = true;
-					Assert.Equal("Aldo", TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData().name);	// the story's own deck
-					Tap("BattleUI/AutoBtn onClick");
-				}
-				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");		// the NPC event of the battle's first turn
-				npc_talk |= navi != null && GameObject.Find("Cmn_NaviWindow(Clone)/m_msg_lbl").GetComponent<UILabel>().text != string.Empty;
-				if (navi != null) Tap("Cmn_NaviWindow(Clone) onClick");
-				else if (GameObject.Find("Story_Msg(Clone)") != null) Tap("Story_Msg(Clone) onClick");
-				else World.Run(0.5f);
-			}
-			Assert.True(story_battle);
-			Assert.True(npc_talk);
-			Assert.Equal("Result", Application.loadedLevelName);				// the story's end after the part the battle leads to
-			Assert.Contains(user.story_mainid, user.story_main_cleared);
 		}
 	}
 }

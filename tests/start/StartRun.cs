@@ -73,7 +73,6 @@ namespace tests.start
 			PlayerPrefs.Save();
 		}
 
-		// One line as the host reads it from standard input.
 		// The title waits for the user's touch once its touch prompt shows (and no connecting mark).
 		public static bool AtTouchPrompt()
 		{
@@ -94,6 +93,7 @@ namespace tests.start
 			Assert.True(RunUntil(() => Scene == "Home" && GameMgr.getInstance.user_info != null && TSingleton<scene.SimpleSceneMgr>.Instance.step_none));
 		}
 
+		// One line as the host reads it from standard input.
 		public void Tap(string line)
 		{
 			host.Program.Command(line);

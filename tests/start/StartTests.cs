@@ -95,13 +95,8 @@ namespace tests.start
 		{
 			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
 			{
-				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
-				run.Tap("Title OnTouchScreen");
-				Assert.True(run.RunUntil(() => GameObject.Find("Intro/DownloadSound") != null));
-				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
-				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
-				run.Tap("Title OnTouchScreen");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_status/m_crystal_label") == "50"));
+				run.FirstStartHome();
+				Assert.True(run.RunUntil(() => Text("Menu/m_status/m_crystal_label") == "50"));
 				Assert.Equal("Tester", GameMgr.getInstance.user_info.name);
 				Assert.Equal("menu_lv_5", Text("Menu/m_status/m_lv_num/sp_num[0]"));
 				Assert.Contains("HomeShow", run.server.Answered);
@@ -115,25 +110,20 @@ namespace tests.start
 			}
 		}
 
-		// At Home, the options' sound effect slider dragged to a quarter sets the SE volume (0.8 at full); the
-		// application sent to the background and back pings the server at once.
+		// At Home, the options' sound effect slider dragged to a quarter sets the SE volume (0.8 at full), which the
+		// options' close keeps; the application sent to the background and back pings the server at once.
 		[Fact]
 		public void VolumeSliderAndResume()
 		{
 			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
 			{
-				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
-				run.Tap("Title OnTouchScreen");
-				Assert.True(run.RunUntil(() => Shown("Intro/DownloadSound")));
-				run.Tap("Intro/DownloadSound/Anm_Scale/Btn01 OnClick");
-				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
-				run.Tap("Title OnTouchScreen");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_status/m_crystal_label") == "50"));
+				run.FirstStartHome();
 				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
 				Assert.True(run.RunUntil(() => Shown("Option_Window(Clone)/seVolumeSlider")));
 				run.Tap("slide Option_Window(Clone)/seVolumeSlider 0.25");
 				Assert.Equal(0.2f, CriAtom.GetCategoryVolume("SE"), 3);
 				run.Tap("Option_Window(Clone) OnCloseButton");
+				Assert.Equal(0.25f, PlayerPrefs.GetFloat("SEVolume", 1f));
 				run.RunUntil(() => false, 30);
 				int pings = run.server.Answered.FindAll(a => a == "Ping").Count;
 				run.Tap("pause");

@@ -40,7 +40,7 @@ namespace tests.story
 			Assert.Equal(new[] { 1, 2 }, System.Array.ConvertAll(mgr.main_storyinfo.sections[0].stories, st => st.story_mainid));
 			Story.Run(0.5f);
 			Assert.Equal("Story 2", GameObject.Find("StMainSl/NewBase/m_subtitle_lbl").GetComponent<UILabel>().text);	// the newest story
-			StMainSl.Instance.onEnter();							// the start button: the newest story (2)
+			host.Program.Command("StMainSl onEnter");				// the start button: the newest story (2)
 			Story.RunUntil(() => Window() != null && Window().is_open);
 			Assert.Equal(2, mgr.story_id);
 			Assert.Equal("Night falls on the border fort.", Shown(Window()));
@@ -54,13 +54,17 @@ namespace tests.story
 			global::ui.story.StoryMessageWindow part0 = Window();
 			Story.Tap(part0);
 			Story.RunUntil(() => TSingleton<global::battle.BattleMgr>.getInstance != null && TSingleton<global::battle.BattleMgr>.getInstance.is_battle, 30f);	// StoryBattle 1
+			Assert.Equal("Aldo", TSingleton<global::battle.BattleParamMgr>.getInstance.getPlayerMemberData().name);	// the story's own deck
 			global::ui.battle.AutoBtn.Instance.gameObject.SendMessage("onClick");	// the battle left to play itself, its navi talk tapped through
+			bool npc_talk = false;
 			for (float t = 0f; Application.loadedLevelName != "Story" && t < 120f; t += 0.5f)
 			{
 				Story.Run(0.5f);
-				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");
+				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");		// the NPC event of the battle's first turn
+				npc_talk |= navi != null && navi.transform.Find("m_msg_lbl").GetComponent<UILabel>().text == "The enemy is strong. Watch its cost.";
 				if (navi != null) navi.SendMessage("onClick");
 			}
+			Assert.True(npc_talk);
 			Story.RunUntil(() => Window() != null && Window() != part0 && Window().is_open, 30f);	// won: on to part 1
 			Assert.Equal(1, mgr.part_id);
 			Assert.Equal("By dawn the fort is ours.", Shown(Window()));

@@ -342,29 +342,28 @@ namespace tests.screens
 			}
 		}
 
-		// A user's first day: the first days' bonus window shows the navi's words (the day's AP potion given); its close
-		// shows the first login's quest cleared (its gold given), whose close opens the home menu; the next HomeShow that
-		// day gives none.
+		// A user's first day: the first days' bonus window shows the navi's words (the day's AP potion given: the items
+		// list a sixth); its close shows the first login's quest cleared and its gold, whose close opens the home menu;
+		// the next HomeShow that day brings no bonus window.
 		[Fact]
 		public void FirstLoginBonusAndQuestWindows()
 		{
-			int gold = 0;
-			using (AtHome(before: u => { u.login_days = 0; u.bonus_day = default(DateTime); gold = u.gold; }))
+			using (AtHome(before: u => { u.login_days = 0; u.bonus_day = default(DateTime); }))
 			{
 				Assert.True(Open<ui.home.BeginnerLoginBonusWindow>());
 				Assert.True(run.RunUntil(() => Text("Home_FtLoginWindow(Clone)/messageWindow/m_msg_lbl") == "Day 1 of your first week!"));
-				Assert.Equal(6, user.items.Find(i => i.itemid == 1).num);
-				Assert.Equal(gold + GameServer.FIRST_QUEST_GOLD, user.gold);
 				run.Tap("Home_FtLoginWindow(Clone) OnCloseButton");
 				Assert.True(Open<ui.home.TutorialWindow>());
 				Assert.Equal("Log in for the first time.", Text("Home_TutorialWindow(Clone)/tutorialText"));
+				Assert.Equal(GameServer.FIRST_QUEST_GOLD + " gold", Text("Home_TutorialWindow(Clone)/rewardDisp/itemRewardLabel").TrimEnd());
 				run.Tap("Home_TutorialWindow(Clone) OnCloseButton");
 				Assert.True(run.RunUntil(() => GameObject.Find("Home_TutorialWindow(Clone)") == null && menu.Menu.Instance.is_open));
 				run.Tap("Menu/m_itemm_mgr/m_items[5] onClickItemInventory");
-				Assert.True(run.RunUntil(() => StartRun.Scene == "ItemInve"));
+				Assert.True(run.RunUntil(() => StartRun.Scene == "ItemInve" && Text("ItemInve/itemList", 0, "haveNumLabel") == "6"));
 				run.Tap("ItemInve OnHomeBackButton");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && run.server.Answered.FindAll(a => a == "HomeShow").Count == 2));
-				Assert.Equal(1, user.login_days);
+				run.RunUntil(() => false, 120);
+				Assert.False(Array.Exists(Object.FindObjectsOfType<ui.home.BeginnerLoginBonusWindow>(), w => w.isOpen));
 			}
 		}
 
@@ -379,9 +378,9 @@ namespace tests.screens
 				Assert.True(run.RunUntil(() => Text("Present/m_present_box/List", 2, "Label_Message") == "A new companion"));
 				run.Tap("/Present getAll");
 				Assert.True(Open<ui.cmn.CmnWindow06>());
-				Assert.Single(user.presents);
-				Assert.Equal(6, user.presents[0][1]);
+				Assert.Equal("Some gifts could not be received because your box is full.", Text("Cmn_Window06(Clone)/bodyText"));
 				run.Tap("Cmn_Window06(Clone) OnCenterButton");
+				Assert.True(run.RunUntil(() => Text("Present/m_present_box/List", 0, "Label_Message") == "A new companion"));	// the card's present kept
 				run.Tap("/Present closePresentBox");
 				Assert.True(run.RunUntil(() => Text("Present/m_present_log/List", 1, "Label_Message") == "Welcome gift"));
 			}
@@ -451,7 +450,7 @@ namespace tests.screens
 		}
 
 		[Fact]
-		public void OptionsNaviPushVolumes()
+		public void OptionsNaviPush()
 		{
 			using (AtHome())
 			{
@@ -459,7 +458,7 @@ namespace tests.screens
 				Assert.True(Open<menu.OptionWindow>());
 				menu.OptionWindow options = Find<menu.OptionWindow>();
 				run.RunUntil(() => false, 60);
-				// the second navi, push notices off, a lower sound volume, then close (which keeps the volumes)
+				// the second navi, push notices off (the SE slider: tests/start's VolumeSliderAndResume)
 				Tap(options, "OnOpenNaviSelect");
 				Assert.True(Open<ui.cmn.CmnTextPickerWindow>());
 				// the second row's tap, then the picker's decide button
@@ -470,9 +469,6 @@ namespace tests.screens
 				Assert.True(run.RunUntil(() => user.navi_type == 2));
 				Tap(options.transform.Find("pushNoticeButtonGroup/toggles[1]"), "OnClick");
 				Assert.True(run.RunUntil(() => user.push_enable_flag == 0));
-				options.transform.Find("seVolumeSlider").GetComponent<UISlider>().sliderValue = 0.25f;
-				Tap(options, "OnCloseButton");
-				Assert.Equal(0.25f, PlayerPrefs.GetFloat("SEVolume", 1f));
 			}
 		}
 	}
