@@ -53,10 +53,9 @@ namespace StandInServer
 		public readonly string uuid;
 		public readonly int userid;
 		public readonly string authid;
-		// A login gives a new session key: the last login (Unix time) is when; before one, when the account was made.
-		string m_sess_key;
+		public string sess_key;
+		// The last login (Unix time); before one, when the account was made.
 		public long login_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-		public string sess_key { get { return m_sess_key; } set { m_sess_key = value; login_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
 		public bool created;
 		public string name = string.Empty;

@@ -316,6 +316,7 @@ namespace StandInServer
 			}
 			if (account.sess_key != null) m_sessions.Remove(account.sess_key);
 			account.sess_key = Guid.NewGuid().ToString("N");
+			account.login_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			m_sessions[account.sess_key] = account;
 
 			return Json(new Dictionary<string, object> {
