@@ -124,6 +124,10 @@ namespace tests.screens
 				}
 				Tap(Find<GachaResult>(), "OnBackButton");
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Gacha"));
+				// back Home: its menu's mission button carries a badge with the missions to receive
+				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
+				Tap(Find<global::Gacha>(), "OnBackHomeButton");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" && Text("Menu/m_itemm_mgr/m_items[0]/m_sub_menu[1]/mission/Icon_01/Menu_Pop01(Clone)/Label_Num") == "2"));
 			}
 		}
 
