@@ -27,13 +27,13 @@ namespace tests.battle
 			Tap("TeamSlPl/m_sidebtn OnClickQuest");
 		}
 
-		// A fresh app at Home; the scene manager left by an earlier test (at Home after a retire) goes too.
+		// A fresh app at Home, the battle music downloaded; every manager an earlier test left goes, the SoundMgr too that
+		// the Home navi's OnDisable made as that test's objects went (destroyed with them, yet kept by the locator: no sound).
 		static GameServer Home()
 		{
+			tests.start.StartRun.ResetGame();
 			World.Reset();
-			TSingleton<scene.SimpleSceneMgr>.delete();
-			TSingleton<HttpMgr>.delete();
-			TSingleton<LoginMgr>.delete();
+			World.InstallCpk("bgm_e.cpk");
 			return World.GoHome();
 		}
 
@@ -60,6 +60,7 @@ namespace tests.battle
 			UserHandData hands = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData().user.hand_data;
 			World.RunUntil(() => global::ui.battle.HandSet.Instance.mode == global::ui.battle.HandSet.MODE.IN, 30f);	// the input: the card's cost digit
 			Assert.Equal("num_0" + hands.getHand(0).cost, GameObject.Find("BattleUI/HandSet/m_hands[0]/m_icon/m_cost_num/sp_num[0]").GetComponent<UISprite>().spriteName);
+			Assert.Equal((int)Sound.BGM_ID.TEAMBATTLE_BATTLE00, Sound.getBGMID());	// the battle music: the boss's party names none (-1), the solo default
 			Tap("BattleUI/HandSet/m_hands[0] onClick");
 			Tap("BattleUI/EnemySet/EnemyPos00/Battle_EnemyS(Clone) onClickTarget");	// the card aimed by a tap on the boss
 			Assert.Equal(BATTLE5_MEMBER_TYPE.ENEMY1, Assert.Single(hands.decide_hands).getTarget());
@@ -89,6 +90,7 @@ namespace tests.battle
 			int gold = user.gold;
 			StartSolo(1);														// the boss no party outlasts
 			PlayAuto();
+			Assert.Equal((int)Sound.BGM_ID.TEAMBATTLE_BATTLE01, Sound.getBGMID());	// the cue its party names
 			World.RunUntil(ContinueAsked, 120f);
 			MemberData player = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData();
 			Assert.Equal(0, player.hp);
