@@ -27,11 +27,9 @@ namespace tests.battle
 			Tap("TeamSlPl/m_sidebtn OnClickQuest");
 		}
 
-		// A fresh app at Home, the battle music downloaded; every manager an earlier test left goes, the SoundMgr too that
-		// the Home navi's OnDisable made as that test's objects went (destroyed with them, yet kept by the locator: no sound).
+		// A fresh app at Home, the battle music downloaded.
 		static GameServer Home()
 		{
-			tests.start.StartRun.ResetGame();
 			World.Reset();
 			World.InstallCpk("bgm_e.cpk");
 			return World.GoHome();

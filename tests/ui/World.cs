@@ -19,9 +19,10 @@ namespace tests.uiparts
 		{
 			if (Server != null) Server.Stop();
 			if (TSingleton<ScriptorMgr>.getInstance != null) TSingleton<ScriptorMgr>.getInstance.release();
-			Forget<Loader>(); Forget<SoundMgr>(); Forget<ExploreMgr>(); Forget<CardMgr>(); Forget<ServiceLocatorRoot>();
 			TSingleton<scene.SimpleSceneMgr>.delete(); TSingleton<HttpMgr>.delete(); TSingleton<LoginMgr>.delete();
 			Engine.Reset();
+			// after the reset: the objects' OnDisable/OnDestroy may have asked for a service as they went
+			Forget<Loader>(); Forget<SoundMgr>(); Forget<ExploreMgr>(); Forget<CardMgr>(); Forget<ServiceLocatorRoot>();
 			PlayerPrefs.DeleteAll();
 			Engine.ResourcesRoot = Root();
 			Engine.SceneLoader = host.Scenes.Load;
