@@ -86,6 +86,8 @@ namespace host
 				if (c != null) Fill(c, 0);
 				foreach (Component h in held) if (h != c) Fill(h, 0);
 				root.SetActive(true);
+				// an object whose In/Out state the description starts at Out is awake in its Out pose: hidden, as after its Out clip
+				foreach (UI_InOut io in root.GetComponentsInChildren<UI_InOut>()) if (io.mp_animation_stat == UI_InOut.ANIMATION.Out) io.gameObject.SetActive(false);
 			}
 			Debug.Log("[host] scene " + name + (t != null || File.Exists(file) ? "" : " (empty)"));
 		}

@@ -131,6 +131,7 @@ namespace tests.battle
 			Tap("TeamLo/m_list/m_picker/Connect/item(Clone)#0 OnClick");
 			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfoPlayer() != null && ArthurPanelSet.Instance != null);
 			Assert.Equal(BATTLE5_MEMBER_TYPE.USER2, Sv.mp_member_type_player);
+			Assert.Null(GameObject.Find("TeamRm/m_start_btn"));				// a joiner gets no start button
 			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
 			Tap("ChatButton onSwitch");
 			Assert.True(ChatWindow.Instance.is_open);
