@@ -99,14 +99,15 @@ namespace StandInServer
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(Num(param, "bossid")), true) } }));
 		}
 
-		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one.
+		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one (of the boss searched, else the first).
 		Reply TeamBattleMultiRoomSearch(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
 			int bossid = (int)Num(param, "bossid");
 			List<BattlesvRoom> rooms = Battlesv.FindRooms(bossid, Str(param, "pass"));
-			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(TEAM_BOSSID, teamStages(TEAM_BOSSID), true));
+			int open = teamParty(bossid) != null ? bossid : TEAM_BOSSID;
+			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(open, teamStages(open), true));
 			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup(r.bossid))) } });
 		}
 
@@ -145,10 +146,12 @@ namespace StandInServer
 				if (m == null || m.userid == account.userid) continue;
 				int state;
 				account.friend_states.TryGetValue(m.userid, out state);
+				// a player's login, comment and PvP points from its account; a computer-run member has none
+				Dictionary<string, object> player = shopPlayer(account, m.userid) ?? new Dictionary<string, object> { { "last_login_time", 0 }, { "comment", string.Empty }, { "pvp_point", 0 } };
 				members.Add(new Dictionary<string, object> {
 					{ "userid", m.userid }, { "name", m.name }, { "arthur_type", m.arthur_type }, { "lv", m.lv }, { "deck_rank", m.deck_rank },
 					{ "state", state }, { "leader_cardid", m.leader_cardid }, { "leader_card_lv", m.leader_lv }, { "leader_card_fame", m.leader_fame },
-					{ "last_login_time", 0 }, { "comment", string.Empty }, { "pvp_point", 0 }, { "is_first_matching", 0 } });
+					{ "last_login_time", player["last_login_time"] }, { "comment", player["comment"] }, { "pvp_point", player["pvp_point"] }, { "is_first_matching", 0 } });
 				online.Add(findAccount(m.userid) != null ? 1 : 0);
 			}
 			if (won)
