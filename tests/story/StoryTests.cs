@@ -30,11 +30,9 @@ namespace tests.story
 		[Fact]
 		public void MainStorySelectedAndPlayedToItsEnd()
 		{
-			Story.Login();
-			TMonoBehaviourSingleton<App>.Instance.initializeAssets();		// the master data the title asks for (the story's battle reads it)
-			Story.Scene(Global.SCENE_SUBSTORY_SELECT_NAME);			// a screen with the menu
-			Story.Run(0.5f);
-			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_STORY_SELECT, 0);	// the menu's main story button
+			Story.Reset();										// a fresh device
+			Story.Server = tests.uiparts.World.GoHome();
+			host.Program.Command("Menu/m_itemm_mgr/m_items[0] onClickMainStory");	// the menu's main story button
 			Story.RunUntil(() => StMainSl.Instance != null && StoryMgr.getInstance.main_storyinfo != null);
 			StoryMgr mgr = StoryMgr.getInstance;
 			Assert.Equal(new[] { 1, 2 }, System.Array.ConvertAll(mgr.main_storyinfo.sections[0].stories, st => st.story_mainid));
