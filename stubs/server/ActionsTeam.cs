@@ -144,13 +144,11 @@ namespace StandInServer
 					fame.Add(new Dictionary<string, object> { { "result_reward", new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, TEAM_FAME_GOLD * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } } }, { "arthur_type", m.arthur_type } });
 				}
 				if (m == null || m.userid == account.userid) continue;
-				int state;
-				account.friend_states.TryGetValue(m.userid, out state);
-				// a player's login, comment and PvP points from its account; a computer-run member has none
-				Dictionary<string, object> player = shopPlayer(account, m.userid) ?? new Dictionary<string, object> { { "last_login_time", 0 }, { "comment", string.Empty }, { "pvp_point", 0 } };
+				// a player's friend state, login, comment and PvP points from its account; a computer-run member has none
+				Dictionary<string, object> player = shopPlayer(account, m.userid) ?? new Dictionary<string, object> { { "state", 0 }, { "last_login_time", 0 }, { "comment", string.Empty }, { "pvp_point", 0 } };
 				members.Add(new Dictionary<string, object> {
 					{ "userid", m.userid }, { "name", m.name }, { "arthur_type", m.arthur_type }, { "lv", m.lv }, { "deck_rank", m.deck_rank },
-					{ "state", state }, { "leader_cardid", m.leader_cardid }, { "leader_card_lv", m.leader_lv }, { "leader_card_fame", m.leader_fame },
+					{ "state", player["state"] }, { "leader_cardid", m.leader_cardid }, { "leader_card_lv", m.leader_lv }, { "leader_card_fame", m.leader_fame },
 					{ "last_login_time", player["last_login_time"] }, { "comment", player["comment"] }, { "pvp_point", player["pvp_point"] }, { "is_first_matching", 0 } });
 				online.Add(findAccount(m.userid) != null ? 1 : 0);
 			}
