@@ -203,12 +203,12 @@ namespace StandInServer
 			if (Num(param, "is_clear") != 0)
 			{
 				account.gold += boss[1];
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, boss[1] }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				rewards.Add(resultReward(new[] { REWARD_GOLD, 0, boss[1] }));
 				account.addExp(boss[2]);
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_EXP, 0, boss[2] }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				rewards.Add(resultReward(new[] { REWARD_EXP, 0, boss[2] }));
 				bool is_new = !account.cards.Exists(c => c.cardid == boss[3]);
 				Card card = account.addCard(boss[3]);
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_CARD, boss[3], 1 }) }, { "uniqid", new List<object> { card.uniqid } }, { "is_new", is_new ? 1 : 0 } });
+				rewards.Add(resultReward(new[] { REWARD_CARD, boss[3], 1 }, new List<object> { card.uniqid }, is_new));
 				new_cards.Add(CardInfo(account, card));
 				int fp = 0;
 				foreach (int[] partner in account.solo_partners)
@@ -219,7 +219,7 @@ namespace StandInServer
 					partners.Add(u);
 				}
 				account.fp += fp;
-				if (fp > 0) rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_FRIEND, 0, fp }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				if (fp > 0) rewards.Add(resultReward(new[] { REWARD_FRIEND, 0, fp }));
 			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", new List<object>() },

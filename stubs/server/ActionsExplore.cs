@@ -38,6 +38,12 @@ namespace StandInServer
 			return new Dictionary<string, object> { { "type", r[0] }, { "reward_typeid", r[1] }, { "num", r[2] } };
 		}
 
+		// A result line (ResultRewardInfo) of one reward: the new cards' uniqids, whether the card is new.
+		static Dictionary<string, object> resultReward(int[] r, List<object> uniqids = null, bool is_new = false)
+		{
+			return new Dictionary<string, object> { { "reward", reward(r) }, { "uniqid", uniqids ?? new List<object>() }, { "is_new", is_new ? 1 : 0 } };
+		}
+
 		// What a symbol can hold, by weight: gold, exp, BP, an item, a card.
 		static readonly int[,] EXPLORE_FINDS = { { REWARD_GOLD, 4 }, { REWARD_EXP, 3 }, { REWARD_BP, 1 }, { REWARD_ITEM, 2 }, { REWARD_CARD, 1 } };
 		const int EXPLORE_SYMBOL_EVENTS = 3;
@@ -129,7 +135,7 @@ namespace StandInServer
 					uniqids.Add(c.uniqid);
 					new_cards.Add(CardInfo(account, c));
 				}
-				results.Add(new Dictionary<string, object> { { "reward", reward(r) }, { "uniqid", uniqids }, { "is_new", uniqids.Count > 0 ? 1 : 0 } });
+				results.Add(resultReward(r, uniqids, uniqids.Count > 0));
 			}
 			account.explore_rewards = null;
 			return Reply.Ok(new Dictionary<string, object> {

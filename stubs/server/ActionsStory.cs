@@ -68,7 +68,7 @@ namespace StandInServer
 			if (is_clear && cleared.Add(id))
 			{
 				account.gold += 100;
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, 100 }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				rewards.Add(resultReward(new[] { REWARD_GOLD, 0, 100 }));
 			}
 			return new Dictionary<string, object> { { "user", account.UserInfo() }, { "clear_rewards", rewards } };
 		}

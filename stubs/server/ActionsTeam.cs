@@ -141,7 +141,7 @@ namespace StandInServer
 				if (m != null && won && findAccount(m.userid) != null)
 				{
 					account.gold += TEAM_FAME_GOLD * n;
-					fame.Add(new Dictionary<string, object> { { "result_reward", new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, TEAM_FAME_GOLD * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } } }, { "arthur_type", m.arthur_type } });
+					fame.Add(new Dictionary<string, object> { { "result_reward", resultReward(new[] { REWARD_GOLD, 0, TEAM_FAME_GOLD * n }) }, { "arthur_type", m.arthur_type } });
 				}
 				if (m == null || m.userid == account.userid) continue;
 				// a player's friend state, login, comment and PvP points from its account; a computer-run member has none
@@ -155,9 +155,9 @@ namespace StandInServer
 			if (won)
 			{
 				account.gold += TEAM_WIN_GOLD * n;
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_GOLD, 0, TEAM_WIN_GOLD * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				rewards.Add(resultReward(new[] { REWARD_GOLD, 0, TEAM_WIN_GOLD * n }));
 				account.addExp(TEAM_WIN_EXP * n);
-				rewards.Add(new Dictionary<string, object> { { "reward", reward(new[] { REWARD_EXP, 0, TEAM_WIN_EXP * n }) }, { "uniqid", new List<object>() }, { "is_new", 0 } });
+				rewards.Add(resultReward(new[] { REWARD_EXP, 0, TEAM_WIN_EXP * n }));
 			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "result_rewards", rewards }, { "clear_rewards", new List<object>() }, { "fame_rewards", fame },
