@@ -20,7 +20,7 @@ namespace StandInServer
 	{
 		public const int ERR_BATTLE_NOT_STARTED = -1;
 		public const int SOLO_BOSSID = 1, SOLO_BOSSID_HARD = 2, SOLO_BP = 1, SOLO_GOLD = 300, SOLO_EXP = 100, CONTINUE_COIN = 1;
-		public const int SOLO_FP = 10, SOLO_FP_FRIEND = 20;
+		public const int SOLO_FP = 10, SOLO_FP_FRIEND = 20;		// friend points a partner brings (a friend more)
 		// REWARD_TYPE values
 		const int REWARD_FRIEND = 9;
 		public const int PVP_POINT_WIN = 1, PVP_POINT_LOSE = 1;
@@ -70,7 +70,7 @@ namespace StandInServer
 			};
 		}
 
-		// A partner's strength grows with its level; a friend brings more friend points.
+		// A partner's strength grows with its level.
 		static int partnerStat(int lv, int at1) { return at1 + at1 * (lv - 1) / 10; }
 
 		// The other players as partners of one arthur type (PartnerInfo), their friend state the account's.
