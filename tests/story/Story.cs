@@ -8,8 +8,8 @@ using Xunit;
 namespace tests.story
 {
 	/// <summary>
-	/// A fresh player loop over the game's Resources folder, as the host starts it; Login adds the
-	/// stand-in server on a free loopback port and the game's own login to it.
+	/// A fresh player loop over the game's Resources folder, as the host starts it; Server is the
+	/// stand-in server a test started (tests.uiparts.World.GoHome), stopped at the next reset.
 	/// </summary>
 	static class Story
 	{
@@ -53,21 +53,6 @@ namespace tests.story
 			Reset();
 			TMonoBehaviourSingleton<App>.createInstance.initialize();
 			RunUntil(() => UnityEngine.Object.FindObjectOfType<CriAtom>() != null && TMonoBehaviourSingleton<App>.Instance.lateinitialize());
-		}
-
-		// The app logged in to a fresh stand-in server (free loopback port) as the saved user, the user's state in.
-		public static void Login()
-		{
-			StartApp();
-			Server = new GameServer();
-			SettingsMgr.Settings settings = TSingleton<SettingsMgr>.Instance.settings;
-			settings.login_php_port = Server.Start(0).ToString();
-			settings.login_uuid = GameServer.SAVED_USER_UUID;
-			GlobalData.Instance.ST = "token";
-			TSingleton<LoginMgr>.Instance.login(null, true, true);
-			RunUntil(() => TSingleton<LoginMgr>.Instance.is_login);
-			TSingleton<GameMgr>.Instance.HomeShowSend(null);				// the user's state, as Home asks for it
-			RunUntil(() => TSingleton<GameMgr>.Instance.user_info != null);
 		}
 
 		// Loads a scene by name as Application.LoadLevel does (the scene's UI root with it).

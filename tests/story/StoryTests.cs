@@ -83,11 +83,9 @@ namespace tests.story
 		[Fact]
 		public void SideStorySkippedToItsEnd()
 		{
-			Story.Login();
-			TMonoBehaviourSingleton<App>.Instance.initializeAssets();		// the master data the title asks for (the rows' reward icons read it)
-			Story.Scene(Global.SCENE_SUBSTORY_SELECT_NAME);
-			Story.Run(0.5f);
-			TSingleton<scene.SimpleSceneMgr>.Instance.pushNowAndChange((int)scene.SCENE_ID.SCENE_SUBSTORY_SELECT, 0);	// as the menu's side story button (the master data loads on the way)
+			Story.Reset();										// a fresh device
+			Story.Server = tests.uiparts.World.GoHome();
+			host.Program.Command("Menu/m_itemm_mgr/m_items[0] onClickSubStory");	// the menu's side story button
 			Story.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none && StoryMgr.getInstance.sub_storyinfo != null && Object.FindObjectOfType<StSubSl>() != null);
 			StoryMgr mgr = StoryMgr.getInstance;
 			Story.Run(0.5f);
