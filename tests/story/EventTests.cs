@@ -3,7 +3,7 @@ using Xunit;
 
 namespace tests.story
 {
-	/// <summary>A tutorial script and an NPC event, played as their callers (Deck, the story battle's direction) play them.</summary>
+	/// <summary>A tutorial script, played as its caller (Deck) plays it (the story battle's NPC event: StoryTests).</summary>
 	[Collection("Engine")]
 	public class EventTests
 	{
@@ -32,27 +32,6 @@ namespace tests.story
 			Assert.True(TSingleton<tutorial.TutorialMgr>.Instance.initialize());
 			Assert.Null(TSingleton<tutorial.TutorialMgr>.Instance.runScript(tutorial.TutorialKind.DeckEdit));
 			Assert.NotEqual(0, PlayerPrefs.GetInt("TutorialFlag") & (1 << (int)tutorial.TutorialKind.DeckEdit));
-		}
-
-		[Fact]
-		public void NpcEventPlaysItsTalk()
-		{
-			Story.StartApp();
-			StoryMgr.Instance.initialize();						// within a story: its scene holds the event's window
-			Story.Scene("Story");
-			NPCEventMgr npc = TSingleton<NPCEventMgr>.getInstance;
-			Scriptor s = npc.play(NPCEventMgr.EVENT_TYPE.STORYBATTLE, 1, false, 1, BattleDirectionBase.STEP.USER_PHASE_START);
-			Assert.NotNull(s);
-			Assert.Null(npc.play(NPCEventMgr.EVENT_TYPE.STORYBATTLE, 1, false, 2, BattleDirectionBase.STEP.USER_PHASE_START));
-			bool ended = false;
-			s.start(false, sc => ended = true);					// as BattleDirection2D starts it
-			Story.RunUntil(() => Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>() != null);
-			global::ui.cmn.CmnWindowNavi navi = Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>();
-			Assert.Equal("The enemy is strong. Watch its cost.", Shown(navi));
-			Story.Tap(navi);
-			Assert.Equal("Pick a card and attack.", Shown(navi));
-			Story.Tap(navi);
-			Story.RunUntil(() => ended && !npc.isEvent());
 		}
 
 		// The text on the window once the line has been typed out.

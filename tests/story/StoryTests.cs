@@ -54,18 +54,25 @@ namespace tests.story
 			Story.RunUntil(() => TSingleton<global::battle.BattleMgr>.getInstance != null && TSingleton<global::battle.BattleMgr>.getInstance.is_battle, 30f);	// StoryBattle 1
 			Assert.Equal("Aldo", TSingleton<global::battle.BattleParamMgr>.getInstance.getPlayerMemberData().name);	// the story's own deck
 			global::ui.battle.AutoBtn.Instance.gameObject.SendMessage("onClick");	// the battle left to play itself, its navi talk tapped through
-			bool npc_talk = false;
+			bool npc_talk = false, npc_next = false;
+			int turns = 0;
 			System.Collections.Generic.HashSet<GameObject> navis = new System.Collections.Generic.HashSet<GameObject>();
 			for (float t = 0f; Application.loadedLevelName != "Story" && t < 120f; t += 0.5f)
 			{
 				Story.Run(0.5f);
+				global::battle.BattleParamMgr param = TSingleton<global::battle.BattleParamMgr>.getInstance;	// none once the battle has ended
+				if (param != null) turns = System.Math.Max(turns, param.turn);
 				GameObject navi = GameObject.Find("Cmn_NaviWindow(Clone)");		// the NPC event of the battle's first turn
-				npc_talk |= navi != null && navi.transform.Find("m_msg_lbl").GetComponent<UILabel>().text == "The enemy is strong. Watch its cost.";
+				string said = navi != null ? navi.transform.Find("m_msg_lbl").GetComponent<UILabel>().text : null;
+				npc_talk |= said == "The enemy is strong. Watch its cost.";
+				npc_next |= npc_talk && said == "Pick a card and attack.";		// its next line, after a tap
 				if (navi != null) navis.Add(navi);
 				if (navi != null) navi.SendMessage("onClick");
 			}
 			Assert.True(npc_talk);
-			Assert.Single(navis);									// the talk played once
+			Assert.True(npc_next);
+			Assert.Single(navis);									// the talk played once: not again on the turns after the first
+			Assert.True(turns >= 2);
 			Story.RunUntil(() => Window() != null && Window() != part0 && Window().is_open, 30f);	// won: on to part 1
 			Assert.Equal(1, mgr.part_id);
 			Assert.Equal("By dawn the fort is ours.", Shown(Window()));
