@@ -111,9 +111,9 @@ namespace tests.start
 		}
 
 		// At Home, the options' sound effect slider dragged to a quarter sets the SE volume (0.8 at full), which the
-		// options' close keeps; the application sent to the background and back pings the server at once.
+		// options' close keeps (the application sent to the background and back: SystemJobTests.ResumeAfterAnotherDeviceLogsInAgain).
 		[Fact]
-		public void VolumeSliderAndResume()
+		public void VolumeSlider()
 		{
 			using (StartRun run = new StartRun(() => StartRun.SavedUser(GameServer.SAVED_USER_UUID)))
 			{
@@ -124,11 +124,6 @@ namespace tests.start
 				Assert.Equal(0.2f, CriAtom.GetCategoryVolume("SE"), 3);
 				run.Tap("Option_Window(Clone) OnCloseButton");
 				Assert.Equal(0.25f, PlayerPrefs.GetFloat("SEVolume", 1f));
-				run.RunUntil(() => false, 30);
-				int pings = run.server.Answered.FindAll(a => a == "Ping").Count;
-				run.Tap("pause");
-				run.Tap("resume");
-				Assert.True(run.RunUntil(() => run.server.Answered.FindAll(a => a == "Ping").Count > pings, 30));
 			}
 		}
 	}

@@ -200,11 +200,11 @@ namespace tests.system
 			{
 				Assert.True(Until(() => !HttpMgr.Instance.isBusy()));
 				int answered = run.server.Answered.Count;
-				Engine.ApplicationPause(true);
+				run.Tap("pause");					// the application sent to the background
 				string login = "param=" + Uri.EscapeDataString("{\"uuid\":\"" + GameServer.SAVED_USER_UUID + "\"}");
 				using (HttpClient other = new HttpClient())
 					other.PostAsync(run.server.BaseUrl + "login/", new StringContent(login, Encoding.UTF8, "application/x-www-form-urlencoded")).Wait();
-				Engine.ApplicationPause(false);
+				run.Tap("resume");
 				Assert.True(Until(() => run.server.Answered.Count == answered + 2 && LoginMgr.Instance.is_connect));
 				Assert.Equal(new[] { "Ping", "Connect" }, run.server.Answered.GetRange(answered, 2));
 				bool shown = false;

@@ -474,7 +474,7 @@ namespace tests.screens
 				Assert.True(Open<menu.OptionWindow>());
 				menu.OptionWindow options = Find<menu.OptionWindow>();
 				run.RunUntil(() => false, 60);
-				// the second navi, push notices off (the SE slider: tests/start's VolumeSliderAndResume)
+				// the second navi, push notices off (the SE slider: tests/start's VolumeSlider)
 				Tap(options, "OnOpenNaviSelect");
 				Assert.True(Open<ui.cmn.CmnTextPickerWindow>());
 				// the second row's tap, then the picker's decide button
