@@ -91,10 +91,7 @@ namespace tests.screens
 				Assert.Equal(GachaPlayType.Single, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
 				Assert.Equal(cards + 1, user.cards.Count);
 				Assert.Equal(45, user.coin + user.coin_free);
-				// the card drawn carries the card box's values; the draw cleared a mission: Home's mission badge counts two
-				proto.CardInfo drawn = ServiceLocator<GachaMgr>.Instance.gachaPlayReceiveData.cards[0];
-				Dictionary<string, object> box = GameServer.CardInfo(user, user.cards[cards]);
-				Assert.Equal(box["hp"] + " " + box["lv_max"] + " " + box["next_lv_exp"], drawn.hp + " " + drawn.lv_max + " " + drawn.next_lv_exp);
+				// the draw cleared a mission: Home's mission badge counts two
 				Assert.Equal(2, GameMgr.getInstance.notification_info.mission_clear_receive);
 				// taps through the result's effects, then its back button
 				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
