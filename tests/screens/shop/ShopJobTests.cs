@@ -205,7 +205,7 @@ namespace tests.screens
 				Assert.True(Open<ui.cmn.CmnBuyCrystalConfirmWindow>());
 				Assert.DoesNotContain("ItemShopBuy", run.server.Answered);
 
-				// crystals for more card slots: refused at the extension limit and when short of crystals, else sent
+				// crystals for more card slots: refused at the extension limit and when short of crystals (sent: CardJobTests.CardBoxGrowsForACrystal)
 				proto.UserInfo info = GameMgr.getInstance.user_info;
 				info.card_max_extend = info.card_extend_limit;
 				Assert.False(TSingleton<CoinCache>.Instance.CoinUseSend(COIN_USE_TYPE.CARD_MAX_EXTEND));
@@ -215,10 +215,6 @@ namespace tests.screens
 				Assert.False(TSingleton<CoinCache>.Instance.CoinUseSend(COIN_USE_TYPE.CARD_MAX_EXTEND));
 				Assert.Equal(StrTable.getString(StrTable.MAIN_ID.SHOP, 400, 10), ErrorDialog());
 				Assert.DoesNotContain("CoinUse", run.server.Answered);
-				GameMgr.getInstance.setUserInfoCoin(0, 2);
-				Assert.True(TSingleton<CoinCache>.Instance.CoinUseSend(COIN_USE_TYPE.CARD_MAX_EXTEND));
-				Assert.True(run.RunUntil(() => GameMgr.getInstance.user_info.card_max == 105));
-				Assert.Equal(5, user.card_max_extend);
 			}
 		}
 
