@@ -291,20 +291,23 @@ namespace tests.screens
 				Go("[4] onClickFriend", () => StartRun.Scene == "Friend" && ServiceLocator<FriendMgr>.Instance.show_data != null);
 				FriendMgr friends = ServiceLocator<FriendMgr>.Instance;
 				Assert.Single(friends.show_data.friends);
-				// search by invite id: the menu's friend search window, the id typed, its search button
+				// search by invite id: the menu's friend search window, another user's id typed, its search button
+				Account other = run.server.Accounts[GameServer.FULL_BOX_USER_UUID];
 				run.Tap("Menu/m_itemm_mgr/m_items[4] onClickFriendSearch");
 				Assert.True(Open<ui.friend.FriendSearchWindow>());
 				ui.friend.FriendSearchWindow search = Find<ui.friend.FriendSearchWindow>();
-				Tap(search.transform.Find("m_input"), "OnInput", "npc000001");
+				Tap(search.transform.Find("m_input"), "OnInput", other.authid);
 				Tap(search, "onClickSearch");
 				Assert.True(Open<ui.friend.FriendSearchResultWindow>());
-				Assert.Equal(900001, friends.search_data.user[0].userid);
-				// the result's detail: the profile, whose side button asks
+				Assert.Equal(other.userid, friends.search_data.user[0].userid);
+				Assert.Equal("Veteran", Text("Cmn_WindowSearch02(Clone)/m_name"));
+				// the result's detail: the profile, with its own hero, whose side button asks
 				Tap(Find<ui.friend.FriendSearchResultWindow>(), "onClickDetail");
 				Assert.True(run.RunUntil(() => Find<profile.Profile>() != null && Find<profile.Profile>().is_open));
+				Assert.True(run.RunUntil(() => Array.Exists(Object.FindObjectsOfType<UISprite>(), s => s.spriteName == "Prof_Face02_00")));
 				Tap(Find<profile.Profile>(), "onClickSide");
-				Assert.True(run.RunUntil(() => user.friend_states.ContainsKey(900001)));
-				Assert.Equal(1, user.friend_states[900001]);
+				Assert.True(run.RunUntil(() => user.friend_states.ContainsKey(other.userid)));
+				Assert.Equal(1, user.friend_states[other.userid]);
 				// the request received: agree from the notice tab's row, the friend list has two
 				Tap(Find<profile.Profile>(), "onClickBack");
 				run.RunUntil(() => false, 120);
@@ -425,10 +428,10 @@ namespace tests.screens
 			}
 		}
 
-		// An invite id nobody has is refused in a dialog whose close leaves the search open; another user of the
-		// server is found by its nine-character id, typed in the search opened again.
+		// An invite id nobody has is refused in a dialog whose close leaves the search open (a user found:
+		// FriendSearchRequestAgreeRemove).
 		[Fact]
-		public void FriendSearchUnknownThenUserFound()
+		public void FriendSearchUnknownIdRefused()
 		{
 			using (AtHome())
 			{
@@ -441,20 +444,6 @@ namespace tests.screens
 				run.RunUntil(() => false, 120);
 				Assert.Equal("Home", StartRun.Scene);
 				Assert.True(Object.FindObjectOfType<ui.friend.FriendSearchWindow>().isOpen);
-				string other = run.server.Accounts[GameServer.FULL_BOX_USER_UUID].authid;
-				Assert.Equal(9, other.Length);
-				// the search opened again (its field empty), the id typed
-				run.Tap("Cmn_WindowSearch01(Clone) onClickClose");
-				run.RunUntil(() => false, 60);
-				run.Tap("Menu/m_itemm_mgr/m_items[4] onClickFriendSearch");
-				run.RunUntil(() => false, 60);
-				run.Tap("Cmn_WindowSearch01(Clone)/m_input OnInput " + other);
-				run.Tap("Cmn_WindowSearch01(Clone) onClickSearch");
-				Assert.True(Open<ui.friend.FriendSearchResultWindow>());
-				Assert.Equal("Veteran", Text("Cmn_WindowSearch02(Clone)/m_name"));
-				// its profile shows its own hero
-				run.Tap("Cmn_WindowSearch02(Clone) onClickDetail");
-				Assert.True(run.RunUntil(() => Array.Exists(Object.FindObjectsOfType<UISprite>(), s => s.spriteName == "Prof_Face02_00")));
 			}
 		}
 
