@@ -421,11 +421,21 @@ namespace tests.screens
 				run.Tap("/Mission/missionTypeToggleGroup/toggles[3] OnClick");
 				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "missionNameLabel") == "Log in"));
 				Assert.Null(Text("/Mission/missionList", 1, "missionNameLabel"));
-				Assert.NotEqual(StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 14), Text("/Mission/missionList", 0, "limitTimeLabel"));
+				// it ends with the day (UTC): its row shows the hours left to that end (the minutes, in the day's last hour)
+				long end = Array.Find(TSingleton<MissionMgr>.Instance.missionInfos, m => m.missionid == 1).clear_limit_time;
+				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "limitTimeLabel") == Left(end)));
 				run.Tap("/Mission/missionList/Connect/item(Clone)#0 OnMissionDetailButton");
 				Assert.True(Open<MissionDetailWindow>());
 				Assert.Equal("Log in", Text("Mission_InfoWindow(Clone)/titleLabel"));
 			}
+		}
+
+		// The time left to a deadline as the missions' rows write it: whole hours, or whole minutes within the last hour.
+		static string Left(long end)
+		{
+			TimeSpan left = DateTimeOffset.FromUnixTimeSeconds(end) - DateTimeOffset.UtcNow;
+			return left.TotalHours >= 1 ? StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 11, new object[] { (int)left.TotalHours })
+				: StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 12, new object[] { (int)left.TotalMinutes });
 		}
 
 		// An invite id nobody has is refused in a dialog whose close leaves the search open (a user found:
