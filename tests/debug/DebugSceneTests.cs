@@ -45,6 +45,17 @@ namespace tests.debugscenes
 
 		static void Tap(string line) { host.Program.Command(line); World.Run(0.5f); }
 
+		// The cue the sound player reports it plays after the tap.
+		static string Played(string line)
+		{
+			string played = null;
+			Application.LogCallback player = (text, stack, type) => { if (text.StartsWith("CriAtomExPlayer: ")) played = text; };
+			Application.logMessageReceived += player;
+			Tap(line);
+			Application.logMessageReceived -= player;
+			return played;
+		}
+
 		static object Field(Component c, string name)
 		{
 			for (Type t = c.GetType(); t != null; t = t.BaseType)
@@ -89,6 +100,8 @@ namespace tests.debugscenes
 				Assert.Equal(0.5f, Field(ServiceLocator<SoundMgr>.Instance, "m_se_vol"));
 				Tap("test_sound onPlayBGM");
 				Assert.Equal(10010, Sound.getBGMID());
+				// its voice button plays its voice, the cue sheet found in the voice package bound at the start
+				Assert.Equal("CriAtomExPlayer: CriAtomExAcb(3000001.acb) cue 3000001 Playing at volume 1", Played("test_sound onPlayVoice"));
 				break;
 			case "AnimationPlayTest":	// lists the clips of the model below it; its NEXT button steps to the next one, which it plays
 				Assert.Equal("mot_0000", Field(root.GetComponent<AnimationPlayTest>(), "now_anim"));
@@ -102,12 +115,8 @@ namespace tests.debugscenes
 				Assert.StartsWith("mot_0005 : ", root.GetComponentInChildren<GUIText>().text);
 				break;
 			case "CPKLoadTest":			// its button adds the cue sheet from StreamingAssets and plays its cue
-				string played = null;
-				Application.LogCallback player = (text, stack, type) => { if (text.StartsWith("CriAtomExPlayer: ")) played = text; };
-				Application.logMessageReceived += player;
-				Tap("CPKLoadTest PlaySoundFromStreamingAssets");
-				Application.logMessageReceived -= player;
-				Assert.Equal("CriAtomExPlayer: CriAtomExAcb(" + Path.Combine(CriWare.streamingAssetsPath, "600010010.acb") + ") cue 600010010 Playing at volume 1", played);
+				Assert.Equal("CriAtomExPlayer: CriAtomExAcb(" + Path.Combine(CriWare.streamingAssetsPath, "600010010.acb") + ") cue 600010010 Playing at volume 1",
+					Played("CPKLoadTest PlaySoundFromStreamingAssets"));
 				break;
 			case "PvPTest":				// the spheres stand where the default placement puts them
 				Assert.True(PvPTest.Instance.mp_initialized);
@@ -168,15 +177,6 @@ namespace tests.debugscenes
 			World.Run(10f);										// its end direction: the simulator stays on its scene
 			Assert.Equal("BattleSimulatorRoot", Application.loadedLevelName);
 			Assert.True(s_errors.Count == 0, string.Join("\n", s_errors));
-		}
-
-		// The sound test's voice button plays its voice, the cue sheet found in the voice package bound at the start.
-		[Fact]
-		public void SoundTestPlaysItsVoice()
-		{
-			Open("test_sound");
-			Tap("test_sound onPlayVoice");
-			Assert.NotNull(CriAtom.GetAcb("3000001.acb"));
 		}
 
 		// The weapon test attaches a copy of its entry's weapon under the node the entry names, on the model below it.
