@@ -148,14 +148,7 @@ namespace tests.start
 		static void ResetServices(bool delete)
 		{
 			foreach (Type t in typeof(App).Assembly.GetTypes())
-				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericTypeDefinition)
-				{
-					Type locator = typeof(ServiceLocator<>).MakeGenericType(t);
-					if (delete) locator.GetMethod("delete").Invoke(null, null);
-					// a service whose object the game destroyed itself is forgotten too
-					foreach (FieldInfo f in locator.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-						f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
-				}
+				if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsGenericTypeDefinition) tests.uiparts.World.Forget(t, delete);
 		}
 
 		// A new process would start with no managers: the game's singletons are dropped with the scene objects.

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using CPKAssetbundle;
 using proto;
 using UnityEngine;
@@ -18,17 +17,15 @@ namespace tests.system
 		readonly string cpk = CPKAssetbundleConst.cpk_install_directory;
 
 		// Managers another test left behind are forgotten, as in a new process.
-		static void Fresh<T>() where T : MonoBehaviour
+		static void Fresh()
 		{
-			ServiceLocator<T>.delete();
-			foreach (FieldInfo f in typeof(ServiceLocator<T>).GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-				f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+			foreach (Type t in new[] { typeof(SoundMgr), typeof(CardMgr), typeof(ExploreMgr) }) tests.uiparts.World.Forget(t);
 		}
 
 		public SystemRulesTests()
 		{
 			Engine.Reset();
-			Fresh<SoundMgr>(); Fresh<CardMgr>(); Fresh<ExploreMgr>();
+			Fresh();
 			TSingleton<GameMgr>.delete(); TSingleton<SaveDataMgr>.delete(); TSingleton<scene.SimpleSceneMgr>.delete();
 			if (Directory.Exists(cpk)) Directory.Delete(cpk, true);
 			Directory.CreateDirectory(cpk);
@@ -41,7 +38,7 @@ namespace tests.system
 		public void Dispose()
 		{
 			TSingleton<SaveDataMgr>.Instance.deleteSaveData();
-			Fresh<SoundMgr>(); Fresh<CardMgr>(); Fresh<ExploreMgr>();
+			Fresh();
 			TSingleton<CpkFileDataContainer>.delete();
 			TSingleton<GameMgr>.delete();
 			Directory.Delete(cpk, true);

@@ -22,7 +22,7 @@ namespace tests.uiparts
 			TSingleton<scene.SimpleSceneMgr>.delete(); TSingleton<HttpMgr>.delete(); TSingleton<LoginMgr>.delete();
 			Engine.Reset();
 			// after the reset: the objects' OnDisable/OnDestroy may have asked for a service as they went
-			Forget<Loader>(); Forget<SoundMgr>(); Forget<ExploreMgr>(); Forget<CardMgr>(); Forget<ServiceLocatorRoot>();
+			foreach (Type t in new[] { typeof(Loader), typeof(SoundMgr), typeof(ExploreMgr), typeof(CardMgr), typeof(ServiceLocatorRoot) }) Forget(t);
 			PlayerPrefs.DeleteAll();
 			Engine.ResourcesRoot = Root();
 			Engine.SceneLoader = host.Scenes.Load;
@@ -30,11 +30,13 @@ namespace tests.uiparts
 			InstallCpk();
 		}
 
-		// A service another test left behind (even one its engine reset destroyed) is dropped, as a fresh start has none.
-		static void Forget<T>() where T : MonoBehaviour
+		// A service another test left behind (even one its engine reset destroyed) is dropped, as a fresh start has none;
+		// with delete false its object is left to the engine reset and only the locator forgets it.
+		internal static void Forget(Type service, bool delete = true)
 		{
-			ServiceLocator<T>.delete();
-			foreach (var f in typeof(ServiceLocator<T>).GetFields(BindingFlags.NonPublic | BindingFlags.Static)) f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
+			Type locator = typeof(ServiceLocator<>).MakeGenericType(service);
+			if (delete) locator.GetMethod("delete").Invoke(null, null);
+			foreach (FieldInfo f in locator.GetFields(BindingFlags.NonPublic | BindingFlags.Static)) f.SetValue(null, f.FieldType == typeof(bool) ? (object)false : null);
 		}
 
 		public static void Run(float seconds) { Engine.Run((int)(seconds / Engine.FixedDelta) + 1); }
