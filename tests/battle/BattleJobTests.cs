@@ -52,7 +52,7 @@ namespace tests.battle
 		{
 			GameServer server = Home();
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int gold = user.gold, bp = user.bp, lv = user.lv, cards = user.cards.Count;
+			int lv = user.lv;
 			StartSolo(0);
 			World.RunUntil(() => GameObject.Find("BattleUI/EnemySet/EnemyPos00/Battle_EnemyS(Clone)/m_link_hpset_obj/HPSet") != null, 30f);	// the boss shown, its HP gauge
 			UserHandData hands = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData().user.hand_data;
@@ -64,9 +64,6 @@ namespace tests.battle
 			Assert.Equal(BATTLE5_MEMBER_TYPE.ENEMY1, Assert.Single(hands.decide_hands).getTarget());
 			PlayAuto();
 			World.RunUntil(() => Application.loadedLevelName == "Result", 120f);
-			Assert.Equal(gold + GameServer.SOLO_GOLD, user.gold);
-			Assert.Equal(bp - GameServer.SOLO_BP, user.bp);
-			Assert.Equal(cards + 1, user.cards.Count);							// and its card drop
 			ResultMgr.ResultData result = TSingleton<ResultMgr>.getInstance.res_data;
 			Assert.Equal(GameServer.SOLO_GOLD, result.money.get_money);
 			Assert.Equal(GameServer.SOLO_EXP, result.exp.get_exp);

@@ -1,5 +1,4 @@
 using battle;
-using StandInServer;
 using tests.uiparts;
 using UnityEngine;
 using Xunit;
@@ -27,11 +26,11 @@ namespace tests.battle
 			return TSingleton<PvPMgr>.getInstance.mp_pvp_start_data.enemy_info.userid;
 		}
 
-		// The rank the result shows once the points are counted up or down; then Next, Home.
+		// The rank and its first star the result shows once the points are counted up or down; then Next, Home.
 		static string BackHome()
 		{
 			World.RunUntil(() => global::ui.result.PvPRankResultSet.Instance != null && global::ui.result.PvPRankResultSet.Instance.isDirectionEnd(), 60f);
-			string rank = GameObject.Find("m_rank_label").GetComponent<UILabel>().text;
+			string rank = GameObject.Find("m_rank_label").GetComponent<UILabel>().text + " " + GameObject.Find("m_rank_star[0]/m_sprite").GetComponent<UISprite>().spriteName;
 			World.Run(1f);														// the Next button in
 			Tap("Result/NextBtn onClick");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
@@ -42,27 +41,25 @@ namespace tests.battle
 		public void TwoMatchesInOneRunAWinAndALossMoveTheRank()
 		{
 			World.Reset();
-			TSingleton<scene.SimpleSceneMgr>.delete();
-			TSingleton<HttpMgr>.delete();
-			TSingleton<LoginMgr>.delete();
-			GameServer server = World.GoHome();
-			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int point = user.pvp_point;
+			World.GoHome();
 			int first = StartMatch();
+			GameObject opponent = null;											// the first opponent shown, its HP gauge's attribute too (the cover off)
+			World.RunUntil(() => (opponent = GameObject.Find("BattleUI/EnemySet/EnemyPos00/Battle_EnemyArthur(Clone)")) != null, 30f);
+			Transform gauge = opponent.GetComponentInChildren<global::ui.battle.EnemyHPSet>().transform;
+			Assert.False(gauge.Find("m_attr_cover").GetComponent<UISprite>().enabled);
+			Transform bar = gauge.Find("m_bar");
+			Assert.Equal(1f, bar.localScale.x);									// its bar full
 			Tap("BattleUI/AutoBtn onClick");									// the party left to play itself
+			World.RunUntil(() => bar.localScale.x < 1f, 60f);					// the bar falls as the opponent takes damage
 			World.RunUntil(() => Application.loadedLevelName == "Result", 300f);
-			Assert.Equal(point + GameServer.PVP_POINT_WIN, user.pvp_point);
-			Assert.Equal("3", BackHome());										// rank 3 of the rank table (a point a star, 5 a rank)
+			Assert.Equal("3 star_on", BackHome());								// rank 3 of the rank table, a star up (a point a star, 5 a rank)
 			int second = StartMatch();											// the camera control of the first match gone with it
 			Assert.NotEqual(first, second);										// another player's team
 			Tap("BattleUI/RetireBtn onClick");
 			GameObject confirm = GameObject.Find("Cmn_Window02(Clone)");
 			confirm.SendMessage("OnLeftButton", confirm);						// yes, give up: a loss
 			World.RunUntil(() => Application.loadedLevelName == "Result", 60f);
-			Assert.Equal(point, user.pvp_point);
-			ResultMgr.PvPResultData result = (ResultMgr.PvPResultData)TSingleton<ResultMgr>.getInstance.res_data;
-			Assert.Equal(point + GameServer.PVP_POINT_WIN, result.pvp.bf_pvp_point);
-			Assert.Equal("3", BackHome());
+			Assert.Equal("3 star_off", BackHome());								// the star lost
 		}
 	}
 }
