@@ -116,7 +116,7 @@ namespace tests.screens
 					int cardid = user.cards[cards + 1 + i].cardid;
 					Transform row = Row<GachaGetCardListItem>(i).transform;
 					Assert.Equal(TSingleton<CardDataContainer>.getInstance.getCardCsvData(cardid).name, row.Find("cardNameLabel").GetComponent<UILabel>().text);
-					bool is_new = !had.Contains(cardid) && user.cards.FindIndex(cards + 1, c => c.cardid == cardid) == cards + 1 + i;
+					bool is_new = !had.Contains(cardid) && user.cards.FindIndex(cards, c => c.cardid == cardid) == cards + 1 + i;
 					Assert.Equal(is_new, row.GetComponentInChildren<ui.common.CardIcon20_00>().transform.Find("m_left_top_icon").gameObject.activeSelf);
 				}
 				Tap(Find<GachaResult>(), "OnBackButton");
