@@ -450,10 +450,10 @@ namespace StandInServer
 		#endregion
 
 		#region friends and profile
-		// FriendUserInfo of another player (or of an account on this server, the user's own too); the other players have been
-		// on since the server started; the deck rank grows with the level.
 		readonly long m_started = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
+		// FriendUserInfo of another player (or of an account on this server, the user's own too); the other players have been
+		// on since the server started; the deck rank grows with the level.
 		Dictionary<string, object> shopPlayer(Account a, int userid)
 		{
 			object[] p = Array.Find(s_players, x => (int)x[0] == userid);
