@@ -559,7 +559,7 @@ namespace StandInServer
 			if (p == null) return Reply.Error(ERR_FRIEND_NOT_FOUND, "no such player");
 			Dictionary<string, object> profile = new Dictionary<string, object> {
 				{ "name", p["name"] }, { "lv", p["lv"] }, { "comment", p["comment"] }, { "friend_state", p["state"] },
-				{ "deck", new Dictionary<string, object> { { "arthur_type", p["arthur_type"] }, { "job_type", 0 }, { "deck_rank", p["deck_rank"] },
+				{ "deck", new Dictionary<string, object> { { "arthur_type", p["arthur_type"] }, { "job_type", p["arthur_type"] }, { "deck_rank", p["deck_rank"] },
 					{ "leader_cardid", p["leader_cardid"] }, { "leader_card_lv", p["leader_card_lv"] }, { "leader_card_fame", 0 } } } };
 			profile["hp"] = Account.JOB_HP;
 			profile["atkp"] = profile["intp"] = profile["mndp"] = 100;

@@ -339,6 +339,7 @@ namespace tests.screens
 				// the menu's profile item: the user's profile
 				run.Tap("Menu/m_itemm_mgr/m_items[2] onClickProfile");
 				Assert.True(run.RunUntil(() => Text("/Profile/m_info/m_player_name") == "Tester"));
+				Assert.Equal("Mercenary", Text("/Profile/m_status/m_job_label"));	// the hero's job
 				// the native text input's answers, as host lines
 				run.Tap("/Profile onSubmitEdit Ayla");
 				Assert.True(run.RunUntil(() => user.name == "Ayla" && GameMgr.getInstance.user_info.name == "Ayla"));
