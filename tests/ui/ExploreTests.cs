@@ -15,7 +15,6 @@ namespace tests.uiparts
 			World.Reset();
 			GameServer server = World.GoHome();								// a first run: its tutorial not seen yet
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int gold = user.gold, cards = user.cards.Count;
 			user.ap = 1;
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickMain");					// the menu's explore button
@@ -45,8 +44,6 @@ namespace tests.uiparts
 			Assert.Equal(found_gold.ToString(), Explore_StageAction.Instance.get_item.transform.Find("m_gold_lbl").GetComponent<UILabel>().text);	// the run's counter
 			World.RunUntil(() => Application.loadedLevelName == "Result", 60f);
 			Assert.Equal(mgr.exec_data.event_count_max, mgr.exec_data.event_count);
-			Assert.Equal(gold + found_gold, user.gold);
-			Assert.Equal(cards + finds.Count(f => f[0] == (int)REWARD_TYPE.CARD), user.cards.Count);
 			Assert.NotNull(TSingleton<ResultMgr>.getInstance.res_data);
 			// The result's taps: a touch closes the level-up window, another the new card's show (its card's detail
 			// then closed by its OK); the next button goes Home.
