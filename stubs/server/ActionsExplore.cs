@@ -106,7 +106,7 @@ namespace StandInServer
 			});
 		}
 
-		// Gives the run's rewards: gold, exp, BP, items, new cards.
+		// Gives the run's rewards: gold, exp, BP, items, cards (new: one the user had not).
 		Reply ExploreEnd(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
@@ -118,6 +118,7 @@ namespace StandInServer
 			foreach (int[] r in account.explore_rewards)
 			{
 				List<object> uniqids = new List<object>();
+				bool is_new = r[0] == REWARD_CARD && !account.cards.Exists(c => c.cardid == r[1]);
 				if (r[0] == REWARD_GOLD) account.gold += r[2];
 				else if (r[0] == REWARD_EXP) account.addExp(r[2]);
 				else if (r[0] == REWARD_BP) account.bp = Math.Min(account.bp_max, account.bp + r[2]);
@@ -135,7 +136,7 @@ namespace StandInServer
 					uniqids.Add(c.uniqid);
 					new_cards.Add(CardInfo(account, c));
 				}
-				results.Add(resultReward(r, uniqids, uniqids.Count > 0));
+				results.Add(resultReward(r, uniqids, is_new));
 			}
 			account.explore_rewards = null;
 			return Reply.Ok(new Dictionary<string, object> {

@@ -15,6 +15,7 @@ namespace tests.uiparts
 			World.Reset();
 			GameServer server = World.GoHome();								// a first run: its tutorial not seen yet
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
+			int[] held = user.cards.Select(c => c.cardid).ToArray();		// a find of one of these is not new
 			user.ap = 1;
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickMain");					// the menu's explore button
@@ -64,7 +65,7 @@ namespace tests.uiparts
 					Tap("/CardInfo closeWindow");
 				}
 			}
-			Assert.Equal(finds.Any(f => f[0] == (int)REWARD_TYPE.CARD), card_shown);
+			Assert.Equal(finds.Any(f => f[0] == (int)REWARD_TYPE.CARD && !held.Contains(f[1])), card_shown);	// only a card the user did not hold is shown as new
 			string next_lv = GameObject.Find("Result/ArthurResultSet/m_nextlv_exp_lbl").GetComponent<UILabel>().text;
 			Assert.Equal((100 * user.lv - user.exp) + " EXP to the next level", next_lv);	// the found exp counted toward the next level
 			Tap("Result/NextBtn onClick");
