@@ -10,6 +10,8 @@ namespace StandInServer
 		public int cardid;
 		public int lv = 1;
 		public int exp;
+		// when it was made (Unix time in seconds, as the client reads it: 32 bits)
+		public long create_time = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 	}
 
 	// A point (AP, BP) that comes back one every heal_sec, counted from when it fell below its max.

@@ -219,7 +219,7 @@ namespace StandInServer
 				{ "next_lv_exp", next }, { "now_lv_exp", now },
 				{ "add_exp", row.rarity * FUSION_EXP_PER_RARITY }, { "base_add_price", FUSION_PRICE_PER_MATERIAL },
 				{ "is_lock", account.locked_cards.Contains(c.uniqid) ? 1 : 0 },
-				{ "create_time", 0 }, { "fame", 0 }, { "passive", new List<object>() },
+				{ "create_time", c.create_time }, { "fame", 0 }, { "passive", new List<object>() },
 			};
 		}
 

@@ -248,9 +248,15 @@ namespace tests.screens
 		{
 			using (CardRun run = new CardRun(BOX))
 			{
+				run.user.cards[11].create_time += 60;								// made a minute after the others
 				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
 				host.Program.Command("/CardInve OnOpenFilterSortWindow");
 				Assert.True(Object.FindObjectOfType<ui.card.FilterSortMenuWindow>().isOpen);
+				host.Program.Command("/CardInve/filterSortWindow/sortMenuToggleGroup/toggles[9] OnClick");	// date obtained: the newest first
+				host.Program.Command("/CardInve/filterSortWindow OnChangeButton");
+				CardRun.Settle();
+				Assert.Equal(run.user.cards[11].uniqid, ServiceLocator<CardMgr>.Instance.cards[ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList[0]].uniqid);
+				host.Program.Command("/CardInve OnOpenFilterSortWindow");
 				host.Program.Command("/CardInve/filterSortWindow/sortMenuToggleGroup/toggles[2] OnClick");	// rarity
 				host.Program.Command("/CardInve/filterSortWindow/arthurFilterToggles[0] OnClick");		// the first hero's cards off
 				host.Program.Command("/CardInve/filterSortWindow OnChangeButton");
