@@ -56,6 +56,7 @@ namespace tests.screens
 				Assert.Equal(gold - 100, run.user.gold);
 				Assert.Equal(5, ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(base_card.uniqid).lv);	// 10+20+30+40 exp
 				Assert.Equal("FusionRe_Num_5", GameObject.Find("FusionRe/expUIController/statusDisplay/newLevelNumber/sp_num[0]").GetComponent<UISprite>().spriteName);
+				Assert.Equal("I feel stronger!", GameObject.Find("FusionRe/expUIController/charaCommentLabel").GetComponent<UILabel>().text);	// the card's level-up comment
 				CardRun.Until(() => { host.Program.Command("FusionRe/expUIController OnClick"); return Application.loadedLevelName == "Fusion"; });	// taps skip, then leave
 				CardRun.Settle();
 				Assert.Equal(base_card.uniqid, ServiceLocator<fusion.CardFusionDataPool>.Instance.expBaseUniqueID);	// back with the base still chosen
