@@ -56,6 +56,7 @@ namespace tests.screens
 				Assert.Equal(gold - 100, run.user.gold);
 				Assert.Equal(5, ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(base_card.uniqid).lv);	// 10+20+30+40 exp
 				Assert.Equal("FusionRe_Num_5", GameObject.Find("FusionRe/expUIController/statusDisplay/newLevelNumber/sp_num[0]").GetComponent<UISprite>().spriteName);
+				Assert.Equal("I feel stronger!", GameObject.Find("FusionRe/expUIController/charaCommentLabel").GetComponent<UILabel>().text);	// the card's level-up comment
 				CardRun.Until(() => { host.Program.Command("FusionRe/expUIController OnClick"); return Application.loadedLevelName == "Fusion"; });	// taps skip, then leave
 				CardRun.Settle();
 				Assert.Equal(base_card.uniqid, ServiceLocator<fusion.CardFusionDataPool>.Instance.expBaseUniqueID);	// back with the base still chosen
@@ -248,9 +249,15 @@ namespace tests.screens
 		{
 			using (CardRun run = new CardRun(BOX))
 			{
+				run.user.cards[11].create_time += 60;								// made a minute after the others
 				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
 				host.Program.Command("/CardInve OnOpenFilterSortWindow");
 				Assert.True(Object.FindObjectOfType<ui.card.FilterSortMenuWindow>().isOpen);
+				host.Program.Command("/CardInve/filterSortWindow/sortMenuToggleGroup/toggles[9] OnClick");	// date obtained: the newest first
+				host.Program.Command("/CardInve/filterSortWindow OnChangeButton");
+				CardRun.Settle();
+				Assert.Equal(run.user.cards[11].uniqid, ServiceLocator<CardMgr>.Instance.cards[ServiceLocator<CardInventorySettings>.Instance.nowCardIndexList[0]].uniqid);
+				host.Program.Command("/CardInve OnOpenFilterSortWindow");
 				host.Program.Command("/CardInve/filterSortWindow/sortMenuToggleGroup/toggles[2] OnClick");	// rarity
 				host.Program.Command("/CardInve/filterSortWindow/arthurFilterToggles[0] OnClick");		// the first hero's cards off
 				host.Program.Command("/CardInve/filterSortWindow OnChangeButton");
