@@ -64,6 +64,9 @@ namespace StandInServer
 			};
 		}
 
+		// The hero type of the deck the request names (the client keys a room's members by it).
+		static int deckType(Account account, Dictionary<string, object> param) { return (int)Num(param, "deck_arthur_type", account.arthur_type); }
+
 		static BattlesvStage[] teamStages(long bossid)
 		{
 			string[] enemy = teamEnemy(teamParty(bossid));
@@ -96,7 +99,7 @@ namespace StandInServer
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(Num(param, "bossid")), true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), teamStages(Num(param, "bossid")), true) } }));
 		}
 
 		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one (of the boss searched, else the first).
@@ -107,7 +110,7 @@ namespace StandInServer
 			int bossid = (int)Num(param, "bossid");
 			List<BattlesvRoom> rooms = Battlesv.FindRooms(bossid, Str(param, "pass"));
 			int open = teamParty(bossid) != null ? bossid : TEAM_BOSSID;
-			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(open, teamStages(open), true));
+			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(open, teamStages(open), true, deckType(account, param)));
 			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup(r.bossid))) } });
 		}
 
@@ -118,7 +121,7 @@ namespace StandInServer
 			if (Battlesv.FindRoom(Num(param, "roomid")) == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, null, true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), null, true) } }));
 		}
 
 		// The room's battle must have ended; a won battle gives each player in it the boss's gold and exp, and the fame bonus of each player in the room.

@@ -24,6 +24,7 @@ namespace StandInServer
 		// SV_ERR values the client knows for battle server replies
 		public const int ERR_NONE = 0;
 		public const int ERR_FAILED = -1;
+		public const int ERR_ARTHUR_TYPE_FILL = -3202;
 		public const int ERR_VERIFY = -3205;
 		public const int ERR_INTERNAL = -3300;
 		public const int ERR_ROOM_FULL = -3301;
@@ -134,14 +135,14 @@ namespace StandInServer
 			}
 		}
 
-		/// <summary>A room hosted by a computer-run member, so that a room search finds one; it starts once a player is in.</summary>
-		public BattlesvRoom OpenComputerRoom(int bossid, BattlesvStage[] stages, bool is_continue)
+		/// <summary>A room hosted by a computer-run member, so that a room search finds one (its hero type left free); it starts once a player is in.</summary>
+		public BattlesvRoom OpenComputerRoom(int bossid, BattlesvStage[] stages, bool is_continue, int free_type = 0)
 		{
 			lock (m_lock)
 			{
 				BattlesvRoom room = new BattlesvRoom(this, m_next_roomid++, bossid, stages, is_continue);
 				m_rooms[room.roomid] = room;
-				room.addComputer(true);
+				room.addComputer(true, false, free_type);
 				log("room " + room.roomid + " opened by a computer-run host (boss " + bossid + ")");
 				return room;
 			}
@@ -265,7 +266,7 @@ namespace StandInServer
 			int err = room.canEnter(t.member, at(f, 3));
 			if (err != ERR_NONE)
 			{
-				conn.send("RoomEnterRequestResult", err + "," + (err == ERR_ROOM_FULL ? "the room is full" : err == ERR_PASSWORD ? "wrong password" : "the room's conditions are not met"));
+				conn.send("RoomEnterRequestResult", err + "," + (err == ERR_ROOM_FULL ? "the room is full" : err == ERR_PASSWORD ? "wrong password" : err == ERR_ARTHUR_TYPE_FILL ? "the hero type is held" : "the room's conditions are not met"));
 				return;
 			}
 			if (conn.room != null) conn.room.leave(conn);
@@ -475,16 +476,16 @@ namespace StandInServer
 		}
 
 		/// <summary>
-		/// The reply field `battlesv` of TeamBattleMultiRoomCreate / TeamBattleMultiRoomEnter for this account
-		/// (stages: the battles of a room it creates; null gives one boss battle).
+		/// The reply field `battlesv` of TeamBattleMultiRoomCreate / TeamBattleMultiRoomEnter for this account and the hero type of
+		/// its deck (stages: the battles of a room it creates; null gives one boss battle).
 		/// </summary>
-		public Dictionary<string, object> BattlesvFor(Account account, BattlesvStage[] stages, bool is_continue)
+		public Dictionary<string, object> BattlesvFor(Account account, int arthur_type, BattlesvStage[] stages, bool is_continue)
 		{
 			Card leader = account.leaderCard();
 			BattlesvTicket t = new BattlesvTicket {
 				member = new BattlesvMember {
 					userid = account.userid, name = account.name, lv = account.lv,
-					arthur_type = Math.Max(1, (int)account.arthur_type), job_type = Math.Max(1, (int)account.arthur_type),
+					arthur_type = Math.Max(1, arthur_type), job_type = Math.Max(1, arthur_type),
 					hp_max = Account.JOB_HP, leader_cardid = leader != null ? leader.cardid : 0, leader_lv = leader != null ? leader.lv : 1,
 				},
 				stages = stages, is_continue = is_continue, comment = account.comment, free_continue_remain = TEAM_FREE_CONTINUE,
