@@ -16,8 +16,8 @@ namespace StandInServer
 		// SV_ERR values of the team-battle actions
 		public const int ERR_TEAMBATTLE_ROOM_NOT_FOUND = -3208;
 		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
-		// The boss group: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1 fights party n), named, and as
-		// strong as, the party's first enemy in enemy.csv.
+		// The boss group, named after its bosses in turn: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1
+		// fights party n), named, and as strong as, the party's first enemy in enemy.csv.
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
 		// A won battle gives n x the gold and exp, and each player in the room a fame bonus of n x the fame gold, for boss n.
 		public const int TEAM_WIN_GOLD = 300, TEAM_WIN_EXP = 50, TEAM_FAME_GOLD = 50, TEAM_BP = 1, TEAM_FREE_CONTINUE = 1;
@@ -59,7 +59,7 @@ namespace StandInServer
 					{ "unlock_expire_time", 0 }, { "enemy_partyid", int.Parse(teamParty(bossid)[0]) }, { "pickup_cardid", new List<object>() },
 				});
 			return new Dictionary<string, object> {
-				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", teamEnemy(teamParty(TEAM_BOSSID))[4] }, { "appear_end", 0 },
+				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", string.Join(" / ", s_team_parties.Select(p => teamEnemy(p)[4])) }, { "appear_end", 0 },
 				{ "bosses", bosses },
 			};
 		}
