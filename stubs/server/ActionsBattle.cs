@@ -179,16 +179,20 @@ namespace StandInServer
 			if (no != null) return no;
 			if (account.solo_bossid == 0) return Reply.Error(ERR_BATTLE_NOT_STARTED, "no solo battle going");
 			if (account.solo_free_continue > 0) account.solo_free_continue--;
-			else if (account.coin + account.coin_free < CONTINUE_COIN) return Reply.Error(ERR_GENERIC, "not enough coins");
-			else
-			{
-				int from_free = System.Math.Min(account.coin_free, CONTINUE_COIN);
-				account.coin_free -= from_free;
-				account.coin -= CONTINUE_COIN - from_free;
-			}
+			else if (!payContinue(ref account.coin, ref account.coin_free)) return Reply.Error(ERR_GENERIC, "not enough coins");
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "coin", account.coin }, { "coin_free", account.coin_free }, { "free_continue_remain", account.solo_free_continue },
 			});
+		}
+
+		// A paid continue, solo or on the battle server: CONTINUE_COIN crystals, the free ones first; false when too few.
+		internal static bool payContinue(ref int coin, ref int coin_free)
+		{
+			if (coin + coin_free < CONTINUE_COIN) return false;
+			int from_free = System.Math.Min(coin_free, CONTINUE_COIN);
+			coin_free -= from_free;
+			coin -= CONTINUE_COIN - from_free;
+			return true;
 		}
 
 		// A cleared battle gives the boss's gold, exp (levels up past 100 x level) and card, and the partners' friend points.
