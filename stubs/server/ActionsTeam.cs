@@ -15,7 +15,7 @@ namespace StandInServer
 	{
 		// SV_ERR values of the team-battle actions
 		public const int ERR_TEAMBATTLE_ROOM_NOT_FOUND = -3208;
-		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
+		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL = -3202, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
 		// The boss group, named after its bosses in turn: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1
 		// fights party n), named, and as strong as, the party's first enemy in enemy.csv.
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
@@ -118,7 +118,9 @@ namespace StandInServer
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
-			if (Battlesv.FindRoom(Num(param, "roomid")) == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			BattlesvRoom room = Battlesv.FindRoom(Num(param, "roomid"));
+			if (room == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			if (room.userids[deckType(account, param) - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, "the hero type is held");
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), null, true) } }));
