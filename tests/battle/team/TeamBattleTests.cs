@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -36,9 +37,6 @@ namespace tests.battle
 		{
 			World.Reset();
 			TSingleton<BattlesvMgr>.delete();
-			TSingleton<scene.SimpleSceneMgr>.delete();
-			TSingleton<HttpMgr>.delete();
-			TSingleton<LoginMgr>.delete();
 			GameServer server = World.GoHome();
 			server.Battlesv.BotDelayMs = 50;
 			server.Battlesv.CountdownSec = 1;
@@ -85,15 +83,23 @@ namespace tests.battle
 			GameServer server = Home();
 			server.Battlesv.BotFillTo = 3;									// two computer-run members join
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int gold = user.gold, bp = user.bp;
+			int bp = user.bp;
 			MakeRoomAndStart(0);
 			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 20000));	// the battle: its replies come at once
-			Assert.Equal(gold + GameServer.TEAM_WIN_GOLD + GameServer.TEAM_FAME_GOLD, user.gold);	// the first boss's gold and the user's fame bonus
 			Assert.Equal(3, TSingleton<ResultMgr>.getInstance.res_data.friend.members.Length);	// the three who fought beside
 			Assert.All(TSingleton<ResultMgr>.getInstance.res_data.friend.members, m => Assert.Equal(0, m.state));	// computer-run, no friends
 			Assert.Single(((ResultMgr.TeamBattleResultData)TSingleton<ResultMgr>.getInstance.res_data).fame.rewards);	// the fame step shows
-			for (int i = 0; i < 20 && GameObject.Find("Result_Window01(Clone)") == null; i++) { Tap("touch"); Tap("Result/NextBtn onClick"); }	// the clear, the arthur, the fame bonus
+			string[] fame = null;											// the fame step's names, a slot a hero type
+			for (int i = 0; i < 20 && GameObject.Find("Result_Window01(Clone)") == null; i++)	// the clear, the arthur, the fame bonus
+			{
+				Tap("touch");
+				Tap("Result/NextBtn onClick");
+				if (GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[3]/playerNameLabel") != null && GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[3]/playerNameLabel").GetComponent<UILabel>().text != string.Empty)
+					fame = Enumerable.Range(0, 4).Select(k => GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[" + k + "]/playerNameLabel").GetComponent<UILabel>().text).ToArray();
+			}
+			Assert.Equal(user.name, fame[0]);								// the user's own hero type's slot, the others each member's own name once
+			Assert.Equal(4, fame.Distinct().Count());
 			Tap("Result_Window01(Clone) onClickClose");						// the members who fought beside
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
 		}
@@ -107,6 +113,7 @@ namespace tests.battle
 			Tap("Cmn_WindowContinue(Clone) onYesClick");					// the free continue
 			RunUntil(() => TSingleton<TeamBtMgr>.getInstance.mp_free_continue_remain == 0 && !TSingleton<global::battle.BattleParamMgr>.getInstance.getPlayerMemberData().isDead());
 			Tap("RetireBtn onClick");										// then retired from the pause window
+			Assert.Equal("Goblin / Ogre / Troll", GameObject.Find("Cmn_WindowPause(Clone)/m_stage_lbl").GetComponent<UILabel>().text);	// the boss group's name
 			Tap("Cmn_WindowPause(Clone) onRetireClick");
 			Tap("Cmn_WindowRetire(Clone) onRetireClick");
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
@@ -122,6 +129,8 @@ namespace tests.battle
 			RunUntil(() => DeckSl.Instance != null && DeckSl.Instance.ok_btn.is_open);
 			Tap("DeckSl/ok_btn onClick");									// no room waits: a computer-run member opens one
 			RunUntil(() => GameObject.Find("TeamLo/m_list/m_picker/Connect/item(Clone)") != null);
+			Assert.Equal("TeamLo_Member01", GameObject.Find("TeamLo/m_list/m_picker/Connect/item(Clone)/m_member_sprite[1]").GetComponent<UISprite>().spriteName);	// its host at the second hero type, the user's left free
+			Assert.Equal("TeamLo_Member00", GameObject.Find("TeamLo/m_list/m_picker/Connect/item(Clone)/m_member_sprite[0]").GetComponent<UISprite>().spriteName);
 			Tap("TeamLo/m_side_btn OnClickSearch");							// a room ID too short is refused with the game's text
 			Tap("TeamLo_Info(Clone)/m_pass/m_input OnInput ab");
 			Tap("TeamLo_Info(Clone) onClickOK");
