@@ -15,9 +15,9 @@ namespace StandInServer
 	{
 		// SV_ERR values of the team-battle actions
 		public const int ERR_TEAMBATTLE_ROOM_NOT_FOUND = -3208;
-		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
-		// The boss group: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1 fights party n), named, and as
-		// strong as, the party's first enemy in enemy.csv.
+		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL = -3202, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
+		// The boss group, named after its bosses in turn: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1
+		// fights party n), named, and as strong as, the party's first enemy in enemy.csv.
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
 		// A won battle gives n x the gold and exp, and each player in the room a fame bonus of n x the fame gold, for boss n.
 		public const int TEAM_WIN_GOLD = 300, TEAM_WIN_EXP = 50, TEAM_FAME_GOLD = 50, TEAM_BP = 1, TEAM_FREE_CONTINUE = 1;
@@ -59,10 +59,13 @@ namespace StandInServer
 					{ "unlock_expire_time", 0 }, { "enemy_partyid", int.Parse(teamParty(bossid)[0]) }, { "pickup_cardid", new List<object>() },
 				});
 			return new Dictionary<string, object> {
-				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", teamEnemy(teamParty(TEAM_BOSSID))[4] }, { "appear_end", 0 },
+				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", string.Join(" / ", s_team_parties.Select(p => teamEnemy(p)[4])) }, { "appear_end", 0 },
 				{ "bosses", bosses },
 			};
 		}
+
+		// The hero type of the deck the request names (the client keys a room's members by it).
+		static int deckType(Account account, Dictionary<string, object> param) { return (int)Num(param, "deck_arthur_type", account.arthur_type); }
 
 		static BattlesvStage[] teamStages(long bossid)
 		{
@@ -96,7 +99,7 @@ namespace StandInServer
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, teamStages(Num(param, "bossid")), true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), teamStages(Num(param, "bossid")), true) } }));
 		}
 
 		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one (of the boss searched, else the first).
@@ -107,7 +110,7 @@ namespace StandInServer
 			int bossid = (int)Num(param, "bossid");
 			List<BattlesvRoom> rooms = Battlesv.FindRooms(bossid, Str(param, "pass"));
 			int open = teamParty(bossid) != null ? bossid : TEAM_BOSSID;
-			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(open, teamStages(open), true));
+			if (rooms.Count == 0 && string.IsNullOrEmpty(Str(param, "pass"))) rooms.Add(Battlesv.OpenComputerRoom(open, teamStages(open), true, deckType(account, param)));
 			return Reply.Ok(new Dictionary<string, object> { { "rooms", rooms.ConvertAll(r => (object)BattlesvRoomInfo(r, teamBossGroup(r.bossid))) } });
 		}
 
@@ -115,10 +118,12 @@ namespace StandInServer
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
-			if (Battlesv.FindRoom(Num(param, "roomid")) == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			BattlesvRoom room = Battlesv.FindRoom(Num(param, "roomid"));
+			if (room == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
+			if (room.userids[deckType(account, param) - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, "the hero type is held");
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, null, true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), null, true) } }));
 		}
 
 		// The room's battle must have ended; a won battle gives each player in it the boss's gold and exp, and the fame bonus of each player in the room.
