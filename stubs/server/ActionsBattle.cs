@@ -259,7 +259,7 @@ namespace StandInServer
 				List<object> cards = new List<object> { new Dictionary<string, object> { { "cardid", p[4] }, { "lv", 1 } } };
 				for (int i = 0; cards.Count < CardDeck.DECK_CARD_MAX; i++) cards.Add(new Dictionary<string, object> { { "cardid", Account.STARTER_CARDS[i % Account.STARTER_CARDS.Length] }, { "lv", 1 } });
 				decks.Add(new Dictionary<string, object> {
-					{ "arthur_type", t }, { "job_type", 0 }, { "lv", lv }, { "hp", partnerStat(lv, Account.JOB_HP / 2) }, { "atkp", partnerStat(lv, 50) },
+					{ "arthur_type", t }, { "job_type", t }, { "lv", lv }, { "hp", partnerStat(lv, Account.JOB_HP / 2) }, { "atkp", partnerStat(lv, 50) },
 					{ "intp", partnerStat(lv, 50) }, { "mndp", partnerStat(lv, 50) },
 					{ "leader_card_idx", 0 }, { "cards", cards }, { "avatars", new Dictionary<string, object> { { "costumeid", 0 } } },
 				});
