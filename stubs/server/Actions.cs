@@ -160,7 +160,7 @@ namespace StandInServer
 
 		Reply StoryMainStart(Account account, Dictionary<string, object> param)
 		{
-			Reply no = needUser(account);
+			Reply no = needUser(account) ?? needCardRoom(account);
 			if (no != null) return no;
 			account.story_mainid = (int)Num(param, "story_mainid");
 			int hp = Account.JOB_HP;

@@ -28,6 +28,8 @@ namespace StandInServer
 		// Friend states by user id: 1 asked by us, 2 asking us, 3 friends.
 		public readonly Dictionary<int, int> friend_states = new Dictionary<int, int> { { 900002, 2 }, { 900003, 3 } };
 		public int card_max_extend, friend_max_extend;
+		// whether n more cards fit in the card box (a full box takes none)
+		public bool cardsFit(long n) { return cards.Count + n <= card_max; }
 		public int push_enable_flag = 1;
 		public readonly Dictionary<int, int> costume_by_arthur = new Dictionary<int, int>();
 	}
@@ -359,7 +361,7 @@ namespace StandInServer
 			foreach (long[] p in taken)
 			{
 				// a card stays in the box while the user's card box is full
-				if (p[1] == 6 && account.cards.Count + p[3] > account.card_max) { failed.Add(p[0]); continue; }
+				if (p[1] == 6 && !account.cardsFit(p[3])) { failed.Add(p[0]); continue; }
 				results.Add(shopGrant(account, p[1], p[2], p[3], new_cards, new_items));
 				ids.Add(p[0]);
 				account.presents.Remove(p);

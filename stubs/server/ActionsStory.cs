@@ -18,6 +18,8 @@ namespace StandInServer
 		static readonly object[][] SUB_SECTIONS = { new object[] { 1, "Knight", new[] { 10000001 } } };
 		const int SUB_TYPE = 1;
 		const int SUB_CARDID = 10010010;
+		// SV_ERR value used below
+		public const int ERR_CARD_SIZE_OVER = -2900;
 
 		void registerStoryActions()
 		{
@@ -39,6 +41,12 @@ namespace StandInServer
 			foreach (object[] s in main ? MAIN_SECTIONS : SUB_SECTIONS)
 				foreach (int id in (int[])s[2]) if (!cleared.Contains(id)) return 1;
 			return 0;
+		}
+
+		// A story starts only with room for one more card in the box (the client's IsCardSizeCheck: card_max <= card_num is full).
+		static Reply needCardRoom(Account account)
+		{
+			return account.cardsFit(1) ? null : Reply.Error(ERR_CARD_SIZE_OVER, "the card box is full");
 		}
 
 		Reply StoryMainShow(Account account, Dictionary<string, object> param)
@@ -104,7 +112,7 @@ namespace StandInServer
 
 		Reply StorySubStart(Account account, Dictionary<string, object> param)
 		{
-			Reply no = needUser(account);
+			Reply no = needUser(account) ?? needCardRoom(account);
 			if (no != null) return no;
 			account.story_subid = (int)Num(param, "story_subid");
 			return Reply.Ok(new Dictionary<string, object> {

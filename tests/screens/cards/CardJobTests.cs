@@ -176,12 +176,30 @@ namespace tests.screens
 			using (CardRun run = new CardRun(BOX))
 			{
 				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
-				int coins = run.user.coin + run.user.coin_free, max = TSingleton<GameMgr>.getInstance.user_info.card_max;
+				UILabel crystals = GameObject.Find("Menu/m_status/m_crystal_label").GetComponent<UILabel>();
+				int coins = int.Parse(crystals.text), max = TSingleton<GameMgr>.getInstance.user_info.card_max;
 				Object.FindObjectOfType<menu.Menu_ShopItem>().SendMessage("onClickCardExpansion");
 				CardRun.Settle();
 				Tap(Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>(), "OnCenterButton");
 				CardRun.Until(() => TSingleton<GameMgr>.getInstance.user_info.card_max == max + Const.COIN_USE_CARD_MAX_EXTEND_NUM);
-				Assert.Equal(coins - 1, run.user.coin + run.user.coin_free);
+				Assert.Equal((coins - 1).ToString(), crystals.text);		// the menu's crystals
+			}
+		}
+
+		[Fact]
+		public void FullBoxRefusesTheQuestWithADialogWhoseButtonsSayWhatTheyDo()
+		{
+			using (CardRun run = new CardRun(Enumerable.Repeat(Master.Family(1), 100).ToArray()))	// as many cards as the box holds
+			{
+				host.Program.Command("Menu/m_itemm_mgr/m_items[1] onClickMain");
+				host.Program.Command("Menu/m_itemm_mgr/m_items[1] onClickQuest");
+				CardRun.Until(() => Object.FindObjectOfType<ui.cmn.CmnWindow04>() != null);
+				Transform w = Object.FindObjectOfType<ui.cmn.CmnWindow04>().transform;
+				Assert.Equal(new[] { "Card box full", "You hold 100 of 100 cards.", "Power up", "Sell", "Extend" },
+					new[] { "titleText", "bodyText", "leftButton/label", "centerButton/label", "rightButton/label" }.Select(l => w.Find(l).GetComponent<UILabel>().text));
+				Tap(w, "OnRightButton");
+				CardRun.Until(() => Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>() != null);
+				Assert.Equal("Extend the card box", Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>().transform.Find("titleText").GetComponent<UILabel>().text);
 			}
 		}
 
