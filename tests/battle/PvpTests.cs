@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using battle;
+using StandInServer;
 using tests.uiparts;
 using UnityEngine;
 using Xunit;
@@ -47,6 +49,7 @@ namespace tests.battle
 			World.RunUntil(() => (opponent = GameObject.Find("BattleUI/EnemySet/EnemyPos00/Battle_EnemyArthur(Clone)")) != null, 30f);
 			Transform gauge = opponent.GetComponentInChildren<global::ui.battle.EnemyHPSet>().transform;
 			Assert.False(gauge.Find("m_attr_cover").GetComponent<UISprite>().enabled);
+			Assert.Equal("Spr_01", gauge.Find("m_job_icon").GetComponent<UISprite>().spriteName);	// the job of its hero (the mercenary), as its deck carries it
 			Transform bar = gauge.Find("m_bar");
 			Assert.Equal(1f, bar.localScale.x);									// its bar full
 			Tap("BattleUI/AutoBtn onClick");									// the party left to play itself
@@ -60,6 +63,37 @@ namespace tests.battle
 			confirm.SendMessage("OnLeftButton", confirm);						// yes, give up: a loss
 			World.RunUntil(() => Application.loadedLevelName == "Result", 60f);
 			Assert.Equal("3 star_off", BackHome());								// the star lost
+		}
+
+		[Fact]
+		public void TheMemberTappedGoesOnForTheFallenHero()
+		{
+			World.Reset();
+			GameServer server = World.GoHome();
+			GameServer.ActionHandler start = server.Actions["PvpStart"];
+			server.Actions["PvpStart"] = (account, param) => {					// an opponent that fells the user's hero in a turn, the next member left standing
+				Reply reply = start(account, param);
+				Dictionary<string, object> body = (Dictionary<string, object>)reply.body;
+				body["seed"] = 1;
+				foreach (Dictionary<string, object> deck in (List<object>)body["pvp_enemy_deck"]) { deck["hp"] = 5000; deck["atkp"] = 1500; }
+				return reply;
+			};
+			StartMatch();
+			World.RunUntil(() => global::ui.battle.HandSet.Instance.mode == global::ui.battle.HandSet.MODE.IN, 30f);
+			Tap("BattleUI/EndBtn onClick");										// not on auto: the turn played
+			GameObject window = null;
+			World.RunUntil(() => (window = GameObject.Find("Cmn_PvpWindow01(Clone)")) != null, 60f);
+			Assert.Equal("Your hero has fallen. Tap another member to go on.", window.transform.Find("m_msg_lbl").GetComponent<UILabel>().text);
+			UILabel name = GameObject.Find("Party/ArthurPanelSet/m_arthurpanels[0]/m_arthur_name_lbl").GetComponent<UILabel>();
+			string thief = GameObject.Find("Party/ArthurPanelSet/m_arthurpanels[2]/m_arthur_name_lbl").GetComponent<UILabel>().text;
+			Tap("Party/ArthurPanelSet/m_arthurpanels[2] onClickTargetChangePlayer");	// a living member
+			World.RunUntil(() => !window.activeSelf);
+			Assert.Equal(thief, name.text);										// the hero's panel now the member's
+			World.RunUntil(() => global::ui.battle.HandSet.Instance.mode == global::ui.battle.HandSet.MODE.IN, 30f);	// its turn to play
+			Tap("BattleUI/AutoBtn onClick");
+			World.RunUntil(() => Application.loadedLevelName == "Result", 300f);
+			Assert.Contains("PvpEnd", server.Answered);
+			Assert.Equal("2 star_on", BackHome());								// the match lost: a point down from rank 3
 		}
 	}
 }
