@@ -81,30 +81,31 @@ namespace tests.battle
 		public void SoloBattleLostIsContinuedThenRetired()
 		{
 			GameServer server = Home();
-			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int gold = user.gold;
+			UILabel crystal_label = GameObject.Find("Menu/m_status/m_crystal_label").GetComponent<UILabel>();
+			World.RunUntil(() => crystal_label.text != "");						// the status bar's crystals, as HomeShow fills them
+			int crystals = int.Parse(crystal_label.text);
 			StartSolo(1);														// the boss no party outlasts
 			PlayAuto();
 			Assert.Equal((int)Sound.BGM_ID.TEAMBATTLE_BATTLE01, Sound.getBGMID());	// the cue its party names
 			World.RunUntil(ContinueAsked, 120f);
 			MemberData player = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData();
 			Assert.Equal(0, player.hp);
+			Assert.Equal("Free continues left: 1", GameObject.Find("Cmn_WindowContinue(Clone)/m_set01_obj/m_set01_text_lbl").GetComponent<UILabel>().text);
 			Tap("Cmn_WindowContinue(Clone) onYesClick");						// the free continue
 			World.RunUntil(() => player.hp > 0, 30f);
-			Assert.Equal(0, user.solo_free_continue);
-			World.RunUntil(() => ContinueAsked() && player.hp == 0, 120f);		// down again: a paid continue, its window the paid set
-			int crystals = user.coin + user.coin_free;
+			World.RunUntil(() => ContinueAsked() && player.hp == 0, 120f);		// down again: the free one used, a paid continue, its window the paid set
 			Assert.Null(GameObject.Find("Cmn_WindowContinue(Clone)/m_set01_obj"));
 			Assert.Equal(crystals.ToString(), GameObject.Find("Cmn_WindowContinue(Clone)/m_set02_obj/m_set02_crystalnum_lbl").GetComponent<UILabel>().text);
 			Tap("Cmn_WindowContinue(Clone) onYesClick");
 			World.RunUntil(() => player.hp > 0, 30f);
-			Assert.Equal(crystals - Const.COIN_USE_CONTINUE_COIN_NUM, user.coin + user.coin_free);	// the price the window names
 			Tap("BattleUI/RetireBtn onClick");									// the pause window, then its retire window
 			Tap("Cmn_WindowPause(Clone) onRetireClick");
 			Assert.Equal("Retire?", GameObject.Find("Cmn_WindowRetire(Clone)/m_text_lbl").GetComponent<UILabel>().text);
 			Tap("Cmn_WindowRetire(Clone) onRetireClick");
 			World.RunUntil(() => Application.loadedLevelName == "Home", 60f);
-			Assert.Equal(gold, user.gold);
+			World.RunUntil(() => GameObject.Find("Menu/m_status/m_crystal_label").GetComponent<UILabel>().text == (crystals - Const.COIN_USE_CONTINUE_COIN_NUM).ToString());	// the price the window names spent
+			World.RunUntil(() => !HttpMgr.Instance.isBusy());					// Home's requests answered
+			Assert.DoesNotContain("TeamBattleSoloEnd", server.Answered);		// no clear told: the boss's gold not given
 		}
 	}
 }

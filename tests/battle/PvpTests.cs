@@ -74,7 +74,7 @@ namespace tests.battle
 			server.Actions["PvpStart"] = (account, param) => {					// an opponent that fells the user's hero in a turn, the next member left standing
 				Reply reply = start(account, param);
 				Dictionary<string, object> body = (Dictionary<string, object>)reply.body;
-				body["seed"] = 1;
+				body["seed"] = 1;												// the same draws every run
 				foreach (Dictionary<string, object> deck in (List<object>)body["pvp_enemy_deck"]) { deck["hp"] = 5000; deck["atkp"] = 1500; }
 				return reply;
 			};
@@ -85,13 +85,13 @@ namespace tests.battle
 			World.RunUntil(() => (window = GameObject.Find("Cmn_PvpWindow01(Clone)")) != null, 60f);
 			Assert.Equal("Your hero has fallen. Tap another member to go on.", window.transform.Find("m_msg_lbl").GetComponent<UILabel>().text);
 			UILabel name = GameObject.Find("Party/ArthurPanelSet/m_arthurpanels[0]/m_arthur_name_lbl").GetComponent<UILabel>();
-			string thief = GameObject.Find("Party/ArthurPanelSet/m_arthurpanels[2]/m_arthur_name_lbl").GetComponent<UILabel>().text;
+			string member = GameObject.Find("Party/ArthurPanelSet/m_arthurpanels[2]/m_arthur_name_lbl").GetComponent<UILabel>().text;
 			Tap("Party/ArthurPanelSet/m_arthurpanels[2] onClickTargetChangePlayer");	// a living member
 			World.RunUntil(() => !window.activeSelf);
-			Assert.Equal(thief, name.text);										// the hero's panel now the member's
+			Assert.Equal(member, name.text);										// the hero's panel now the member's
 			World.RunUntil(() => global::ui.battle.HandSet.Instance.mode == global::ui.battle.HandSet.MODE.IN, 30f);	// its turn to play
 			Tap("BattleUI/AutoBtn onClick");
-			World.RunUntil(() => Application.loadedLevelName == "Result", 300f);
+			World.RunUntil(() => Application.loadedLevelName == "Result" && !HttpMgr.Instance.isBusy(), 300f);
 			Assert.Contains("PvpEnd", server.Answered);
 			Assert.Equal("2 star_on", BackHome());								// the match lost: a point down from rank 3
 		}
