@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the local-battle actions (solo boss battle, its continue and end; PvP against an NPC team).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace StandInServer
 {
@@ -56,7 +57,7 @@ namespace StandInServer
 		{
 			return new Dictionary<string, object> {
 				{ "bossid", bossid }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", difficulty }, { "bp_use", SOLO_BP },
-				{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 1 }, { "hint", string.Empty },
+				{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 1 }, { "hint", bossHint(enemyParty(bossid)) },
 				{ "reward_cardids", new List<object> { soloBossRow(bossid)[3] } }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
 				{ "unlock_expire_time", 0 }, { "enemy_partyid", bossid }, { "pickup_cardid", new List<object>() },
 			};
@@ -65,7 +66,7 @@ namespace StandInServer
 		static Dictionary<string, object> soloBossGroup()
 		{
 			return new Dictionary<string, object> {
-				{ "boss_groupid", 1 }, { "stage_type", 0 }, { "name", "Goblin" }, { "appear_end", 0 },
+				{ "boss_groupid", 1 }, { "stage_type", 0 }, { "name", bossGroupName(s_solo_bosses.Select(b => enemyParty(b[0]))) }, { "appear_end", 0 },
 				{ "bosses", new List<object> { soloBoss(SOLO_BOSSID, "Normal"), soloBoss(SOLO_BOSSID_HARD, "Nightmare") } },
 			};
 		}

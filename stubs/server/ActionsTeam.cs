@@ -15,7 +15,7 @@ namespace StandInServer
 	{
 		// SV_ERR values of the team-battle actions
 		public const int ERR_TEAMBATTLE_ROOM_NOT_FOUND = -3208;
-		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL = -3202, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
+		public const int ERR_TEAMBATTLE_BOSS_NOT_APPEAR = -3201, ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL = BattleServer.ERR_ARTHUR_TYPE_FILL, ERR_TEAMBATTLE_REWARD_ALREADY_GET = -3204, ERR_TEAMBATTLE_REWARD_NOT_FOUND = -3207;
 		// The boss group, named after its bosses in turn: a boss a row of Container/enemy/enemy_party.csv (boss TEAM_BOSSID + n - 1
 		// fights party n), named, and as strong as, the party's first enemy in enemy.csv.
 		public const int TEAM_BOSS_GROUPID = 1, TEAM_BOSSID = 101;
@@ -33,7 +33,8 @@ namespace StandInServer
 			Actions["UserBuffExec"] = UserBuffExec;
 		}
 
-		static string[] teamParty(long bossid)
+		// The row of Container/enemy/enemy_party.csv of that party id (null when there is none).
+		static string[] enemyParty(long partyid)
 		{
 			if (s_team_parties == null)
 			{
@@ -42,10 +43,18 @@ namespace StandInServer
 				s_team_parties = CardMaster.rows(Path.Combine(dir, "enemy_party.csv")).ToList();
 				s_team_enemies = CardMaster.rows(Path.Combine(dir, "enemy.csv")).ToList();
 			}
-			return s_team_parties.Find(p => p[0] == (bossid - TEAM_BOSSID + 1).ToString());
+			return s_team_parties.Find(p => p[0] == partyid.ToString());
 		}
 
+		static string[] teamParty(long bossid) { return enemyParty(bossid - TEAM_BOSSID + 1); }
+
 		static string[] teamEnemy(string[] party) { return s_team_enemies.Find(e => e[0] == party[2]) ?? new string[8]; }
+
+		// A boss's hint: its party's first enemy, that enemy's attribute and HP.
+		static string bossHint(string[] party) { string[] e = teamEnemy(party); return e[4] + ": " + e[5] + ", HP " + e[6]; }
+
+		// A boss group's name: its bosses' names in turn (each party's first enemy).
+		static string bossGroupName(IEnumerable<string[]> parties) { return string.Join(" / ", parties.Select(p => teamEnemy(p)[4])); }
 
 		/// <summary>TeamBattleBossGroupInfo of the boss group, or of one boss of it (a room's; a fresh copy each time: the client keeps what it gets).</summary>
 		static Dictionary<string, object> teamBossGroup(long only = 0)
@@ -54,12 +63,12 @@ namespace StandInServer
 			for (int bossid = TEAM_BOSSID; teamParty(bossid) != null; bossid++)
 				if (only == 0 || only == bossid) bosses.Add(new Dictionary<string, object> {
 					{ "bossid", bossid }, { "is_only_my_deck", 0 }, { "arthur_limit", 0 }, { "difficulty", teamEnemy(teamParty(bossid))[4] }, { "bp_use", TEAM_BP },
-					{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", string.Empty },
+					{ "is_continue", 1 }, { "bg_num", 1 }, { "pictid", 1 }, { "state", 0 }, { "hint", bossHint(teamParty(bossid)) },
 					{ "reward_cardids", new List<object>() }, { "is_model", 0 }, { "user_buff_id", new List<object>() },
 					{ "unlock_expire_time", 0 }, { "enemy_partyid", int.Parse(teamParty(bossid)[0]) }, { "pickup_cardid", new List<object>() },
 				});
 			return new Dictionary<string, object> {
-				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", string.Join(" / ", s_team_parties.Select(p => teamEnemy(p)[4])) }, { "appear_end", 0 },
+				{ "boss_groupid", TEAM_BOSS_GROUPID }, { "stage_type", 0 }, { "name", bossGroupName(s_team_parties) }, { "appear_end", 0 },
 				{ "bosses", bosses },
 			};
 		}
@@ -120,7 +129,7 @@ namespace StandInServer
 			if (no != null) return no;
 			BattlesvRoom room = Battlesv.FindRoom(Num(param, "roomid"));
 			if (room == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
-			if (room.userids[deckType(account, param) - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, "the hero type is held");
+			if (room.userids[deckType(account, param) - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, BattleServer.ARTHUR_TYPE_FILL_STR);
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), null, true) } }));

@@ -25,6 +25,7 @@ namespace StandInServer
 		public const int ERR_NONE = 0;
 		public const int ERR_FAILED = -1;
 		public const int ERR_ARTHUR_TYPE_FILL = -3202;
+		public const string ARTHUR_TYPE_FILL_STR = "the hero type is held";
 		public const int ERR_VERIFY = -3205;
 		public const int ERR_INTERNAL = -3300;
 		public const int ERR_ROOM_FULL = -3301;
@@ -266,7 +267,7 @@ namespace StandInServer
 			int err = room.canEnter(t.member, at(f, 3));
 			if (err != ERR_NONE)
 			{
-				conn.send("RoomEnterRequestResult", err + "," + (err == ERR_ROOM_FULL ? "the room is full" : err == ERR_PASSWORD ? "wrong password" : err == ERR_ARTHUR_TYPE_FILL ? "the hero type is held" : "the room's conditions are not met"));
+				conn.send("RoomEnterRequestResult", err + "," + (err == ERR_ROOM_FULL ? "the room is full" : err == ERR_PASSWORD ? "wrong password" : err == ERR_ARTHUR_TYPE_FILL ? ARTHUR_TYPE_FILL_STR : "the room's conditions are not met"));
 				return;
 			}
 			if (conn.room != null) conn.room.leave(conn);

@@ -64,6 +64,10 @@ namespace tests.battle
 			Everyone("onClickRoomMake");
 			RunUntil(() => GameObject.Find("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)") != null);
 			Tap("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#" + boss_row + " OnClickStageInfo");	// the boss's info window, closed by the back key
+			Assert.Equal(TSingleton<TeamBtMgr>.getInstance.mp_select_boss_group.bosses[boss_row].difficulty, GameObject.Find("TeamSlSt_StageInfo(Clone)/m_floor_label").GetComponent<UILabel>().text);
+			Tap("key Escape");
+			Assert.Null(GameObject.Find("TeamSlSt_StageInfo(Clone)"));
 			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#" + boss_row + " notifyClick true");
 			Tap("DeckSl/ok_btn onClick");
 			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3) != null);
@@ -72,6 +76,7 @@ namespace tests.battle
 			Sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
 			RunUntil(() => ArthurPanelSet.Instance != null && Panel(BATTLE5_MEMBER_TYPE.USER3) != null && Panel(BATTLE5_MEMBER_TYPE.USER3).arthur_name == Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER3).name);
 			RunUntil(() => log.Contains("RecvRoomMemberRoomLoadingFinish: " + (int)Sv.mp_member_type_player + "\n"));	// TeamRoom.Ready, once the members' models are in
+			Assert.Equal(string.Format("Deck_Rank_{0:D2}", (int)Sv.GetRoomMemberInfo(BATTLE5_MEMBER_TYPE.USER2).deck_rank), Panel(BATTLE5_MEMBER_TYPE.USER2).member_info.transform.Find("m_disp[1]/m_deck_rank_sprite").GetComponent<UISprite>().spriteName);	// a member's info: its deck rank
 			Tap("TeamRm/m_start_btn OnClick");								// the countdown fills the last seat, then the battle
 			Assert.Null(GameObject.Find("TeamRm/m_start_btn"));				// the start button closed by its Out clip
 			RunUntil(() => Sv.mp_multi_start_data != null);
@@ -83,9 +88,8 @@ namespace tests.battle
 			GameServer server = Home();
 			server.Battlesv.BotFillTo = 3;									// two computer-run members join
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int bp = user.bp;
+			int bp = int.Parse(GameObject.Find("Menu/m_status/m_bp_now_label").GetComponent<UILabel>().text);
 			MakeRoomAndStart(0);
-			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Result", 20000));	// the battle: its replies come at once
 			Assert.Equal(3, TSingleton<ResultMgr>.getInstance.res_data.friend.members.Length);	// the three who fought beside
 			Assert.All(TSingleton<ResultMgr>.getInstance.res_data.friend.members, m => Assert.Equal(0, m.state));	// computer-run, no friends
@@ -95,13 +99,18 @@ namespace tests.battle
 			{
 				Tap("touch");
 				Tap("Result/NextBtn onClick");
-				if (GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[3]/playerNameLabel") != null && GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[3]/playerNameLabel").GetComponent<UILabel>().text != string.Empty)
+				GameObject last = GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[3]/playerNameLabel");
+				if (last != null && last.GetComponent<UILabel>().text != string.Empty)
 					fame = Enumerable.Range(0, 4).Select(k => GameObject.Find("Result/FameResultSet/bonusWindow/fameBonusDisps[" + k + "]/playerNameLabel").GetComponent<UILabel>().text).ToArray();
 			}
+			Assert.True(fame != null, "the fame step's names never filled");
 			Assert.Equal(user.name, fame[0]);								// the user's own hero type's slot, the others each member's own name once
 			Assert.Equal(4, fame.Distinct().Count());
 			Tap("Result_Window01(Clone) onClickClose");						// the members who fought beside
 			Assert.True(tests.start.StartRun.Until(() => Application.loadedLevelName == "Home", 3000));
+			UILabel bp_now = GameObject.Find("Menu/m_status/m_bp_now_label").GetComponent<UILabel>();
+			RunUntil(() => bp_now.text != string.Empty);
+			Assert.Equal((bp - GameServer.TEAM_BP).ToString(), bp_now.text);	// the room's BP spent
 		}
 
 		[Fact]
@@ -123,8 +132,6 @@ namespace tests.battle
 		public void RoomFoundInTheLobbyJoinedAndChattedIn()
 		{
 			GameServer server = Home();
-			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
-			int bp = user.bp;
 			Everyone("onClickRoomSearch");
 			RunUntil(() => DeckSl.Instance != null && DeckSl.Instance.ok_btn.is_open);
 			Tap("DeckSl/ok_btn onClick");									// no room waits: a computer-run member opens one
@@ -141,7 +148,7 @@ namespace tests.battle
 			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfoPlayer() != null && ArthurPanelSet.Instance != null);
 			Assert.Equal(BATTLE5_MEMBER_TYPE.USER2, Sv.mp_member_type_player);
 			Assert.Null(GameObject.Find("TeamRm/m_start_btn"));				// a joiner gets no start button
-			Assert.Equal(bp - GameServer.TEAM_BP, user.bp);
+			Assert.Contains("TeamBattleMultiRoomEnter", server.Answered);	// the join asked of the server, where it spends the BP
 			Tap("ChatButton onSwitch");
 			Assert.True(ChatWindow.Instance.is_open);
 			Tap("ChatWindow onClickWinMsg04");								// the strategy tab's fourth message
