@@ -76,6 +76,13 @@ namespace StandInServer
 		// The hero type of the deck the request names (the client keys a room's members by it).
 		static int deckType(Account account, Dictionary<string, object> param) { return (int)Num(param, "deck_arthur_type", account.arthur_type); }
 
+		// The leader card of the deck the request names (the account's leader when the account has no such deck).
+		static Card deckLeader(Account account, Dictionary<string, object> param)
+		{
+			CardDeck d = account.Decks().Find(x => x.arthur_type == deckType(account, param) && x.idx == Num(param, "deck_arthur_type_idx"));
+			return d != null ? account.FindCard(d.card_uniqid[d.leader_card_idx]) : account.leaderCard();
+		}
+
 		static BattlesvStage[] teamStages(long bossid)
 		{
 			string[] enemy = teamEnemy(teamParty(bossid));
@@ -108,7 +115,7 @@ namespace StandInServer
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), teamStages(Num(param, "bossid")), true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), deckLeader(account, param), teamStages(Num(param, "bossid")), true) } }));
 		}
 
 		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one (of the boss searched, else the first).
@@ -132,7 +139,7 @@ namespace StandInServer
 			if (room.userids[deckType(account, param) - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, BattleServer.ARTHUR_TYPE_FILL_STR);
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), null, true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), deckLeader(account, param), null, true) } }));
 		}
 
 		// The room's battle must have ended; a won battle gives each player in it the boss's gold and exp, and the fame bonus of each player in the room.

@@ -477,12 +477,11 @@ namespace StandInServer
 		}
 
 		/// <summary>
-		/// The reply field `battlesv` of TeamBattleMultiRoomCreate / TeamBattleMultiRoomEnter for this account and the hero type of
-		/// its deck (stages: the battles of a room it creates; null gives one boss battle).
+		/// The reply field `battlesv` of TeamBattleMultiRoomCreate / TeamBattleMultiRoomEnter for this account, the hero type and
+		/// the leader card of its deck (stages: the battles of a room it creates; null gives one boss battle).
 		/// </summary>
-		public Dictionary<string, object> BattlesvFor(Account account, int arthur_type, BattlesvStage[] stages, bool is_continue)
+		public Dictionary<string, object> BattlesvFor(Account account, int arthur_type, Card leader, BattlesvStage[] stages, bool is_continue)
 		{
-			Card leader = account.leaderCard();
 			BattlesvTicket t = new BattlesvTicket {
 				member = new BattlesvMember {
 					userid = account.userid, name = account.name, lv = account.lv,
