@@ -133,13 +133,10 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
             new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_THIEF, ARTHUR_TYPE.THIEF ),
             new CSharpExtension.Tuple<FEATURE_TYPE, ARTHUR_TYPE>( FEATURE_TYPE.ARTHUR_SINGER, ARTHUR_TYPE.SINGER ),
         };
-        // Keeps only unlocked classes, in table order. The flag is true only for the first table
-        // entry, so IsUnlockArthur reports true only for that class, even when others are in the
-        // list.
+        // Every class in table order (the list's index is the type minus 1), flagged open when its
+        // feature is unlocked.
         isOpenArthurs = feature_arthurs
-            .Select((pair, idx) => new { pair, idx })
-            .Where((it) => user_info.checkFeatureUnlock(it.pair.first))
-            .Select((it) => new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(it.pair.second, it.idx == 0))
+            .Select((pair) => new CSharpExtension.Tuple<ARTHUR_TYPE, bool>(pair.second, user_info.checkFeatureUnlock(pair.first)))
             .ToArray();
      
         {

@@ -27,13 +27,17 @@ namespace tests.start
 			return GameObject.Find(path) != null;
 		}
 
-		// A new user: the terms, the sound download choice, the intro's story (a tap a line), then a hero and a
-		// name, which the game sends as UserCreate; the intro ends back at the title with the uuid saved.
+		// A new user: the terms, the sound download choice, the intro's story (a tap a line), then a hero (the second)
+		// and a name, which the game sends as UserCreate; the intro ends back at the title with the uuid saved. At
+		// Home the team battle search's deck select opens on that hero's first deck and sends it.
 		[Fact]
-		public void NewUserMakesUser()
+		public void NewUserMakesUserAndPlaysTheHeroPicked()
 		{
 			using (StartRun run = new StartRun())
 			{
+				Dictionary<string, object> search = null;
+				GameServer.ActionHandler answer = run.server.Actions["TeamBattleMultiRoomSearch"];
+				run.server.Actions["TeamBattleMultiRoomSearch"] = (account, param) => { search = param; return answer(account, param); };
 				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
 				run.Tap("Title OnTouchScreen");
 				Assert.True(run.RunUntil(() => Shown("FenvirioAgreement")));
@@ -46,8 +50,8 @@ namespace tests.start
 					if (Shown("Story_Msg(Clone)")) run.Tap("Story_Msg(Clone) onClick");
 					run.RunUntil(() => false, 30);
 				}
-				Assert.True(run.RunUntil(() => Shown("IntroSlPl/m_chr[0]")));
-				run.Tap("IntroSlPl/m_chr[0] OnClick");
+				Assert.True(run.RunUntil(() => Shown("IntroSlPl/m_chr[1]")));
+				run.Tap("IntroSlPl/m_chr[1] OnClick");
 				run.Tap("IntroSlPl/m_side_btn OnClickOK");
 				Assert.True(run.RunUntil(() => Shown("Cmn_Window02(Clone)")));
 				run.Tap("Cmn_Window02(Clone) OnLeftButton");
@@ -58,7 +62,22 @@ namespace tests.start
 				Assert.Contains("UserCreate", run.server.Answered);
 				string uuid = PlayerPrefs.GetString(AES2.EncryptRJ256(Global.key_uuid));
 				Assert.Equal("Arthur", run.server.Accounts[uuid].name);
-				Assert.Equal((sbyte)ARTHUR_TYPE.MERCENARY, run.server.Accounts[uuid].arthur_type);
+				Assert.Equal((sbyte)ARTHUR_TYPE.MILLIONAIRE, run.server.Accounts[uuid].arthur_type);
+				run.Tap("Title OnTouchScreen");
+				Assert.True(run.RunUntil(() => Shown("Home_FtLoginWindow(Clone)")));
+				run.Tap("Home_FtLoginWindow(Clone) OnCloseButton");
+				Assert.True(run.RunUntil(() => Shown("Home_TutorialWindow(Clone)")));
+				run.Tap("Home_TutorialWindow(Clone) OnCloseButton");
+				Assert.True(run.RunUntil(() => !Shown("Home_TutorialWindow(Clone)") && menu.Menu.Instance.is_open));
+				run.Tap("Menu/m_itemm_mgr/m_items[1] onClickMain");
+				run.Tap("Menu/m_itemm_mgr/m_items[1] onClickEveryone");
+				run.Tap("Menu/m_itemm_mgr/m_items[1] onClickRoomSearch");
+				Assert.True(run.RunUntil(() => DeckSl.Instance != null && DeckSl.Instance.ok_btn.is_open));
+				run.RunUntil(() => false, 30);										// a moment on show, as a user looks
+				run.Tap("DeckSl/ok_btn onClick");
+				Assert.True(run.RunUntil(() => search != null));
+				Assert.Equal((long)ARTHUR_TYPE.MILLIONAIRE, GameServer.Num(search, "deck_arthur_type"));
+				Assert.Equal(0, GameServer.Num(search, "deck_arthur_type_idx"));
 			}
 		}
 
