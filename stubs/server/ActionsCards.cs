@@ -32,7 +32,7 @@ namespace StandInServer
 		public readonly HashSet<int> found_cards = new HashSet<int>();
 
 		/// <summary>The decks, made on first use: each arthur type's first deck is active and holds
-		/// the first cards of different families; the first hero's first deck is the rental one.</summary>
+		/// the first cards of different families; the user's hero's first deck is the rental one.</summary>
 		public List<CardDeck> Decks()
 		{
 			foreach (Card c in cards) found_cards.Add(c.cardid);
