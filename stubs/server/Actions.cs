@@ -16,7 +16,8 @@ namespace StandInServer
 		/// <summary>The device uuid of the other user there from the start, whose card box is full.</summary>
 		public const string FULL_BOX_USER_UUID = "00000000-0000-0000-0000-000000000002";
 
-		static readonly Random s_random = new Random();
+		// The draws of the actions (seeds, finds, pulls); a test that must know its draws seeds it.
+		public static Random s_random = new Random();
 
 		void registerActions()
 		{

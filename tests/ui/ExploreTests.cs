@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Explore;
 using StandInServer;
@@ -17,6 +18,7 @@ namespace tests.uiparts
 			Account user = server.Accounts[GameServer.SAVED_USER_UUID];
 			int[] held = user.cards.Select(c => c.cardid).ToArray();		// a find of one of these is not new
 			user.ap = 1;
+			GameServer.s_random = new System.Random(305);					// this run's draw: a rare floor, a card the user holds, then one it does not
 			ExploreMgr mgr = ServiceLocator<ExploreMgr>.Instance;
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickMain");					// the menu's explore button
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickExplore");
@@ -35,6 +37,7 @@ namespace tests.uiparts
 			UILabel[] talk = Explore_StageAction.Instance.npc_msgwindow.GetComponentsInChildren<UILabel>(true);
 			int[][] finds = user.explore_rewards.ToArray();					// the server's draw for this run
 			Assert.Equal(finds.Length, mgr.exec_data.event_count_max);				// a symbol event a find, then the treasure box
+			Assert.Equal(new[] { true, false }, finds.Where(f => f[0] == (int)REWARD_TYPE.CARD).Select(f => held.Contains(f[1])));
 			CardCsvData leader = TSingleton<CardDataContainer>.getInstance.getCardCsvData(user.leaderCard().cardid);
 			string line = leader.GetComment(CardCsvData.COMMENT_TYPE.EXPLORE_START);
 			Assert.NotEmpty(line);
@@ -50,7 +53,8 @@ namespace tests.uiparts
 			// then closed by its OK); the next button goes Home.
 			global::ui.result.ArthurResultSet arthur = global::ui.result.ArthurResultSet.Instance;
 			global::ui.result.NewCardAnimSet card_show = Object.FindObjectOfType<global::ui.result.NewCardAnimSet>();
-			bool card_shown = false;
+			UILabel card_comment = card_show.transform.Find("m_comment_lbl").GetComponent<UILabel>();
+			List<string> shown = new List<string>();
 			while (!arthur.isDirectionEnd())
 			{
 				World.RunUntil(() => GameObject.Find("Cmn_LevelUp(Clone)") != null || card_show.isPlay() || arthur.isDirectionEnd(), 30f);
@@ -59,13 +63,14 @@ namespace tests.uiparts
 				Tap("touch");
 				if (showing)
 				{
-					card_shown = true;
+					shown.Add(card_comment.text);
 					World.RunUntil(() => !CardDetail.Instance.is_hide);
 					World.Run(1f);
 					Tap("/CardInfo closeWindow");
 				}
 			}
-			Assert.Equal(finds.Any(f => f[0] == (int)REWARD_TYPE.CARD && !held.Contains(f[1])), card_shown);	// only a card the user did not hold is shown as new
+			IEnumerable<string> unheld = finds.Where(f => f[0] == (int)REWARD_TYPE.CARD && !held.Contains(f[1])).Select(f => TSingleton<CardDataContainer>.getInstance.getCardCsvData(f[1]).GetComment(CardCsvData.COMMENT_TYPE.GACHA));
+			Assert.Equal(unheld, shown);									// only the card the user did not hold is shown as new
 			string next_lv = GameObject.Find("Result/ArthurResultSet/m_nextlv_exp_lbl").GetComponent<UILabel>().text;
 			Assert.Equal((100 * user.lv - user.exp) + " EXP to the next level", next_lv);	// the found exp counted toward the next level
 			Tap("Result/NextBtn onClick");
