@@ -70,6 +70,9 @@ namespace tests.screens
 			return null;
 		}
 
+		// A label of the gacha result's counts (the cards held, the crystals left).
+		static string Shown(string label) { return Find<GachaResult>().transform.Find("resultInfo/" + label).GetComponent<UILabel>().text; }
+
 		bool Open<T>() where T : ui.cmn.CmnWindowBase
 		{
 			return run.RunUntil(() => Array.Exists(Object.FindObjectsOfType<T>(), w => w.isOpen), 600);
@@ -87,10 +90,10 @@ namespace tests.screens
 				run.Tap("Gacha/lineupList/Connect/item(Clone)#0 notifyClick true");
 				Assert.True(Open<ui.gacha.GachaCheckWindow>());
 				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnLeftButton");
-				Assert.True(run.RunUntil(() => Find<GachaResult>() != null));
+				// the result tells the cards held and the crystals left
+				Assert.True(run.RunUntil(() => Find<GachaResult>() != null && Shown("haveCardNumLabel") == "Cards " + (cards + 1) + "/100"));
 				Assert.Equal(GachaPlayType.Single, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
-				Assert.Equal(cards + 1, user.cards.Count);
-				Assert.Equal(45, user.coin + user.coin_free);
+				Assert.Equal("45", Shown("havePayPointLabel"));
 				// the draw cleared a mission: Home's mission badge counts two
 				Assert.Equal(2, GameMgr.getInstance.notification_info.mission_clear_receive);
 				// taps through the result's effects, then its back button
@@ -103,9 +106,9 @@ namespace tests.screens
 				run.Tap("Gacha/lineupList/Connect/item(Clone)#0 notifyClick true");
 				Assert.True(Open<ui.gacha.GachaCheckWindow>());
 				Tap(Find<ui.gacha.GachaCheckWindow>(), "OnRightButton");
-				Assert.True(run.RunUntil(() => Find<GachaResult>() != null && user.cards.Count == cards + 10));
+				Assert.True(run.RunUntil(() => Find<GachaResult>() != null && Shown("haveCardNumLabel") == "Cards " + (cards + 10) + "/100"));
 				Assert.Equal(GachaPlayType.Multi, ServiceLocator<GachaMgr>.Instance.gachaPlayType);
-				Assert.Equal(0, user.coin + user.coin_free);
+				Assert.Equal("0", Shown("havePayPointLabel"));
 				// the rows of the cards drawn show each card's name, those the user had not marked new
 				run.RunUntil(() => TSingleton<scene.SimpleSceneMgr>.Instance.step_none);
 				Tap(Find<GachaResult>(), "OnSkipButton");
@@ -422,21 +425,25 @@ namespace tests.screens
 				run.Tap("/Mission/missionTypeToggleGroup/toggles[3] OnClick");
 				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "missionNameLabel") == "Log in"));
 				Assert.Null(Text("/Mission/missionList", 1, "missionNameLabel"));
-				// it ends with the day (UTC): its row shows the hours left to that end (the minutes, in the day's last hour)
+				// it ends with the day (UTC): its row shows the hours left to that end (the minutes in its last hour, the seconds in its last minute)
 				long end = Array.Find(TSingleton<MissionMgr>.Instance.missionInfos, m => m.missionid == 1).clear_limit_time;
-				Assert.True(run.RunUntil(() => Text("/Mission/missionList", 0, "limitTimeLabel") == Left(end)));
+				// (the row reads the client's clock once a second: it may tell the time left as of up to a second ago)
+				Assert.True(run.RunUntil(() => Array.IndexOf(new[] { Left(end), Left(end, 1) }, Text("/Mission/missionList", 0, "limitTimeLabel")) >= 0));
 				run.Tap("/Mission/missionList/Connect/item(Clone)#0 OnMissionDetailButton");
 				Assert.True(Open<MissionDetailWindow>());
 				Assert.Equal("Log in", Text("Mission_InfoWindow(Clone)/titleLabel"));
 			}
 		}
 
-		// The time left to a deadline as the missions' rows write it: whole hours, or whole minutes within the last hour.
-		static string Left(long end)
+		// The time left to a deadline within a day as the missions' rows write it from the client's clock, as of ago seconds
+		// back: the largest whole unit of hours, minutes and seconds, or that it has passed.
+		static string Left(long end, int ago = 0)
 		{
-			TimeSpan left = DateTimeOffset.FromUnixTimeSeconds(end) - DateTimeOffset.UtcNow;
-			return left.TotalHours >= 1 ? StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 11, new object[] { (int)left.TotalHours })
-				: StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 12, new object[] { (int)left.TotalMinutes });
+			TimeSpan left = DateTimeOffset.FromUnixTimeSeconds(end) - new DateTimeOffset(TSingleton<SVTime>.getInstance.GetNow()).AddSeconds(-ago);
+			double[] units = { left.TotalHours, left.TotalMinutes, left.TotalSeconds };
+			int unit = Array.FindIndex(units, n => n >= 1);
+			return unit < 0 ? StrTable.getString(StrTable.MAIN_ID.TEAM_BATTLE, 20, 14)
+				: StrTable.format(StrTable.MAIN_ID.TEAM_BATTLE, 20, 11 + unit, new object[] { (int)units[unit] });
 		}
 
 		// An invite id nobody has is refused in a dialog whose close leaves the search open (a user found:
