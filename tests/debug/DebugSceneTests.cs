@@ -90,9 +90,12 @@ namespace tests.debugscenes
 				Assert.Equal(Global.getAnchor(Global.ANCHOR.C).transform, fx.parent);
 				Assert.Equal(-329f, fx.localPosition.z);
 				break;
-			case "test_enemytarget":
+			case "test_enemytarget":	// its party (1: one Goblin, size S) as one 2D enemy of size S, where the UI positions of an S party put it
 				Tap("test_enemytarget onUpdate");
-				Assert.NotEmpty((System.Collections.IList)Field(global::ui.battle.EnemyTargetSet.Instance, "m_enemy_list"));
+				Transform targets = global::ui.battle.EnemyTargetSet.Instance.transform;
+				Assert.Equal(1, targets.childCount);
+				Assert.Equal(new Vector3(0f, 100f, 0f), targets.Find("EnemyPos00").localPosition);
+				Assert.NotNull(targets.Find("EnemyPos00/Battle_EnemyS(Clone)").GetComponent<global::ui.battle.Enemy2D>());
 				break;
 			case "test_sound":
 				root.GetComponent<test_sound>().se_category_vol = 0.5f;	// as set in the inspector
