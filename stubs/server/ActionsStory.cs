@@ -18,7 +18,7 @@ namespace StandInServer
 		static readonly object[][] SUB_SECTIONS = { new object[] { 1, "Knight", new[] { 10000001 } } };
 		const int SUB_TYPE = 1;
 		const int SUB_CARDID = 10010010;
-		// SV_ERR value used below
+		// SV_ERR value of a story start refused for a full card box
 		public const int ERR_CARD_SIZE_OVER = -2900;
 
 		void registerStoryActions()

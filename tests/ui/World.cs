@@ -22,7 +22,7 @@ namespace tests.uiparts
 			TSingleton<scene.SimpleSceneMgr>.delete(); TSingleton<HttpMgr>.delete(); TSingleton<LoginMgr>.delete();
 			Engine.Reset();
 			// after the reset: the objects' OnDisable/OnDestroy may have asked for a service as they went
-			foreach (Type t in new[] { typeof(Loader), typeof(SoundMgr), typeof(ExploreMgr), typeof(CardMgr), typeof(ServiceLocatorRoot) }) Forget(t);
+			foreach (Type t in new[] { typeof(Loader), typeof(SoundMgr), typeof(ExploreMgr), typeof(CardMgr), typeof(BPTimer), typeof(ServiceLocatorRoot) }) Forget(t);
 			PlayerPrefs.DeleteAll();
 			Engine.ResourcesRoot = Root();
 			Engine.SceneLoader = host.Scenes.Load;
