@@ -23,6 +23,7 @@ namespace tests.uiparts
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickMain");					// the menu's explore button
 			Tap("Menu/m_itemm_mgr/m_items[2] onClickExplore");
 			World.RunUntil(() => Explore_StageAction.Instance != null);
+			GameServer.s_random = new System.Random();						// the draw made: no later test's draws seeded
 			World.RunUntil(() => Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>() != null);	// the explore tutorial plays first
 			global::ui.cmn.CmnWindowNavi navi = Object.FindObjectOfType<global::ui.cmn.CmnWindowNavi>();
 			UILabel said = navi.transform.Find("m_msg_lbl").GetComponent<UILabel>();

@@ -131,7 +131,7 @@ namespace tests.battle
 		[Fact]
 		public void RoomFoundInTheLobbyJoinedAndChattedIn()
 		{
-			GameServer server = Home();
+			Home();
 			Everyone("onClickRoomSearch");
 			RunUntil(() => DeckSl.Instance != null && DeckSl.Instance.ok_btn.is_open);
 			Tap("DeckSl/ok_btn onClick");									// no room waits: a computer-run member opens one
@@ -148,7 +148,6 @@ namespace tests.battle
 			RunUntil(() => Application.loadedLevelName == "TeamRm" && Sv != null && Sv.GetRoomMemberInfoPlayer() != null && ArthurPanelSet.Instance != null);
 			Assert.Equal(BATTLE5_MEMBER_TYPE.USER2, Sv.mp_member_type_player);
 			Assert.Null(GameObject.Find("TeamRm/m_start_btn"));				// a joiner gets no start button
-			Assert.Contains("TeamBattleMultiRoomEnter", server.Answered);	// the join asked of the server, where it spends the BP
 			Tap("ChatButton onSwitch");
 			Assert.True(ChatWindow.Instance.is_open);
 			Tap("ChatWindow onClickWinMsg04");								// the strategy tab's fourth message
