@@ -72,7 +72,7 @@ namespace StandInServer
 		// four is on the stage's rare floor, one symbol event longer.
 		Reply ExploreStart(Account account, Dictionary<string, object> param)
 		{
-			Reply no = needUser(account);
+			Reply no = needUser(account) ?? needCardRoom(account);
 			if (no != null) return no;
 			if (account.ap < EXPLORE_AP) return Reply.Error(ERR_GENERIC, "not enough AP");
 			account.ap -= EXPLORE_AP;

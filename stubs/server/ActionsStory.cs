@@ -18,7 +18,7 @@ namespace StandInServer
 		static readonly object[][] SUB_SECTIONS = { new object[] { 1, "Knight", new[] { 10000001 } } };
 		const int SUB_TYPE = 1;
 		const int SUB_CARDID = 10010010;
-		// SV_ERR value of a story start refused for a full card box
+		// SV_ERR value of a story, explore or team battle start refused for a full card box
 		public const int ERR_CARD_SIZE_OVER = -2900;
 
 		void registerStoryActions()
@@ -43,7 +43,7 @@ namespace StandInServer
 			return 0;
 		}
 
-		// A story starts only with room for one more card in the box (the client's IsCardSizeCheck: card_max <= card_num is full).
+		// A story, an explore run or a team battle starts only with room for one more card in the box (the client's IsCardSizeCheck: card_max <= card_num is full).
 		static Reply needCardRoom(Account account)
 		{
 			return account.cardsFit(1) ? null : Reply.Error(ERR_CARD_SIZE_OVER, "the card box is full");

@@ -109,7 +109,7 @@ namespace StandInServer
 
 		Reply TeamBattleMultiRoomCreate(Account account, Dictionary<string, object> param)
 		{
-			Reply no = needUser(account);
+			Reply no = needUser(account) ?? needCardRoom(account);
 			if (no != null) return no;
 			if (teamParty(Num(param, "bossid")) == null) return Reply.Error(ERR_TEAMBATTLE_BOSS_NOT_APPEAR, "no such boss");
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
@@ -132,7 +132,7 @@ namespace StandInServer
 
 		Reply TeamBattleMultiRoomEnter(Account account, Dictionary<string, object> param)
 		{
-			Reply no = needUser(account);
+			Reply no = needUser(account) ?? needCardRoom(account);
 			if (no != null) return no;
 			BattlesvRoom room = Battlesv.FindRoom(Num(param, "roomid"));
 			if (room == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");

@@ -200,6 +200,13 @@ namespace tests.screens
 				Tap(w, "OnRightButton");
 				CardRun.Until(() => Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>() != null);
 				Assert.Equal("Extend the card box", Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>().transform.Find("titleText").GetComponent<UILabel>().text);
+				Tap(Object.FindObjectOfType<ui.cmn.CmnWindowBuy2>(), "OnCloseButton");
+				int ap = run.user.ap, windows = Object.FindObjectsOfType<ui.cmn.CmnWindow04>().Length;
+				host.Program.Command("Menu/m_itemm_mgr/m_items[2] onClickMain");
+				host.Program.Command("Menu/m_itemm_mgr/m_items[2] onClickExplore");	// explore has no card check of its own: the server refuses the run
+				CardRun.Until(() => Object.FindObjectsOfType<ui.cmn.CmnWindow04>().Length > windows);			// and the card box window opens again
+				Assert.Equal(ap, run.user.ap);
+				Assert.Null(run.user.explore_rewards);
 			}
 		}
 
