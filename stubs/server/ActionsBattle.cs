@@ -143,7 +143,7 @@ namespace StandInServer
 		// The partners the client picked fight beside the player; the boss drops its gold and its card.
 		Reply TeamBattleSoloStart(Account account, Dictionary<string, object> param)
 		{
-			Reply no = needUser(account);
+			Reply no = needUser(account) ?? needCardRoom(account);
 			if (no != null) return no;
 			int bossid = (int)Num(param, "bossid");
 			int[] boss = soloBossRow(bossid);
