@@ -92,7 +92,7 @@ namespace host
 			Debug.Log("[host] scene " + name + (t != null || File.Exists(file) ? "" : " (empty)"));
 		}
 
-		// The game's scenes each hold their UI: "UI Root (2D)" > "Camera" > the nine anchors.
+		// The game's scenes each hold their UI: "UI Root (2D)" > "Camera" (NGUI's 2D camera: orthographic, size 1) > the nine anchors.
 		static void AddUIRoot()
 		{
 			GameObject root = new GameObject(Global.UI_ROOT_NAME);
@@ -100,7 +100,9 @@ namespace host
 			root.AddComponent<UIPanel>();
 			GameObject cam = new GameObject(Global.UI_CAMERA_NAME);
 			cam.transform.parent = root.transform;
-			cam.AddComponent<Camera>();
+			Camera c = cam.AddComponent<Camera>();
+			c.orthographic = true;
+			c.orthographicSize = 1f;
 			cam.AddComponent<UICamera>();
 			foreach (string a in s_anchors)
 			{

@@ -1,4 +1,4 @@
-// Stands in for NGUI 2.x UICamera: the UI event camera; keeps the touch state (the stand-in's Input has no touches).
+// Stands in for NGUI 2.x UICamera: the UI event camera; keeps the touch state and sends a finger's press and release to the object under it.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -17,6 +17,11 @@ public class UICamera : MonoBehaviour
 	public static bool allowMultiTouch = true;
 
 	/// <summary>
+	/// Object under the finger: the stand-in's casts hit nothing, so it is the one the host names (null: none).
+	/// </summary>
+	public static GameObject hoveredObject;
+
+	/// <summary>
 	/// Whether the touch just released counts as a click.
 	/// </summary>
 	public static bool isClick = false;
@@ -31,6 +36,25 @@ public class UICamera : MonoBehaviour
 	void OnDestroy()
 	{
 		mList.Remove(this);
+	}
+
+	/// <summary>
+	/// The first active UI camera sends the object under the finger (if its collider is on, as a cast finds it)
+	/// OnPress(true) in the frame the touch begins and OnPress(false) in the frame it ends; the finger then leaves it.
+	/// </summary>
+	void Update()
+	{
+		if (mList.Find(c => c.enabled && c.gameObject.activeInHierarchy) != this || hoveredObject == null) return;
+		foreach (Touch t in Input.touches)
+		{
+			GameObject go = hoveredObject;
+			if (t.phase == TouchPhase.Began && (go.collider == null || !go.collider.enabled)) { hoveredObject = null; return; }
+			if (t.phase != TouchPhase.Began && t.phase != TouchPhase.Ended) continue;
+			if (t.phase == TouchPhase.Ended) hoveredObject = null;
+			currentTouchID = t.fingerId;
+			go.SendMessage("OnPress", t.phase == TouchPhase.Began, SendMessageOptions.DontRequireReceiver);
+			currentTouchID = -1;
+		}
 	}
 
 	/// <summary>

@@ -45,8 +45,8 @@ namespace UnityEngine
 			}
 		}
 
-		// View space looks down -z, as in Unity.
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }
+		// View space looks down -z, as in Unity; the camera's place and turn make it, not its scale.
+		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
 
 		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 

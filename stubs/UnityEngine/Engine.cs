@@ -179,6 +179,13 @@ namespace UnityEngine
 			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), frames);
 		}
 
+		// One finger put on the screen (at its centre) in the next frame, moved by move (screen pixels) in equal steps
+		// over frames, then lifted.
+		public static void Swipe(Vector2 move, int frames)
+		{
+			Input.Swipe(new Vector2(Screen.width / 2f, Screen.height / 2f), move, frames);
+		}
+
 		// The IMGUI button or toggle with this label is pressed in the next frame's OnGUI.
 		public static void PressGUIButton(string label)
 		{

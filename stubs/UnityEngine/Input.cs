@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: Input (keys and a one-finger touch only when the host gives them through Engine.PressKey and Engine.TouchScreen), devices.
+// Stand-in for Unity's engine API: Input (keys and a one-finger touch only when the host gives them through Engine.PressKey, Engine.TouchScreen and Engine.Swipe), devices.
 using System;
 using System.Collections.Generic;
 
@@ -49,7 +49,7 @@ namespace UnityEngine
 		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static int s_downFrame = -1, s_upFrame = -1;
 		static int s_touchFrame = -1, s_touchFrames = 1;
-		static Vector2 s_touchPos;
+		static Vector2 s_touchPos, s_touchMove;
 
 		internal static void ResetInput()
 		{
@@ -61,8 +61,16 @@ namespace UnityEngine
 		internal static void Touch(Vector2 position, int frames)
 		{
 			s_touchPos = position;
+			s_touchMove = Vector2.zero;
 			s_touchFrame = Time.frameCount + 1;
 			s_touchFrames = frames;
+		}
+
+		// Engine.Swipe: a finger down at the position during the next frame, moved by move in equal steps over frames, lifted at its end.
+		internal static void Swipe(Vector2 position, Vector2 move, int frames)
+		{
+			Touch(position, frames);
+			s_touchMove = move;
 		}
 
 		// Engine.PressKey: down during the next frame, up during the one after.
@@ -111,7 +119,8 @@ namespace UnityEngine
 			{
 				int f = Time.frameCount - s_touchFrame;
 				if (f < 0 || f > s_touchFrames) return new Touch[0];
-				return new[] { new Touch { position = s_touchPos, phase = f == 0 ? TouchPhase.Began : f == s_touchFrames ? TouchPhase.Ended : TouchPhase.Stationary, tapCount = 1 } };
+				TouchPhase held = s_touchMove == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
+				return new[] { new Touch { position = s_touchPos + s_touchMove * ((float)f / s_touchFrames), phase = f == 0 ? TouchPhase.Began : f == s_touchFrames ? TouchPhase.Ended : held, tapCount = 1 } };
 			}
 		}
 		public static int touchCount { get { return touches.Length; } }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -193,6 +194,25 @@ namespace tests.battle
 			sv.mp_battlesv_client.LogPrinter = m => log += m + "\n";
 			Assert.Equal(-1, sv.mp_battlesv_client.Connect("127.0.0.1", ((IPEndPoint)l.LocalEndpoint).Port));
 			Assert.Contains("Exception[CONNECT_REFUSED]", log);
+		}
+
+		[Fact]
+		public void DeckTwoSwipedToInTheDeckSelectGoesIntoTheRoom()
+		{
+			GameServer server = Home();
+			List<CardDeck> decks = server.Accounts[GameServer.SAVED_USER_UUID].Decks().FindAll(d => d.arthur_type == 1);
+			decks[0].card_uniqid.CopyTo(decks[1].card_uniqid, 0);				// the first hero's deck 2 filled
+			string created = null;
+			server.Log = s => { if (s.Contains("TeamBattleMultiRoomCreate")) created = s; };
+			Everyone("onClickRoomMake");
+			RunUntil(() => GameObject.Find("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)") != null);
+			Tap("TeamSlSt/m_large_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("TeamSlSt/m_middle_item_list/m_picker/Connect/item(Clone)#0 notifyClick true");
+			Tap("swipe /DeckSl/deckList -300 0");							// the deck list one row on, where it comes to rest
+			Tap("wait 60");
+			Tap("DeckSl/ok_btn onClick");
+			RunUntil(() => created != null);
+			Assert.Contains("\"deck_arthur_type\":1,\"deck_arthur_type_idx\":1,", created);
 		}
 	}
 }
