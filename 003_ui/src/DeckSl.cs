@@ -142,6 +142,7 @@ public class DeckSl : TSceneBaseBehaviourSingleton<DeckSl>
         {
             ui.deck.DeckArthurListItem.isOpenArthurs = isOpenArthurs;
             DeckListItem.isChangeRentalLock = false;
+            DeckListItem.OnChangeRentalFunc += OnSetRentalDeck;
             deckSlMenuUI.viewChangeButton.OnChangeImageFunc += OnChangeViewMode;
         }
 

@@ -236,6 +236,25 @@ namespace tests.screens
 			}
 		}
 		[Fact]
+		public void DeckTwoSwipedToIsFilledAndMadeTheRentalDeck()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickDeck", "Deck");
+				CardDeck first = run.user.decks.Find(d => d.arthur_type == run.user.arthur_type && d.idx == 0), second = run.user.decks.Find(d => d.arthur_type == run.user.arthur_type && d.idx == 1);
+				host.Program.Command("swipe /DeckSl/deckList -300 0");
+				CardRun.Until(() => DeckSl.Instance.selectedDeckIndex == 1);
+				Tap(global::Deck.Instance, "OnOpenRecommendWidnow");
+				Tap(Object.FindObjectOfType<ui.cmn.CmnWindow02>(), "OnLeftButton");
+				host.Program.Command("/DeckSl/deckList/Connect/Item(Clone)#1/rentalToggle OnClick");
+				Tap(global::Deck.Instance, "OnBackHome");
+				CardRun.Until(() => second.is_rental == 1);
+				Assert.Equal(10, second.card_uniqid.Count(id => id != 0));
+				Assert.Equal(0, first.is_rental);
+			}
+		}
+
+		[Fact]
 		public void DeckLeaderAndCostumeAreSavedAndComeBackFromTheServer()
 		{
 			using (CardRun run = new CardRun(BOX))
