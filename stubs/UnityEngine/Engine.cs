@@ -183,7 +183,7 @@ namespace UnityEngine
 		// over frames, then lifted.
 		public static void Swipe(Vector2 move, int frames)
 		{
-			Input.Swipe(new Vector2(Screen.width / 2f, Screen.height / 2f), move, frames);
+			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), frames, move);
 		}
 
 		// The IMGUI button or toggle with this label is pressed in the next frame's OnGUI.

@@ -57,20 +57,14 @@ namespace UnityEngine
 			s_downFrame = s_upFrame = s_touchFrame = -1;
 		}
 
-		// Engine.TouchScreen: a finger down at the position during the next frame, held for frames, then lifted.
-		internal static void Touch(Vector2 position, int frames)
+		// Engine.TouchScreen, Engine.Swipe: a finger down at the position during the next frame, held for frames (moved by
+		// move in equal steps), then lifted.
+		internal static void Touch(Vector2 position, int frames, Vector2 move = default(Vector2))
 		{
 			s_touchPos = position;
-			s_touchMove = Vector2.zero;
+			s_touchMove = move;
 			s_touchFrame = Time.frameCount + 1;
 			s_touchFrames = frames;
-		}
-
-		// Engine.Swipe: a finger down at the position during the next frame, moved by move in equal steps over frames, lifted at its end.
-		internal static void Swipe(Vector2 position, Vector2 move, int frames)
-		{
-			Touch(position, frames);
-			s_touchMove = move;
 		}
 
 		// Engine.PressKey: down during the next frame, up during the one after.
