@@ -150,6 +150,26 @@ namespace tests.screens
 		}
 
 		[Fact]
+		public void CardTapEnlargesTheCardAndTheBackKeyShrinksItThenClosesTheDetail()
+		{
+			using (CardRun run = new CardRun(BOX))
+			{
+				run.Menu<menu.Menu_KnightItem>("onClickSell", "CardSell");
+				Detail(run.user.cards[0].uniqid);
+				GameObject image = CardDetail.Instance.transform.Find("card_image").gameObject, filter = CardDetail.Instance.transform.Find("card_filter_inout").gameObject;
+				host.Program.Command("/CardInfo/card_info_window/Anm_Card/Link_Card/Card10_00(Clone) OnClick");	// the tap on the detail's card
+				CardRun.Until(() => image.activeSelf);
+				Assert.Equal(4, image.GetComponentInChildren<UITexture>().mainTexture.width);	// the server's blank chr51/chr50_10010010.png
+				Assert.True(filter.activeSelf);
+				host.Program.Command("key Escape");
+				CardRun.Until(() => !image.activeSelf && !filter.activeSelf);	// the first back shrinks the card
+				Assert.False(CardDetail.Instance.is_hide);
+				host.Program.Command("key Escape");
+				CardRun.Until(() => CardDetail.Instance.is_hide);			// the second closes the detail
+			}
+		}
+
+		[Fact]
 		public void CollectionCountsTheCardsEverHeld()
 		{
 			using (CardRun run = new CardRun(BOX))
