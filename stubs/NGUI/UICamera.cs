@@ -41,6 +41,7 @@ public class UICamera : MonoBehaviour
 	/// <summary>
 	/// The first active UI camera sends the object under the finger (if its collider is on, as a cast finds it)
 	/// OnPress(true) in the frame the touch begins and OnPress(false) in the frame it ends; the finger then leaves it.
+	/// Two fingers are one touch (the game turns NGUI's multi-touch off): the first finger's.
 	/// </summary>
 	void Update()
 	{
@@ -54,6 +55,7 @@ public class UICamera : MonoBehaviour
 			currentTouchID = t.fingerId;
 			go.SendMessage("OnPress", t.phase == TouchPhase.Began, SendMessageOptions.DontRequireReceiver);
 			currentTouchID = -1;
+			return;
 		}
 	}
 

@@ -186,6 +186,13 @@ namespace UnityEngine
 			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), frames, move);
 		}
 
+		// Two fingers put on the screen (200 px apart across its centre) in the next frame, their distance going to ratio times
+		// that in equal steps over frames, then lifted.
+		public static void Pinch(float ratio, int frames)
+		{
+			Input.Touch(new Vector2(Screen.width / 2f, Screen.height / 2f), frames, default(Vector2), new Vector2(200f, 0f), ratio);
+		}
+
 		// The IMGUI button or toggle with this label is pressed in the next frame's OnGUI.
 		public static void PressGUIButton(string label)
 		{

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine API: Input (keys and a one-finger touch only when the host gives them through Engine.PressKey, Engine.TouchScreen and Engine.Swipe), devices.
+// Stand-in for Unity's engine API: Input (keys and a one- or two-finger touch only when the host gives them through Engine.PressKey, Engine.TouchScreen, Engine.Swipe and Engine.Pinch), devices.
 using System;
 using System.Collections.Generic;
 
@@ -49,7 +49,8 @@ namespace UnityEngine
 		static HashSet<KeyCode> s_up = new HashSet<KeyCode>();
 		static int s_downFrame = -1, s_upFrame = -1;
 		static int s_touchFrame = -1, s_touchFrames = 1;
-		static Vector2 s_touchPos, s_touchMove;
+		static Vector2 s_touchPos, s_touchMove, s_touchApart;
+		static float s_touchRatio = 1f;
 
 		internal static void ResetInput()
 		{
@@ -57,12 +58,15 @@ namespace UnityEngine
 			s_downFrame = s_upFrame = s_touchFrame = -1;
 		}
 
-		// Engine.TouchScreen, Engine.Swipe: a finger down at the position during the next frame, held for frames (moved by
-		// move in equal steps), then lifted.
-		internal static void Touch(Vector2 position, int frames, Vector2 move = default(Vector2))
+		// Engine.TouchScreen, Engine.Swipe, Engine.Pinch: a finger down at the position during the next frame, held for frames (moved by
+		// move in equal steps), then lifted; with apart, two fingers half of it to either side, their distance going to ratio times
+		// it in equal steps, lifted a frame after their last step (InputMgr reads a pinch from the frame before the lift).
+		internal static void Touch(Vector2 position, int frames, Vector2 move = default(Vector2), Vector2 apart = default(Vector2), float ratio = 1f)
 		{
 			s_touchPos = position;
 			s_touchMove = move;
+			s_touchApart = apart;
+			s_touchRatio = ratio;
 			s_touchFrame = Time.frameCount + 1;
 			s_touchFrames = frames;
 		}
@@ -111,10 +115,14 @@ namespace UnityEngine
 		{
 			get
 			{
-				int f = Time.frameCount - s_touchFrame;
-				if (f < 0 || f > s_touchFrames) return new Touch[0];
-				TouchPhase held = s_touchMove == Vector2.zero ? TouchPhase.Stationary : TouchPhase.Moved;
-				return new[] { new Touch { position = s_touchPos + s_touchMove * ((float)f / s_touchFrames), phase = f == 0 ? TouchPhase.Began : f == s_touchFrames ? TouchPhase.Ended : held, tapCount = 1 } };
+				int f = Time.frameCount - s_touchFrame, n = s_touchApart == Vector2.zero ? 1 : 2, end = s_touchFrames + n - 1;
+				if (f < 0 || f > end) return new Touch[0];
+				float s = Math.Min(1f, (float)f / s_touchFrames);
+				TouchPhase held = s_touchMove == Vector2.zero && s_touchRatio == 1f ? TouchPhase.Stationary : TouchPhase.Moved;
+				Touch[] t = new Touch[n];
+				for (int i = 0; i < n; i++)
+					t[i] = new Touch { fingerId = i, position = s_touchPos + s_touchMove * s + s_touchApart * ((i - 0.5f) * (1f + (s_touchRatio - 1f) * s)), phase = f == 0 ? TouchPhase.Began : f == end ? TouchPhase.Ended : held, tapCount = 1 };
+				return t;
 			}
 		}
 		public static int touchCount { get { return touches.Length; } }
