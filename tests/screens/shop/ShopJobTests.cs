@@ -245,6 +245,8 @@ namespace tests.screens
 			}
 		}
 
+		// The present box's buttons: the history's and back, a row's get button, the get-all button, the box's and the
+		// history's empty texts.
 		[Fact]
 		public void PresentsOneThenAll()
 		{
@@ -252,20 +254,37 @@ namespace tests.screens
 			{
 				Go("[0] onClickPresent", () => StartRun.Scene == "Present" && !ServiceLocator<PresentMgr>.Instance.is_busy);
 				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
+				Assert.Equal("1 minutes ago", Text("Present/m_present_box/List", 0, "Label_ReceivedDate"));
+				// the history button: nothing received yet; the same button goes back to the box
+				Press("Present/m_btn_log OnClick", () => Text("Present/m_present_log/Brank") == "Empty");
+				Press("Present/m_btn_log OnClick", () => Text("Present/m_present_box/List", 0, "Label_Message") == "Welcome gift");
 				// one: the first present row's get button (2 AP potions)
-				Tap(Row<Present_BoxInfo>(0), "getPresent");
+				run.Tap("Present/m_present_box/List/Connect/Item(Clone)#0/GetBtn OnClick");
 				Assert.True(run.RunUntil(() => user.presents.Count == 2 && !ServiceLocator<PresentMgr>.Instance.is_busy));
 				Assert.Equal(7, user.items.Find(i => i.itemid == 1).num);
 				// all: the get-all button (gold and a card)
 				int gold = user.gold, cards = user.cards.Count;
-				run.Tap("/Present getAll");
+				run.Tap("Present/m_btn_getall OnClick");
 				Assert.True(run.RunUntil(() => user.presents.Count == 0 && !ServiceLocator<PresentMgr>.Instance.is_busy));
 				Assert.Equal(gold + 1000, user.gold);
 				Assert.Equal(cards + 1, user.cards.Count);
 				Assert.True(run.RunUntil(() => Text("Cmn_Belt(Clone)/bodyText") == "You received the gifts."));
 				Assert.False(run.RunUntil(() => GameObject.Find("Cmn_Belt(Clone)") == null, 30));	// the belt stays while its clip plays
 				Assert.Equal(gold + 1000, GameMgr.getInstance.user_info.gold);
+				Assert.Equal("Empty", Text("Present/m_present_box/Brank"));
+				// the history lists the three, the first received last; back Home
+				Press("Present/m_btn_log OnClick", () => Text("Present/m_present_log/List", 2, "Label_Message") == "Welcome gift");
+				run.Tap("Present/m_btn_back OnClick");
+				Assert.True(run.RunUntil(() => StartRun.Scene == "Home"));
 			}
+		}
+
+		// A tap on a button, then what it shows, then the frames its slide in takes (its buttons take taps after).
+		void Press(string line, Func<bool> shown)
+		{
+			run.Tap(line);
+			Assert.True(run.RunUntil(shown));
+			run.RunUntil(() => false, 30);
 		}
 
 		[Fact]
