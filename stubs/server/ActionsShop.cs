@@ -11,11 +11,13 @@ namespace StandInServer
 		public readonly Dictionary<int, int> gacha_plays = new Dictionary<int, int>();
 		// Item shop buys by lineup id (the stock the list shows).
 		public readonly Dictionary<int, int> shop_buys = new Dictionary<int, int>();
-		// The present box: each is { presentid, reward type, reward_typeid, num }, with its comment.
+		// The present box: each is { presentid, reward type, reward_typeid, num, the time it came }, with its comment;
+		// a present is kept in the box for PresentDays days from the time it came.
+		public const int PresentDays = 30;
 		public readonly List<long[]> presents = new List<long[]> {
-			new long[] { 1, GameServer.REWARD_ITEM_TYPE, 1, 2 },
-			new long[] { 2, 0, 0, 1000 },
-			new long[] { 3, 6, 10020050, 1 },
+			new long[] { 1, GameServer.REWARD_ITEM_TYPE, 1, 2, DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
+			new long[] { 2, 0, 0, 1000, DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
+			new long[] { 3, 6, 10020050, 1, DateTimeOffset.UtcNow.ToUnixTimeSeconds() },
 		};
 		public readonly Dictionary<long, string> present_comments = new Dictionary<long, string> {
 			{ 1, "Welcome gift" }, { 2, "Starter gold" }, { 3, "A new companion" },
@@ -341,7 +343,7 @@ namespace StandInServer
 			string comment;
 			a.present_comments.TryGetValue(p[0], out comment);
 			return new Dictionary<string, object> {
-				{ "presentid", p[0] }, { "add_elapsed_sec", 60 }, { "limit_tm", 0 }, { "comment", comment ?? string.Empty },
+				{ "presentid", p[0] }, { "add_elapsed_sec", DateTimeOffset.UtcNow.ToUnixTimeSeconds() - p[4] }, { "limit_tm", p[4] + Account.PresentDays * 86400 }, { "comment", comment ?? string.Empty },
 				{ "reward", shopReward(p[1], p[2], p[3]) } };
 		}
 
