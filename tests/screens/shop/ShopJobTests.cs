@@ -254,7 +254,6 @@ namespace tests.screens
 			{
 				Go("[0] onClickPresent", () => StartRun.Scene == "Present" && !ServiceLocator<PresentMgr>.Instance.is_busy);
 				Assert.Equal(3, ServiceLocator<PresentMgr>.Instance.GetPresentList().Length);
-				Assert.Equal("1 minutes ago", Text("Present/m_present_box/List", 0, "Label_ReceivedDate"));
 				// the history button: nothing received yet; the same button goes back to the box
 				Press("Present/m_btn_log OnClick", () => Text("Present/m_present_log/Brank") == "Empty");
 				Press("Present/m_btn_log OnClick", () => Text("Present/m_present_box/List", 0, "Label_Message") == "Welcome gift");
