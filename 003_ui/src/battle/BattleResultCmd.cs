@@ -459,7 +459,7 @@ namespace battle {
 				if(md != null){
 					// Drop entries build up across commands; only RESUME_ENEMY_DROP clears the
 					// list first.
-					md.enemy.addDropData(reward_type, reward_num, reward_id);
+					md.enemy.addDropData(reward_type, reward_id, reward_num);
 				}
 				break;
 			}
@@ -585,7 +585,7 @@ namespace battle {
 					// The list is cleared before each add, so a resume that sends several drop
 					// commands for one enemy keeps only the last one.
 					md.enemy.drop_data_list.Clear();
-					md.enemy.addDropData(reward_type, reward_num, reward_id);
+					md.enemy.addDropData(reward_type, reward_id, reward_num);
 				}
 				break;
 			}
