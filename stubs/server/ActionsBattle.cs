@@ -39,7 +39,7 @@ namespace StandInServer
 		}
 
 		// One boss group of two bosses: boss n fights enemy party n of Container/enemy/enemy_party.csv (1 a weak goblin, 2 an ogre no party outlasts).
-		// Each boss's clear gives its gold, its exp and its card drop.
+		// A boss's stage fights the group's bosses in turn up to it (the ogre after the goblin); each boss's clear gives its gold, its exp and its card drop.
 		static readonly int[][] s_solo_bosses = {
 			new[] { SOLO_BOSSID, SOLO_GOLD, SOLO_EXP, Account.STARTER_CARDS[2] },
 			new[] { SOLO_BOSSID_HARD, SOLO_GOLD * 10, SOLO_EXP * 10, Account.STARTER_CARDS[3] },
@@ -48,6 +48,12 @@ namespace StandInServer
 		static int[] soloBossRow(long bossid)
 		{
 			return System.Array.Find(s_solo_bosses, b => b[0] == bossid);
+		}
+
+		// The bosses a boss's stage fights, in turn: the group's up to that boss.
+		static IEnumerable<int[]> soloStage(long bossid)
+		{
+			return s_solo_bosses.Take(System.Array.IndexOf(s_solo_bosses, soloBossRow(bossid)) + 1);
 		}
 
 		// 1 while a boss was never fought (the quests' news).
@@ -140,7 +146,7 @@ namespace StandInServer
 			};
 		}
 
-		// The partners the client picked fight beside the player; the boss drops its gold and its card.
+		// The partners the client picked fight beside the player; each boss of the stage drops its gold and its card.
 		Reply TeamBattleSoloStart(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account) ?? needCardRoom(account);
@@ -162,12 +168,16 @@ namespace StandInServer
 			account.solo_bossid = bossid;
 			account.solo_fought.Add(bossid);
 			account.solo_free_continue = 1;
-			List<object> drops = new List<object> { reward(new[] { REWARD_GOLD, 0, boss[1] }), reward(new[] { REWARD_CARD, boss[3], 1 }) };
-			List<object> battles = new List<object> { new Dictionary<string, object> {
-				{ "enemy_partyid", bossid }, { "enemy_type", 1 },
-				{ "drop", new List<object> { new Dictionary<string, object> { { "enemy_idx", 0 }, { "drops", drops } } } },
-				{ "event_special_reward", new List<object>() },
-			} };
+			List<object> battles = new List<object>();
+			foreach (int[] b in soloStage(bossid))
+			{
+				List<object> drops = new List<object> { reward(new[] { REWARD_GOLD, 0, b[1] }), reward(new[] { REWARD_CARD, b[3], 1 }) };
+				battles.Add(new Dictionary<string, object> {
+					{ "enemy_partyid", b[0] }, { "enemy_type", 1 },
+					{ "drop", new List<object> { new Dictionary<string, object> { { "enemy_idx", 0 }, { "drops", drops } } } },
+					{ "event_special_reward", new List<object>() },
+				});
+			}
 			return Reply.Ok(new Dictionary<string, object> {
 				{ "partner_deck", partners }, { "seed", s_random.Next(1, int.MaxValue) }, { "battles", battles },
 				{ "is_unlimited_free_continue", 0 }, { "unlimited_free_continue_lv", 0 }, { "free_continue_remain", account.solo_free_continue }, { "cost_initial", -1 },
@@ -196,25 +206,28 @@ namespace StandInServer
 			return true;
 		}
 
-		// A cleared battle gives the boss's gold, exp (levels up past 100 x level) and card, and the partners' friend points.
+		// A cleared stage gives each of its bosses' gold, exp (levels up past 100 x level) and card, and the partners' friend points.
 		Reply TeamBattleSoloEnd(Account account, Dictionary<string, object> param)
 		{
 			Reply no = needUser(account);
 			if (no != null) return no;
 			if (account.solo_bossid == 0) return Reply.Error(ERR_BATTLE_NOT_STARTED, "no solo battle going");
-			int[] boss = soloBossRow(account.solo_bossid);
+			IEnumerable<int[]> stage = soloStage(account.solo_bossid);
 			account.solo_bossid = 0;
 			List<object> rewards = new List<object>(), new_cards = new List<object>(), partners = new List<object>();
 			if (Num(param, "is_clear") != 0)
 			{
-				account.gold += boss[1];
-				rewards.Add(resultReward(new[] { REWARD_GOLD, 0, boss[1] }));
-				account.addExp(boss[2]);
-				rewards.Add(resultReward(new[] { REWARD_EXP, 0, boss[2] }));
-				bool is_new = !account.cards.Exists(c => c.cardid == boss[3]);
-				Card card = account.addCard(boss[3]);
-				rewards.Add(resultReward(new[] { REWARD_CARD, boss[3], 1 }, new List<object> { card.uniqid }, is_new));
-				new_cards.Add(CardInfo(account, card));
+				foreach (int[] boss in stage)
+				{
+					account.gold += boss[1];
+					rewards.Add(resultReward(new[] { REWARD_GOLD, 0, boss[1] }));
+					account.addExp(boss[2]);
+					rewards.Add(resultReward(new[] { REWARD_EXP, 0, boss[2] }));
+					bool is_new = !account.cards.Exists(c => c.cardid == boss[3]);
+					Card card = account.addCard(boss[3]);
+					rewards.Add(resultReward(new[] { REWARD_CARD, boss[3], 1 }, new List<object> { card.uniqid }, is_new));
+					new_cards.Add(CardInfo(account, card));
+				}
 				int fp = 0;
 				foreach (int[] partner in account.solo_partners)
 				{

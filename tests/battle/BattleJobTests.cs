@@ -84,10 +84,10 @@ namespace tests.battle
 			UILabel crystal_label = GameObject.Find("Menu/m_status/m_crystal_label").GetComponent<UILabel>();
 			World.RunUntil(() => crystal_label.text != "");						// the status bar's crystals, as HomeShow fills them
 			int crystals = int.Parse(crystal_label.text);
-			StartSolo(1);														// the boss no party outlasts
+			StartSolo(1);														// the goblin, then the boss no party outlasts
 			PlayAuto();
-			Assert.Equal((int)Sound.BGM_ID.TEAMBATTLE_BATTLE01, Sound.getBGMID());	// the cue its party names
 			World.RunUntil(ContinueAsked, 120f);
+			Assert.Equal((int)Sound.BGM_ID.TEAMBATTLE_BATTLE01, Sound.getBGMID());	// the cue its party names
 			MemberData player = TSingleton<BattleParamMgr>.getInstance.getPlayerMemberData();
 			Assert.Equal(0, player.hp);
 			Assert.Equal("Free continues left: 1", GameObject.Find("Cmn_WindowContinue(Clone)/m_set01_obj/m_set01_text_lbl").GetComponent<UILabel>().text);
