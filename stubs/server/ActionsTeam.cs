@@ -76,10 +76,11 @@ namespace StandInServer
 		// The hero type of the deck the request names (the client keys a room's members by it).
 		static int deckType(Account account, Dictionary<string, object> param) { return (int)Num(param, "deck_arthur_type", account.arthur_type); }
 
-		// The leader card of the deck the request names (the account's leader when the account has no such deck).
-		static Card deckLeader(Account account, Dictionary<string, object> param)
+		// The leader card of the deck of that hero type that the request names (the account's leader when the account has no such deck).
+		static Card deckLeader(Account account, int type, Dictionary<string, object> param)
 		{
-			CardDeck d = account.Decks().Find(x => x.arthur_type == deckType(account, param) && x.idx == Num(param, "deck_arthur_type_idx"));
+			long idx = Num(param, "deck_arthur_type_idx");
+			CardDeck d = account.Decks().Find(x => x.arthur_type == type && x.idx == idx);
 			return d != null ? account.FindCard(d.card_uniqid[d.leader_card_idx]) : account.leaderCard();
 		}
 
@@ -115,7 +116,8 @@ namespace StandInServer
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
 			account.comment = Str(param, "comment") ?? account.comment;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), deckLeader(account, param), teamStages(Num(param, "bossid")), true) } }));
+			int type = deckType(account, param);
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, type, deckLeader(account, type, param), teamStages(Num(param, "bossid")), true) } }));
 		}
 
 		// Waiting rooms of the boss (any boss for 0); when there is none a computer-run member opens one (of the boss searched, else the first).
@@ -136,10 +138,11 @@ namespace StandInServer
 			if (no != null) return no;
 			BattlesvRoom room = Battlesv.FindRoom(Num(param, "roomid"));
 			if (room == null) return Reply.Error(ERR_TEAMBATTLE_ROOM_NOT_FOUND, "the room is gone");
-			if (room.userids[deckType(account, param) - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, BattleServer.ARTHUR_TYPE_FILL_STR);
+			int type = deckType(account, param);
+			if (room.userids[type - 1] != 0) return Reply.Error(ERR_TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL, BattleServer.ARTHUR_TYPE_FILL_STR);
 			if (account.bp < TEAM_BP) return Reply.Error(ERR_USER_NOTENOUGH_BP, "not enough BP");
 			account.bp -= TEAM_BP;
-			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, deckType(account, param), deckLeader(account, param), null, true) } }));
+			return Reply.Ok(teamContinue(new Dictionary<string, object> { { "battlesv", BattlesvFor(account, type, deckLeader(account, type, param), null, true) } }));
 		}
 
 		// The room's battle must have ended; a won battle gives each player in it the boss's gold and exp, and the fame bonus of each player in the room.
