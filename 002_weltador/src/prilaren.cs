@@ -110,7 +110,7 @@ namespace weltador {
             // is an absolute world position.
             if( m_extend_pos ) m_init_pos = ( _transform.position - transform.parent.transform.position );
             else m_init_pos = _transform.position;
-            if( m_extend_rot ) m_init_rot = _transform.rotation;
+            if( !m_extend_rot ) m_init_rot = _transform.rotation;
             else m_init_rot = Quaternion.identity;
             m_init_scale = _transform.localScale;
             m_update_extend_info = false;
@@ -345,7 +345,7 @@ namespace weltador {
                             // from the parent's rotation and position.
                             _transform.position = ( parent.rotation ) * m_init_pos + parent.position;
                         }
-                    }
+                    } else if( !_transform.localScale.Equals( m_init_scale ) ) _transform.localScale = m_init_scale;
                 }
             }
 
