@@ -400,9 +400,9 @@ namespace weltador
                         {
                             for (int i = 0; i < param.value_num; ++i)
                             {
-                                // Unlike the other ratio paths this adds the scaled value to the
-                                // base value.
-                                out_[cur++] = datas[i<<1] + datas[i<<1] * (1-rand_gen.GetFloat(datas[(i << 1) + 1]));
+                                // Like the other ratio paths this scales the base value by the
+                                // random fraction.
+                                out_[cur++] = datas[i<<1] * (1-rand_gen.GetFloat(datas[(i << 1) + 1]));
                             }
                         }
                         return;
@@ -632,6 +632,10 @@ namespace weltador
                 for (int i = 0; i < m_param.key_num; ++i)
                 {
                     m_key_values[i] = m_init_work.Read();
+                }
+                if (m_param.rand != 0 && m_param.rand_share == 0)
+                {
+                    m_init_work.m_cur += m_param.key_num;
                 }
             }
             else
