@@ -47,12 +47,13 @@ public class zenderiaFXBinary : zenderiaFX
             return false;
         }
 
-        m_stamp = r.popUInt();
+        uint stamp = r.popUInt();
         // With checking on, a stamp no newer than the one already loaded means the data has not
         // changed, so the rebuild is skipped and false is returned.
-        if(m_check_binary && m_stamp<=GetStamp()){
+        if(m_check_binary && stamp<=GetStamp()){
             return false; // 変更がないならやり直さない
         }
+        m_stamp = stamp;
 
         m_fx_version		= r.popUInt();
         m_data_version		= r.popUInt();
