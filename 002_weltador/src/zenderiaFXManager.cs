@@ -139,9 +139,12 @@ public class zenderiaFXManager
         string cache_name;
         if(EnableMaterialCache && MaterialCache!=null){
             ms_sb.Length = 0;
-            // The key joins shader, texture name and queue, for example "Sh:Tex:3000", so equal
-            // settings share one material.
+            // The key joins shader, texture name and queue, for example "Sh:Tex:3000", plus the
+            // texture's instance id when one is passed in, so equal settings share one material.
             ms_sb.AppendFormat("{0}:{1}:{2}", shader_name, texture_name, redner_queue);
+            if(texture!=null){
+                ms_sb.AppendFormat(":{0}", texture.GetInstanceID());
+            }
             cache_name = ms_sb.ToString();
             // A hit adds a reference, so each caller must release the material once.
             if (MaterialCache.TryGetValue(ref cache_name, out mtl, true) && null != mtl) {
