@@ -116,6 +116,8 @@ namespace weltador
 				this.m_tris = sample.m_tris;
 				this.m_uvs = sample.m_uvs;
 				this.m_colors = sample.m_colors;
+				this.m_max_poly_idx = sample.m_max_poly_idx;
+				return;
 			}
 			// Current quad count; below 256 it doubles, otherwise it grows by 1.5, capped at 16000
 			// quads; e.g. 300 becomes 450.
