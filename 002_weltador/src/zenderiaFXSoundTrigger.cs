@@ -79,7 +79,18 @@ public class zenderiaFXSoundTrigger : zenderiaFXTrigger
 	{
 		// Sets the last ratio just under the loop start so a point exactly at the start fires on
 		// the next update.
-		m_last_raito = loop_start_rate - float.Epsilon;
+		m_last_raito = NextBelow(loop_start_rate);
+	}
+	
+	
+	static
+	float
+	NextBelow(float v)
+	{
+		if(v <= 0.0f)
+			return v - float.Epsilon;
+		int bits = System.BitConverter.ToInt32(System.BitConverter.GetBytes(v), 0);
+		return System.BitConverter.ToSingle(System.BitConverter.GetBytes(bits - 1), 0);
 	}
 	
 	
