@@ -162,7 +162,8 @@ namespace weltador
 			int	len		= popUShort();
 			if (len == 0)
 			{
-				// An empty string returns before the cursor moves to next.
+				// An empty string still moves the cursor to next.
+				m_cur	= next;
 				return "";
 			}
 			
