@@ -171,6 +171,10 @@ public class AnimationRateControl : INSMonoBehaviour
 		if(false == is_start)
 		{
 			start_rate = rate;
+			if(callback != null)
+			{
+				callback();
+			}
 			return;
 		}
 
@@ -194,6 +198,11 @@ public class AnimationRateControl : INSMonoBehaviour
 		{
 			//徐変を行わないコマンド
 			ChangeUpdate(UPDATE_TYPE.None);
+			end_callback = null;
+			if(callback != null)
+			{
+				callback();
+			}
 		}
 	}
 
