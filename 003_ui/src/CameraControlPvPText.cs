@@ -23,7 +23,7 @@ public class CameraControlPvPText : CameraControlBase
         // The camera turns toward the target only while m_move_point is null.
         if (this.m_move_point == null)
         {
-            if(this.mp_target_dir)
+            if(this.mp_target_dir && PvPTest.Instance != null)
             {
                 TSingleton<CameraMgr>.getInstance.mp_main_camera.lookAtTargetPos(PvPTest.Instance.mp_camera_target.transform.position);
             }
