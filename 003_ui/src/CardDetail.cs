@@ -1366,10 +1366,10 @@ public class CardDetail : TSceneBaseBehaviourSingleton<CardDetail>
 		{
 			if (voice_list.Count > 0)
 			{
-				// The int overload of Random.Range excludes its upper bound, so with this bound
-				// the last entry is never chosen. With one entry the range is (0, 0), which
-				// returns 0.
-				int voice_id = voice_list[Random.Range(0, voice_list.Count - 1)];
+				// The int overload of Random.Range excludes its upper bound, so with the count
+				// as the bound every entry can be chosen. With one entry the range is (0, 1),
+				// which returns 0.
+				int voice_id = voice_list[Random.Range(0, voice_list.Count)];
 				if (voice_id > 0)
 				{
 					voice_data = ServiceLocator<SoundMgr>.getInstance.playVoice(voice_id);
