@@ -205,13 +205,13 @@ public class CardInventory : SceneBaseBehaviour
         CurrentInventoryMode = inventorySettings.inventoryMode;
         ChangeStateInstance(CurrentInventoryMode);
 
+        inventorySettings.isSelectMaterialMode = false;
         var restore_filter_sort = inventorySettings.filterSortConfig;
         // Reapplies the stored filter and sort on every open; Open assumes Initialize has already
         // set filterSortConfig.
         OnDecisionFilterAndSort(restore_filter_sort.first, restore_filter_sort.second);
 
-        // Opening always shows the knight list as selected, whatever isSelectMaterialMode
-        // currently holds.
+        // Opening always shows the knight list as selected.
         changeSwitchBtnSprite(inventoryUI.knightButton, true);
         changeSwitchBtnSprite(inventoryUI.materialButton, false);
 
