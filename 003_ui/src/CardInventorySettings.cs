@@ -146,7 +146,7 @@ public class CardInventorySettings : INSMonoBehaviour
 
 	/// <summary>
 	/// A stacked card (uniqid 0) removes every selected copy of that card id from both lists at the
-	/// same indices; other cards remove the first match from each list separately.
+	/// same indices; other cards remove the entry at the unique id's index from both lists.
 	/// </summary>
 	private void removeSelectCard(long uniq_id, int card_id)
 	{
@@ -164,11 +164,16 @@ public class CardInventorySettings : INSMonoBehaviour
 		}
 		else
 		{
-			if (selectedUniqueIDList.Contains(uniq_id))
+			int removeIdx = selectedUniqueIDList.IndexOf(uniq_id);
+			if (removeIdx != -1)
 			{
-				selectedUniqueIDList.Remove(uniq_id);
+				selectedUniqueIDList.RemoveAt(removeIdx);
 			}
-			if (selectedCardIDList.Contains(card_id))
+			if (removeIdx != -1 && removeIdx < selectedCardIDList.Count && selectedCardIDList[removeIdx] == card_id)
+			{
+				selectedCardIDList.RemoveAt(removeIdx);
+			}
+			else if (selectedCardIDList.Contains(card_id))
 			{
 				selectedCardIDList.Remove(card_id);
 			}
@@ -265,7 +270,7 @@ public class CardInventorySettings : INSMonoBehaviour
 						nowSelectedDeckCardUniqueID = 0;
 						// Deck slots keep their positions, so removal writes 0 instead of
 						// shrinking the list.
-						selectedUniqueIDList[removeIdx] = 0;
+						if (removeIdx != -1) { selectedUniqueIDList[removeIdx] = 0; }
 					}
 					break;
 				// デッキ編成.
