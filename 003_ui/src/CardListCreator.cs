@@ -242,7 +242,7 @@ public static class CardListCreator
       return list;
     }
 
-    // SORT values with no case here, such as HP_UP or COST_UP, leave comparer null. The copy is
+    // SORT values with no case here leave comparer null. The copy is
     // then returned unsorted and the table is never built.
     switch (sort)
     {
@@ -298,6 +298,10 @@ public static class CardListCreator
         comparer = new MultiComparer(new CmpData(TARGET.HP, OPERATOR.GREATER),
            new CmpData(TARGET.CARDID, OPERATOR.LESS));
         break;
+      case SORT.HP_UP:
+        comparer = new MultiComparer(new CmpData(TARGET.HP, OPERATOR.LESS),
+           new CmpData(TARGET.CARDID, OPERATOR.LESS));
+        break;
 
       case SORT.ATK_DOWN:
         comparer = new MultiComparer(new CmpData(TARGET.ATK, OPERATOR.GREATER),
@@ -312,9 +316,17 @@ public static class CardListCreator
         comparer = new MultiComparer(new CmpData(TARGET.INT, OPERATOR.GREATER),
            new CmpData(TARGET.CARDID, OPERATOR.LESS));
         break;
+      case SORT.INT_UP:
+        comparer = new MultiComparer(new CmpData(TARGET.INT, OPERATOR.LESS),
+           new CmpData(TARGET.CARDID, OPERATOR.LESS));
+        break;
 
       case SORT.MND_DOWN:
         comparer = new MultiComparer(new CmpData(TARGET.MND, OPERATOR.GREATER),
+           new CmpData(TARGET.CARDID, OPERATOR.LESS));
+        break;
+      case SORT.MND_UP:
+        comparer = new MultiComparer(new CmpData(TARGET.MND, OPERATOR.LESS),
            new CmpData(TARGET.CARDID, OPERATOR.LESS));
         break;
 
@@ -322,9 +334,17 @@ public static class CardListCreator
         comparer = new MultiComparer(new CmpData(TARGET.FAME, OPERATOR.GREATER),
            new CmpData(TARGET.CARDID, OPERATOR.LESS));
         break;
+      case SORT.FAME_UP:
+        comparer = new MultiComparer(new CmpData(TARGET.FAME, OPERATOR.LESS),
+           new CmpData(TARGET.CARDID, OPERATOR.LESS));
+        break;
 
       case SORT.COST_DOWN:
         comparer = new MultiComparer(new CmpData(TARGET.COST, OPERATOR.GREATER),
+           new CmpData(TARGET.CARDID, OPERATOR.LESS));
+        break;
+      case SORT.COST_UP:
+        comparer = new MultiComparer(new CmpData(TARGET.COST, OPERATOR.LESS),
            new CmpData(TARGET.CARDID, OPERATOR.LESS));
         break;
 
