@@ -165,9 +165,8 @@ public class CardMgr : INSMonoBehaviour
                     clone.idx = m_decks[i].idx;
                     clone.job_type = m_decks[i].job_type;
                     clone.leader_card_idx = m_decks[i].leader_card_idx;
-                    // The card_uniqid array is assigned by reference, so the clone shares slot
-                    // storage with the stored deck.
-                    clone.card_uniqid = m_decks[i].card_uniqid;
+                    // The card_uniqid array is copied, so the clone has its own slot storage.
+                    clone.card_uniqid = (m_decks[i].card_uniqid == null) ? null : (long[])m_decks[i].card_uniqid.Clone();
                     clone.name = m_decks[i].name;
                     clone.is_active = m_decks[i].is_active;
                     clone.is_rental = m_decks[i].is_rental;
@@ -342,10 +341,9 @@ public class CardMgr : INSMonoBehaviour
         {
             // NOTE: カード要素が加算される場合はここに加算しようそうしよう
             var cardInfo = card_info_array[i];
-            // The leader is matched by position in the filtered array, which skips empty and
-            // unknown uniqids; leader_card_idx indexes card_uniqid, so the two line up only while
-            // no earlier slot is empty or unresolved.
-            if (i == deck_info.leader_card_idx)
+            // The leader is matched by the uniqid in the leader slot of card_uniqid, since the
+            // filtered array skips empty and unknown uniqids.
+            if (cardInfo.uniqid == deck_info.card_uniqid[deck_info.leader_card_idx])
             {
                 value += calcLeaderCardParamBonus(cardInfo.hp);
             }
@@ -376,7 +374,7 @@ public class CardMgr : INSMonoBehaviour
         {
             // NOTE: カード要素が加算される場合はここに加算しようそうしよう
             var cardInfo = card_info_array[i];
-            if (i == deck_info.leader_card_idx)
+            if (cardInfo.uniqid == deck_info.card_uniqid[deck_info.leader_card_idx])
             {
                 value += calcLeaderCardParamBonus(cardInfo.atkp);
             }
@@ -407,7 +405,7 @@ public class CardMgr : INSMonoBehaviour
         {
             // NOTE: カード要素が加算される場合はここに加算しようそうしよう
             var cardInfo = card_info_array[i];
-            if (i == deck_info.leader_card_idx)
+            if (cardInfo.uniqid == deck_info.card_uniqid[deck_info.leader_card_idx])
             {
                 value += calcLeaderCardParamBonus(cardInfo.intp);
             }
@@ -438,7 +436,7 @@ public class CardMgr : INSMonoBehaviour
         {
             // NOTE: カード要素が加算される場合はここに加算しようそうしよう
             var cardInfo = card_info_array[i];
-            if (i == deck_info.leader_card_idx)
+            if (cardInfo.uniqid == deck_info.card_uniqid[deck_info.leader_card_idx])
             {
                 value += calcLeaderCardParamBonus(cardInfo.mndp);
             }
