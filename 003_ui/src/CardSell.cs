@@ -481,9 +481,15 @@ public class CardSell : SceneBaseBehaviour
 	{
 		this.CloseConfirmWindow();
 		
-		// A new handler is added on every confirm, and nothing here removes it.
-		CardSellSender.cardSellReceiveFunc += delegate(proto.CardSellReceiveData receive_data, proto.CommonReceiveData receive_cmndata)
-		{
+		// The handler is registered once at a time and removed when this scene is destroyed.
+		CardSellSender.cardSellReceiveFunc -= this.OnCardSellReceive;
+		CardSellSender.cardSellReceiveFunc += this.OnCardSellReceive;
+		this.SendCardSell();
+	}
+	
+	/// 売却結果受信時の処理
+	private void OnCardSellReceive(proto.CardSellReceiveData receive_data, proto.CommonReceiveData receive_cmndata)
+	{
 			// On any failing result code, only the error dialog is shown. Gold, card data and
 			// selections stay unchanged.
 			if (receive_cmndata.res_code != (int)SV_ERR.NONE)
@@ -533,7 +539,11 @@ public class CardSell : SceneBaseBehaviour
 			{
 				this.OpenSellResultBeltWindow(receive_data.get_gold);
 			}
-		};
+	}
+	
+	/// 売却リクエスト送信
+	private void SendCardSell()
+	{
 
 		
 		//送信用に分離
@@ -627,6 +637,8 @@ public class CardSell : SceneBaseBehaviour
 			UnityEngine.Object.Destroy(this._sellCheckWindow.gameObject);
 			this._sellCheckWindow = null;
 		}
+		
+		CardSellSender.cardSellReceiveFunc -= this.OnCardSellReceive;
 		
 		this.ResetMainMenuEvents();
 		this._main_menu = null;
