@@ -125,11 +125,12 @@ public class DataContainerBase<TClass, TData> : TSingleton<TClass>
 
 	protected void OnInitialize(bool ret)
 	{
-		// Fires once then empties the queue, so each callback sees one result.
+		// Empties the queue then fires once, so each callback sees one result.
 		if(m_initialize_end_call != null)
 		{
-			m_initialize_end_call(ret);
+			System.Action<bool> calls = m_initialize_end_call;
 			m_initialize_end_call = null;
+			calls(ret);
 		}
 	}
 
