@@ -535,8 +535,8 @@ public class Deck : TSceneBaseBehaviourSingleton<Deck> {
   /// </summary>
   public void OnEditDeckDataSend(Action<bool> recv_callback)
   {
-    //デッキ編成が行われていなかったか、編成済みデッキ情報送信が成功した
-    if (editedDeckList.Count == 0 || ServiceLocator<CardMgr>.Instance.SendDeckInfo(editedDeckList.ToArray())) {
+    //編成済みデッキ情報送信が成功した
+    if (editedDeckList.Count != 0 && ServiceLocator<CardMgr>.Instance.SendDeckInfo(editedDeckList.ToArray())) {
       // This handler is added on every call and never removed here, so repeated calls stack
       // handlers on the same event.
       ServiceLocator<CardMgr>.getInstance.OnCardDeckSetFunc += (deck_set_receive_data, cmn_receive_data) => {
