@@ -231,6 +231,10 @@ public class DeckListItem : DynamicListItem
 			// This reads the object of every slot. A slot whose async icon has not loaded yet is
 			// still null here.
 			GameObject gameObject = this.deckCardIconObjects[i];
+			if (gameObject == null)
+			{
+				continue;
+			}
 			component = gameObject.GetComponent<UIButtonMessage>();
 			component.enabled = is_enable;
 		}
@@ -316,9 +320,14 @@ public class DeckListItem : DynamicListItem
 		{
 			return null;
 		}
-		// The index is found in cardIcons, which exclude the leader, but it is applied to the full
-		// card_uniqid array.
-		return ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(DeckListItem.nowDeckInfos[this.index].card_uniqid[index]);
+		// The index is found in cardIcons, which exclude the leader, so it is shifted past the
+		// leader position before it is applied to the full card_uniqid array.
+		DeckInfo deckInfo = DeckListItem.nowDeckInfos[this.index];
+		if (index >= (int)deckInfo.leader_card_idx)
+		{
+			index++;
+		}
+		return ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(deckInfo.card_uniqid[index]);
 	}
 
 	private void SetArthurMatchIcon(bool is_visible, ARTHUR_TYPE arthur_type)
