@@ -13,7 +13,7 @@ public class DeckSlModelChangeBtn : UI_InOutObject
 	{
 		if (this.m_model_change_window != null)
 		{
-			UnityEngine.Object.Destroy(this.m_model_change_window);
+			UnityEngine.Object.Destroy(this.m_model_change_window.gameObject);
 			this.m_model_change_window = null;
 		}
 		base.OnDestroy();
