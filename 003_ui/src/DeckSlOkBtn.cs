@@ -19,8 +19,8 @@ public class DeckSlOkBtn : UI_InOutObject
 	protected override void Awake()
 	{
 		base.Awake();
-		// The error window is loaded asynchronously and kept hidden. onClick uses error_window
-		// without checking it for null.
+		// The error window is loaded asynchronously and kept hidden. onClick shows no message
+		// while error_window is not available.
 		UIMgr.create2DAsync("Cmn_Window06", Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject obj)
 		{
 			if (obj == null)
@@ -48,15 +48,21 @@ public class DeckSlOkBtn : UI_InOutObject
 		// message is shown and nothing is applied.
 		if (!instance.IsUnlockArthur(instance.selectedArthurType))
 		{
-			this.error_window.SetBodyText(StrTable.getString(StrTable.MAIN_ID.DECK, 100, 2));
-			this.error_window.Open();
+			if (this.error_window != null)
+			{
+				this.error_window.SetBodyText(StrTable.getString(StrTable.MAIN_ID.DECK, 100, 2));
+				this.error_window.Open();
+			}
 			return;
 		}
 		proto.DeckInfo deckInfoProxy = instance.GetDeckInfoProxy(instance.selectedArthurType, instance.selectedDeckIndex);
 		if (deckInfoProxy == null || !DeckChecker.HasCardOfAll(deckInfoProxy))
 		{
-			this.error_window.SetBodyText(StrTable.getString(StrTable.MAIN_ID.DECK, 100, 3));
-			this.error_window.Open();
+			if (this.error_window != null)
+			{
+				this.error_window.SetBodyText(StrTable.getString(StrTable.MAIN_ID.DECK, 100, 3));
+				this.error_window.Open();
+			}
 			return;
 		}
 		// The selection is applied before callers are notified.
