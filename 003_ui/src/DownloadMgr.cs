@@ -119,7 +119,7 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 								null,
 								Path.Combine( TSingleton<SettingsMgr>.Instance.settings.resource_url, request_path ),
 								Path.Combine( CriWare.installTargetPath, install_path ),
-								request_done_callback );
+								r => { if( request_done_callback != null ) request_done_callback( r ); } );
 		}
 
 		/// <summary>
@@ -660,6 +660,13 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 
 		Dbg.Log( "request done : " + m_current_request.request_path );
 
+		if( !string.IsNullOrEmpty( m_current_request.error ) )
+		{
+			Dbg.LogError( m_current_request.request_path + " request error : " + m_current_request.error );
+			onError( ErrorType.Other );
+			return;
+		}
+
 		try
 		{
 			m_current_request.RequestDoneProcess();
@@ -668,13 +675,6 @@ public class DownloadMgr : TSingleton<DownloadMgr>
 		{
 			Dbg.LogError( ex );
 			onError( ErrorType.DiskFull );
-			return;
-		}
-
-		if( !string.IsNullOrEmpty( m_current_request.error ) )
-		{
-			Dbg.LogError( m_current_request.request_path + " request error : " + m_current_request.error );
-			onError( ErrorType.Other );
 			return;
 		}
 
