@@ -121,6 +121,8 @@ class EvoFusionUI : FusionBaseUI {
                 int godIndex = System.Array.FindIndex<CardEvoCsvData.EvoInfo>(evoCsvData.evo_infos, info => info.type == EVOLUTION_TYPE.GOD);
                 if (godIndex != -1) {
                     fusionDataPool.selectEvoFutureIndex = evoListSelectIndex = godIndex;
+                } else {
+                    fusionDataPool.selectEvoFutureIndex = evoListSelectIndex = 0;
                 }
 
                 evoList.setItemIndex(evoListSelectIndex, false);
