@@ -181,14 +181,14 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
         foreach (var it in materialIconList.Select((obj, i) => new { obj, i }))
         {
             // A slot shows a card when it holds a card uniqid, or a required stack card. When the
-            // uniqid array is shorter, reading uniqueIDArray[it.i] on the next line throws.
+            // uniqid array is shorter, the slot falls back to the card id.
             if (it.i < uniqueIDArray.Length && uniqueIDArray[it.i] != 0
                 || it.i < cardIDArray.Length && (cardIDArray[it.i] != 0 && cardMgr.isStackCard(cardIDArray[it.i])) )
             {
                 it.obj.SetActive(true);
                 
                 // Stack cards have no uniqid of their own, so the card id is used in its place.
-                long currentCardUniqueID = uniqueIDArray[it.i] != 0 ? uniqueIDArray[it.i] : cardIDArray[it.i];
+                long currentCardUniqueID = it.i < uniqueIDArray.Length && uniqueIDArray[it.i] != 0 ? uniqueIDArray[it.i] : cardIDArray[it.i];
                 int selectedCardID = it.i < pool.evoMaterialSelectCardIDArray.Length ? pool.evoMaterialSelectCardIDArray[it.i] : 0;
 
                 proto.CardInfo info = cardMgr.GetCardInfoFromID(currentCardUniqueID);
@@ -298,7 +298,7 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
             {
                 it.v.SetActive(true);
 
-                long currentCardUniqueID = uniqueIDArray[it.i] != 0 ? uniqueIDArray[it.i] : cardIDArray[it.i];
+                long currentCardUniqueID = it.i < uniqueIDArray.Length && uniqueIDArray[it.i] != 0 ? uniqueIDArray[it.i] : cardIDArray[it.i];
 
                 proto.CardInfo info = cardMgr.GetCardInfoFromID(currentCardUniqueID);
                 CardIcon20_00 iconController = it.v.GetComponent<CardIcon20_00>();
@@ -312,8 +312,8 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
                 {
                     iconController.setLockIconVisible(true);
 
-                    // A locked card stays unselectable only when its fame is below the
-                    // requirement; the fame checks below can set selectable back to true.
+                    // A locked card stays unselectable whatever its fame; the fame checks below
+                    // keep it unselectable.
                     selectable = false;
                 }
                 else
@@ -338,14 +338,14 @@ public class EvoMaterialCardUpdater : INSMonoBehaviour
                     materialHaveLabels[it.i].text =
                             StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 10, 21, info.fame, infos.mat_infos[it.i].fame);
 
-                    selectable = true;
+                    selectable = info.is_lock == 0;
                 }
                 else if (info.fame > infos.mat_infos[it.i].fame)
                 {
                     materialHaveLabels[it.i].text =
                             StrTable.format(StrTable.MAIN_ID.CARD_FUSION, 10, 22, info.fame, infos.mat_infos[it.i].fame);
 
-                    selectable = true;
+                    selectable = info.is_lock == 0;
                 }
                 iconController.setSelectable(selectable);
 
