@@ -283,7 +283,7 @@ public partial class ExpFusion : FusionSceneBase {
 		//	インベントリを開く
 		OpenInventory(
 			CardInventorySettings.InventoryMode.ExpBaseSelect, BaseSelectableNum,
-			pool.expBaseUniqueIDArray, pool.expMaterialCardIDArray
+			pool.expBaseUniqueIDArray, new int[pool.expBaseUniqueIDArray.Length]
 		);
 
 		//	基本選択ボタン押下後のスクリプト再生用フラグ
@@ -327,12 +327,19 @@ public partial class ExpFusion : FusionSceneBase {
 		var pool = ServiceLocator<CardFusionDataPool>.Instance;
 		//	ロックがかかってしまうなら
 		if (CardDetail.Instance.card_info.is_lock != 0) {
-			// Only the unique-ID array is shortened here, so it can fall out of step with the
-			// card-ID array until CheckSelectLockCard runs again.
+			// Both arrays lose the same index here, so they stay in step.
 			var ary = pool.expMaterialUniqueIDArray.ToList();
-			// List.Remove drops only the first matching entry; nothing happens if the ID is
+			// Only the first matching entry is dropped; nothing happens if the ID is
 			// absent.
-			ary.Remove(CardDetail.Instance.card_info.uniqid);
+			int idx = ary.IndexOf(CardDetail.Instance.card_info.uniqid);
+			if (idx >= 0) {
+				ary.RemoveAt(idx);
+				var cids = pool.expMaterialCardIDArray.ToList();
+				if (idx < cids.Count) {
+					cids.RemoveAt(idx);
+				}
+				pool.expMaterialCardIDArray = cids.ToArray();
+			}
 			pool.expMaterialUniqueIDArray = ary.ToArray();
 			//	ロックした事をベルトウィンドウで伝える
 			UIMgr.create2DAsync("Cmn_Belt", Global.ANCHOR.C, Global.LAYER.N,
