@@ -103,8 +103,9 @@ public class ExpFusionResultStatusDisp : INSMonoBehaviour
         expBarSprite.initialize();
         expBarSprite.setRange(0f, 1f);
         // Fraction of the current level completed, from 0 to 1; for example 30 done and 70
-        // remaining gives 0.3. Zero in both divides zero by zero.
-        expBarSprite.setValue((float)new_info.now_lv_exp / (new_info.now_lv_exp + new_info.next_lv_exp));
+        // remaining gives 0.3. Zero in both, as at maximum level, shows a full bar.
+        var exp_total = new_info.now_lv_exp + new_info.next_lv_exp;
+        expBarSprite.setValue(exp_total == 0 ? 1f : (float)new_info.now_lv_exp / exp_total);
     }
 
     void SetupLevel(CardInfo old_info, CardInfo new_info)
