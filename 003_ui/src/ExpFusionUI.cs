@@ -139,7 +139,7 @@ internal class ExpFusionUI : FusionBaseUI
         // A material slot holds either a unique ID or, when that is 0, a plain card ID; both
         // arrays are indexed in parallel and must be the same length.
         for (int i = 0, num = fusion_data.expMaterialUniqueIDArray.Length; i < num; ++i) {
-            var materialCard = cardMgr.GetCardInfoFromID((fusion_data.expMaterialUniqueIDArray[i] != 0) ? fusion_data.expMaterialUniqueIDArray[i] : fusion_data.expMaterialCardIDArray[i]);
+            var materialCard = (fusion_data.expMaterialUniqueIDArray[i] != 0) ? cardMgr.GetCardInfoFromUniqID(fusion_data.expMaterialUniqueIDArray[i]) : cardMgr.GetCardInfoFromID(fusion_data.expMaterialCardIDArray[i]);
             materialCardList.Add(materialCard);
         }
         
