@@ -119,7 +119,10 @@ namespace Explore
         override protected void OnDestroy()
         {
             //インスタンス削除
-            m_instance = null;
+            if (m_instance == this)
+            {
+                m_instance = null;
+            }
             base.OnDestroy();
         }
 
