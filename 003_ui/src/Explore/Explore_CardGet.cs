@@ -92,6 +92,10 @@ namespace Explore
 		public bool CardGet(int card_id, System.Action callback = null)
 		{
 			CardCsvData card_csv = TSingleton<CardDataContainer>.getInstance.getCardCsvData(card_id);
+			if (card_csv == null)
+			{
+				return false;
+			}
 			// Rarity picks the effect by two-digit number; for example, rarity 3 gives
 			// ef_Exp_CardGet03. Returns true before the effect has loaded, and the pop-up starts
 			// only in the load callback.
