@@ -99,6 +99,7 @@ namespace Explore
 			switch(anim){
 				case IN_OUT_ANIMATION.In:
 					// Activating after Play still shows the In animation from its start.
+					update_action = null;
 					ShowObject();
 					break;
 				case IN_OUT_ANIMATION.Out:
