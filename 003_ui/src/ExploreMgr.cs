@@ -249,9 +249,16 @@ public class ExploreMgr : INSMonoBehaviour
 	//! おでかけ終了サーバ受信
 	public void onExploreEnd( ref ExploreEndReceiveData data , CommonReceiveData cmndata )
 	{
-		// The result manager is created if needed before storing the data. res_code is not checked
-		// on this path.
+		// The result manager is created if needed before storing the data. A negative res_code
+		// deletes the save, as the result screen would, and goes to the title with the error dialog.
 		m_is_busy = false;
+
+		if( cmndata.res_code < 0 )
+		{
+			TSingleton<SaveDataMgr>.getInstance.deleteSaveData();
+			TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref cmndata,DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
+			return;
+		}
 
 		if( TSingleton<ResultMgr>.getInstance == null )
 		{
