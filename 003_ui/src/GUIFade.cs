@@ -21,8 +21,8 @@ public class GUIFade : INSMonoBehaviour
     {
         get
         {
-            // A zero or negative duration counts as complete, but Update only advances while
-            // current time is below fade time, so such a fade never updates the colour.
+            // A zero or negative duration counts as complete; Update still runs one completion
+            // step for such a fade so the colour reaches the end.
             if (m_fadeTime <= 0f) return 1f;
             if (m_currentTime > m_fadeTime) return 1f;
 
@@ -65,7 +65,7 @@ public class GUIFade : INSMonoBehaviour
 
     private void Update()
     {
-        if (m_currentTime < m_fadeTime)
+        if (m_currentTime < m_fadeTime || m_startColor != m_endColor || end_callback != null)
         {
             m_currentTime += Time.deltaTime;
             if (m_currentTime >= m_fadeTime)
