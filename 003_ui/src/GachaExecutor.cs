@@ -200,8 +200,9 @@ public class GachaExecutor {
     void OnExecGacha(GachaInfo gacha_info)
     {
         GachaChecker.ErrorType error_type = GachaChecker.IsGachaPlayPossible(gacha_info, TSingleton<GameMgr>.getInstance.user_info);
-        if ((error_type != GachaChecker.ErrorType.None) && IsPostError(error_type, gacha_info)) {
+        if (error_type != GachaChecker.ErrorType.None) {
             openWindow.Close();
+            IsPostError(error_type, gacha_info);
             return;
         }
 
@@ -331,6 +332,7 @@ public class GachaExecutor {
         shortageCrystalErrorWindow.SetRightButtonText(StrTable.getString(StrTable.MAIN_ID.COMMON, 0, 10, new object[0]));
         shortageCrystalErrorWindow.onLeftButtonFunc -= onLeftBtnFunc;
         shortageCrystalErrorWindow.onLeftButtonFunc += onLeftBtnFunc;
+        shortageCrystalErrorWindow.onRightButtonFunc -= OnCloseShortageCrystalErrorWindow;
         shortageCrystalErrorWindow.onRightButtonFunc += OnCloseShortageCrystalErrorWindow;
         shortageCrystalErrorWindow.Open();
     }
