@@ -1301,10 +1301,12 @@ public class GachaResult : SceneBaseBehaviour
 	private void OnDetailButton(int index)
 	{
 		bool is_new = resultCardInfoList[index].is_new;
-		// When there is no uniqid, the card id is passed to the same lookup instead.
+		// When there is no uniqid, the detail is looked up by card id instead.
 		long card_id = resultCardInfoList[index].uniqid != 0 ? resultCardInfoList[index].uniqid : resultCardInfoList[index].cardid;
 		TSceneBaseBehaviourSingleton<CardDetail>.Instance.setParam(
-			ServiceLocator<CardMgr>.Instance.GetCardInfoFromID(card_id),
+			resultCardInfoList[index].uniqid != 0
+				? ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(card_id)
+				: ServiceLocator<CardMgr>.Instance.GetCardInfoFromID(resultCardInfoList[index].cardid),
 			is_new,
 			ARTHUR_TYPE.NULL,
 			JOB_TYPE.NULL
