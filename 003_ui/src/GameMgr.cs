@@ -300,7 +300,8 @@ public class GameMgr : TSingleton<GameMgr>
     {
         if (cmndata.res_code != (int)SV_ERR.NONE)
         {
-            // On an error reply the callback is not invoked, so callers wait with no reply.
+            // On an error reply the callback is not invoked; the error dialog returns to the title.
+            TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(ref cmndata, DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
             return;
         }
         setUserInfo(ref data.user);
