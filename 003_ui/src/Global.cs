@@ -685,9 +685,8 @@ public sealed class Global
 	public static string convIntToDate(int t, bool y, bool d, bool h, bool m, bool s)
 	{
 		string date = string.Empty;
-		// Tick 0 is the year 1 epoch, not 1970, so t is read as seconds since 0001-01-01 UTC. Use
-		// UnixTime.FromUnixTime for real UNIX seconds.
-		System.DateTime current = new System.DateTime(0, System.DateTimeKind.Utc);
+		// t is read as UNIX seconds since 1970-01-01 UTC.
+		System.DateTime current = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 		current = current.AddSeconds(t);
 		
 		if(y)
