@@ -74,6 +74,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 	private static readonly string		SLIDE_FX_NAME		= "ef_Cmn_Slide";
 
 	private int							m_update_stamp		= -1;							///< あぷでちゅたいむすたんぷ
+	private int							m_back_stamp		= -1;							///< 戻る処理のフレーム
 	private float						m_update_time		= 0.0f;							///< 更新時間
 	private float						m_push_time			= 0.0f;							///< プッシュ時間
 	private float						m_notinput_time		= 0.0f;							///< ノー入力時間
@@ -120,7 +121,11 @@ public sealed class InputMgr : TSingleton<InputMgr>
 
 		// The back key is handled before the WebMgr check, so it still works while WebMgr does not
 		// exist yet.
-		backUpdate();
+		if ( m_back_stamp != Time.frameCount )
+		{
+			m_back_stamp	= Time.frameCount;
+			backUpdate();
+		}
 
 		// The stamp is not set here, so touch tracking retries on each call until WebMgr exists.
 		if ( TSingleton<WebMgr>.getInstance == null )
@@ -522,7 +527,7 @@ public sealed class InputMgr : TSingleton<InputMgr>
 	public		bool					isShake				()
 	{
 		// Not refreshed by update; the filtered value only changes when fixupdate is called.
-		return ( m_lowpass_value.sqrMagnitude >= SHAKE_INTENSITY ? true : false );
+		return ( ( Input.acceleration - m_lowpass_value ).sqrMagnitude >= SHAKE_INTENSITY ? true : false );
 	}
 	
 	//==================================================
