@@ -2369,8 +2369,13 @@ public class Loader : MonoBehaviour
       			file_name = m_parent.getFileName(m_path);
 			}
 			
-			m_data = ab.mainAsset;
-			ab.Unload(false);
+			m_data = ab.Load(file_name);
+			if(m_data == null) {
+				m_data = ab.mainAsset;
+			}
+			if(!m_parent.m_ab_cache.ContainsValue(ab) && !m_parent.m_ab_remain_cache.ContainsValue(ab)) {
+				ab.Unload(false);
+			}
 			post();
 			yield break;
 		}
@@ -2474,7 +2479,9 @@ public class Loader : MonoBehaviour
 				}
 			}
 			m_data = ab.mainAsset;
-			ab.Unload(false);
+			if(!m_parent.m_ab_remain_cache.ContainsValue(ab)) {
+				ab.Unload(false);
+			}
 			post();
 			return true;
 		}
