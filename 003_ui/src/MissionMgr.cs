@@ -74,9 +74,9 @@ public class MissionMgr : TSingleton<MissionMgr>
         is_busy = false;
         
         missionInfos = receive_data.receive_missions.Where(info => info.state != 2).ToArray();
-        // Newly rewarded missions are appended to the earlier received list. This assumes a list
-        // reply has already set it to non-null.
-        receivedMissionInfos = receivedMissionInfos.Concat(receive_data.reward_missions).ToArray();
+        // Newly rewarded missions are appended to the earlier received list. A missing earlier list
+        // is treated as empty.
+        receivedMissionInfos = (receivedMissionInfos ?? new proto.MissionInfo[0]).Concat(receive_data.reward_missions).ToArray();
 
         Array.Sort(receivedMissionInfos, (lhs, rhs) =>
         {
