@@ -349,10 +349,10 @@ public class ModelControlBase : MonoBehaviour
 		
 		// 倍率取得.
 		float	scale = 1.0f;
-		if( TSingleton<BattleMgr>.getInstance != null )
+		if( TSingleton<BattleMgr>.getInstance != null && TSingleton<BattleParamMgr>.getInstance != null )
 		{
 			MemberData		member_data = TSingleton<BattleParamMgr>.getInstance.getMemberData( member_type );
-			scale = member_data.effect_scale;
+			if( member_data != null )	{ scale = member_data.effect_scale; }
 		}
 		
 		// エフェクト生成.
