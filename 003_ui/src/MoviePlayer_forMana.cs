@@ -196,8 +196,8 @@ public class MoviePlayer_forMana : TSingleton<MoviePlayer_forMana>
 		if ( string.IsNullOrEmpty( cpk_path )==true )
 		{
 			Dbg.LogError( "not installed cpk file : " + m_cpk_csvdata.cpk_name );
-			// The step stays at BIND with no request, so isPlaying stays true until the next
-			// release.
+			// The step returns to NONE with no request, so isEnd reports true and isPlaying false.
+			this.m_step = STEP.NONE;
 			return ;
 		}
 
