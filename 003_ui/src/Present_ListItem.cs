@@ -271,9 +271,15 @@ public class Present_ListItem : ui.common.DynamicPickerItem
 		case REWARD_TYPE.GOLD:
 			return StrTable.getString(StrTable.MAIN_ID.COMMON,20,2);
 		case REWARD_TYPE.NAVI_CHARACTER:
-			// Unlike the other branches, this one has no null checks on the container or the
-			// entry.
-			return TSingleton<NaviDataContainer>.getInstance.getNaviCsvData( reward_info.reward_typeid ).name;
+			// Like the other branches, the container and the entry are checked before use.
+			if (TSingleton<NaviDataContainer>.getInstance != null)
+			{
+				NaviCsvData navi_data = TSingleton<NaviDataContainer>.getInstance.getNaviCsvData( reward_info.reward_typeid );
+
+				if (navi_data != null)
+					return navi_data.name;
+			}
+			break;
 		case REWARD_TYPE.COSTUME:		// アバター
 			if (TSingleton<CostumeContainer>.getInstance != null)
 			{
