@@ -108,7 +108,8 @@ public class PvPStNPC : TPvPStSingleton<PvPStNPC>
 		case PAGE.SlPl:
 			// カード > チーム選択 > 戻る時 .
 			TSceneBaseBehaviourSingleton<TeamSlPl>.Instance.Close();
-			closeDeck();
+			m_page = PAGE.DeckSl;
+			openDeck();
 			break;
 		default:
 			break;
