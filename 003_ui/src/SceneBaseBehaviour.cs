@@ -212,11 +212,11 @@ public class SceneBaseBehaviour : INSMonoBehaviour {
 				Transform	tr		= camera_tr.GetChild(0);
 				// アンカーがあったら生成する必要があるためメインシーンから生成 .
 				UIAnchor	anchor	= tr.GetComponent<UIAnchor>();
-				if( anchor != null)
+				Transform new_tr = (anchor != null) ? ui_camera.transform.FindChild(tr.name) : null;
+				if( new_tr != null)
 				{
 					// アンカー生成したうえで子のカメラ移す .
 					// カメラはメインのカメラを指定 .
-					Transform new_tr = ui_camera.transform.FindChild(tr.name);
 					while(0<tr.childCount)
 					{
 						Transform child		= tr.GetChild(0);
@@ -245,6 +245,10 @@ public class SceneBaseBehaviour : INSMonoBehaviour {
 					tr.localPosition		= tr_pos;	// 上記同様.
 					tr.localRotation		= tr_rot;
 					tr.localScale			= tr_scl;
+					if( anchor != null)
+					{
+						anchor.uiCamera = ui_camera.gameObject.camera;
+					}
 				}
 			}
 			
