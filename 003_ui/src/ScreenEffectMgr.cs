@@ -135,6 +135,7 @@ public sealed class ScreenEffectMgr : TSingleton<ScreenEffectMgr>
 		clearCreateWall();
 		clearStoreWall();
 		clearWebWall();
+		clearWaitWall();
 		clearWall();
 	}
 
