@@ -171,7 +171,7 @@ public class ScriptorBase
         }
 
         for(idx = 0;idx < m_wait_list.Count;){
-            if(m_wait_list[idx].isValid() && m_wait_list[idx].isWait() == false){
+            if(m_wait_list[idx].isValid() == false || m_wait_list[idx].isWait() == false){
                 m_wait_list.RemoveAt(idx);
                 continue;
             }
