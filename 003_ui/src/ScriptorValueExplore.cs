@@ -164,8 +164,8 @@ public class ScriptorVariableExploreTreasure : ScriptorVariableGameObject
 			if( !isValid() ) return false;
 
 			m_val.SetActive( true );
-			// The callback chains Entry into Wait, and after Open or Close the state goes back to
-			// Entry.
+			// The callback chains Entry into Wait, and after Open or Close the state goes to
+			// Wait.
 			m_treasure.ChangeAnimation( EXPLORE_TREASURE_ANIM.Entry , AnimationCallback , 0.0f );
 			m_anim = EXPLORE_TREASURE_ANIM.Entry;
 		}
@@ -202,8 +202,7 @@ public class ScriptorVariableExploreTreasure : ScriptorVariableGameObject
 		// アニメーション中なら処理
 		switch( m_anim )
 		{
-		// Scripts wait only during Entry, and also right after an Open or Close ends, because the
-		// callback then sets the state to Entry.
+		// Scripts wait only during Entry.
 		case EXPLORE_TREASURE_ANIM.Wait:
 		case EXPLORE_TREASURE_ANIM.Open:
 		case EXPLORE_TREASURE_ANIM.Close:
@@ -228,11 +227,11 @@ public class ScriptorVariableExploreTreasure : ScriptorVariableGameObject
 			break;
 		case EXPLORE_TREASURE_ANIM.Open:
 			m_treasure.StopAnimation();
-			m_anim = EXPLORE_TREASURE_ANIM.Entry;
+			m_anim = EXPLORE_TREASURE_ANIM.Wait;
 			break;
 		case EXPLORE_TREASURE_ANIM.Close:
 			m_treasure.StopAnimation();
-			m_anim = EXPLORE_TREASURE_ANIM.Entry;
+			m_anim = EXPLORE_TREASURE_ANIM.Wait;
 			break;
 		}
 	}
@@ -403,8 +402,7 @@ public class ScriptorVariableExploreItemGet : ScriptorVariableGameObject
 			// With no number on the stack, the previous count is applied again.
 			m_itemget.item_icon.setNum( m_item_num );
 		}
-		// There is no else before this if, so after Num runs, the chain still falls through to
-		// base.execCommand with "Num".
+		else
 		if( cmd.CompareTo("Show") == 0 )
 		{
 			if( !isValid() ) return false;
