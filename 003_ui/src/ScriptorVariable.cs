@@ -565,6 +565,31 @@ public class ScriptorVariableInt : ScriptorVariableNumber
     }
 
     /// <summary>
+    /// 演算子の優先順位を取得
+    /// </summary>
+    private static int getRank(OPERATOR o)
+    {
+        switch (o)
+        {
+        case OPERATOR.MULTI:
+        case OPERATOR.DIV:
+        case OPERATOR.SURPLUS:
+            return 0;
+        case OPERATOR.PLUS:
+        case OPERATOR.MINUS:
+            return 1;
+        case OPERATOR.AND:
+            return 2;
+        case OPERATOR.NOR:
+            return 3;
+        case OPERATOR.OR:
+            return 4;
+        default:
+            return 5;
+        }
+    }
+
+    /// <summary>
     /// 値の計算式を計算
     /// </summary>
     protected bool calcValue(out int o, ScriptorBase scriptor)
@@ -611,17 +636,17 @@ public class ScriptorVariableInt : ScriptorVariableNumber
         {
             // 先頭から1級演算子を探す
             int calc = 0;
-            // The operator with the lowest enum value is picked, and the first one wins a tie, so
-            // precedence follows the order of OPERATOR members and equal ones run left to right.
+            // The operator with the highest rank is picked, and the first one wins a tie, so
+            // operators of equal rank run left to right.
             for (int i = 1; i < ope.Count; ++i)
             {
                 // 高優先度演算子発見
-                if (ope[calc] == OPERATOR.MULTI)
+                if (getRank(ope[calc]) == 0)
                 {
                     break;
                 }
                 // より高優先度演算子を優先
-                if (ope[i] < ope[calc])
+                if (getRank(ope[i]) < getRank(ope[calc]))
                 {
                     calc = i;
                 }
@@ -918,6 +943,24 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
     }
 
     /// <summary>
+    /// 演算子の優先順位を取得
+    /// </summary>
+    private static int getRank(OPERATOR o)
+    {
+        switch (o)
+        {
+        case OPERATOR.MULTI:
+        case OPERATOR.DIV:
+            return 0;
+        case OPERATOR.PLUS:
+        case OPERATOR.MINUS:
+            return 1;
+        default:
+            return 2;
+        }
+    }
+
+    /// <summary>
     /// 値の計算式を計算
     /// </summary>
     protected bool calcValue(out float o, ScriptorBase scriptor)
@@ -962,17 +1005,17 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
         {
             // 先頭から1級演算子を探す
             int calc = 0;
-            // Precedence follows the order of the OPERATOR members, with the first one winning a
+            // Precedence follows the operator rank, with the first one winning a
             // tie; the rule is the same as for int.
             for (int i = 1; i < ope.Count; ++i)
             {
                 // 高優先度演算子発見
-                if (ope[calc] == OPERATOR.MULTI)
+                if (getRank(ope[calc]) == 0)
                 {
                     break;
                 }
                 // より高優先度演算子を優先
-                if (ope[i] < ope[calc])
+                if (getRank(ope[i]) < getRank(ope[calc]))
                 {
                     calc = i;
                 }
