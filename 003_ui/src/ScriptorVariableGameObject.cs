@@ -941,6 +941,7 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 		}
 		else if( cmd.CompareTo("SetAnimWait")==0) {
 			// 待機アニメ設定
+			if( !isValid() || m_mdlctrl == null ) return false;
 			ScriptorVariableString name_script=scriptor.popScriptValue<ScriptorVariableString>();
 			ScriptorVariableString evname_script=scriptor.popScriptValue<ScriptorVariableString>();
 			ScriptorVariableNumber time_script=scriptor.popScriptValue<ScriptorVariableNumber>();
@@ -961,11 +962,11 @@ public class ScriptorVariableBattleModel : ScriptorVariableModel
 	}
 
 	/// <summary>
-	/// Needs both a channel waiting in the base and model playback in progress.
+	/// Holds while a channel is waiting in the base or model playback is in progress.
 	/// </summary>
 	public override bool isWait()
 	{
-		return ( isValid() && base.isWait() && m_is_play ) ? true : false;
+		return ( isValid() && ( base.isWait() || m_is_play ) ) ? true : false;
 	}
 	
 	private void cbStartAnimation( bool res ) {
