@@ -44,7 +44,7 @@ public sealed class SettingsMgr : TSingleton<SettingsMgr>
     {
         get
         {
-            if (m_settings != null)
+            if (m_settings != null && m_settings.bridge_url != null)
             {
                 if (Application.platform == RuntimePlatform.Android ||
                     Application.platform == RuntimePlatform.IPhonePlayer ||
