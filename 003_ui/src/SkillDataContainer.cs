@@ -262,8 +262,8 @@ public class SkillDataContainer : DataContainerBase<SkillDataContainer, SkillCsv
 									role.target_rule.attr_bit |= (1 << i);
 							}
 
-							// A role with no matching rule row gets all parameters 0, but reading
-							// pvp_rate from a missing rule would throw.
+							// A role with no matching rule row gets all parameters 0 and a pvp_rate
+							// of 0.
 							SkillRoleParamRuleCsvData rule_csvdata = getSkillRoleParamRuleCsvData(role.role);
 							for (int i = 0; i < Const.SKILL_ROLE_PARAM_MAX; ++i)
 							{
@@ -272,7 +272,7 @@ public class SkillDataContainer : DataContainerBase<SkillDataContainer, SkillCsv
 							role.is_deck_combo_rate_use = csv.popInt();
 							// An empty hate limit cell defaults to HATE_LIMIT_MAX.
 							role.hate_limit = csv.popInt(Const.HATE_LIMIT_MAX);
-							role.pvp_rate = rule_csvdata.pvp_rate;
+							role.pvp_rate = (rule_csvdata != null) ? rule_csvdata.pvp_rate : 0;
 						}
 						data.roles[data.set_cnt] = role;
 						m_role_datacontainer.Add( data );
@@ -303,7 +303,7 @@ public class SkillDataContainer : DataContainerBase<SkillDataContainer, SkillCsv
 							}
 							role.is_deck_combo_rate_use = csv.popInt();
 							role.hate_limit = csv.popInt(Const.HATE_LIMIT_MAX);
-							role.pvp_rate = rule_csvdata.pvp_rate;
+							role.pvp_rate = (rule_csvdata != null) ? rule_csvdata.pvp_rate : 0;
 						}
 						data.roles[data.set_cnt] = role;
 					}
