@@ -63,10 +63,6 @@ public class SkillInfoDisplay : INSMonoBehaviour
 		SkillCsvData bonusSkillData = TSingleton<SkillDataContainer>.getInstance.getSkillCsvData(
 			card_data.skill_id.arthur_skillid);
 
-		// The name labels always show the normal skill, whichever type is chosen.
-		skillMainNameLabel.text = normalSkillData.name;
-		skillSubNameLabel.text = normalSkillData.sub_name;
-
 		SkillCsvData targetSkillData = null;
 		if(disp_type == DispSkillType.Normal)
 		{
@@ -76,6 +72,10 @@ public class SkillInfoDisplay : INSMonoBehaviour
 		{
 			targetSkillData = bonusSkillData;
 		}
+
+		// The name labels show the skill of the chosen type.
+		skillMainNameLabel.text = (targetSkillData != null) ? targetSkillData.name : string.Empty;
+		skillSubNameLabel.text = (targetSkillData != null) ? targetSkillData.sub_name : string.Empty;
 
 
 		// アーサー種別
