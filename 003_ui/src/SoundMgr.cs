@@ -797,12 +797,10 @@ public class SoundMgr : INSMonoBehaviour
 		}
 
 		// 再生中の音の情報を解放.
-		for (int i = m_cuesheetinfo_list.Count - 1; i >= 0; i--)
+		for (int i = m_sound_data_list.Count - 1; i >= 0; i--)
 		{
-			CueSheetInfo cuesheet_info = m_cuesheetinfo_list[i];
-			// Only the first live sound per cue sheet is released here; the lists are cleared
-			// right after in any case.
-			SoundDataBase info = m_sound_data_list.FirstOrDefault(info_ => info_.play_acb_name == cuesheet_info.name);
+			// Every live sound is released here; the lists are cleared right after in any case.
+			SoundDataBase info = m_sound_data_list[i];
 			if (info != null)
 			{
 				releaseSound(info);
@@ -934,7 +932,8 @@ public class SoundMgr : INSMonoBehaviour
 		}
 
 		// BGM再生.
-		SoundData2D bgm_data = playSound2D(Sound.SOUND_CATEGORY.BGM, id, 0, BGM_PRIORITY);
+		// The fade-in below raises the volume from 0; with no fade it never runs, so the track starts at full volume.
+		SoundData2D bgm_data = playSound2D(Sound.SOUND_CATEGORY.BGM, id, (fade_time > 0.0f) ? 0.0f : 1.0f, BGM_PRIORITY);
 		if (bgm_data == null)
 		{
 			Dbg.LogWarning("playBGM : error! id=" + id);
