@@ -347,6 +347,13 @@ public class StMainSl : TSceneBaseBehaviourSingleton<StMainSl> {
 				// Restores the chapter that was selected before leaving the scene; logBtnClick has
 				// already reset the selection to 0.
 				m_chapter_list.setItemIndex(select_index, false);
+				if (storyMgr.main_storyinfo != null) {
+					storyMgr.select_chapter_idx	= select_index;
+					StMainSl_LogImgBase.Instance.SetLogStory(storyMgr.select_chapter_idx, 0, false);
+					proto.StoryMainSectionInfo	restoreSection	= storyMgr.main_storyinfo.sections[select_index];
+					SoundMgr.DOWNLOAD_VOICE_STATUS restoreStatus	= ServiceLocator<SoundMgr>.Instance.getCpkFileStatus(string.Format(SoundMgr.STORY_VOICE_FILE_NAME_FORMAT	, restoreSection.story_main_sectionid));
+					StMainSl_LogSideBtn.Instance.setVoiceBtnForStatus(restoreStatus);
+				}
 				break;
 		}
 	}
