@@ -503,7 +503,16 @@ public class TbpClient
         // Unknown method names are logged and skipped, and parsing goes on.
         if(m_recv_method_list.ContainsKey(m_request.method_name))
         {
-            int result = m_recv_method_list[m_request.method_name](m_request.csvdata);
+            int result;
+            try
+            {
+                result = m_recv_method_list[m_request.method_name](m_request.csvdata);
+            }
+            catch(Exception e)
+            {
+                Log("request func exception. " + e);
+                result = -1;
+            }
             // A handler that returns a negative value closes the connection.
             if(result < 0)
             {
