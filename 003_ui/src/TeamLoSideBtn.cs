@@ -11,6 +11,8 @@ public class TeamLoSideBtn : UI_InOutObject
 {
 	private TeamLo_PassWindow m_password_window;
 
+	private bool m_password_loading;
+
 	protected override void OnDestroy()
 	{
 		if (this.m_password_window != null)
@@ -25,9 +27,15 @@ public class TeamLoSideBtn : UI_InOutObject
 	{
 		if (this.m_password_window == null)
 		{
-			// The window is built asynchronously, so clicks before it loads start another load.
+			if (this.m_password_loading)
+			{
+				return;
+			}
+			this.m_password_loading = true;
+			// The window is built asynchronously, so clicks before it loads are ignored.
 			UIMgr.create2DAsync("TeamLo_Info", Global.ANCHOR.C, Global.LAYER.N, delegate(GameObject obj)
 			{
+				this.m_password_loading = false;
 				if (obj == null)
 				{
 					return;
