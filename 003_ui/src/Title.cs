@@ -640,7 +640,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title> {
 						setActiveDbgLoginBtn(false);
 						return;
 					}
-					break;
+					return;
 				case -6:
 					// エラー表示（タイトルに戻る）
 					TSingleton<DialogMgr>.getInstance.openErrorDialogDefault(StrTable.getString(StrTable.MAIN_ID.LOGIN, 1, -res_code), DialogMgr.ERROR_DIALOG_CB.GOTO_TITLE);
