@@ -44,7 +44,7 @@ public class UIHoldButtonMessage : MonoBehaviour
             mHoldtime_ct += Time.time - mPresstime;
             mPresstime = Time.time;
         }
-        else
+        else if (!mIsSend || mHoldtime_ct < holdtime)
         {
             mHoldtime_ct = 0;
         }
