@@ -144,6 +144,7 @@ public class	UI_InOut : INSMonoBehaviour
 
         m_animation_stat = anim;
 		
+		if (anim == ANIMATION.In) ShowObject();
 		animation.Play(m_animation_list[index]);
 
         // Clears any pending hide, so an In started during an Out keeps the object visible.
@@ -151,7 +152,6 @@ public class	UI_InOut : INSMonoBehaviour
 
         switch (anim)
         {
-            case ANIMATION.In:   ShowObject();  break;
             case ANIMATION.Out:  m_update_action = HideObject;  break;
         }
 
