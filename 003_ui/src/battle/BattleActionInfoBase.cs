@@ -130,6 +130,7 @@ namespace battle
 						// Local copies hold this iteration's values for the callback, which can
 						// run later.
 						BATTLE5_MEMBER_TYPE local_model_type = model_type;
+						BattleModelManage.ModelInfo local_player_info = player_info;
 						string event_anim_name = action_info.player_infos[i].event_anim;
 						player_info.control.playAnimation(anim_name, (bool res) => {
 							if(res == false) {
@@ -140,13 +141,13 @@ namespace battle
 							}else{
 								if(event_anim_name != null &&
 								  0 < event_anim_name.Length &&
-								  player_info.control.ChangeEventAnimation(event_anim_name, is_skip_anim_frame) == false){
+								  local_player_info.control.ChangeEventAnimation(event_anim_name, is_skip_anim_frame) == false){
 									// The increment and decrement around StopAnimation together
 									// leave the count unchanged if StopAnimation reaches
 									// EndCallback during the call. The model is then dropped from
 									// the list.
 									entry_end_callback_num++;
-									player_info.control.StopAnimation();
+									local_player_info.control.StopAnimation();
 									entry_end_callback_num--;
 									callback_entry_list.Remove(local_model_type);
 								}
@@ -169,6 +170,7 @@ namespace battle
 							callback_entry_list.Add(action_model_type);
 							string anim_name = action_info.player_infos[0].anim;
 							BATTLE5_MEMBER_TYPE local_model_type = action_model_type;
+							BattleModelManage.ModelInfo local_player_info = player_info;
 							string event_anim_name = action_info.player_infos[0].event_anim;
 							player_info.control.playAnimation(anim_name, (bool res) => {
 								if(res == false) {
@@ -177,9 +179,9 @@ namespace battle
 								}else{
 									if(event_anim_name != null &&
 									  0 < event_anim_name.Length &&
-									  player_info.control.ChangeEventAnimation(event_anim_name, is_skip_anim_frame) == false){
+									  local_player_info.control.ChangeEventAnimation(event_anim_name, is_skip_anim_frame) == false){
 										entry_end_callback_num++;
-										player_info.control.StopAnimation();
+										local_player_info.control.StopAnimation();
 										entry_end_callback_num--;
 										callback_entry_list.Remove(local_model_type);
 									}
