@@ -74,11 +74,15 @@ namespace battle
 				TSingleton<BattleActionMgr>.getInstance.GetActionInfo(m_play_tag, play_key, (BattleActionMgr.ActionInfo act_info) => {
 					m_load_count--;
 					if(act_info == null) {
-						loading();
+						if(m_play_list.Count > 0) {
+							loading();
+						} else {
+							OnInitWait();
+						}
 					} else {
 						SetActionInfo(act_info);
-						// OnInitWait runs only after a non-null info has arrived and no loads are
-						// left.
+						// OnInitWait runs after a non-null info has arrived and no loads are
+						// left, or once every key has been tried.
 						if(m_load_count <= 0) {
 							OnInitWait();
 						}
