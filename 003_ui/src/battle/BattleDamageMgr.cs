@@ -417,6 +417,7 @@ public class BattleDamageMgr : TSingleton<BattleDamageMgr>
      */
     private void addExecDataTheDummyAttack(DAMAGE_TYPE damage_type)
     {
+        if(!m_damage_data.isValid()) { return; }
         // Unlike the other add methods, dummy attack groups stay in the data list, so a later
         // Damage call can queue the same DMG groups for real.
         List<ExecData> tmp_list = new List<ExecData>();
@@ -466,6 +467,7 @@ public class BattleDamageMgr : TSingleton<BattleDamageMgr>
      */
     private void addExecDataTheDamage(DAMAGE_TYPE damage_type)
     {
+        if(!m_damage_data.isValid()) { return; }
         List<ExecData> tmp_list = new List<ExecData>();
         // The index advances only when nothing is removed, because RemoveAt shifts the next group
         // into slot i.
@@ -532,6 +534,7 @@ public class BattleDamageMgr : TSingleton<BattleDamageMgr>
      */
     private void addExecDataTheHeal(DAMAGE_TYPE damage_type)
     {
+        if(!m_damage_data.isValid()) { return; }
         List<ExecData> tmp_list = new List<ExecData>();
 
         for(int i=0; i<m_damage_data.rescmdgrp_list.Count; ) {
@@ -592,6 +595,7 @@ public class BattleDamageMgr : TSingleton<BattleDamageMgr>
      */
     private void addExecDataTheBuff(DAMAGE_TYPE damage_type)
     {
+        if(!m_damage_data.isValid()) { return; }
         List<ExecData> tmp_list = new List<ExecData>();
 
         for(int i=0; i<m_damage_data.rescmdgrp_list.Count; ) {
@@ -659,6 +663,7 @@ public class BattleDamageMgr : TSingleton<BattleDamageMgr>
      */
     private void addExecDataTheBuffRelease(DAMAGE_TYPE damage_type)
     {
+        if(!m_damage_data.isValid()) { return; }
         List<ExecData> tmp_list = new List<ExecData>();
 
         for(int i=0; i<m_damage_data.rescmdgrp_list.Count; ) {
@@ -725,6 +730,7 @@ public class BattleDamageMgr : TSingleton<BattleDamageMgr>
      */
     private void addExecDataTheBuffEffect(DAMAGE_TYPE damage_type)
     {
+        if(!m_damage_data.isValid()) { return; }
         List<ExecData> tmp_list = new List<ExecData>();
 
         for(int i=0; i<m_damage_data.rescmdgrp_list.Count; ) {
