@@ -83,6 +83,7 @@ public class BattleFunctionBase
         m_sound_bind_list.Clear();              //!< バインドするCpkリスト.
         m_is_preload_end = false;               //!< プリロード終わった.
         m_is_battle_setup_end = false;           //!< BattleSetup終わった.
+        m_is_battle = false;                    //!< trueの時はバトル中.
 
         // Cleared before the managers are built so that no value from an earlier battle survives
         // into this one.
