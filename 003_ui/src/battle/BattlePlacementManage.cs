@@ -179,11 +179,11 @@ namespace battle
 					switch (ConvertString2Command (split [0])) {
 					// 基点位置
 					case PLACEMENT_COMMAND.Root:
-						root_position = new Vector3 (float.Parse (split [1]), float.Parse (split [2]), float.Parse (split [3]));
+						root_position = new Vector3 (float.Parse (split [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [2], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [3], System.Globalization.CultureInfo.InvariantCulture));
 						break;
 					// 敵位置
 					case PLACEMENT_COMMAND.Enemy:
-						enemy_position = new Vector3 (float.Parse (split [1]), float.Parse (split [2]), float.Parse (split [3]));
+						enemy_position = new Vector3 (float.Parse (split [1], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [2], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [3], System.Globalization.CultureInfo.InvariantCulture));
 						break;
 					// 味方位置
 					case PLACEMENT_COMMAND.Player:
@@ -196,10 +196,10 @@ namespace battle
 							if (this.player_list [player_no] == null) {
 								this.player_list [player_no] = new PlayerInfo ();
 							}
-							this.player_list [player_no].player_position = new Vector3 (float.Parse (split [2]),
-                                                                           float.Parse (split [3]), float.Parse (split [4]));
-							this.player_list [player_no].enemy_position = new Vector3 (float.Parse (split [5]),
-                                                                          float.Parse (split [6]), float.Parse (split [7]));
+							this.player_list [player_no].player_position = new Vector3 (float.Parse (split [2], System.Globalization.CultureInfo.InvariantCulture),
+                                                                           float.Parse (split [3], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [4], System.Globalization.CultureInfo.InvariantCulture));
+							this.player_list [player_no].enemy_position = new Vector3 (float.Parse (split [5], System.Globalization.CultureInfo.InvariantCulture),
+                                                                          float.Parse (split [6], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [7], System.Globalization.CultureInfo.InvariantCulture));
 						}
 						break;
 						//カメラと対象位置
@@ -212,12 +212,12 @@ namespace battle
 							if (this.camera_list [cam_no] == null) {
 								this.camera_list [cam_no] = new CameraInfo ();
 							}
-							this.camera_list [cam_no].camera_position = new Vector3 (float.Parse (split [2]),
-							                                                                 float.Parse (split [3]), float.Parse (split [4]));
-							this.camera_list [cam_no].target_position = new Vector3 (float.Parse (split [5]),
-							                                                                float.Parse (split [6]), float.Parse (split [7]));
-							this.camera_list [cam_no].field_of_view = float.Parse (split [8]);
-							this.camera_list [cam_no].near_clip = float.Parse (split [9]);
+							this.camera_list [cam_no].camera_position = new Vector3 (float.Parse (split [2], System.Globalization.CultureInfo.InvariantCulture),
+							                                                                 float.Parse (split [3], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [4], System.Globalization.CultureInfo.InvariantCulture));
+							this.camera_list [cam_no].target_position = new Vector3 (float.Parse (split [5], System.Globalization.CultureInfo.InvariantCulture),
+							                                                                float.Parse (split [6], System.Globalization.CultureInfo.InvariantCulture), float.Parse (split [7], System.Globalization.CultureInfo.InvariantCulture));
+							this.camera_list [cam_no].field_of_view = float.Parse (split [8], System.Globalization.CultureInfo.InvariantCulture);
+							this.camera_list [cam_no].near_clip = float.Parse (split [9], System.Globalization.CultureInfo.InvariantCulture);
 						}
 						break;
 					}
