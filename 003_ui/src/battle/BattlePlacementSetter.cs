@@ -140,9 +140,6 @@ public class BattlePlacementSetter : BattleFieldSetter
 	//-----------------------------------------------------
 	void OnStart()
 	{
-		// Set before the map finishes loading, so Update can run while player_list and camera_list
-		// are still empty; Import and Export then dereference null entries.
-		is_init = true;
 		SettingActionManage();
 		root_object = new GameObject("Root");
 		SettingMap(map_id, delegate() {
@@ -207,6 +204,9 @@ public class BattlePlacementSetter : BattleFieldSetter
 
 			//配置情報設定
 			ImportPlacement();
+			// Set only after the map has loaded and player_list and camera_list are filled, so
+			// Update never reads empty entries.
+			is_init = true;
 		});
 
 	}
@@ -350,10 +350,10 @@ public class BattlePlacementSetter : BattleFieldSetter
 	//-----------------------------------------------------
 	public bool ChangeActionPlayList(string tag, System.Collections.Generic.List<string> list, System.Action callback)
 	{
-		// Stored before CancelAction, so if cancelling fires EndCallback the new callback runs and
-		// is cleared at once.
-		end_callback = callback;
+		// Stored after CancelAction, so an EndCallback fired by cancelling does not run or clear
+		// the new callback.
 		TSingleton<BattleActionMgr>.getInstance.CancelAction();
+		end_callback = callback;
 		return TSingleton<BattleActionMgr>.getInstance.ChangeActionPlayList(tag, list, EndCallback);
 	}
 	public void ChangeActionPlayList(string tag, System.Collections.Generic.List<string> list, System.Action<bool> callback){
@@ -432,9 +432,11 @@ public class BattlePlacementSetter : BattleFieldSetter
 	{
 		if( end_callback != null )
 		{
-			// Cleared after the call, so each stored callback runs at most once per action.
-			end_callback();
+			// Cleared before the call, so each stored callback runs at most once per action and a
+			// callback stored during the call is kept.
+			System.Action callback = end_callback;
 			end_callback = null;
+			callback();
 		}
 
 		if( BattleManageBase<BattleModelManage>.instance != null )
