@@ -549,6 +549,8 @@ public class BattlePlugin
 
         IntPtr ptr_chk = m_dll_import.InputCmdGet();
         string result_string = ConvertIntPtr2String(ptr_chk);
+        int end_null = (result_string == null) ? -1 : result_string.IndexOf('\0');
+        if (end_null != -1) result_string = result_string.Substring(0,end_null);
         Log("battle5_api_input_cmd_get:", result_string);
         SimulatorLog(result_string);
         // 結果は保存しない。情報要求なので。
