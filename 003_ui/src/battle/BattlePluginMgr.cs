@@ -823,8 +823,11 @@ namespace battle {
 			param_base.love_max			= card_data.love_max		;
 
 			result	= new CardParamCalcResultData();
-			// Unlike the other methods this does not check isValid, so it needs a plugin created
-			// by initialize first.
+			// Like the other methods this needs a plugin created by initialize first; without one
+			// nothing is computed and false is returned.
+			if ( !isValid() ) {
+				return false;
+			}
 			m_plugin.battle5_api_card_param_calc( card_lv, love, ref param_base, ref result );
 
 			return true;
