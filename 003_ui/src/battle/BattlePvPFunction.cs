@@ -258,12 +258,12 @@ namespace battle
         }
 
         /// <summary>
-        /// Character loading starts from ENEMY1 and walks the enum one type at a time until it
+        /// Character loading starts from USER1 and walks the enum one type at a time until it
         /// reaches a type outside the member cases.
         /// </summary>
         protected void loadCharacter( System.Action<bool> end_callback )
         {
-            loadCharacter( BATTLE5_MEMBER_TYPE.ENEMY1, end_callback );
+            loadCharacter( BATTLE5_MEMBER_TYPE.USER1, end_callback );
         }
 
         protected void loadCharacter( BATTLE5_MEMBER_TYPE member_type, System.Action<bool> end_callback )
