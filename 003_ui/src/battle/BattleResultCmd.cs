@@ -6,6 +6,7 @@ namespace battle {
 		protected System.Collections.Generic.List<ResultCmdGroup>	m_res_cmd_grp_list		= new System.Collections.Generic.List<ResultCmdGroup>();
 		protected string						m_res_cmd_grp_name		= string.Empty;
 		protected string						m_last_res_cmd_grp_name	= string.Empty;
+		private System.Collections.Generic.List<BATTLE5_MEMBER_TYPE>	m_resume_drop_cleared	= new System.Collections.Generic.List<BATTLE5_MEMBER_TYPE>();
 
 		//--------------------------------
 		// 初期化.
@@ -582,9 +583,12 @@ namespace battle {
 				int reward_num				= res_cmd.args[4];
 				MemberData md				= TSingleton<BattleParamMgr>.getInstance.getMemberData(type);
 				if(md != null){
-					// The list is cleared before each add, so a resume that sends several drop
-					// commands for one enemy keeps only the last one.
-					md.enemy.drop_data_list.Clear();
+					// The list is cleared before the first add for an enemy in the current group,
+					// so a resume that sends several drop commands for one enemy keeps them all.
+					if( !m_resume_drop_cleared.Contains(type) ) {
+						m_resume_drop_cleared.Add(type);
+						md.enemy.drop_data_list.Clear();
+					}
 					md.enemy.addDropData(reward_type, reward_id, reward_num);
 				}
 				break;
@@ -611,6 +615,7 @@ namespace battle {
 		protected virtual void execResultCmdGrpStart() {
 			// Always opens the front group. The caller checks first that the list is not empty.
 			m_res_cmd_grp_name			= m_res_cmd_grp_list[0].name;
+			m_resume_drop_cleared.Clear();
 		}
 
 		//--------------------------------
