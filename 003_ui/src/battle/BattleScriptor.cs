@@ -176,7 +176,7 @@ public class ScriptorVariableResultCmd : ScriptorVariableBase
     {
         m_res_cmd = null;
         m_res_cmd_child_list.Clear();
-        if (val == null)
+        if (val == null || val.getResultCmd() == null)
         {
             return;
         }
