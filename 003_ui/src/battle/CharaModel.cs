@@ -200,7 +200,7 @@ namespace battle
 					bool is_active = ((type != CharaModel.SettingType.Explore) ? current.is_active : current.explore_active);
 					ServiceLocator<Loader>.getInstance.getFileAsync(AssetBundleDef.RESOURCE_TYPE.Model, model_name, path, delegate(UnityEngine.Object attach_obj, string attach_list_path)
 					{
-						if (this.m_control.attach_control != null)
+						if (this.m_control.attach_control != null && attach_obj != null)
 						{
 							// Each loaded attachment is cloned and has its ToonOutlineControl
 							// removed before it is attached.
