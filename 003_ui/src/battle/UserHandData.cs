@@ -248,7 +248,7 @@ namespace battle {
 			int num = 0;
 			for (int i = 0; i < Const.BATTLE5_CARD_HAND_MAX; ++i) {
 				Hand hand = hands[i];
-				if (hand.isDecide()) { continue; }
+				if (hand.isEmpty() || hand.isDecide()) { continue; }
 				if (hand.cost <= cost) {
 					num++;
 				}
