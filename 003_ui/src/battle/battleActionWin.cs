@@ -101,7 +101,11 @@ namespace battle
 			// #################
 			// 演出終了時処理
 
-			CalcEndCallback();
+			end_win_callback_num -= 1;
+			if(end_win_callback_num == 0)
+			{
+				CalcEndCallback();
+			}
 		}
 	}
 }
