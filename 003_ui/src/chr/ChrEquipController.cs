@@ -122,7 +122,7 @@ namespace chr
 				m_target.ResetAll();
 				for (int index = 0; index < (int)Slot.NumElements; index++) {
 					Slot slot = (Slot)index;
-					if (m_equip_state[slot] != null) RequestEquip(m_equip_state[slot].id);
+					if (m_equip_state[slot] != null) m_req_list.AddLast(new Request(m_equip_state[slot].id));
 				}
 			}
 		}
@@ -167,6 +167,14 @@ namespace chr
 				{
 					// State is updated now for every slot the item covers, though the model only
 					// changes once the queued request loads.
+					avatar.Item old_item = m_equip_state[(Slot)i];
+					if (old_item != null)
+					{
+						for (int j = 0; j < (int)Slot.NumElements; j++)
+						{
+							if (m_equip_state[(Slot)j] == old_item) m_equip_state[(Slot)j] = null;
+						}
+					}
 					m_equip_state[(Slot)i] = new_item;
 				}
 			}
