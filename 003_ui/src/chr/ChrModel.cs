@@ -330,10 +330,12 @@ namespace chr
 				// マスク情報に該当しない場合と装着物がない場合は無視.
 				if(!mask.IsContain(slot) || m_attached[slot] == null) continue;
 
+				List<GameObject> merged = new List<GameObject>();
+				List<GameObject> kept = new List<GameObject>();
 				for (int j = 0, n = m_attached[slot].Length; j < n; j++)
 				{
 					SkinnedMeshRenderer	skin = m_attached[slot][j].GetComponent<SkinnedMeshRenderer>();
-					if(skin == null)	continue;
+					if(skin == null)	{ kept.Add(m_attached[slot][j]); continue; }
 
 					// ボーンウェイトのオフセット値を設定した後、リストに追加しておく.
 					BoneWeight[] bone_weights = skin.sharedMesh.boneWeights;
@@ -356,21 +358,30 @@ namespace chr
 					foreach(Transform bone in skin.bones) {
 						bones.Add(bone);
 					}
-					//	結合の都合上、テクスチャメモリの破棄をさせていないため、テクスチャの無いものは除く
-					if (skin.material.mainTexture != null) 
+					//	結合の都合上、テクスチャメモリの破棄をさせていないため、テクスチャの無いものは白の代替を使う
+					Texture2D tex = skin.material.mainTexture as Texture2D;
+					if (tex == null) 
 					{
-						textures.Add(skin.material.mainTexture as Texture2D);
+						tex = new Texture2D(1, 1);
+						tex.SetPixel(0, 0, Color.white);
+						tex.Apply();
 					}
+					textures.Add(tex);
 					CombineInstance combine = new CombineInstance();
 					combine.mesh = skin.sharedMesh;
 					combine.transform = skin.transform.localToWorldMatrix;
 					combines.Add(combine);
 					// メッシュ内の頂点数を記録
 					vertex_counts.Add(skin.sharedMesh.vertexCount);
+					merged.Add(m_attached[slot][j]);
 				}
 
 				// 破棄する.
+				GameObject[] all = m_attached[slot];
+				m_attached[slot] = merged.ToArray();
 				Detach(slot);
+				if (m_attached[slot] != null) m_attached[slot] = all;
+				else if (kept.Count > 0) m_attached[slot] = kept.ToArray();
 			}
 
 			GameObject obj = new GameObject("(Combined)");
