@@ -343,6 +343,7 @@ namespace chr {
       // コールバック実行。
       if( m_callback != null ) {
         m_callback( master );
+        m_callback = null;
       }
 
       // 自分を削除する。
