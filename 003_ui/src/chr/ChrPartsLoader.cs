@@ -27,6 +27,8 @@ namespace chr {
     private int m_num_loads = 0;
     //! 属性情報解析中。
     private bool m_parsing = false;
+    //! 読み込み失敗済み。
+    private bool m_failed = false;
 
     /// <summary>
     /// キャラクターパーツを非同期で取得する。
@@ -166,6 +168,11 @@ namespace chr {
       m_parsing = true;
 
       for( int i = 0, lines_num = lines.Length; i < lines_num; i++ ) {
+
+        // 既に失敗が通知されていたら解析をやめる。
+        if( m_failed ) {
+          break;
+        }
 
         // 行末にある余分な文字列を削除し、区切る。
         string[] tokens = lines[i].TrimEnd().Split( ',' );
@@ -347,7 +354,7 @@ namespace chr {
       m_parsing = false;
 
       // ロード数が０なら読み込み完了を通知する。
-      if( m_num_loads == 0 ) {
+      if( m_num_loads == 0 && !m_failed ) {
         // 属性情報も含めて読み込み完了を通知する。
         OnLoadComplete( m_target_prop );
       }
@@ -365,6 +372,7 @@ namespace chr {
       if( prop == null ) {
         // Zeroing the count makes later callbacks return early, so the caller gets null only once.
         m_num_loads = 0;
+        m_failed = true;
       }
 
       // コールバック実行。
