@@ -743,8 +743,9 @@ namespace fusion
             {
             // 合成演出中はスキップする
             case FusionEffectStep.Fusion:
-                // Stopping by name halts only the running stage function; the coroutine that
-                // started it keeps running and is not stopped here.
+                // Stopping by name halts the running stage function and the sequence coroutine
+                // that started it, before the sequence is restarted.
+                StopCoroutine("PlayResultEffects");
                 StopCoroutine(nowFuncName);
                 nextStep = FusionEffectStep.Success;
                 StartCoroutine("PlayResultEffects");
@@ -756,6 +757,7 @@ namespace fusion
 
             // レベルアップ演出中はスキップする
             case FusionEffectStep.LevelUp:
+                StopCoroutine("PlayResultEffects");
                 StopCoroutine(nowFuncName);
                 nextStep = FusionEffectStep.Result;
                 StartCoroutine("PlayResultEffects");
@@ -767,6 +769,7 @@ namespace fusion
                 // never returns and only a tap can move the screen on to ResultStatus.
                 if(isResultEnd)
                 {
+                    StopCoroutine("PlayResultEffects");
                     StopCoroutine(nowFuncName);
                     nextStep = FusionEffectStep.ResultStatus;
                     StartCoroutine("PlayResultEffects");
