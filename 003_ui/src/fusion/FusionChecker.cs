@@ -502,6 +502,9 @@ namespace fusion
 			
 			proto.CardInfo			card_info	= card_mgr.GetCardInfoFromID(id);
 			
+			if(card_info == null)
+				return false;
+			
 			CardCsvData				csv_data	= container.getCardCsvData(card_info.cardid);
 			
 			// A material of rarity 3 or more triggers the warning.
@@ -528,6 +531,9 @@ namespace fusion
 			CardMgr					card_mgr	= ServiceLocator<CardMgr>.Instance;
 			
 			proto.CardInfo			card_info	= card_mgr.GetCardInfoFromID(id);
+			
+			if(card_info == null)
+				return false;
 			
 			// A material above level 1 triggers the warning.
 			if(card_info.lv > 1)
