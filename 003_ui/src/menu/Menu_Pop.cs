@@ -212,6 +212,11 @@ namespace menu
 				if (m_sub_icon[sub_idx] == null) {
 					//指定が新規の場合
 					CreatePopIcon( m_sub_link[sub_idx], (obj)=>{
+						if (m_sub_icon[sub_idx] != null) {
+							GameObject.Destroy(obj);
+							Show (sub_idx, batch_num);
+							return;
+						}
 						m_sub_icon[sub_idx] = obj;
 						m_sub_icon_visible[sub_idx] = false;
 						Show (sub_idx, batch_num);
@@ -287,6 +292,9 @@ namespace menu
 					if (m_type == TYPE.Lock) {
 						SetSubBtnDisabledColor(false, sub_idx );
 					}
+				}else if (m_main_icon == null) {
+					m_sub_icon_visible[sub_idx] = false;
+					m_sub_icon_batch[sub_idx] = 0;
 				}
 			}
 
@@ -295,7 +303,7 @@ namespace menu
 					SetBatchNum (m_main_icon, GetBatchNum ());
 				}
 				// A negative sub_idx always hides the main icon even if sub icons remain.
-				if (m_sub_show_count == 0 || sub_idx < 0) {
+				if (m_sub_show_count == 0 || sub_idx < 0 || (m_type == TYPE.Lock && m_sub_show_count != SubItemNum)) {
 					m_main_icon.gameObject.SetActive( false );
 					if (m_type == TYPE.Lock) {
 						SetMainBtnDisabledColor(false);
