@@ -210,12 +210,14 @@ namespace proto
 						data.new_items[jjlist].limit_time = Convert.ToInt32(_d["limit_time"]);
 						//PARSE OPTIONAL STRUCT: exchange
 						IDictionary _dexchange = (IDictionary)_d["exchange"];
-						data.new_items[jjlist].exchange.eventid = Convert.ToInt32(_dexchange["eventid"]);
-						//PARSE STRUCT: reward
-						IDictionary __dreward = (IDictionary)_dexchange["reward"];
-						data.new_items[jjlist].exchange.reward.type = Convert.ToInt32(__dreward["type"]);
-						data.new_items[jjlist].exchange.reward.num = Convert.ToInt32(__dreward["num"]);
-						data.new_items[jjlist].exchange.reward.reward_typeid = Convert.ToInt32(__dreward["reward_typeid"]);
+						if (_dexchange != null) {
+							data.new_items[jjlist].exchange.eventid = Convert.ToInt32(_dexchange["eventid"]);
+							//PARSE STRUCT: reward
+							IDictionary __dreward = (IDictionary)_dexchange["reward"];
+							data.new_items[jjlist].exchange.reward.type = Convert.ToInt32(__dreward["type"]);
+							data.new_items[jjlist].exchange.reward.num = Convert.ToInt32(__dreward["num"]);
+							data.new_items[jjlist].exchange.reward.reward_typeid = Convert.ToInt32(__dreward["reward_typeid"]);
+						}
 					}
 			}
 			//PARSE ARRAY: presentid
@@ -586,7 +588,7 @@ namespace proto
 						}
 						//PARSE OPTIONAL STRUCT: avatars
 						IDictionary _davatars = (IDictionary)_d["avatars"];
-						data.pvp_enemy_deck[jjlist].avatars.costumeid = Convert.ToInt32(_davatars["costumeid"]);
+						if (_davatars != null) data.pvp_enemy_deck[jjlist].avatars.costumeid = Convert.ToInt32(_davatars["costumeid"]);
 					}
 			}
 				
@@ -709,7 +711,7 @@ namespace proto
 						}
 						//PARSE OPTIONAL STRUCT: avatars
 						IDictionary _davatars = (IDictionary)_d["avatars"];
-						data.pvp_enemy_deck[jjlist].avatars.costumeid = Convert.ToInt32(_davatars["costumeid"]);
+						if (_davatars != null) data.pvp_enemy_deck[jjlist].avatars.costumeid = Convert.ToInt32(_davatars["costumeid"]);
 					}
 			}
 				
