@@ -409,7 +409,10 @@ namespace scene
 					{
 						break;
 					}
-					loader3._clearGC();
+					if (loader3 != null)
+					{
+						loader3._clearGC();
+					}
 					m_step = SimpleSceneMgr.STEP.NEXT_SCENE;
 					break;
 				case SimpleSceneMgr.STEP.NEXT_SCENE:
@@ -706,7 +709,7 @@ namespace scene
 				next_scene_id = now_scene_id;
 			}
 			pushStack(next_scene_id, next_page_id, next_page_data);
-			popStack(true, SimpleSceneMgr.RENDITION.DEFAULT);
+			popStack(true, rendition);
 		}
 
 		public void push(int scene_id, int page_id, long page_data)
