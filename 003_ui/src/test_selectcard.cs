@@ -53,7 +53,7 @@ public class test_selectcard : TSceneBaseBehaviourSingleton<test_selectcard>
 	{
 		CardMgr mgr = ServiceLocator<CardMgr>.Instance;
 		// Negative indices are not rejected here.
-		if( idx >= mgr.cards.Length ){
+		if( mgr.cards == null || m_deck_info == null || idx >= mgr.cards.Length ){
 			return;
 		}
 
