@@ -16,6 +16,7 @@ namespace ui {
 			}
 			public event Action onCloseFunc;
 			public event Action onDestroyFunc;
+			bool _closeNotified;
 
 
 			#region MonoBehaviour
@@ -35,13 +36,18 @@ namespace ui {
 
 			void Update() {
 				if(!this.gameObject.animation.isPlaying) {
-					// This runs on every frame once the animation stops, so onCloseFunc repeats
-					// each frame unless the object is destroyed.
-					if(this.onCloseFunc != null) { this.onCloseFunc(); }
+					// This runs on every frame once the animation stops; onCloseFunc is
+					// reported only once per animation run.
+					if(!this._closeNotified) {
+						this._closeNotified = true;
+						if(this.onCloseFunc != null) { this.onCloseFunc(); }
+					}
 
 					if(this.deletedWithAnimationEnd) {
 						UnityEngine.Object.Destroy(this.gameObject);
 					}
+				} else {
+					this._closeNotified = false;
 				}
 			}
 			#endregion // MonoBehaviour
