@@ -37,7 +37,7 @@ namespace ui {
 			protected override bool DoInitialize() {
 				if (this.defaultInputText != null && this.input != null)
 				{
-					this.input.label.text = this.defaultInputText;
+					this.input.text = this.defaultInputText;
 
 					// Focus is given once the open animation ends, which avoids taking focus while
 					// the window is still animating.
