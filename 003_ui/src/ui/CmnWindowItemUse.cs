@@ -81,7 +81,7 @@ namespace ui
 				if( TSingleton< NaviDataContainer >.getInstance == null
 				||  !TSingleton< NaviDataContainer >.getInstance.initialized )
 				{
-					TSingleton< NaviDataContainer >.getInstance.initialize( delegate( bool ret ) 
+					TSingleton< NaviDataContainer >.Instance.initialize( delegate( bool ret ) 
 					{
 						if( !ret )
 						{
