@@ -406,8 +406,8 @@ namespace ui
                     if(_index >= m_item_count)
 					{
 						_index = (item_count_x * y) + x - ( _index - m_item_count + 1 );
-						idx_x = _index % m_item_show_count_x;
-						idx_y = _index / m_item_show_count_x;
+						idx_x = _index % item_count_x;
+						idx_y = _index / item_count_x;
 					}
 					var pos = new Vector2( (m_im_w * idx_x), ( -( m_im_h * idx_y ) ) );
                     // A widget that already shows this index keeps it, so it is only moved and not
