@@ -42,9 +42,8 @@ namespace ui
 			// アイテムインデックスのセット
 			public override void setItemIndex( int index, bool is_scroll = true )
 			{
-				// The full index is passed as x, so for a single column this gives a position in
-				// the loop; y is still the row.
-				int x = index;
+				// x is the column within the row; y is the row.
+				int x = index % item_count_x;
                 int y = index / item_count_x;
 				setItemIndex( x, y, is_scroll );
 			}
