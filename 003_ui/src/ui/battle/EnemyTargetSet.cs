@@ -36,6 +36,7 @@ namespace ui.battle
                     EnemyPartyDataContainer instance = TSingleton<EnemyPartyDataContainer>.getInstance;
                     EnemyDataContainer container = TSingleton<EnemyDataContainer>.getInstance;
                     List<EnemyCsvData> list = new List<EnemyCsvData>();
+                    List<int> slot_list = new List<int>();
                     EnemyPartyCsvData enemy_party_data = instance.getEnemyPartyCsvData(enemy_party_id);
                     if (enemy_party_data == null)
                     {
@@ -49,6 +50,7 @@ namespace ui.battle
                         if (item != null)
                         {
                             list.Add(item);
+                            slot_list.Add(i);
                         }
                     }
                     string paths_name = string.Empty;
@@ -71,7 +73,7 @@ namespace ui.battle
                     {
                         // Copied so each async callback captures its own index rather than the
                         // shared loop variable.
-                        int _i = k;
+                        int _i = slot_list[k];
                         // Enemy member types start at 5, so the packed index k maps to 5 + k.
                         BATTLE5_MEMBER_TYPE member_type = (BATTLE5_MEMBER_TYPE) (5 + k);
                         EnemyCsvData enemy_data = list[k];
@@ -112,9 +114,9 @@ namespace ui.battle
             while (num6 < gameObject.transform.childCount)
             {
                 Transform transform = gameObject.transform.GetChild(num6);
-                if (transform.name.Contains(TARGET00_FX_NAME) || transform.name.Contains(TARGET01_FX_NAME))
+                if (this.m_enemy_list.Count > 0 && (transform.name.Contains(TARGET00_FX_NAME) || transform.name.Contains(TARGET01_FX_NAME)))
                 {
-                    // Needs at least one loaded enemy; with an empty list this throws.
+                    // Needs at least one loaded enemy; with an empty list the effect is left in place.
                     Enemy enemy3 = this.m_enemy_list[0];
                     transform.parent = enemy3.obj.transform;
                 }
