@@ -167,7 +167,7 @@ namespace ui.cmn
 			// step stays NONE until that callback runs. A play() made before then returns false.
 			if (TSingleton<NaviDataContainer>.getInstance == null ||
 				TSingleton<NaviDataContainer>.getInstance.initialized == false) {
-				TSingleton<NaviDataContainer>.getInstance.initialize(
+				TSingleton<NaviDataContainer>.Instance.initialize(
 				(bool ret) => {
 					_initialize(
 						now_lv,
