@@ -68,6 +68,7 @@ namespace ui.common
 			m_cmn_banner_tex.gameObject.SetActive(true);
 			
 			m_cmn_banner_tex.mainTexture = banner.tex;
+			m_cmn_banner_tex.enabled = true;
 			
 			if (banner.tex == null)
 			{
