@@ -453,7 +453,7 @@ namespace ui.common
 			// Guards against a stale callback: if another effect was stored before this load
 			// finished, the new one is destroyed so only one particle object is kept per icon.
 			TSingleton<EffectMgr>.Instance.create2DAsync(SAME_CARD_FX_NAME, base.transform, 0f, delegate(GameObject effect) {
-				if(this.m_same_card_effect != null) {
+				if(this.m_same_card_effect != null || !this.m_param_up_icon.activeSelf) {
 					GameObject.Destroy(effect);
 				}else {
 					this.m_same_card_effect = effect;
