@@ -58,6 +58,8 @@ namespace ui.common
 			m_chain_fx = null;
 			GameObject.Destroy(m_job_fx);
 			m_job_fx = null;
+			m_is_arousal = false;
+			m_chain_num = 0;
 
 			if (member_type == BATTLE5_MEMBER_TYPE.NONE) return;
 			if (card_type == BATTLE5_CARD_TYPE.NONE) return;
