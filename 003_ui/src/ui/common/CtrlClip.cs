@@ -553,15 +553,16 @@ namespace ui.common
     protected virtual void calcLength()
     {
       this.m_items = base.GetComponentsInChildren<CtrlClipItem>();
+      this.m_item_range = Vector2.zero;
       for (int ii = 0; ii < this.m_items.Length; ++ii)
       {
         CtrlClipItem item = this.m_items[ii];
-        // Overwritten on every pass, so only the last child found sets the extent; the order of
-        // children matters.
-        this.m_item_range.x = item.transform.localPosition.x + item.size.x;
+        // The furthest extent of all children is kept, so the order of children does not
+        // matter.
+        this.m_item_range.x = Mathf.Max(this.m_item_range.x, item.transform.localPosition.x + item.size.x);
         // y positions grow downward as negative values, so they are negated to measure from the
         // top.
-        this.m_item_range.y = -item.transform.localPosition.y + item.size.y;
+        this.m_item_range.y = Mathf.Max(this.m_item_range.y, -item.transform.localPosition.y + item.size.y);
       }
 
       if (this.size.x <= this.item_range.x)
