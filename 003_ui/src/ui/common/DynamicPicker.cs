@@ -388,7 +388,7 @@ namespace ui.common
                     {
                         // Callback may fire after initialization finished, so a forced
                         // setItemCount recomputes lengths and layout with the new cells.
-                        this.setItemCount(this.m_item_show_count_x, this.m_item_count, true);
+                        this.setItemCount(this.m_item_count_x, this.m_item_count, true);
                     }
                 });
             }
@@ -633,8 +633,8 @@ namespace ui.common
                 if (num9 >= this.m_item_count)
                 {
                     num9 = ((this.item_count_x * num2) + num) - ((num9 - this.m_item_count) + 1);
-                    num7 = num9 % this.m_item_show_count_x;
-                    num8 = num9 / this.m_item_show_count_x;
+                    num7 = num9 % this.item_count_x;
+                    num8 = num9 / this.item_count_x;
                 }
                 Vector2 vector = new Vector2(this.m_im_w * num7, -(this.m_im_h * num8));
                 item.owner = this;
