@@ -69,8 +69,8 @@ namespace ui.common
 			font_state |= m_Font03_40_list.Count <= 0 ? 0 : 0x4;
 			font_state |= m_Font04_64_list.Count <= 0 ? 0 : 0x8;
 			
-			// No labels means no loads. m_is_busy stays set and queued callbacks never fire.
-			if (font_state == 0) { return; }
+			// No labels means no loads. Complete at once so queued callbacks still fire.
+			if (font_state == 0) { complete(); return; }
 
 			if (m_Font01_28_list.Count > 0)
 			{
