@@ -78,7 +78,7 @@ namespace ui.common
       // true is returned before the id has been looked up.
       if (TSingleton<NaviDataContainer>.getInstance == null || !TSingleton<NaviDataContainer>.getInstance.initialized)
       {
-        TSingleton<NaviDataContainer>.getInstance.initialize((bool ret) =>
+        TSingleton<NaviDataContainer>.Instance.initialize((bool ret) =>
         {
           _setData(TSingleton<NaviDataContainer>.getInstance.getNaviCsvData(navi_id));
         });
