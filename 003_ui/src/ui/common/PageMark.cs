@@ -115,7 +115,7 @@ namespace ui.common
 
 			List< PageMarkItem > _items = new List< PageMarkItem >( pageMarkItems );
 
-			// Only growth creates marks; a smaller count leaves the existing marks in place.
+			// Growth creates marks; a smaller count destroys the surplus marks.
 			if( page_num > pageMarkItems.Length )
 			{
 				int _make_count = page_num - pageMarkItems.Length;
@@ -128,6 +128,17 @@ namespace ui.common
 
 					_items.Add( _mark_obj.GetComponent< PageMarkItem >() );
 				}
+			}
+			else
+			{
+				for( int i = page_num ; i < pageMarkItems.Length ; i++ )
+				{
+					if( pageMarkItems[ i ] != null )
+					{
+						GameObject.Destroy( pageMarkItems[ i ].gameObject );
+					}
+				}
+				_items.RemoveRange( page_num , pageMarkItems.Length - page_num );
 			}
 
 			pageMarkItems = _items.ToArray();
