@@ -78,8 +78,17 @@ namespace ui.common
       this.m_img.enabled = false;
       this.m_is_load_end = false;
       // Recorded before the load starts because the callback may run during loadAsync itself.
-      this.m_last_load_icon_path = this.getLoadImageName();
-      TextureMgr.loadAsync(this.m_last_load_icon_path, this.onLoadCardIcon, this);
+      string load_path = this.getLoadImageName();
+      this.m_last_load_icon_path = load_path;
+      TextureMgr.loadAsync(load_path, (Texture2D texture) =>
+      {
+        // A failed result from an older request is ignored.
+        if (texture == null && load_path != this.m_last_load_icon_path)
+        {
+          return;
+        }
+        this.onLoadCardIcon(texture);
+      }, this);
       // If the texture arrived at once, the callback already ran, so the loading marker is
       // skipped.
       if (!this.m_is_load_end)
@@ -171,6 +180,7 @@ namespace ui.common
         {
           this.m_img.mainTexture = texture;
         }
+        this.postLoadCardIcon();
         if ((this.postLoadCardIconFunc != null))
         {
           this.postLoadCardIconFunc();
