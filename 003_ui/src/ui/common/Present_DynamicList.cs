@@ -41,7 +41,7 @@ namespace ui.common{
 			if( (start_idx_x + m_item_show_count_x) > item_count_x )
 			{
 				// Clamps the start so the visible window ends at the last column.
-				start_idx_x = item_count_x - m_item_show_count_x;
+				start_idx_x = Mathf.Max( 0, item_count_x - m_item_show_count_x );
 			}
 			if( (start_idx_x + m_item_show_count_x) > item_count )
 			{
@@ -52,7 +52,7 @@ namespace ui.common{
 
 			if( (start_idx_y + m_item_show_count_y) > item_count_y )
 			{
-				start_idx_y = item_count_y - m_item_show_count_y;
+				start_idx_y = Mathf.Max( 0, item_count_y - m_item_show_count_y );
 			}
 			if( (start_idx_y + m_item_show_count_y) > item_count )
 			{
