@@ -161,9 +161,9 @@ public class Slider : INSMonoBehaviour{
 			per = m_thumb.getPos() / size.y;
 		}
 		
-		// The value is range times the fraction dragged, so with min 10, max 20 and the thumb
-		// halfway it becomes 5, which setValue then clamps up to 10.
-		setValue( range * per, true );
+		// The value is min plus range times the fraction dragged, so with min 10, max 20 and the
+		// thumb halfway it becomes 15.
+		setValue( min + range * per, true );
 	}
 
 	//====================
