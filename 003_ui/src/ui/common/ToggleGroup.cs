@@ -170,11 +170,11 @@ namespace ui.common
 				var tgls = tgl_set.GetComponents<ToggleBase> ();
 				if (tgls.Length == 1)
 					continue;
-				// The first component's state wins; using the setter here fires events and sounds
+				// The first component's state wins; it is copied without firing events or sounds
 				// again.
 				var state = tgls [0].toggleState;
 				foreach (var tgl in tgls) {
-					tgl.toggleState = state;
+					tgl.SetSelectedFlagNotEvents (state);
 				}
 			}
 			isUpdateState = false;
