@@ -34,15 +34,16 @@ namespace ui.gacha
 				// Each load adds one wait and its callback ends it, even on failure, so
 				// initialization does not stall.
 				InitWait();
+				var index = i;
+				serviceIconList.Add( null );
 				UIMgr.create2DAsync( "Gacha_Pop01", serviceIconLinks[i], 
 				( GameObject obj ) => 
 				{
 					if( obj == null ) { InitWaitEnd();return; }
 					obj.SetActive( false );
-					// Icons are added in load order, not by index, so serviceIconList[i] may not
-					// belong to serviceIconLinks[i]; a failed load also makes the list shorter
-					// than the labels.
-					serviceIconList.Add( obj );
+					// Icons are stored by index, so serviceIconList[i] belongs to serviceIconLinks[i];
+					// a failed load leaves that entry null.
+					serviceIconList[index] = obj;
 					InitWaitEnd();
 				}, this );
 			}
@@ -90,10 +91,10 @@ namespace ui.gacha
 				// サービスガシャだったら、ガシャ情報のところにサービスアイコンを付ける
 				if( sorted_gacha_infos[i].IsInService() )
 				{
-					serviceIconList[i].SetActive( true );
+					if( serviceIconList[i] != null ) serviceIconList[i].SetActive( true );
 				}
 				else{
-					serviceIconList[i].SetActive( false );
+					if( serviceIconList[i] != null ) serviceIconList[i].SetActive( false );
 				}
 				numberPriceLabels[i].text = StrTable.getString (StrTable.MAIN_ID.GACHA, 11, 0);//枚数
 				priceLabels[i].text = StrTable.format(StrTable.MAIN_ID.GACHA, 11, 10, sorted_gacha_infos[i].price.ToString());	
