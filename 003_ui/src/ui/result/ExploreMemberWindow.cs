@@ -20,7 +20,7 @@ namespace ui.result
 
 		private void Start(){
 			// Start bails out before m_inout is set when result data or the Member child is
-			// missing, so Open then leaves is_open false and Close would hit a null m_inout.
+			// missing, so Open then leaves is_open false and Close finishes without the out animation.
 			ResultMgr mgr = TSingleton<ResultMgr>.getInstance;
 			// メンバー情報取得
 			m_member = GetComponentInChildren<Member>();
@@ -71,7 +71,10 @@ namespace ui.result
 		 */
 		public void Close(){
 
-			m_inout.ChangeInOut(UI_InOut.ANIMATION.Out, onClose);
+			if( m_inout != null )
+				m_inout.ChangeInOut(UI_InOut.ANIMATION.Out, onClose);
+			else
+				onClose();
 
 		}
 
