@@ -119,6 +119,7 @@ namespace ui.result
                 ARTHUR_TYPE.MERCENARY, ARTHUR_TYPE.MILLIONAIRE, ARTHUR_TYPE.THIEF, ARTHUR_TYPE.SINGER
             };
 
+            bonusInfos.Clear();
             foreach (var arthur_type in arthur_order)
             {
                 var bonus_info = new FameBonusInfo();
@@ -157,8 +158,8 @@ namespace ui.result
                 // to be type 1.
                 bonus_info.is_npc = fame_info.npc_flags[(int)arthur_type - 1];
 
-                // bonusInfos is never cleared, so a second call appends four more entries while
-                // slots still read the first four.
+                // bonusInfos is cleared at the start of each call, so slots read this call's four
+                // entries.
                 bonusInfos.Add(bonus_info);
             }
 
