@@ -272,6 +272,7 @@ namespace ui.result
         public void Close()
         {
             // m_inout is null if Init failed or has not run yet.
+            if (m_inout == null) { return; }
             m_inout.ChangeInOut(UI_InOut.ANIMATION.Out, onClose);
         }
 
