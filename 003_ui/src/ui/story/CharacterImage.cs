@@ -88,10 +88,18 @@ public class CharacterImage : INSMonoBehaviour
                 // Face id 0 requests the body only; a face layer is loaded only for ids above 0.
                 TextureMgr.loadCharIconAsync(m_size, m_topic, m_kind1, m_kind2, 0, (chr_texture) =>
                 {
+                    if( !isCurrentChr(size, topic, kind1, kind2) )
+                    {
+                        return;
+                    }
                     if( m_face_id > 0 )
                     {
 						TextureMgr.loadCharIconAsync(m_size, m_topic, m_kind1, m_kind2, m_face_id, (face_texture) =>
 						{
+                            if( !isCurrentChr(size, topic, kind1, kind2) )
+                            {
+                                return;
+                            }
                             // Body and face are shown together after both loads, so the body never
                             // appears without its face.
                             m_chr_img.mainTexture = chr_texture;
@@ -154,6 +162,11 @@ public class CharacterImage : INSMonoBehaviour
             m_is_chr_loading = false;
             break;
         }
+    }
+
+    private bool isCurrentChr(int size, int topic, int kind1, int kind2)
+    {
+        return size == m_size && topic == m_topic && kind1 == m_kind1 && kind2 == m_kind2;
     }
 
     public void setEm(int em_id)
