@@ -215,15 +215,15 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 							{ // PLAYER1-4
 								var idx = 1 + _id;
 								data.data[idx].position = new Vector3(
-									float.Parse(r[2]),
-									float.Parse(r[3]),
-									float.Parse(r[4]));
+									float.Parse(r[2], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[3], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[4], System.Globalization.CultureInfo.InvariantCulture));
 								// w is fixed at 1 and the quaternion is not normalized. For
 								// example, file values 0,0,0 give identity.
 								data.data[idx].rotation = new Quaternion(
-									float.Parse(r[5]),
-									float.Parse(r[6]),
-									float.Parse(r[7]),
+									float.Parse(r[5], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[6], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[7], System.Globalization.CultureInfo.InvariantCulture),
 									1.0f
 								);
 							}
@@ -237,13 +237,13 @@ public class PvPModelMgr : TSingleton<PvPModelMgr>
 								// Enemy id 0 maps to slot 5, so enemies use slots 5 to 8.
 								var idx = 5 + _id;
 								data.data[idx].position = new Vector3(
-									float.Parse(r[2]),
-									float.Parse(r[3]),
-									float.Parse(r[4]));
+									float.Parse(r[2], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[3], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[4], System.Globalization.CultureInfo.InvariantCulture));
 								data.data[idx].rotation = new Quaternion(
-									float.Parse(r[5]),
-									float.Parse(r[6]),
-									float.Parse(r[7]),
+									float.Parse(r[5], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[6], System.Globalization.CultureInfo.InvariantCulture),
+									float.Parse(r[7], System.Globalization.CultureInfo.InvariantCulture),
 									1.0f
 								);
 							}
