@@ -45,6 +45,7 @@ namespace tests.battle
 			World.Reset();
 			World.GoHome();
 			int first = StartMatch();
+			Assert.NotNull(TSingleton<PvPModelMgr>.getInstance.getPlayerModel(BATTLE5_MEMBER_TYPE.USER1));	// the user's hero on the field too, not only the opponents
 			GameObject opponent = null;											// the first opponent shown, its HP gauge's attribute too (the cover off)
 			World.RunUntil(() => (opponent = GameObject.Find("BattleUI/EnemySet/EnemyPos00/Battle_EnemyArthur(Clone)")) != null, 30f);
 			Transform gauge = opponent.GetComponentInChildren<global::ui.battle.EnemyHPSet>().transform;
