@@ -327,9 +327,8 @@ namespace fusion
         private void SetupResultObjects(proto.CardInfo old_info, proto.CardInfo new_info)
         {
             // Expresses progress within the current level on a 0–100 scale; for example 30 exp
-            // earned with 70 still needed gives 30. If both values are zero the division yields
-            // NaN.
-            nowExpGaugeRate = (float)old_info.now_lv_exp / (float)(old_info.now_lv_exp + old_info.next_lv_exp) * 100.0f;
+            // earned with 70 still needed gives 30. Zero in both, as at maximum level, gives 100.
+            nowExpGaugeRate = (old_info.now_lv_exp + old_info.next_lv_exp == 0) ? 100.0f : (float)old_info.now_lv_exp / (float)(old_info.now_lv_exp + old_info.next_lv_exp) * 100.0f;
 
             maxGrowthRate = FusionCalculator.CalcGrowthRate(old_info, new_info);
             
@@ -629,7 +628,7 @@ namespace fusion
 
             // This value is already a 0–1 ratio, unlike nowExpGaugeRate, which is on a 0–100
             // scale; it snaps the bar to the final state when the level-up stage is skipped.
-            cardExpBar.setValue((float)receiveData.base_card.now_lv_exp / (float)(receiveData.base_card.now_lv_exp + receiveData.base_card.next_lv_exp));
+            cardExpBar.setValue((receiveData.base_card.now_lv_exp + receiveData.base_card.next_lv_exp == 0) ? 1f : (float)receiveData.base_card.now_lv_exp / (float)(receiveData.base_card.now_lv_exp + receiveData.base_card.next_lv_exp));
 
             Destroy(getEffect);
             Destroy(expUpEffect);
