@@ -102,9 +102,9 @@ public static class FusionCalculator
 	public static int CalcGrowthRate(proto.CardInfo old_card, proto.CardInfo new_card)
 	{
 		// Progress within the current level, from 0 up to 1: now_lv_exp 60 with next_lv_exp 20
-		// gives 0.75.
-		float	new_num	= (float)(new_card.now_lv_exp) / (float)(new_card.now_lv_exp + new_card.next_lv_exp);
-		float	old_num	= (float)(old_card.now_lv_exp) / (float)(old_card.now_lv_exp + old_card.next_lv_exp);
+		// gives 0.75. Zero in both, as at maximum level, gives 0.
+		float	new_num	= (new_card.now_lv_exp + new_card.next_lv_exp == 0) ? 0f : (float)(new_card.now_lv_exp) / (float)(new_card.now_lv_exp + new_card.next_lv_exp);
+		float	old_num	= (old_card.now_lv_exp + old_card.next_lv_exp == 0) ? 0f : (float)(old_card.now_lv_exp) / (float)(old_card.now_lv_exp + old_card.next_lv_exp);
 		
 		// 最大育成率を100％と仮定して計算する
 		float	demo	= (float)(new_card.lv - old_card.lv + new_num - old_num) * 100;
