@@ -315,7 +315,7 @@ public class EvoFusion : FusionSceneBase
         OpenInventory(CardInventorySettings.InventoryMode.EvoBaseSelect,
                       BaseSelectableNum,
                       dataPool.evoBaseUniqueIDArray,
-                      dataPool.evoMaterialSelectCardIDArray);
+                      new int[dataPool.evoBaseUniqueIDArray.Length]);
     }
 
     /// <summary>
