@@ -29,6 +29,7 @@ namespace tests.screens
 			Assert.Equal(1000, global::FusionCalculator.CalcEvoPrice(1, 0));
 			proto.CardInfo old_card = new proto.CardInfo { lv = 5, now_lv_exp = 10, next_lv_exp = 30 }, new_card = new proto.CardInfo { lv = 6, now_lv_exp = 30, next_lv_exp = 10 };
 			Assert.Equal(150, global::FusionCalculator.CalcGrowthRate(old_card, new_card));
+			Assert.Equal(50, global::FusionCalculator.CalcGrowthRate(new proto.CardInfo { lv = 9, now_lv_exp = 40, next_lv_exp = 40 }, new proto.CardInfo { lv = 10 }));	// the maximum level holds no exp
 		}
 
 		[Fact]
