@@ -141,6 +141,10 @@ public class CharacterImage : INSMonoBehaviour
             {
                 TextureMgr.loadEnemyIconAsync(m_size, m_topic, m_kind1, m_kind2, (texture) =>
                 {
+                    if( !isCurrentChr(size, topic, kind1, kind2) )
+                    {
+                        return;
+                    }
                     m_chr_img.mainTexture = texture;
                     m_chr_img.enabled = true;
 
