@@ -59,6 +59,15 @@ namespace tests.story
 		}
 
 		[Fact]
+		public void OperatorsOfOneRankRunLeftToRight()
+		{
+			Scriptor s = Play("Int a = 8 / 2 * 2\nInt b = 10 - 2 + 3\nFloat f = 7 - 2 + 1\n");
+			Assert.Equal(8, Int(s, "a"));
+			Assert.Equal(11, Int(s, "b"));
+			Assert.Equal(6f, s.getValue<ScriptorVariableNumber>("f").getFloat());
+		}
+
+		[Fact]
 		public void InsertPutsAnotherScriptInPlace()
 		{
 			Scriptor s = Play("Int before = 1\nInsert \"script/global\"\nbefore = before + 1\nInt after = G_FALSE + 5\n", 0.3f);
