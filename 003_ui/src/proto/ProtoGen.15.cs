@@ -483,14 +483,16 @@ namespace proto
 					pdata.new_items[i].itemid = System.Convert.ToInt32(mite_new_itemsselect["itemid"]);
 					pdata.new_items[i].num = System.Convert.ToInt32(mite_new_itemsselect["num"]);
 					pdata.new_items[i].limit_time = System.Convert.ToInt32(mite_new_itemsselect["limit_time"]);
-					// Every new item must carry an "exchange" object holding a nested "reward";
-					// without them the reads that follow fail.
+					// The "exchange" object is optional; when present it holds a nested "reward".
 					IDictionary miteexchange_reslist = (IDictionary)mite_new_itemsselect["exchange"];
-					pdata.new_items[i].exchange.eventid = System.Convert.ToInt32(miteexchange_reslist["eventid"]);
-					IDictionary mreward_reslist = (IDictionary)miteexchange_reslist["reward"];
-					pdata.new_items[i].exchange.reward.type = System.Convert.ToInt32(mreward_reslist["type"]);
-					pdata.new_items[i].exchange.reward.num = System.Convert.ToInt32(mreward_reslist["num"]);
-					pdata.new_items[i].exchange.reward.reward_typeid = System.Convert.ToInt32(mreward_reslist["reward_typeid"]);
+					if( miteexchange_reslist != null )
+					{
+						pdata.new_items[i].exchange.eventid = System.Convert.ToInt32(miteexchange_reslist["eventid"]);
+						IDictionary mreward_reslist = (IDictionary)miteexchange_reslist["reward"];
+						pdata.new_items[i].exchange.reward.type = System.Convert.ToInt32(mreward_reslist["type"]);
+						pdata.new_items[i].exchange.reward.num = System.Convert.ToInt32(mreward_reslist["num"]);
+						pdata.new_items[i].exchange.reward.reward_typeid = System.Convert.ToInt32(mreward_reslist["reward_typeid"]);
+					}
 				}
 			}
 			// presentid lists the gifts that were opened, and failed_presentid lists the ones that
