@@ -44,6 +44,9 @@ namespace tests.uiparts
 			s = Play("MoviePlayer mov\nmov Play \"no_movie.cpk\"\nWait mov\nInt done = 1\n");
 			World.Run(0.2f);
 			Assert.True(Done(s));
+			s = Play("MoviePlayer mov\nmov Play \"mv_opening.cpk\"\nWait mov\nInt done = 1\n");	// listed, not downloaded
+			World.Run(0.2f);
+			Assert.True(Done(s));
 		}
 	}
 }
