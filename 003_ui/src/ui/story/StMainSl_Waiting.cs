@@ -33,7 +33,7 @@ public class StMainSl_Waiting : TMonoBehaviourSingleton<StMainSl_Waiting>
         {	
 			// The navi table is loaded first when needed. If it fails the screen stays closed, yet
 			// initialize still returns true.
-			TSingleton<NaviDataContainer>.getInstance.initialize((ret) =>
+			TSingleton<NaviDataContainer>.Instance.initialize((ret) =>
             {
                 if (!ret) {
                     Dbg.LogError("NaviDataContainer初期化失敗。StMainSl_Waitingを開くことが出来ません。");
