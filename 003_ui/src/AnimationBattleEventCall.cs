@@ -262,8 +262,8 @@ public class AnimationBattleEventCall : MonoBehaviour {
 		} else {
 			string file = Path.GetFileName( camera_string );
 			if( !string.IsNullOrEmpty( file ) ) {
-				// float.Parse throws on non-numeric text and uses the device's culture.
-				time = float.Parse( file );
+				// float.Parse throws on non-numeric text.
+				time = float.Parse( file, System.Globalization.CultureInfo.InvariantCulture );
 			}
 		}
 
@@ -425,7 +425,7 @@ public class AnimationBattleEventCall : MonoBehaviour {
 		if( string.IsNullOrEmpty( time ) || string.IsNullOrEmpty( shake_power ) ) {
 			return false;
 		}
-		camera_shake.ChangeShake( float.Parse( shake_power ), float.Parse( time ) );
+		camera_shake.ChangeShake( float.Parse( shake_power, System.Globalization.CultureInfo.InvariantCulture ), float.Parse( time, System.Globalization.CultureInfo.InvariantCulture ) );
 
 		return true;
 	}

@@ -397,7 +397,7 @@ public class AnimationEventCall : INSMonoBehaviour
 
 		Color color = new Color(Global.parseFloat(other_string4, 0.0f), Global.parseFloat(g_string, 0.0f), Global.parseFloat(b_string, 0.0f), Global.parseFloat(a_string, 0.0f)) / 255f;
 		// float.Parse throws if the rate segment is not a number.
-		float rate = float.Parse (rate_string);
+		float rate = float.Parse (rate_string, System.Globalization.CultureInfo.InvariantCulture);
 		m_map_rgb_control.ChangeColor (color, rate);
 		return true;
 	}

@@ -995,9 +995,8 @@ public sealed class Global
 	{
 		try
 		{
-			// Parsing uses the current culture, so a decimal comma or point depends on the device
-			// locale.
-			o = float.Parse(s);
+			// Data text uses a decimal point whatever the device locale.
+			o = float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
 			return 0;
 		}
 		catch(System.NullReferenceException)
