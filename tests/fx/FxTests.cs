@@ -149,6 +149,21 @@ namespace tests.fx
 		}
 
 		[Fact]
+		public void Effect_not_inheriting_rotation_keeps_its_placed_rotation_when_the_parent_turns()
+		{
+			byte[] bin = new FxBin().Begin(40).Plug(0, 1).PlugEnd().End();
+			bin[64] = 0xA;							// extend pos and scale, not rot
+			var parent = new GameObject("parent");
+			var fx = Play("norot", bin);
+			fx.transform.parent = parent.transform;
+			parent.transform.rotation = Quaternion.Euler(0, 90, 0);
+			Engine.Run(3);
+			parent.transform.rotation = Quaternion.identity;
+			Engine.Run(3);
+			Assert.Equal(90f, fx.transform.eulerAngles.y, 1);
+		}
+
+		[Fact]
 		public void Binary_with_a_bad_signature_is_refused()
 		{
 			byte[] bin = new FxBin().Begin(30).Plug(0, 1).PlugEnd().End();
