@@ -2,7 +2,7 @@ namespace proto
 {
    /// <summary>
    /// Reply to TeamBattleSoloEnd: the rewards, the cards and items gained, the partners and the
-   /// user after the battle (parsed in ProtoGen.10.cs, read by ResultMgr).
+   /// user after the battle (parsed in ProtoGen.TeamBattleSolo.cs, read by ResultMgr).
    /// </summary>
    public class TeamBattleSoloEndReceiveData
    {
