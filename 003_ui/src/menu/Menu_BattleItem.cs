@@ -79,7 +79,7 @@ namespace menu
 		public override void	SetNotification(proto.HomeNotificationInfo info)
 		{
 			// [최초의 여행] false면 버튼을 연출상 비활성화처리 해야하는 기능제한
-			bool is_quest_lock = ((info.unlock_feature_flag & 268435456) == 0);
+			bool is_quest_lock = ((info.unlock_feature_flag & (long)proto.unlockFeatureFlag.STORY) == 0);
 			// [솔로의 여행] false면 버튼을 연출상 비활성화처리 해야하는 기능제한
 			bool is_solo_lock = ((info.unlock_feature_flag & 4096) == 0);
 			// [여럿의 여행][협력의 탑] false면 버튼을 연출상 비활성화처리 해야하는 기능제한

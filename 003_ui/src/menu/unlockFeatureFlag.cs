@@ -17,7 +17,7 @@ namespace proto
 		ITEM_SHOP	= 1L << 25,
 		SUBCAMPAIGN	= 1L << 26,
 		PVP			= 1L << 27,
-		STORY		= 1L << 28,		// クエスト (Menu_BattleItem の 268435456)
+		STORY		= 1L << 28,		// クエスト
 		MISSION		= 1L << 30,		// 29 はモデル変更 (DeckSlModelChangeBtn)
 	}
 }
