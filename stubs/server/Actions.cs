@@ -80,8 +80,8 @@ namespace StandInServer
 		// The first days' login bonus, one reward a day (type, reward_typeid, num: AP potion, gold, BP potion, gold,
 		// friend points, gold, a card); later days each give DAILY_BONUS_GOLD.
 		static readonly int[][] s_beginner_bonus = {
-			new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { 0, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 2, 1 }, new[] { 0, 0, 2000 },
-			new[] { 2, 0, 50 }, new[] { 0, 0, 3000 }, new[] { 6, 10020050, 1 },
+			new[] { REWARD_ITEM_TYPE, 1, 1 }, new[] { REWARD_GOLD, 0, 1000 }, new[] { REWARD_ITEM_TYPE, 2, 1 }, new[] { REWARD_GOLD, 0, 2000 },
+			new[] { 2, 0, 50 }, new[] { REWARD_GOLD, 0, 3000 }, new[] { REWARD_CARD, 10020050, 1 },
 		};
 		public const int DAILY_BONUS_GOLD = 500, FIRST_QUEST_GOLD = 300;
 
@@ -106,7 +106,7 @@ namespace StandInServer
 			}
 			return new Dictionary<string, object> { { "login_bonus_daily", new List<object> { new Dictionary<string, object> {
 				{ "day_num", account.login_days }, { "comment", "Welcome back!" }, { "is_result_reward_in_present_box", 0 },
-				{ "reward", shopGrant(account, 0, 0, DAILY_BONUS_GOLD, unused, unused) } } } } };
+				{ "reward", shopGrant(account, REWARD_GOLD, 0, DAILY_BONUS_GOLD, unused, unused) } } } } };
 		}
 
 		// The home banners (type 1, home): the gacha's, whose tap goes to the gacha, and the notices' web page.
@@ -132,7 +132,7 @@ namespace StandInServer
 				account.first_quest_told = true;
 				List<object> unused = new List<object>();
 				home["quests"] = new List<object> { new Dictionary<string, object> { { "clear_quest", new List<object> { new Dictionary<string, object> {
-					{ "questid", 1 }, { "reward", new List<object> { shopGrant(account, 0, 0, FIRST_QUEST_GOLD, unused, unused) } }, { "feature_flag", 0 },
+					{ "questid", 1 }, { "reward", new List<object> { shopGrant(account, REWARD_GOLD, 0, FIRST_QUEST_GOLD, unused, unused) } }, { "feature_flag", 0 },
 					{ "title", "First steps" }, { "description", "Log in for the first time." },
 					{ "clear_comment", new List<object> { "You made it!", "Here is some gold for the road." } } } } } } };
 			}

@@ -152,11 +152,11 @@ namespace StandInServer
 			List<object> uniqids = new List<object>();
 			switch (type)
 			{
-			case 0: a.gold += (int)num; break;
+			case REWARD_GOLD: a.gold += (int)num; break;
 			case 1: a.coin_free += (int)num; break;
 			case 2: a.fp += (int)num; break;
 			case REWARD_ITEM_TYPE: new_items.Add(shopItem(shopAddItem(a, (int)typeid, (int)num))); break;
-			case 6:
+			case REWARD_CARD:
 				for (int i = 0; i < num; i++)
 				{
 					Card c = a.addCard((int)typeid);
@@ -221,7 +221,7 @@ namespace StandInServer
 			{
 				int cardid = pool[s_random.Next(pool.Length)];
 				bool is_new = !account.cards.Exists(c => c.cardid == cardid);
-				Dictionary<string, object> got = shopGrant(account, 6, cardid, 1, cards, cards);
+				Dictionary<string, object> got = shopGrant(account, REWARD_CARD, cardid, 1, cards, cards);
 				got["is_new"] = is_new ? 1 : 0;
 				rewards.Add(got);
 				expectancy.Add(0);

@@ -39,7 +39,7 @@ namespace StandInServer
 			if (!used.Add(code.Trim())) return Reply.Error(ERR_SERIALCODE_USED, "This serial code has been used already.");
 			long id = 1;
 			foreach (long[] p in account.presents) id = Math.Max(id, p[0] + 1);
-			account.presents.Add(new long[] { id, 0, 0, lineup.Value, DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
+			account.presents.Add(new long[] { id, REWARD_GOLD, 0, lineup.Value, DateTimeOffset.UtcNow.ToUnixTimeSeconds() });
 			account.present_comments[id] = lineup.Key;
 			return Reply.Ok(new Dictionary<string, object> { { "gift_received", 1 }, { "next_gift_count", 0 }, { "lineup_name", lineup.Key } });
 		}
