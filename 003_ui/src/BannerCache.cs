@@ -144,7 +144,7 @@ public class BannerCache : TSingleton<BannerCache>
 		if(home_data.quests != null && 0 < home_data.quests.Length)
 		{
 			// 一番新しいクエストから再生するため配列の後ろが最新のクエストとなる.
-			int last_quest = (int)home_data.quests.Length;
+			int last_quest = home_data.quests.Length;
 				proto.QuestReceiveInfo quest_info = null;
 				proto.QuestInfo last_quest_info = home_data.quests[last_quest-1];
 				if( last_quest_info.new_quest != null )

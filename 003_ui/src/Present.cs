@@ -744,7 +744,7 @@ public class Present : SceneBaseBehaviour
 		if (m_label_present_num != null) 
 		{
 			// Shows count against Const.PRESENT_BOX_MAX; a null list shows 0.
-			m_label_present_num.text = StrTable.format( StrTable.MAIN_ID.PRESENT_BOX, 0, 0, pres_info != null ? pres_info.Length : (int)0, Const.PRESENT_BOX_MAX );
+			m_label_present_num.text = StrTable.format( StrTable.MAIN_ID.PRESENT_BOX, 0, 0, pres_info != null ? pres_info.Length : 0, Const.PRESENT_BOX_MAX );
 		}
 
 		// アクティブ設定を戻す.

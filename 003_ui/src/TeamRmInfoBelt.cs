@@ -103,7 +103,7 @@ public class TeamRmInfoBelt : UI_InOutObject
 		{
             // The string at index 3 of the same table is used as a format string with the count as
             // {0}.
-            m_msg_label.text = string.Format(StrTable.getString(200, 10, (int)3), count);
+            m_msg_label.text = string.Format(StrTable.getString(200, 10, 3), count);
 		}
     }
 	/// <summary>
