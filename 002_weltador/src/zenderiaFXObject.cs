@@ -279,7 +279,7 @@ namespace weltador
 				this.m_mesh.colors = this.m_colors;
 			}
 		}
-		public override void CSU()
+		public override void UpdateChildSample()
 		{
 			this.m_child_pi = 0;
 		}

@@ -8,31 +8,31 @@ namespace weltador
 		/// Shared placeholder instance whose hooks all do nothing.
 		/// </summary>
 		protected static zenderiaFXObjectBase INVALID = new zenderiaFXObjectBase();
-		public virtual void CSI(int num)
+		public virtual void InitChildSample(int num)
 		{
 		}
-		public virtual void CSU()
+		public virtual void UpdateChildSample()
 		{
 		}
-		public virtual void CSA()
+		public virtual void DrawChildSample()
 		{
 		}
 		/// <summary>
 		/// Base version creates nothing and returns null.
 		/// </summary>
-		public virtual zenderiaFXObject CI(float ptcl_life)
+		public virtual zenderiaFXObject CreateChild(float ptcl_life)
 		{
 			return null;
 		}
-		public virtual bool CUD(float elapsed_frame)
+		public virtual bool UpdateAttachedChild(float elapsed_frame)
 		{
 			return false;
 		}
-		public virtual bool CUI(float elapsed_frame)
+		public virtual bool UpdateDetachedChild(float elapsed_frame)
 		{
 			return false;
 		}
-		public virtual void CA()
+		public virtual void PrepareChildDraw()
 		{
 		}
 	}

@@ -1230,14 +1230,14 @@ namespace weltador {
 			if (m_child_objs != null) {
 				var itr_cur = m_child_objs.First;
 
-				// Detached children live in m_child_objs until CUI reports them finished. With no
+				// Detached children live in m_child_objs until UpdateDetachedChild reports them finished. With no
 				// time step they are only re-submitted for drawing.
 				if (elapsed_frame > 0.0f) {
 					while (itr_cur != null) {
 						var child_obj = itr_cur.Value;
 
-						if ( child_obj.CUI( elapsed_frame ) ) {
-							child_obj.CA( );
+						if ( child_obj.UpdateDetachedChild( elapsed_frame ) ) {
+							child_obj.PrepareChildDraw( );
 							itr_cur = itr_cur.Next;
 						} else {
 							var next = itr_cur.Next;
@@ -1247,7 +1247,7 @@ namespace weltador {
 					}
 				} else {
 					while (itr_cur != null) {
-						itr_cur.Value.CA();
+						itr_cur.Value.PrepareChildDraw();
 						itr_cur = itr_cur.Next;
 					}
 				}
@@ -1997,7 +1997,7 @@ namespace weltador {
 										// A child starts once the particle's life ratio reaches
 										// the child's start value.
 										if (param.start <= ratio) {
-											child_obj = sample.CI( ptcl.life );
+											child_obj = sample.CreateChild( ptcl.life );
 											if (child_obj != null) {
 												// A child with a positive frame is detached straight
 												// into the root list and runs on its own. INVALID
@@ -2046,12 +2046,12 @@ namespace weltador {
 										child_plug.pos = dpos;
 
 										if (ptcl.child_objects[j] != zenderiaFXObjectBase.INVALID) {
-											if (child_obj.CUD( elapsed_frame )) {
+											if (child_obj.UpdateAttachedChild( elapsed_frame )) {
 												// The child emits only until the parent's life ratio
 												// passes the child's end value.
 												child_plug.enable = (ratio <= child_work.param.end);
 
-												child_obj.CA();
+												child_obj.PrepareChildDraw();
 											} else {
 												// A child that stops updating is moved to the root
 												// list so it can finish on its own.
@@ -2066,7 +2066,7 @@ namespace weltador {
 									zenderiaFXObjectBase child_obj = ptcl.child_objects[j];
 								
 									if (child_obj != null && child_obj != zenderiaFXObjectBase.INVALID) {
-										child_obj.CA();
+										child_obj.PrepareChildDraw();
 									}
 								}
 							}
@@ -2177,7 +2177,7 @@ namespace weltador {
 		// ------------------------------------------
 		// 子パーティクルプレーヤーを生成。
 		// 生成した子パーティクルプレーヤーの設定方法は呼び出し元にて行う。
-		public override zenderiaFXObject CI( float ptcl_life ) {
+		public override zenderiaFXObject CreateChild( float ptcl_life ) {
 			// The child copies all derived state from the sample and shares m_param and the child
 			// samples, but it gets its own pool and its own seed.
 			zenderiaFXParticle2 new_player = new zenderiaFXParticle2();
@@ -2238,7 +2238,7 @@ namespace weltador {
 		/// <summary>
 		/// 親ＦＸの“粒子フレーム”情報を使って子供のエミット＆ＰＲＥＤＲＡＷ
 		/// </summary>
-		public override bool CUD( float elapsed_frame ) {
+		public override bool UpdateAttachedChild( float elapsed_frame ) {
 			// 更新フレームの記録
 			m_update_render = true;
 
@@ -2251,7 +2251,7 @@ namespace weltador {
 		/// <summary>
 		/// 親ＦＸの“粒子フレーム”情報を使って子供のエミット＆ＰＲＥＤＲＡＷ
 		/// </summary>
-		public override bool CUI( float elapsed_frame ) {
+		public override bool UpdateDetachedChild( float elapsed_frame ) {
 			// 開始チェック
 			m_update_render = true;
 
@@ -2280,13 +2280,13 @@ namespace weltador {
 		/// <summary>
 		/// 子供パーティクルのレンダリング準備
 		/// </summary>
-		public override void CA() {
+		public override void PrepareChildDraw() {
 			_AddPkt();
 		}
 		
 		// ------------------------------------------
 		// 親ＦＸ側の最大発動数に影響を受けるパーティクルの最大数再初期化
-		public override void CSI( int num ) {
+		public override void InitChildSample( int num ) {
 			InitBase();
 
 			// This reserves enough quads for every instance of this child across all parent

@@ -90,14 +90,14 @@ namespace weltador {
 		/// <summary>
 		/// Makes the sample's shared mesh, room for num instances of this trail.
 		/// </summary>
-		public override void CSI( int num ) {
+		public override void InitChildSample( int num ) {
 			if (m_mesh == null) {
 				InitMaterial();
 				CreateMesh( (m_point_max - 1) * (num > 0 ? num : 1),Color.white,ms_init_uvs );
 			}
 		}
 
-		public override zenderiaFXObject CI( float ptcl_life ) {
+		public override zenderiaFXObject CreateChild( float ptcl_life ) {
 			zenderiaFXTrail new_trail = new zenderiaFXTrail();
 
 			new_trail.m_fx = m_p2child_work.root.m_fx;
@@ -116,7 +116,7 @@ namespace weltador {
 			return new_trail;
 		}
 
-		public override bool CUD( float elapsed_frame ) {
+		public override bool UpdateAttachedChild( float elapsed_frame ) {
 			Step( elapsed_frame );
 			return true;
 		}
@@ -125,7 +125,7 @@ namespace weltador {
 		/// Detached child: adds points until param.frame, then only lets its points age out; false
 		/// once none is left.
 		/// </summary>
-		public override bool CUI( float elapsed_frame ) {
+		public override bool UpdateDetachedChild( float elapsed_frame ) {
 			m_cur_frame += elapsed_frame;
 			if (m_cur_frame >= m_p2child_work.param.frame) {
 				m_p2child_plug.enable = false;
@@ -137,7 +137,7 @@ namespace weltador {
 		/// <summary>
 		/// Writes this instance's quads into the sample's mesh after the ones already there.
 		/// </summary>
-		public override void CA() {
+		public override void PrepareChildDraw() {
 			zenderiaFXObject sample = m_p2child_work.sample;
 			int need = sample.m_child_pi + (m_num - 1) * 4;
 			while (m_num > 1 && need > sample.m_max_poly_idx && sample.m_max_poly_idx < 16000 * 4) {
@@ -146,7 +146,7 @@ namespace weltador {
 			sample.m_child_pi = Build( sample.m_verts,sample.m_uvs,sample.m_colors,sample.m_child_pi,sample.m_max_poly_idx );
 		}
 
-		public override void CSA() {
+		public override void DrawChildSample() {
 			if (m_child_pi == 0) {
 				return;
 			}

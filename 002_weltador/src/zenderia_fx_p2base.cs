@@ -304,7 +304,7 @@ namespace weltador
 		}
 
 		//fx基本から呼ばれる(Plug）----------
-		public override bool CUD(float elapsed_frame)
+		public override bool UpdateAttachedChild(float elapsed_frame)
 		{
 			// Top-level update: the frame counter runs without limit.
 			m_fx_cur_frame += elapsed_frame;
@@ -316,7 +316,7 @@ namespace weltador
 		/// Child update: time is clamped at param.frame; the overshoot is removed from
 		/// elapsed_frame so the last step ends exactly there.
 		/// </summary>
-		public override bool CUI(float elapsed_frame)
+		public override bool UpdateDetachedChild(float elapsed_frame)
 		{
 			if (m_fx_cur_frame < m_p2child_work.param.frame)
 			{
@@ -352,7 +352,7 @@ namespace weltador
 			foreach (zenderiaFXObject obj in samples)
 			{				
 				obj.m_fx = m_fx;
-				obj.CSI(num);
+				obj.InitChildSample(num);
 				var p2b_obj = obj as zenderiaFXParticle2Base;
 				if (p2b_obj != null)
 				{
@@ -368,7 +368,7 @@ namespace weltador
 		{
 			foreach (zenderiaFXObject obj in samples)
 			{
-				obj.CSU();
+				obj.UpdateChildSample();
 				var p2b_obj = obj as zenderiaFXParticle2Base;
 				if (p2b_obj != null)
 				{
@@ -392,22 +392,22 @@ namespace weltador
 				var p2b_obj = obj as zenderiaFXParticle2Base;
 				if (p2b_obj == null)
 				{
-					obj.CSA();
+					obj.DrawChildSample();
 				}
 				else
 				{
 					if (p2b_obj.m_child_samples == null)
 					{
-						obj.CSA();
+						obj.DrawChildSample();
 					}
 					else if (p2b_obj.GetDrawChildBeforeFlag())
 					{
 						DrawSamples(p2b_obj.m_child_samples);
-						obj.CSA();
+						obj.DrawChildSample();
 					}
 					else
 					{
-						obj.CSA();
+						obj.DrawChildSample();
 						DrawSamples(p2b_obj.m_child_samples);
 					}
 				}
@@ -418,7 +418,7 @@ namespace weltador
 		/// Draws the batched polygons of all instances of this sample at once; zero used polygons
 		/// skips the draw entirely.
 		/// </summary>
-		public override void CSA()
+		public override void DrawChildSample()
 		{
 			if (m_child_pi == 0)
 			{
