@@ -226,14 +226,14 @@ namespace weltador {
                 // When no binary is set, a default name is made from GetName.
                 if( BinaryData == null && string.IsNullOrEmpty( BinaryName ) ) BinaryName = "eelBinary/bin_" + GetName();
 
-                if( IB() ) {
+                if( InitBinary() ) {
                     if( Debug.isDebugBuild && !IsInitForCollectInformation ) zenderiaFXManager.Log( "zenderiaFX:CheckedStamp:Run:Binary:" + ToString() + ":" + BinaryName );
                     m_script = false;
                 } else {
                     BinaryName = "";
                     BinaryData = null;
                     m_script = true;
-                    IS();
+                    InitScript();
                     if( Debug.isDebugBuild && !IsInitForCollectInformation ) zenderiaFXManager.Log( "zenderiaFX:CheckedStamp:Run:Script:" + ToString() );
                 }
                 // The binary-or-script choice is made only once; later calls reuse m_script.
@@ -241,11 +241,11 @@ namespace weltador {
             } else if( !m_script ) {
                 if( BinaryData == null && string.IsNullOrEmpty( BinaryName ) ) BinaryName = "eelBinary/bin_" + GetName();
 
-                if( IB() ) {
+                if( InitBinary() ) {
                     if( Debug.isDebugBuild && !IsInitForCollectInformation ) zenderiaFXManager.Log( "zenderiaFX:Run:Binary:" + ToString() + ":" + BinaryName );
                 } else if( Debug.isDebugBuild && !IsInitForCollectInformation ) zenderiaFXManager.Log( "zenderiaFX:Run:Binary:" + ToString() + ":" + BinaryName + ":Error" );
             } else {
-                IS();
+                InitScript();
                 if( Debug.isDebugBuild && !IsInitForCollectInformation ) zenderiaFXManager.Log( "zenderiaFX:Run:Script:" + ToString() );
             }
             // A collection run stops before resource loading and plug setup.
@@ -264,14 +264,14 @@ namespace weltador {
                 InitPlugs();
             }
         }
-        protected virtual bool IB() {
+        protected virtual bool InitBinary() {
             if( IsInitForCollectInformation ) return true;
 
             ReplaceResNames();
             if( zenderiaFXManager.InitFxDelegate != null ) zenderiaFXManager.InitFxDelegate( this, true );
             return true;
         }
-        protected virtual void IS() {
+        protected virtual void InitScript() {
             if( IsInitForCollectInformation ) return;
 
             ReplaceResNames();

@@ -24,7 +24,7 @@ public class zenderiaFXBinary : zenderiaFX
     public override uint GetStamp() { return m_stamp; }
 
     //------
-    protected override bool IB()
+    protected override bool InitBinary()
     {
         // binary
         TextAsset bin = BinaryData;
@@ -76,7 +76,7 @@ public class zenderiaFXBinary : zenderiaFX
         m_script = false;
         // Runs after the data tables are loaded and before plugs are parsed, so the base class
         // sees the names but not yet the plugs.
-        base.IB();
+        base.InitBinary();
         m_plugs = Parse(r);
 
         return true;

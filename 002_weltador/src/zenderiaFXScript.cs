@@ -84,7 +84,7 @@ namespace weltador {
 			m_shader_names = _name(mr, nn, sb);
 			m_texture_names = _name(mr, nn, sb);
 
-			base.IS();
+			base.InitScript();
 			// Name table and body come in separate buffers; the reader switches to the body after
 			// the names.
 			mr.SetData(d);
@@ -113,7 +113,7 @@ namespace weltador {
 			m_shader_names = _name(r, nn, sb);
 			m_texture_names = _name(r, nn, sb);
 
-			base.IS();
+			base.InitScript();
 			m_plugs = Parse(r);
 			ParseData(r);
 			if (m_plugs == null) {
