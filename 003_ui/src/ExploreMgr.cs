@@ -189,7 +189,7 @@ public class ExploreMgr : INSMonoBehaviour
 		{
 			switch( cmndata.res_code )
 			{
-				case -2900:
+				case (int)SV_ERR.CARD_SIZE_OVER:
 					TSingleton<DialogMgr>.getInstance.openCardLimitErrorDialog();
 				return;
 

@@ -124,7 +124,7 @@ public class TeamStSearch : TeamSt
 			if( cmndata.res_code != 0 ) {
 				// -3202 at join time opens the re-enter dialog instead of the common error
 				// handling.
-				if( cmndata.res_code == -3202 ) {
+				if( cmndata.res_code == (int)SV_ERR.TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL ) {
 					OpenReEnter();
 				}
 				else {
@@ -152,7 +152,7 @@ public class TeamStSearch : TeamSt
 							TSingleton< BattlesvMgr >.getInstance.Disconnect( true, () => {
 								m_is_busy = false;
 
-								if( res_code == -3202 ) {
+								if( res_code == (int)SV_ERR.TEAMBATTLE_ROOM_ARTHUR_TYPE_FILL ) {
 									OpenReEnter();
 								}
 								else {

@@ -410,10 +410,10 @@ public class Profile : TSceneBaseBehaviourSingleton<Profile>
 			proto.CommonReceiveData cmn_data = ServiceLocator<FriendMgr>.Instance.common_data;
 			if(cmn_data.res_code != 0) {
 				switch(cmn_data.res_code) {
-				case -3400:
-				case -3401:
-				case -3402:
-				case -3403:
+				case (int)SV_ERR.FRIEND_ALREADY_MAX_OF_SELF:
+				case (int)SV_ERR.FRIEND_ALREADY_MAX_OF_OTHER:
+				case (int)SV_ERR.FRIEND_ALREADY_FRIEND:
+				case (int)SV_ERR.FRIEND_REQUEST_RECEIVE_MAX:
 					SetSideBtnActive(true);
 					break;
 				default:
