@@ -1274,7 +1274,7 @@ public class BattleDirectionBase
 			target_names.Add( m_head_path_list[ idx ] + file_name );
 		}
 	
-		if( scriptor.loadCSV( (string[])target_names.ToArray(), func ) )
+		if( scriptor.loadCSV( target_names.ToArray(), func ) )
 		{
 			//非同期ロード中?
 			if( scriptor.isWaitAsyncLoad() )

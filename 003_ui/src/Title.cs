@@ -174,7 +174,7 @@ public class Title : TSceneBaseBehaviourSingleton<Title> {
 		//WEBビューが出ていたら閉じておく
 		if(TSingleton<WebMgr>.getInstance != null) TSingleton<WebMgr>.getInstance.closeWeb();
 
-		Screen.sleepTimeout = (int)(SleepTimeout.SystemSetting);
+		Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
 		hideFloatingMenu();
 

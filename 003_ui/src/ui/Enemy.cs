@@ -61,8 +61,8 @@ namespace ui
 					this.hp = 0;
 					this.buff_data.clear();
 					// Only the low 8 bits are cleared, which covers the STATUS_STATE bits.
-					Global.setFlags(ref this.state_flags,  0, (uint)0xff);
-					Global.setFlags(ref this.statedirect_flags,  0, (uint)0xff);
+					Global.setFlags(ref this.state_flags,  0, 0xff);
+					Global.setFlags(ref this.statedirect_flags,  0, 0xff);
 					this.target.initialize();
 					this.charge.initialize();
 				}
