@@ -745,7 +745,7 @@ public partial class BattleDirection3D : BattleDirectionBase {
 						BATTLE5_CARD_TYPE card_type = (BATTLE5_CARD_TYPE)( rescmdgrp.front.args[ 1 ] );
 						int skill_id = (int)( rescmdgrp.front.args[ 2 ] );
 						BATTLE5_MEMBER_TYPE tgt_member_type = (BATTLE5_MEMBER_TYPE)( rescmdgrp.front.args[ 3 ] );
-						int target_hp = (int)( rescmdgrp.front.args[ 4 ] );
+						int skill_lv = (int)( rescmdgrp.front.args[ 4 ] );
 						SKILL_TARGET skill_target = (SKILL_TARGET)( (int)( rescmdgrp.front.args[ 5 ] ) );
 						BATTLE_CUTIN cutin_mode = (BATTLE_CUTIN)( rescmdgrp.front.args[ 6 ] );
 						int chain_num = (int)( rescmdgrp.front.args[ 7 ] );		// チェイン数
@@ -825,8 +825,7 @@ public partial class BattleDirection3D : BattleDirectionBase {
 						scriptor.setValue( DIRECT_SKILL_INVOKEVOICE_ID_NAME, new ScriptorVariableInt(voice_id));
 						scriptor.setValue( DIRECT_SKILL_NAME_VALUE_NAME, new ScriptorVariableString( m_skilldirection.skill_csvdata.name ));
 						scriptor.setValue( DIRECT_SKILL_SUBNAME_VALUE_NAME, new ScriptorVariableString( m_skilldirection.skill_csvdata.sub_name ));
-						// The skill level slot is filled with target_hp from args[4], not with lv.
-						scriptor.setValue( DIRECT_SKILL_LV_VALUE_NAME, new ScriptorVariableInt( target_hp ));
+						scriptor.setValue( DIRECT_SKILL_LV_VALUE_NAME, new ScriptorVariableInt( skill_lv ));
 						scriptor.setValue( DIRECT_SKILL_TARGET_VALUE_NAME, new ScriptorVariableInt( (int)skill_target ));
 						scriptor.setValue( DIRECT_SKILL_ATTR_VALUE_NAME, new ScriptorVariableInt( (int)m_skilldirection.skill_csvdata.attr ));
 						scriptor.setValue( DIRECT_SKILL_PHYSICS_TYPE_VALUE_NAME, new ScriptorVariableInt( (int)m_skilldirection.skill_csvdata.physics_type ));
