@@ -301,8 +301,7 @@ public class StoryMgr : TSingleton<StoryMgr> {
 				if(Global.bit_and(subTypeInfo.sections[i].stories[j].state_flag, 1)) {
 					ret = 1;
 				}
-				// Masking with 0 always yields zero, so unless Global.bit_and treats a zero mask
-				// specially, this branch never returns 0.
+				// Global.bit_and takes a bit number, so this tests bit 0.
 				if(Global.bit_and(subTypeInfo.sections[i].stories[j].state_flag, 0)) {
 					return 0;	//!< サブストーリーを開放していない
 				}
