@@ -51,8 +51,11 @@ public class TMonoBehaviourSingleton<T> : INSMonoBehaviour where T : INSMonoBeha
             }
         }
 
-        // This clears the static even when the object being destroyed is not the current instance.
-        m_instance = null;
+        // Only the current instance clears the static; an older one destroyed after a newer woke leaves it.
+        if( m_instance == this as T )
+        {
+            m_instance = null;
+        }
         base.OnDestroy();
     }
 

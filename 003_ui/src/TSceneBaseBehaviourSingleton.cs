@@ -23,7 +23,10 @@ public class TSceneBaseBehaviourSingleton<T> : SceneBaseBehaviour where T : Scen
     /// </summary>
     protected override void OnDestroy()
     {
-        m_instance = null;
+        if( m_instance == this as T )
+        {
+            m_instance = null;
+        }
         base.OnDestroy();
     }
 }
