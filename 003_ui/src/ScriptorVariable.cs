@@ -296,6 +296,31 @@ public class ScriptorVariableNumber : ScriptorVariableBase
         }
         return true;
     }
+
+    /// <summary>
+    /// 演算子の優先順位を取得
+    /// </summary>
+    protected static int getRank(OPERATOR o)
+    {
+        switch (o)
+        {
+        case OPERATOR.MULTI:
+        case OPERATOR.DIV:
+        case OPERATOR.SURPLUS:
+            return 0;
+        case OPERATOR.PLUS:
+        case OPERATOR.MINUS:
+            return 1;
+        case OPERATOR.AND:
+            return 2;
+        case OPERATOR.NOR:
+            return 3;
+        case OPERATOR.OR:
+            return 4;
+        default:
+            return 5;
+        }
+    }
 }
 
 /// <summary>
@@ -562,31 +587,6 @@ public class ScriptorVariableInt : ScriptorVariableNumber
         // Float arguments are truncated to int here, so 7.9 enters the expression as 7.
         o = val.getInt();
         return true;
-    }
-
-    /// <summary>
-    /// 演算子の優先順位を取得
-    /// </summary>
-    private static int getRank(OPERATOR o)
-    {
-        switch (o)
-        {
-        case OPERATOR.MULTI:
-        case OPERATOR.DIV:
-        case OPERATOR.SURPLUS:
-            return 0;
-        case OPERATOR.PLUS:
-        case OPERATOR.MINUS:
-            return 1;
-        case OPERATOR.AND:
-            return 2;
-        case OPERATOR.NOR:
-            return 3;
-        case OPERATOR.OR:
-            return 4;
-        default:
-            return 5;
-        }
     }
 
     /// <summary>
@@ -940,24 +940,6 @@ public class ScriptorVariableFloat : ScriptorVariableNumber
         // variable gives 3.
         o = val.getFloat();
         return true;
-    }
-
-    /// <summary>
-    /// 演算子の優先順位を取得
-    /// </summary>
-    private static int getRank(OPERATOR o)
-    {
-        switch (o)
-        {
-        case OPERATOR.MULTI:
-        case OPERATOR.DIV:
-            return 0;
-        case OPERATOR.PLUS:
-        case OPERATOR.MINUS:
-            return 1;
-        default:
-            return 2;
-        }
     }
 
     /// <summary>
