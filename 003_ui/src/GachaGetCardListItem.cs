@@ -113,8 +113,7 @@ public class GachaGetCardListItem : ui.common.DynamicPickerItem {
 		// Stackable cards are looked up by their cardid. Any other card went to the present box,
 		// so only the present-box label is shown.
 		if (card_info.uniqid != 0 || card_manager.isStackCard(card_info.cardid)) {
-			long uniq_id = (card_info.uniqid != 0) ? card_info.uniqid : card_info.cardid;
-			proto.CardInfo card_detail_info = (card_info.uniqid != 0) ? card_manager.GetCardInfoFromUniqID(uniq_id) : card_manager.GetCardInfoFromID(uniq_id);
+			proto.CardInfo card_detail_info = (card_info.uniqid != 0) ? card_manager.GetCardInfoFromUniqID(card_info.uniqid) : card_manager.GetCardInfoFromID(card_info.cardid);
 			hpLabel.text = card_detail_info.hp.ToString();
 			atkLabel.text = card_detail_info.atkp.ToString();
 			intLabel.text = card_detail_info.intp.ToString();

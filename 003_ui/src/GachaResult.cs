@@ -1302,10 +1302,9 @@ public class GachaResult : SceneBaseBehaviour
 	{
 		bool is_new = resultCardInfoList[index].is_new;
 		// When there is no uniqid, the detail is looked up by card id instead.
-		long card_id = resultCardInfoList[index].uniqid != 0 ? resultCardInfoList[index].uniqid : resultCardInfoList[index].cardid;
 		TSceneBaseBehaviourSingleton<CardDetail>.Instance.setParam(
 			resultCardInfoList[index].uniqid != 0
-				? ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(card_id)
+				? ServiceLocator<CardMgr>.Instance.GetCardInfoFromUniqID(resultCardInfoList[index].uniqid)
 				: ServiceLocator<CardMgr>.Instance.GetCardInfoFromID(resultCardInfoList[index].cardid),
 			is_new,
 			ARTHUR_TYPE.NULL,
