@@ -539,13 +539,13 @@ public class SvEnterResult : SimpleCsvParser
 	public int res_code;
 	public string res_str;
 	public string host;
-	public short port;
+	public ushort port;
 	public long roomid;
 	public string auth_token;
 
 	/// <summary>
 	/// Field order is res_code, res_str, host, port, roomid, auth_token. The port is read as a
-	/// short, so a value above 32767 makes short.Parse throw an OverflowException.
+	/// ushort, the whole port range 0-65535.
 	/// </summary>
 	public override void CsvParse(string csvdata)
 	{
@@ -557,7 +557,7 @@ public class SvEnterResult : SimpleCsvParser
 				case 0: res_code = int.Parse(m_str_list[i]); break;
 				case 1: res_str = m_str_list[i]; break;
 				case 2: host = m_str_list[i]; break;
-				case 3: port = short.Parse(m_str_list[i]); break;
+				case 3: port = ushort.Parse(m_str_list[i]); break;
 				case 4: roomid = long.Parse(m_str_list[i]); break;
 				case 5: auth_token = m_str_list[i]; break;
 			}

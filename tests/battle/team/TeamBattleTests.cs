@@ -181,6 +181,10 @@ namespace tests.battle
 			send("Unknown{\n}x\n}\nRoomMember{\n2,8,3,1,1,900,1,1,1,0,}Bob,0,0,1,2,0,0,0\n}\n");
 			RunUntil(() => { sv.Update(); return member(BATTLE5_MEMBER_TYPE.USER2) != null; });
 			Assert.Equal("}Bob", member(BATTLE5_MEMBER_TYPE.USER2).name);
+			// the API's enter credential with a port above 32767
+			SvEnterResult enter = new SvEnterResult();
+			enter.CsvParse("0,ok,127.0.0.1,40000,5,tok");
+			Assert.Equal(40000, enter.port);
 			// the client pings the server in the same framing
 			byte[] buf = new byte[256];
 			Assert.StartsWith("Ping{\n}\n", Encoding.UTF8.GetString(buf, 0, s.Read(buf, 0, buf.Length)));
