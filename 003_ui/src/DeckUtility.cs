@@ -401,10 +401,10 @@ public static class DeckUtility
 			CardCsvData r_card_data = card_table.getCardCsvData( r_tuple.first.cardid );
 			ARTHUR_TYPE r_card_arthur = r_card_data.GetArthurType();
 
-			// Cards with type NON sort after all others. When both sides are NON, the result
-			// depends on argument order, so the comparer is not consistent.
-			if( l_card_arthur == ARTHUR_TYPE.NULL ){ return 1; }
-			if( r_card_arthur == ARTHUR_TYPE.NULL ){ return -1; }
+			// Cards with type NON sort after all others. Two NON cards are ordered by the rules
+			// below like any other pair.
+			if( l_card_arthur == ARTHUR_TYPE.NULL && r_card_arthur != ARTHUR_TYPE.NULL ){ return 1; }
+			if( r_card_arthur == ARTHUR_TYPE.NULL && l_card_arthur != ARTHUR_TYPE.NULL ){ return -1; }
 
 			// カード補正値が高い順
 			var compare_value = r_tuple.third - l_tuple.third;

@@ -106,6 +106,10 @@ namespace tests.screens
 			Assert.Equal(DECK_RANK.F, Rank(Master.Deck(1, 1, 0), job));
 			long[] ids = DeckUtility.CreateRecommendDeckUniqueIDArray(ARTHUR_TYPE.MERCENARY, ServiceLocator<CardMgr>.Instance.cards, CardDataContainer.Instance, TSingleton<SkillDataContainer>.Instance);
 			Assert.Equal(new long[] { 9, 5, 1, 12, 11, 10, 8, 7, 6, 4 }, ids);	// the hero's own type first, one card a family
+			foreach (int n in new[] { 10, 11, 12 }) CardDataContainer.Instance.getCardCsvData(Master.Family(n)).skill_id.arthur_skillid = 0;	// no bonus skill: type NON
+			ServiceLocator<CardMgr>.Instance.cards[11].lv = 5;
+			ids = DeckUtility.CreateRecommendDeckUniqueIDArray(ARTHUR_TYPE.MERCENARY, ServiceLocator<CardMgr>.Instance.cards, CardDataContainer.Instance, TSingleton<SkillDataContainer>.Instance);
+			Assert.Equal(12, ids[9]);											// the NON cards last, the strongest of them first
 		}
 
 		static DECK_RANK Rank(proto.DeckInfo deck, proto.JobInfo job)
