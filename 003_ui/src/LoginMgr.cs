@@ -267,12 +267,6 @@ private void initGooglePlay()
 			req.Add("st", GlobalData.Instance.ST);
             req.Add("et", GlobalData.Instance.ET);
 		}
-		else
-		{
-			// Without the publisher flag, no request is sent and m_is_busy stays true, which
-			// blocks later login, relogin and connect calls.
-			return;
-		}
 		
 		req.Add("clver", settings.login_clver);
 		req.Add("os", settings.os);

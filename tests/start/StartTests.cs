@@ -126,6 +126,8 @@ namespace tests.start
 				Assert.True(run.RunUntil(() => StartRun.Scene == "Home" || StartRun.Scene == "Intro"));
 				Assert.Equal("Home", StartRun.Scene);
 				Assert.True(run.RunUntil(() => Text("Menu/m_status/m_crystal_label") == "50"));
+				TSingleton<LoginMgr>.Instance.login();						// a login without the publisher flag: the uuid alone
+				Assert.True(run.RunUntil(() => TSingleton<LoginMgr>.Instance.is_login));
 			}
 		}
 
