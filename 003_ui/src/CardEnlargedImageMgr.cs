@@ -46,11 +46,10 @@ public class CardEnlargedImageMgr : INSMonoBehaviour
 
         if (m_enlarged_img != null)
         {
-            // On a matching URL the callback is called here again after CheckURL may already have
-            // called it, and it gets null while the download is still running.
+            // On a matching URL CheckURL has already called the callback with the texture, or the
+            // download still running calls the callback given with it when the texture arrives.
             if (m_enlarged_img.CheckURL(url, callback))
             {
-                callback( GetTexture() as Texture2D);
                 return true;
             }
 

@@ -161,6 +161,15 @@ namespace tests.screens
 				CardRun.Until(() => image.activeSelf);
 				Assert.Equal(4, image.GetComponentInChildren<UITexture>().mainTexture.width);	// the server's blank chr51/chr50_10010010.png
 				Assert.True(filter.activeSelf);
+				System.Collections.Generic.List<Texture2D> got = new System.Collections.Generic.List<Texture2D>();
+				string url = TSingleton<SettingsMgr>.Instance.settings.resource_url + "chr51/chr50_100";
+				ServiceLocator<CardEnlargedImageMgr>.Instance.LoadImage(url + "10010.png", got.Add);	// the same picture, already here: one call
+				Assert.Single(got);
+				ServiceLocator<CardEnlargedImageMgr>.Instance.LoadImage(url + "20010.png", got.Add);	// another one asked twice while it downloads
+				ServiceLocator<CardEnlargedImageMgr>.Instance.LoadImage(url + "20010.png", got.Add);
+				CardRun.Until(() => got.Count > 1);
+				CardRun.Settle();
+				Assert.Equal(new[] { 4, 4 }, got.Select(t => t == null ? 0 : t.width));	// the picture each time, no empty call
 				host.Program.Command("key Escape");
 				CardRun.Until(() => !image.activeSelf && !filter.activeSelf);	// the first back shrinks the card
 				Assert.False(CardDetail.Instance.is_hide);
