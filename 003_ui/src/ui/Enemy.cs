@@ -408,16 +408,16 @@ namespace ui
 						, (GameObject fx) => {
 							// Effects load asynchronously. By the time this runs the state may
 							// have changed, so the result is thrown away unless the state is still
-							// ON_LOW. Any effect stored in the meantime is destroyed first so only
-							// one target effect exists.
+							// ON_LOW. If it is, any effect stored in the meantime is destroyed first
+							// so only one target effect exists.
 							if(fx == null) {
 								return;
 							}
-							GameObject.Destroy(this.m_target_fx);
 							if(this.m_status.target.state != TARGET_STATE.ON_LOW) {
 								GameObject.Destroy(fx);
 								return;
 							}
+							GameObject.Destroy(this.m_target_fx);
 							this.m_target_fx = fx;
 							this.m_target_fx.transform.localPosition = getTargetPos();
 						}
@@ -442,11 +442,11 @@ namespace ui
 							if(fx == null) {
 								return;
 							}
-							GameObject.Destroy(this.m_target_fx);
 							if(this.m_status.target.state != TARGET_STATE.ON) {
 								GameObject.Destroy(fx);
 								return;
 							}
+							GameObject.Destroy(this.m_target_fx);
 							this.m_target_fx = fx;
 							this.m_target_fx.transform.localPosition = getTargetPos();
 							// Only effects that have a BoxCollider get a click handler, which
