@@ -854,10 +854,10 @@ public sealed class Global
     public static bool checkInBoxColliderToNGUIScreen(BoxCollider collider, Vector3 pos)
     {
         // The collider's center is in left-top-anchor space and is compared with pos in that
-        // space. The test uses the full size on each side of the center, so the hit area is twice
-        // the box, and the collider's center offset and scale are ignored.
+        // space. The test uses half the size on each side of the center; the collider's center
+        // offset and scale are ignored.
         Vector3 c_pos = convPos3DToRoot2DAnchor(collider.transform.position);
-        Vector3 c_size = collider.size;
+        Vector3 c_size = collider.size * 0.5f;
 
         if (c_pos.x - c_size.x <= pos.x && pos.x <= c_pos.x + c_size.x
           && c_pos.y - c_size.y <= pos.y && pos.y <= c_pos.y + c_size.y)

@@ -87,6 +87,11 @@ namespace tests.uiparts
 			Assert.Equal(3f, timer.val);
 			World.Run(3.5f);
 			Assert.True(ended && timer.val == 0f && !timer.isRun());
+
+			BoxCollider box = new GameObject("box").AddComponent<BoxCollider>();
+			box.size = new Vector3(100f, 40f, 0f);	// a 100 x 40 box around the origin
+			Assert.True(Global.checkInBoxColliderToNGUIScreen(box, new Vector3(45f, -15f, 0f)));
+			Assert.False(Global.checkInBoxColliderToNGUIScreen(box, new Vector3(70f, 0f, 0f)));
 		}
 	}
 }
