@@ -69,8 +69,8 @@ public class MotionBlurControl : INSMonoBehaviour
     {
         if( type != update_type )
         {
-            // Leaving the change state fires the previous callback, so a new ChangeAmount over a
-            // running one completes the old callback first.
+            // Leaving the change state fires the previous callback; a new ChangeAmount over a
+            // running one replaces the old callback without firing it.
             switch (update_type)
             {
                 default : 
@@ -79,9 +79,9 @@ public class MotionBlurControl : INSMonoBehaviour
                     if( end_callback != null ) end_callback();
                     break;
             }
-            end_callback = callback;
             update_type = type;
         }
+        end_callback = callback;
     }
     private bool ChangeAmount( float amount, float sec, Action callback )
     {

@@ -46,6 +46,10 @@ namespace tests.uiparts
 			Set(group, "toggles", tabs);
 			// timer: counts 3 seconds down
 			Timer timer = Widget<Timer>(screen.transform, "timer");
+			// motion blur: faded in and out by its control
+			MotionBlur motion_blur = screen.AddComponent<MotionBlur>();
+			MotionBlurControl blur = screen.AddComponent<MotionBlurControl>();
+			Set(blur, "motion_blur", motion_blur);
 			screen.SetActive(true);
 			list.setItemCount(10);
 			DynamicListItem[] rows = list.GetComponentsInChildren<DynamicListItem>();
@@ -88,6 +92,13 @@ namespace tests.uiparts
 			World.Run(3.5f);
 			Assert.True(ended && timer.val == 0f && !timer.isRun());
 
+			blur.StartBlur(1f, 1f);
+			World.Run(1.5f);
+			blur.EndBlur(1f);
+			World.Run(0.5f);
+			blur.StartBlur(1f, 1f);					// started again while fading out: stays on
+			World.Run(1.5f);
+			Assert.True(motion_blur.enabled && motion_blur.blurAmount == 1f);
 			BoxCollider box = new GameObject("box").AddComponent<BoxCollider>();
 			box.size = new Vector3(100f, 40f, 0f);	// a 100 x 40 box around the origin
 			Assert.True(Global.checkInBoxColliderToNGUIScreen(box, new Vector3(45f, -15f, 0f)));
