@@ -98,6 +98,9 @@ public class UI_Animation : INSMonoBehaviour
             return false;
         }
 
+        // The object is activated before Play, as Play does not start a clip on an inactive object.
+        gameObject.SetActive(true);
+
         // A start_time of zero or less keeps the clip's current time. A larger value is clamped to
         // the clip length. For example, 3.0 on a clip of length 2.0 becomes 2.0.
         if (0.0f < start_time)
@@ -111,8 +114,6 @@ public class UI_Animation : INSMonoBehaviour
         }
 		
 		animation.Play(m_anim_name);
-		// The object is activated after Play so the clip begins on an inactive object too.
-		gameObject.SetActive(true);
 		
 		m_end_callback = callback;
 		

@@ -46,6 +46,14 @@ namespace tests.uiparts
 			Set(group, "toggles", tabs);
 			// timer: counts 3 seconds down
 			Timer timer = Widget<Timer>(screen.transform, "timer");
+			// blinking icon: its Animation plays an idle clip when shown, the icon names its blink clip
+			GameObject icon = new GameObject("icon");
+			icon.transform.parent = screen.transform;
+			Animation icon_anim = icon.AddComponent<Animation>();
+			icon_anim.clip = new AnimationClip { name = "idle", length = 1f };
+			icon_anim.AddClip(new AnimationClip { length = 1f }, "blink_loop");
+			UI_Animation blink = icon.AddComponent<UI_Animation>();
+			blink.m_name = "blink";
 			// motion blur: faded in and out by its control
 			MotionBlur motion_blur = screen.AddComponent<MotionBlur>();
 			MotionBlurControl blur = screen.AddComponent<MotionBlurControl>();
@@ -92,6 +100,9 @@ namespace tests.uiparts
 			World.Run(3.5f);
 			Assert.True(ended && timer.val == 0f && !timer.isRun());
 
+			icon.SetActive(false);
+			Assert.True(blink.PlayAnimation());		// played while hidden: shown, its blink clip playing
+			Assert.True(icon.activeSelf && icon_anim.IsPlaying("blink_loop"));
 			blur.StartBlur(1f, 1f);
 			World.Run(1.5f);
 			blur.EndBlur(1f);
