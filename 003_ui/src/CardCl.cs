@@ -767,7 +767,8 @@ public class CardCl : SceneBaseBehaviour
                 SettingSortAttr();
                 return;
             case ATTR.DARK:
-                m_SortATTR = ATTR.FIRE_ICE;
+                // The button has a sprite for all cards and the five single attributes only.
+                m_SortATTR = ATTR.NULL;
                 SettingSortAttr();
                 return;
             case ATTR.FIRE_ICE:

@@ -194,6 +194,11 @@ namespace tests.screens
 				CardRun.Until(() => !CardDetail.Instance.is_hide);
 				Assert.Equal(10020010, GameObject.Find("/CardInfo/card_info_window/Anm_Card/Link_Card").GetComponentInChildren<ui.common.CardIcon10_00>().data.id);
 				host.Program.Command("/CardInfo closeWindow");
+				UILabel pages = GameObject.Find("CardCl/cardList/Label_PageNumR").GetComponent<UILabel>();
+				string all = pages.text;
+				for (int i = 0; i < 6; i++) host.Program.Command("CardCl OnFilterChangeButton");		// fire, ice, wind, light, dark, then all again
+				Assert.Equal("SortBtn01_99", GameObject.Find("CardCl/attrBtn/Sprite").GetComponent<UISprite>().spriteName);
+				Assert.Equal(all, pages.text);
 				host.Program.Command("CardCl OnReturnHomeButton");
 				CardRun.Until(() => Application.loadedLevelName == "Home");
 			}
