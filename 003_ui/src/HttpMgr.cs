@@ -252,8 +252,9 @@ public sealed partial class HttpMgr : TSingleton<HttpMgr>
 		{
             // The response body is the session key followed directly by JSON: the text before the
             // first '{' becomes the new session key. Example: "abc{\"res_code\":0}" sets "abc" and
-            // passes "{\"res_code\":0}". With no '{', IndexOf returns -1 and Substring throws.
+            // passes "{\"res_code\":0}". With no '{', the whole text is the key and "" is passed.
             int   idx = m_www.text.IndexOf('{');
+            if (idx < 0) idx = m_www.text.Length;
             sess_key = m_www.text.Substring( 0, idx );
 
             m_recv_func(m_www.text.Substring(idx));

@@ -19,6 +19,11 @@ namespace tests.start
 			using (StartRun run = new StartRun())
 			{
 				Assert.True(run.RunUntil(StartRun.AtTouchPrompt));
+				string empty = System.IO.Path.GetTempFileName(), got = null;		// a reply with an empty body
+				TSingleton<HttpMgr>.Instance.send("{}", null, text => { got = text; return 0; }, false, new HttpMgr.RequestData { url = empty });
+				Assert.True(run.RunUntil(() => got != null));
+				Assert.Equal(string.Empty, got);
+				System.IO.File.Delete(empty);
 			}
 		}
 
