@@ -120,6 +120,23 @@ namespace tests.system
 			Assert.Equal(SaveDataMgr.LOAD_RESULT.E_VERSION, save.load());
 		}
 
+		// A window whose parts are still loading: Open and Close are held until they are in.
+		class LoadingWindow : ui.cmn.CmnWindowBase
+		{
+			protected override bool DoInitialize() { InitWait(); return true; }
+			public void Loaded() { InitWaitEnd(); }
+		}
+
+		[Fact]
+		public void WindowClosedWhileLoadingStaysShut()
+		{
+			LoadingWindow window = new GameObject("LoadingWindow").AddComponent<LoadingWindow>();
+			window.Open();
+			window.Close();
+			window.Loaded();
+			Assert.False(window.isOpen);
+		}
+
 		[Fact]
 		public void UnknownBannerCommandDoesNothing()
 		{

@@ -171,9 +171,9 @@ public class CmnWindowBase : INSMonoBehaviour
 	// ウィンドウを閉じます
 	public void Close()
 	{
-		// A Close made during an init wait never gets past this check, since isOpen is still
-		// false; the decrement below is only reached if the window is already open.
-		if(!isOpen) return;
+		// A Close made during an init wait gets past this check although isOpen is still false,
+		// so it takes back an Open held in open_request_count.
+		if(!isOpen && open_request_count <= 0) return;
 
         if (isInitWait) {
 			open_request_count--;
