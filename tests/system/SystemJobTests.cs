@@ -173,6 +173,27 @@ namespace tests.system
 			}
 		}
 
+		// Push notices switched off and on again before the first reply, which fails: only the last switch's handler
+		// rolls it back, so one more send goes out, not one for each switch.
+		[Fact]
+		public void PushSwitchedTwiceBeforeAFailedReply()
+		{
+			using (StartRun run = Home())
+			{
+				run.Tap("Menu/m_itemm_mgr/m_items[0] onClickOption");
+				Assert.True(Until(() => GameObject.Find("Option_Window(Clone)") != null && !HttpMgr.Instance.isBusy()));
+
+				GameServer.ActionHandler update = run.server.Actions["UpdPushOption"];
+				bool failed = false;
+				run.server.Actions["UpdPushOption"] = (account, param) => { if (failed) return update(account, param); failed = true; return Reply.Error(-1, "Try again later."); };
+				int answered = run.server.Answered.Count;
+				run.Tap("Option_Window(Clone)/pushNoticeButtonGroup/toggles[1] OnClick");
+				run.Tap("Option_Window(Clone)/pushNoticeButtonGroup/toggles[0] OnClick");
+				Assert.True(Until(() => failed && !HttpMgr.Instance.isBusy()));
+				Assert.Equal(3, run.server.Answered.GetRange(answered, run.server.Answered.Count - answered).FindAll(a => a == "UpdPushOption").Count);
+			}
+		}
+
 		// An explore saved on its start and not ended (the game left for the title) is ended at the next start:
 		// the game sends its end and shows its result.
 		[Fact]

@@ -75,6 +75,13 @@ namespace menu
         private SoundMgr soundMgr;//サウンド管理
 
         /// <summary>
+        /// The response handlers last added to GameMgr, taken off again before the next change adds
+        /// its own, so one response runs only the latest change's handler.
+        /// </summary>
+        private Action<proto.CommonReceiveData> pushOptionChangeCallback;
+        private Action<bool, UserInfo> naviSelectReceiveCallback;
+
+        /// <summary>
         /// ナビ変更時に呼び出されるコールバック関数
         /// @param[in] navi_type 変更後のナビID
         /// </summary>
@@ -376,7 +383,8 @@ namespace menu
             }
 
             // レスポンスコールバック指定
-            TSingleton<GameMgr>.getInstance.onPushOptionChangeCallback += (proto.CommonReceiveData cmn_data) => {
+            TSingleton<GameMgr>.getInstance.onPushOptionChangeCallback -= this.pushOptionChangeCallback;
+            this.pushOptionChangeCallback = (proto.CommonReceiveData cmn_data) => {
                 if (cmn_data.res_code != (int)SV_ERR.NONE) {
                     //通信エラー
                     this.pushNoticeButtonGroup.SetToggleState((int)prev_push_notice, ui.common.ToggleState.Selected, true);
@@ -390,6 +398,7 @@ namespace menu
 
                 return;
             };
+            TSingleton<GameMgr>.getInstance.onPushOptionChangeCallback += this.pushOptionChangeCallback;
 
             // The native push token is updated before the server reply arrives, so it is not
             // rolled back if the request fails.
@@ -436,9 +445,9 @@ namespace menu
             }
 
             GameMgr game_mgr = TSingleton<GameMgr>.getInstance;
-            // This handler is also added with += on each change and never removed, so handlers
-            // from earlier selections stay attached too.
-            game_mgr.onNaviSelectReceiveCallback += (bool is_success, UserInfo user_info) => {
+            // The handler of an earlier selection still waiting for its response is taken off first.
+            game_mgr.onNaviSelectReceiveCallback -= this.naviSelectReceiveCallback;
+            this.naviSelectReceiveCallback = (bool is_success, UserInfo user_info) => {
                 if (is_success == false) {
                     // On failure the label is reset to the guide that is still selected.
                     this.selectedNaviLabel.text = TSingleton<NaviDataContainer>.getInstance.getNaviCsvData(this.unlockNaviIDArray[this.selectedNaviIndex]).name;
@@ -455,6 +464,7 @@ namespace menu
                     OnChangeNaviIDFunc((Int32)user_info.navi_type);
                 }
             };
+            game_mgr.onNaviSelectReceiveCallback += this.naviSelectReceiveCallback;
             // The request sends the guide ID, not the picker index.
             game_mgr.NaviSelectSend(this.unlockNaviIDArray[index]);
         }
